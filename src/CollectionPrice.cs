@@ -1,0 +1,9 @@
+namespace TELVILIO
+{
+    /// <summary>
+    /// Price catalogue with no behaviour beyond the base collection.
+    /// </summary>
+    public class CollectionPrice : BaseCollectionSystem<CollectionPrice, GamePrice>
+    {
+    }
+}
