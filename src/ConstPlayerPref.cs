@@ -1,4 +1,3 @@
-using RenvetraLocalizeKey;
 
 namespace TELVILIO
 {

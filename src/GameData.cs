@@ -1,6 +1,5 @@
 namespace TELVILIO
 {
-    using Common;
     using Newtonsoft.Json;
     using System.Collections.Generic;
 

@@ -1,7 +1,6 @@
 namespace TELVILIO
 {
     using UnityEngine;
-    using ESS.Common;
 
     /// <summary>
     /// Shared fields of every weapon record, filled from catalogue JSON; DataID keys it in its

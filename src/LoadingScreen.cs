@@ -1,5 +1,4 @@
 using UnityEngine;
-using Esx;
 
 
 namespace TELVILIO

@@ -1,12 +1,8 @@
 using UnityEngine;
-using lanbeVex;
 using System.Collections;
 using System.Collections.Generic;
 using TELVILIO;
-using ESSNetwork;
 using System;
-using EC.Util;
-using ESSExternal;
 
 namespace TELVILIO
 {

@@ -1,5 +1,3 @@
-using RenvetraLib.DataAccess.InfoData;
-using RenvetraLib.DataAccess.UserData._1UserData;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

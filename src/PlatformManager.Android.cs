@@ -2,12 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using SA.Common.Pattern;
-using RenvetraLocalizeKey;
-using MergCommon.Model;
-using MergCommon.Native.Android;
-using MergCommon.Serializing;
 using System;
-using MergCommon;
 
 
 namespace TELVILIO

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using TELVILIO;
-using PathologicalGames;
 
 namespace TELVILIO
 {

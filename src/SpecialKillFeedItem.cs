@@ -1,4 +1,3 @@
-using RenvetraLib.DataAccess.UserData._1UserData;
 using UnityEngine;
 
 namespace TELVILIO

@@ -1,4 +1,3 @@
-using RenvetraLib.Utility.Constant._1UtilityConst;
 using UnityEngine;
 
 namespace TELVILIO

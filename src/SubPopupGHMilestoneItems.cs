@@ -1,4 +1,3 @@
-using ConfPellano;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using TELVILIO;
 using UnityEngine;
-using UnityEngine.Profiling;
 using PlayerList = System.Collections.Generic.List<TELVILIO.PlayerController>;
 using GroupList = System.Collections.Generic.List<TELVILIO.GroupController>;
 

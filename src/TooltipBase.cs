@@ -1,4 +1,3 @@
-using CommonUtils;
 using UnityEngine;
 
 namespace TELVILIO

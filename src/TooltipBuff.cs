@@ -1,10 +1,3 @@
-using RenvetraLib.BusinessLogic.MasterData.MasterDB.DB;
-using RenvetraLib.DataAccess.IAPData;
-using RenvetraLib.DataAccess.InfoData;
-using RenvetraLib.DataAccess.LogData;
-using RenvetraLib.DataAccess.TransactionData;
-using RenvetraLib.DataAccess.UserData._1UserData;
-using RenvetraLib.DataStore;
 using Facebook.Unity;
 using System.Collections.Generic;
 using System.Linq;

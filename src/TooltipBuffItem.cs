@@ -1,5 +1,3 @@
-using RenvetraLib.BusinessLogic.MasterData.MasterDB.DB;
-using RenvetraLib.Utility.Constant._1UtilityConst;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

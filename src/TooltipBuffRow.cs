@@ -1,5 +1,3 @@
-using RenvetraLib.Utility.Constant._1UtilityConst;
-using RenvetraLibMobile.Network.AmazingCloudAPI;
 using UnityEngine;
 
 namespace TELVILIO

@@ -1,5 +1,3 @@
-using RenvetraLib.BusinessLogic.MasterData.MasterDB.DB;
-using RenvetraLib.DataAccess.UserData._1UserData;
 using UnityEngine;
 
 namespace TELVILIO

@@ -1,4 +1,3 @@
-using RenvetraLib.BusinessLogic.MasterData.MasterDB.DB;
 using UnityEngine;
 
 namespace TELVILIO

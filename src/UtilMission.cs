@@ -1,4 +1,3 @@
-using RenvetraLocalizeKey;
 using System;
 namespace TELVILIO{
     /// <summary>
