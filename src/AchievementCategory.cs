@@ -7,7 +7,7 @@ namespace TELVILIO
         [SerializeField]
         private UISprite _buttonColor;
         [SerializeField]
-        private ButtonESS _buttonESS;
+        private ButtonTELVILIO _buttonESS;
         [SerializeField]
         private UILabel _buttonNotification;
 

@@ -10,7 +10,7 @@ namespace TELVILIO {
         [SerializeField]
         private UISprite _taskProgressBar;
         [SerializeField]
-        private ButtonESS _taskClaimButton;
+        private ButtonTELVILIO _taskClaimButton;
         [SerializeField]
         private GeneralReward[] _taskRewards;
         [SerializeField]

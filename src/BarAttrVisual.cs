@@ -20,7 +20,7 @@ namespace TELVILIO
         public GameObject MaxObject;
         public UIPlayTween AttrPlayTween;
         public TweenColor AttrTweenColor;
-        public ButtonESS TooltipButton;
+        public ButtonTELVILIO TooltipButton;
         private Color _originalColor;
         private EventDelegate.Callback _callback;
         private BasePlayerData _playerData;

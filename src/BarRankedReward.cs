@@ -39,9 +39,9 @@ namespace TELVILIO
 
 		[Header ("Buttons")]
 		[SerializeField]
-		private ButtonESS _buttonClaim;
+		private ButtonTELVILIO _buttonClaim;
 		[SerializeField]
-		private ButtonESS _buttonProgress;
+		private ButtonTELVILIO _buttonProgress;
 		// -------------------------------------------------------
 
 

@@ -44,9 +44,9 @@ namespace TELVILIO
 			}
 
 			CallbackPool.Activate();
-			// The terrorist side opens the costume variant of the popup and the counter-terrorist
-			// side the material variant.
-			PopupProfileController.PopupType popType = IsTero? PopupProfileController.PopupType.OPT_AND_COS: PopupProfileController.PopupType.OPT_AND_MAT;
+			// The terrorist side opens the popup on the terrorist match skins and the counter-terrorist
+			// side on the counter-terrorist ones.
+			PopupProfileController.PopupType popType = IsTero? PopupProfileController.PopupType.MatchSkinsTero: PopupProfileController.PopupType.MatchSkinsCT;
 			PopupProfileController.ShowPopup(_playerData, popType, PopupProfileController.ProfileType.General, _callback);
 		}
 	}

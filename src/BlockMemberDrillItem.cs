@@ -13,7 +13,7 @@ namespace TELVILIO
         private const string _textTapUnselect = "Tap to Unselect";
 
         [Header("General")]
-        public ButtonESS Button;
+        public ButtonTELVILIO Button;
         public UILabel TapLabel;
         
         [Header("Drill")]

@@ -9,7 +9,7 @@ namespace TELVILIO
     public class BlockMemberDrillSacrificedFrame : MonoBehaviour {
 
         public PlayerFrameDisplay Frame;
-        public ButtonESS ButtonRemove;
+        public ButtonTELVILIO ButtonRemove;
 
         public Action<string> OnDismiss;
 

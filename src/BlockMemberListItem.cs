@@ -22,7 +22,7 @@ namespace TELVILIO
         public BlockMatchSkins Tero;
 
         [Header("Dismiss")]
-        public ButtonESS DismissButton;
+        public ButtonTELVILIO DismissButton;
 
         private Action _onDismiss;
 

@@ -23,7 +23,7 @@ namespace TELVILIO
 		UILabel _cupTitleLabel;
 
 		[SerializeField]
-		ButtonESS _button;
+		ButtonTELVILIO _button;
 
 		[SerializeField]
 		UISprite _spriteSelected;

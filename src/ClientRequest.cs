@@ -39,7 +39,7 @@ namespace TELVILIO {
             // Cup matches are serialized as MatchSyncCupStartData, so the JSON also carries the
             // fields added by that subtype; the cast throws if Type says cup but the object is of
             // another class.
-            data["MatchSyncStartData"] = startData.Type == MatchType.CUP_MATCH ? JToken.FromObject((MatchSyncCupStartData)startData) : JToken.FromObject(startData);
+            data["MatchSyncStartData"] = startData.Type == ConstClientRequest.MatchCup ? JToken.FromObject((MatchSyncCupStartData)startData) : JToken.FromObject(startData);
 
             return CreateClientRequest(requestType, data);
         }

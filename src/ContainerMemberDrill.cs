@@ -20,9 +20,9 @@ namespace TELVILIO
 		public GameObject Loading;
 
 		[Header("Buttons")]
-		public ButtonESS ButtonRemoveTrainingPlayer;
-		public ButtonESS ButtonDrill;
-		public ButtonESS ButtonReset;
+		public ButtonTELVILIO ButtonRemoveTrainingPlayer;
+		public ButtonTELVILIO ButtonDrill;
+		public ButtonTELVILIO ButtonReset;
 
 		private const int _sacrificedCount = 4;
 		private const float _loadingTime = 1f;
@@ -78,8 +78,8 @@ namespace TELVILIO
 			// Remove unnecessary filter by users
 			if (_viewState == State.SelectSacrifice)
 			{
-				filterData.RemoveFilter(FilterData.TypeID.Lineup);
-				filterData.RemoveFilter(FilterData.TypeID.PlayerID);
+				filterData.RemoveFilter(FilterType.FilterLineup);
+				filterData.RemoveFilter(FilterType.FilterPlayerID);
 
 				filterData.AddFilter(new FilterTypeLineup(false)); // force not lineup players
 				filterData.AddFilter(new FilterTypePlayerID(_trainedPlayerID)); // force not shown trained player
@@ -355,8 +355,8 @@ namespace TELVILIO
 			ChangeViewState(State.SelectDrill);
 
 			// Remove forced filter
-			_filter.RemoveFilter(FilterData.TypeID.Lineup);
-			_filter.RemoveFilter(FilterData.TypeID.PlayerID);
+			_filter.RemoveFilter(FilterType.FilterLineup);
+			_filter.RemoveFilter(FilterType.FilterPlayerID);
 
 			UpdateView(_filter, _sort);
 		}

@@ -138,7 +138,7 @@ namespace TELVILIO
 
 					switch (filter.Type)
 					{
-						case FilterData.TypeID.Rarity:
+						case FilterType.FilterRarity:
 							FilterTypeRarity rarityFilter = (FilterTypeRarity)filter;
 							foreach (SelfUserPlayerData player in _shownMembers)
 							{
@@ -150,7 +150,7 @@ namespace TELVILIO
 							}
 							break;
 
-						case FilterData.TypeID.Lineup:
+						case FilterType.FilterLineup:
 							FilterTypeLineup isLineUpFilter = (FilterTypeLineup)filter;
 							SelfUserCharData userCharData = SelfUserData.GetInstance().UserCharData;
 							foreach (SelfUserPlayerData player in _shownMembers)
@@ -165,7 +165,7 @@ namespace TELVILIO
 							}
 							break;
 
-						case FilterData.TypeID.PlayerID:
+						case FilterType.FilterPlayerID:
 							FilterTypePlayerID playerIDFilter = (FilterTypePlayerID)filter;
 							foreach (SelfUserPlayerData player in _shownMembers)
 							{
@@ -191,7 +191,7 @@ namespace TELVILIO
 			// Client side ordering
 			switch (sortData.SortValue)
 			{
-				case SortData.TypeID.Name:
+				case SortData.SortName:
 					if (sortData.IsAscending)
 					{
 						_shownMembers = _shownMembers.OrderBy(o => o.Name).ToList();
@@ -202,7 +202,7 @@ namespace TELVILIO
 					}
 					break;
 
-				case SortData.TypeID.OVR:
+				case SortData.SortOverall:
 					if (sortData.IsAscending)
 					{
 						_shownMembers = _shownMembers.OrderBy(o => o.CurrentAttr.GetOverall()).ToList();

@@ -96,7 +96,7 @@ namespace TELVILIO
         /// Returns false if the id is already in use or timeEnd is not later than now, so no
         /// callback fires in either case.
         /// </summary>
-        public bool Subscribe(string id, int timeEnd, UtilTime.TimeLeftFormat timeLeftFormat, System.Action<string> onTimerChanged, System.Action<string> onTimerEnd)
+        public bool Subscribe(string id, int timeEnd, UtilTime.TimeLeftFormat timeLeftFormat, System.Action<string> onTimerChanged, System.Action<string> onTimerEnd = null)
         {
             var success = false;
 

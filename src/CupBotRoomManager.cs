@@ -24,12 +24,16 @@ namespace TELVILIO
             MatchRequestHandler.CreateCupBotMatchRequest(CupID, StartRoom);
         }
 
+        public override void ResumeMatch()
+        {
+        }
+
         private void DebugMatchResult()
         {
             _state = ManagerState.Running;
             UtilGeneral.ExecuteCallback(ref _onSuccess);
 
-            UtilScreen.ChangeScreen(ScreenTag.MatchResult);
+            UtilScreen.ChangeScreen(ConstScreen.ScreenResult);
         }
 
         /// <summary>

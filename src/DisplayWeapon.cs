@@ -48,7 +48,7 @@ namespace TELVILIO
 		public GameObject BlockNew;
 		public GameObject BlockFave;
 		public GameObject BlockExpired;
-		public ButtonESS ButtonAction;
+		public ButtonTELVILIO ButtonAction;
 		#endregion
 
 		public DepthManager Depth;

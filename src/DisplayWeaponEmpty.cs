@@ -12,7 +12,7 @@ namespace TELVILIO
         public GameObject BlockEmptySecondary;
         public GameObject BlockEmptyExplosive;
 
-        public ButtonESS ButtonAction;
+        public ButtonTELVILIO ButtonAction;
 
         /// <summary>
         /// Slots 0 and 1 are main and secondary, and 3 and 4 are explosives; any other index, 2

@@ -4,7 +4,7 @@ namespace TELVILIO
 {
 	/// <summary>
 	/// Intro story screen that runs tutorial group 1, plays a white then a black transition, runs
-	/// group 2, then moves to the session screen.
+	/// group 2, then moves to the home screen.
 	/// </summary>
 	public class DreamFinalScreen : BaseExtendScreen<DreamFinalScreen> 
 	{
@@ -49,7 +49,7 @@ namespace TELVILIO
 
 		private void TutorialPart2Complete()
 		{
-			UtilScreen.ChangeScreen(ScreenType.SESSION);
+			UtilScreen.ChangeScreen(EnumScreen.HomeScreen);
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace TELVILIO
         [SerializeField]
         private TweenScale _tweenScale;
         [SerializeField]
-        private ButtonESS _tooltipBtn;
+        private ButtonTELVILIO _tooltipBtn;
 
         private string _tooltipTitle;
         private string _tooltipDesc;

@@ -27,7 +27,7 @@ namespace TELVILIO
 
 		public GameObject ButtonSell;
 
-		public ButtonESS ButtonCancel;
+		public ButtonTELVILIO ButtonCancel;
 
 		public GameObject GlowObject;
 
@@ -48,9 +48,9 @@ namespace TELVILIO
 			Price.PriceIcon.gameObject.SetActive(_prevSource != FurnishController.EditSource.FromStorage);
 			Price.transform.GetChild(1).gameObject.SetActive(_prevSource == FurnishController.EditSource.FromStorage);
 
-			if (_prevSource == FurnishController.EditSource.FromShop)
+			if (_prevSource == FurnishController.EditSource.Buy)
 			{
-				Price.ChangeDisplay(_model.Data.Cost, (_model.Data.IsPremium ? EnumCurrency.CP : EnumCurrency.QP));
+				Price.ChangeDisplay(_model.Data.Cost, (_model.Data.IsPremium ? EnumCurrency.Gems : EnumCurrency.GCash));
 			}
 			else if (_prevSource == FurnishController.EditSource.FromStorage)
 			{
@@ -213,7 +213,7 @@ namespace TELVILIO
 				#region UPDATE FURNITURE DATA
 
 				// A failed purchase leaves the editor open with the item still selected.
-				if (_prevSource == FurnishController.EditSource.FromShop)
+				if (_prevSource == FurnishController.EditSource.Buy)
 				{
 					// from shop
 					if (!GHController.ShopController.BuyFurniture())

@@ -66,7 +66,7 @@ namespace TELVILIO
         public void StartAlpha()
         {
             SelectRankedButton();
-            LeagueUnSelected.GetComponent<ButtonESS>().isEnabled = false;
+            LeagueUnSelected.GetComponent<ButtonTELVILIO>().isEnabled = false;
             RankedNotif.SetActive(false);
             LeagueNotif.SetActive(false);
         }

@@ -10,7 +10,7 @@ namespace TELVILIO
     {
         [SerializeField] private GameObject OptionButton;
         [SerializeField] private GameObject OptionAdditional;
-        [SerializeField] private ButtonESS _fbButton;
+        [SerializeField] private ButtonTELVILIO _fbButton;
 
         private void Awake()
         {

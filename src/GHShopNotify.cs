@@ -14,7 +14,7 @@ namespace TELVILIO
         public void Active(string value, Transform target, bool isPremium)
         {
             Widget.SetAnchor(target);
-            UtilImage.SetCurrencyIcon(Icon, isPremium ? EnumCurrency.Premium : EnumCurrency.Normal);
+            UtilImage.SetCurrencyIcon(Icon, isPremium ? EnumCurrency.Gems : EnumCurrency.GCash);
             Label.text = value;
             this.gameObject.SetActive(true);
             PlayTween.Play(true);

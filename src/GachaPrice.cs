@@ -10,7 +10,7 @@ namespace TELVILIO
         [SerializeField] protected GameObject _blockFree = null;
         [SerializeField] protected UISprite _iconPrice = null;
         [SerializeField] protected UILabel _labelPrice = null;
-        [SerializeField] protected ButtonESS _buttonAction = null;
+        [SerializeField] protected ButtonTELVILIO _buttonAction = null;
 
         public virtual void ChangeDisplay(string shopCode, ConfShopGacha shopData, bool freeMode, EventDelegate.Callback action)
         {

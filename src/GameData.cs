@@ -23,6 +23,21 @@ namespace TELVILIO
         public int GCash;
         public int Gems;
 
+        public enum Key { Gem }
+
+        /// <summary>
+        /// A new price holding only the keyed currency of this one.
+        /// </summary>
+        public ItemPrice this[Key key]
+        {
+            get
+            {
+                ItemPrice part = new ItemPrice();
+                part.Gems = Gems;
+                return part;
+            }
+        }
+
         /// <summary>
         /// Scales every currency by the multiplier into a new object, e.g. BCoins 50, Gems 2 at
         /// multiplier 3 gives 150 and 6; the source is left unchanged.

@@ -34,15 +34,15 @@ namespace TELVILIO {
                 Matchmaking = new MatchmakingSocketController(url, _portMatchmaking);
                 Match = new MatchSocketController(url, _portMatch);
 
-                // The array index and the dictionary key are both the ServerType value, so the
-                // enum values have to stay 0 and 1 to fit this two-slot array.
+                // The array index and the dictionary key are both the ConstSync server index, so the
+                // values have to stay 0 and 1 to fit this two-slot array.
                 _socketControllers = new SocketController[2];
-                _socketControllers[(int) ServerType.Matchmaking] = Matchmaking;
-                _socketControllers[(int) ServerType.Match] = Match;
+                _socketControllers[ConstSync.ServerMatchmaking] = Matchmaking;
+                _socketControllers[ConstSync.ServerMatch] = Match;
 
                 _sockets = new Dictionary<int, SocketController>();
-                _sockets.Add((int) ServerType.Matchmaking, Matchmaking);
-                _sockets.Add((int) ServerType.Match, Match);
+                _sockets.Add(ConstSync.ServerMatchmaking, Matchmaking);
+                _sockets.Add(ConstSync.ServerMatch, Match);
             }
         }
 

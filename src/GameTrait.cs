@@ -23,7 +23,7 @@ namespace TELVILIO
 
         #region Get Value
 
-        public override string DataID => TraitID;
+        public string DataID => TraitID;
 
         /// <summary>
         /// Each read picks a new random line, so two reads in a row may differ.

@@ -28,7 +28,7 @@ namespace TELVILIO
 
         #region Get Value
 
-        public override string DataID => WeaponID;
+        public string DataID => WeaponID;
 
         /// <summary>
         /// An empty or null Model falls back to WeaponID, so weapons sharing one model need only

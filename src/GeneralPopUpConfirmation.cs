@@ -8,14 +8,14 @@ namespace TELVILIO
         public UILabel TitleLabel;
         public UILabel TextOnlyLabel;
 
-        public ButtonESS CloseButton;
+        public ButtonTELVILIO CloseButton;
 
         public UILabel PopupLabelBuy;
 
         public UISprite CurrencyIcon;
         public UILabel PriceLabel;
 
-        public ButtonESS[] ButtonList;
+        public ButtonTELVILIO[] ButtonList;
         public UILabel[] ButtonLabelList;
 
         public GameObject[] MidTextBlock;
@@ -154,7 +154,7 @@ namespace TELVILIO
         /// Here the close button only deactivates the object; BaseScreen.HidePopup and OnClose are
         /// not called, unlike ShowPopup.
         /// </summary>
-        public void SetPopup(string title, string info, string labelButton, bool isPopupCloseAfterAction, EventDelegate.Callback onAccept, EventDelegate.Callback onClose)
+        public void SetPopup(string title, string info, string labelButton, bool isPopupCloseAfterAction, EventDelegate.Callback onAccept, EventDelegate.Callback onClose = null)
         {
             CloseButton.gameObject.SetActive(true);
             EventDelegate.Set(CloseButton.OnFinished, () =>

@@ -242,7 +242,7 @@ namespace TELVILIO
         /// <summary>
         /// Runs only the pending-exp step, without the rest of the initial chain.
         /// </summary>
-        public void ShowClaimExp(EventDelegate.Callback onFinished)
+        public void ShowClaimExp(EventDelegate.Callback onFinished = null)
         {
             _onFinished  = onFinished;
 
@@ -503,7 +503,7 @@ namespace TELVILIO
 
 			Debug.Log("[HomeBlockingManager] Chain Match Reward");
 
-			if( _addInfo.LastMatchType == MatchRoomManager.MatchType.RankedCasual )
+			if( _addInfo.LastMatchType == MatchRoomManager.MatchType.Ranked )
 			{
 				ChainRankedMatchReward();
 			}

@@ -12,10 +12,10 @@ namespace TELVILIO
         [Header("Live")]
         public GameObject BlockLive;
 
-        public ButtonESS ButtonLive;
+        public ButtonTELVILIO ButtonLive;
         [Header("Upcoming")]
         public GameObject BlockUpcoming;
-        public ButtonESS ButtonUpcoming;
+        public ButtonTELVILIO ButtonUpcoming;
 
         public UILabel LabelUpcomingTime;
         public CountdownTimer Timer;

@@ -60,9 +60,9 @@ namespace TELVILIO {
 
 		//Button
 		[Header("===Buttons===")]
-		public ButtonESS RankPlayButton;
+		public ButtonTELVILIO RankPlayButton;
 		public HomeCupButton CupButton;
-		public ButtonESS ShopButton;
+		public ButtonTELVILIO ShopButton;
 
 		[Header("===Loading===")]
 		public UIPlayTween ShowTween;
@@ -74,7 +74,7 @@ namespace TELVILIO {
 
 		// 15 Days Reward
 		[Header ("===15 Days Reward===")]
-		public ButtonESS Button15Days;
+		public ButtonTELVILIO Button15Days;
 		public UISprite Sprite15Days;
 		public UILabel Label15Days;
 

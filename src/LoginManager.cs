@@ -144,8 +144,8 @@ namespace TELVILIO
 
         private static void DoLoadIAP()
         {
-            var iapSystem = IAPController.GetInstance();
-            iapSystem.Initialize(NextSequence);
+            var iapSystem = DummyIAPController.GetInstance();
+            iapSystem.InitStore(NextSequence);
         }
 
         /// <summary>

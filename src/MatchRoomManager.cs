@@ -561,7 +561,7 @@ namespace TELVILIO
         {
             _state = ManagerState.Running;
             UtilGeneral.ExecuteCallback(ref _onSuccess);
-            UtilScreen.ChangeScreen(UtilScreen.Scene.MatchResult);
+            UtilScreen.ChangeScreen(ConstScreen.ScreenResult);
         }
 
         public override void ResumeMatch()
@@ -761,8 +761,8 @@ namespace TELVILIO
 
         public virtual void StopMatch()
         {
-            if (UtilSync.IsServerConnected(UtilSync.Server.Match))
-                UtilSync.Disconnect(UtilSync.Server.Match);
+            if (UtilSync.IsServerConnected(ConstSync.ServerMatch))
+                UtilSync.Disconnect(ConstSync.ServerMatch);
         }
 
         public void EndMatch(MatchRoomManager.MatchFinalizeData finalizeData, Action onMatchEnded)
@@ -771,7 +771,7 @@ namespace TELVILIO
 
             // On failure a popup appears and the connection is dropped. _onEnded never runs, so
             // results are not requested.
-            UtilSync.SetFailedRequestCallback(UtilSync.Server.Match, (reason) =>
+            UtilSync.SetFailedRequestCallback(ConstSync.ServerMatch, (reason) =>
             {
                 GeneralPopUpConfirmation.ShowInformation("Sync Play Error", "Match failed to end");
                 StopMatch();
@@ -779,7 +779,7 @@ namespace TELVILIO
 
             UtilSync.EndMatch(finalizeData, () =>
             {
-                UtilSync.Disconnect(UtilSync.Server.Match);
+                UtilSync.Disconnect(ConstSync.ServerMatch);
 
                 UtilGeneral.ExecuteCallback(ref _onEnded);
             });
@@ -809,7 +809,7 @@ namespace TELVILIO
             _onSuccess = onSuccess;
             _onFailed = onFailed;
 
-            UtilSync.Connect(UtilSync.Server.Matchmaking, (isConnected) =>
+            UtilSync.Connect(ConstSync.ServerMatchmaking, (isConnected) =>
             {
                 if (isConnected)
                 {
@@ -825,7 +825,7 @@ namespace TELVILIO
                         {
                             // The matchmaking connection is closed before the match server is
                             // contacted. The connect is put off one frame after the disconnect.
-                            UtilSync.Disconnect(UtilSync.Server.Matchmaking);
+                            UtilSync.Disconnect(ConstSync.ServerMatchmaking);
                             UtilGeneral.ExecuteCallback(ref _onMatchFound);
                             // A bot pairing never connects to the match server. The bot callback
                             // takes over from here.
@@ -834,7 +834,7 @@ namespace TELVILIO
                             else
                                 UtilGeneral.RunWithFrameDelay(1, () =>
                                 {
-                                    UtilSync.Connect(UtilSync.Server.Match, SetupMatch);
+                                    UtilSync.Connect(ConstSync.ServerMatch, SetupMatch);
                                 });
                         }
                         else
@@ -858,7 +858,7 @@ namespace TELVILIO
             {
                 // From here on, any match-server request failure cancels creation with the
                 // server's reason.
-                UtilSync.SetFailedRequestCallback(UtilSync.Server.Match, (reason) =>
+                UtilSync.SetFailedRequestCallback(ConstSync.ServerMatch, (reason) =>
                 {
                     CancelCreateMatch(reason);
                 });
@@ -889,8 +889,8 @@ namespace TELVILIO
             // cancel.
             _onMatchFound = null;
             _onMatchBot = null;
-            if (UtilSync.IsServerConnected(UtilSync.Server.Matchmaking))
-                UtilSync.Disconnect(UtilSync.Server.Matchmaking);
+            if (UtilSync.IsServerConnected(ConstSync.ServerMatchmaking))
+                UtilSync.Disconnect(ConstSync.ServerMatchmaking);
         }
     }
 
@@ -929,11 +929,11 @@ namespace TELVILIO
             _onSuccess = onSuccess;
             _onFailed = onFailed;
 
-            UtilSync.Connect(UtilSync.Server.Match, (isConnected) =>
+            UtilSync.Connect(ConstSync.ServerMatch, (isConnected) =>
             {
                 if (isConnected)
                 {
-                    UtilSync.SetFailedRequestCallback(UtilSync.Server.Match, (reason) =>
+                    UtilSync.SetFailedRequestCallback(ConstSync.ServerMatch, (reason) =>
                     {
                         // The failure is reported only after the user closes the popup.
                         GeneralPopUpConfirmation.ShowInformation("Resuming Sync Play Error", reason, "OK", () =>

@@ -71,7 +71,7 @@ namespace TELVILIO
         public UITexture RoundRightTexture;
         public UITexture RoundLogoTexture;
 
-        public ButtonESS ZoomButton;
+        public ButtonTELVILIO ZoomButton;
         public BaseUserCards OppCard;
         public AudioListener SoundListener;
 

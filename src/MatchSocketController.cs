@@ -99,43 +99,43 @@ namespace TELVILIO {
                 string responseType = response.RetType;
                 switch (responseType)
                 {
-                    case ClientEvent.Join:
+                    case ConstClientRequest.JoinRoom:
                         HandleResponseJoin(response);
                         break;
                         
-                    case ClientEvent.RejoinRoom:
+                    case ConstClientRequest.RejoinRoom:
                         HandleResponseRejoin(response);
                         break;
 
-                    case ClientEvent.ResumeMatch:
+                    case ConstClientRequest.ResumeMatch:
                         HandleResponseResume(response);
                         break;
 
-                    case ClientEvent.PrepareMatch:
+                    case ConstClientRequest.PrepareMatch:
                         HandleResponsePrepare(response);
                         break;
 
-                    case ClientEvent.StartMatch:
+                    case ConstClientRequest.StartMatch:
                         HandleResponseStart(response);
                         break;
 
-                    case ClientEvent.StartRound:
+                    case ConstClientRequest.StartRound:
                         HandleResponseStartRound(response);
                         break;
 
-                    case ClientEvent.Emote:
+                    case ConstClientRequest.EmoteAction:
                         HandleResponseEmote(response);
                         break;
 
-                    case ClientEvent.Ping:
+                    case ConstClientRequest.PingAction:
                         HandleResponsePing(response);
                         break;
 
-                    case ClientEvent.EndRound:
+                    case ConstClientRequest.EndRound:
                         HandleResponseEndRound(response);
                         break;
 
-                    case ClientEvent.EndMatch:
+                    case ConstClientRequest.EndMatch:
                         HandleResponseEndMatch(response);
                         break;
 

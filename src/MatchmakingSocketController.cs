@@ -62,11 +62,11 @@ namespace TELVILIO {
                 string responseType = response.RetType;
                 switch (responseType)
                 {
-                    case ClientEvent.FindMatch:
+                    case ConstClientRequest.FindMatch:
                         HandleResponseFindMatch(response);
                         break;
 
-                    case ClientEvent.MatchAssigned:
+                    case ConstClientRequest.MatchAssigned:
                         HandleResponseMatchAssigned(response);
                         break;
 
@@ -116,7 +116,7 @@ namespace TELVILIO {
                 _onMatchAssigned = onMatchAssigned;
 
                 ClientRequest findMatchRequest = new ClientRequest();
-                findMatchRequest.RequestType = ClientEvent.FindMatch;
+                findMatchRequest.RequestType = ConstClientRequest.FindMatch;
                 findMatchRequest.Data = new Newtonsoft.Json.Linq.JObject();
                 findMatchRequest.Data["MatchType"] = Newtonsoft.Json.Linq.JToken.FromObject(RequestData.Type);
                 findMatchRequest.Data["MatchmakingData"] = Newtonsoft.Json.Linq.JToken.FromObject(matchmakingData);
@@ -145,7 +145,7 @@ namespace TELVILIO {
                 _onMatchAssigned = onMatchAssigned;
 
                 ClientRequest findMatchRequest = new ClientRequest();
-                findMatchRequest.RequestType = ClientEvent.FindMatch;
+                findMatchRequest.RequestType = ConstClientRequest.FindMatch;
                 findMatchRequest.Data = new Newtonsoft.Json.Linq.JObject();
                 findMatchRequest.Data["MatchType"] = Newtonsoft.Json.Linq.JToken.FromObject(RequestData.Type);
                 findMatchRequest.Data["MatchmakingData"] = Newtonsoft.Json.Linq.JToken.FromObject(matchmakingData);

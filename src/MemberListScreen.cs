@@ -13,10 +13,10 @@ namespace TELVILIO
 		public BlockToggleVisual TabDrill;
 		public BlockToggleVisual TabPromote;
 
-		public ButtonESS ButtonMembers;
-		public ButtonESS ButtonDrill;
-		public ButtonESS ButtonPromote;
-		public ButtonESS ButtonBack;
+		public ButtonTELVILIO ButtonMembers;
+		public ButtonTELVILIO ButtonDrill;
+		public ButtonTELVILIO ButtonPromote;
+		public ButtonTELVILIO ButtonBack;
 
 		public UILabel LabelBCoins;
 
@@ -28,17 +28,17 @@ namespace TELVILIO
 		public BlockToggleVisual TabFilterGold;
 		public BlockToggleVisual TabFilterPlatinum;
 
-		public ButtonESS ButtonFilterAll;
-		public ButtonESS ButtonFilterOrdinary;
-		public ButtonESS ButtonFilterBronze;
-		public ButtonESS ButtonFilterSilver;
-		public ButtonESS ButtonFilterGold;
-		public ButtonESS ButtonFilterPlatinum;
+		public ButtonTELVILIO ButtonFilterAll;
+		public ButtonTELVILIO ButtonFilterOrdinary;
+		public ButtonTELVILIO ButtonFilterBronze;
+		public ButtonTELVILIO ButtonFilterSilver;
+		public ButtonTELVILIO ButtonFilterGold;
+		public ButtonTELVILIO ButtonFilterPlatinum;
 
 		public UILabel MemberCount;
-		public ButtonESS ButtonSortName;
-		public ButtonESS ButtonSortOVR;
-		public ButtonESS ButtonTooltipMember;
+		public ButtonTELVILIO ButtonSortName;
+		public ButtonTELVILIO ButtonSortOVR;
+		public ButtonTELVILIO ButtonTooltipMember;
 		public GameObject IconTooltipMember;
 
 		[Header("Contents")]
@@ -82,7 +82,7 @@ namespace TELVILIO
 			_filterData = new FilterData();
 			// Starts sorted alphabetically; the second argument is passed once here and never
 			// changed by this screen.
-			_sortData = new SortData(SortData.SortByID.SORT_ALPHABET, true);
+			_sortData = new SortData(SortData.SortName, true);
 		}
 
 		/// <summary>
@@ -193,7 +193,7 @@ namespace TELVILIO
 		/// </summary>
 		private void GoToHomeScreen()
 		{
-			UtilScreen.ChangeScreen(ScreenType.HomeScreen);
+			UtilScreen.ChangeScreen(EnumScreen.HomeScreen);
 		}
 
 		/// <summary>
@@ -314,7 +314,7 @@ namespace TELVILIO
 		private void SortMemberByName()
 		{
 			// Only the sort key changes; the direction given at construction is left to SortData.
-			_sortData.SetData(SortData.SortByID.SORT_ALPHABET);
+			_sortData.SetData(SortData.SortName);
 
 			_activeContainer.UpdateView(_filterData, _sortData);
 		}
@@ -324,7 +324,7 @@ namespace TELVILIO
 		/// </summary>
 		private void SortMemberByOVR()
 		{
-			_sortData.SetData(SortData.SortByID.SORT_RAIDPOWER);
+			_sortData.SetData(SortData.SortOverall);
 
 			_activeContainer.UpdateView(_filterData, _sortData);
 		}

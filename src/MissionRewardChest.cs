@@ -12,7 +12,7 @@ namespace TELVILIO
 		private UILabel _valueLabel; 
 
 		[SerializeField]
-		private ButtonESS _infoButton;
+		private ButtonTELVILIO _infoButton;
 
 		private GameChestData _chestData;
 

@@ -22,9 +22,9 @@ namespace TELVILIO
         [SerializeField]
         private MissionStageController _stageController = null;
         [SerializeField]
-        private ButtonESS _homeButton = null;
+        private ButtonTELVILIO _homeButton = null;
         [SerializeField]
-        private ButtonESS _backButton = null;
+        private ButtonTELVILIO _backButton = null;
         [SerializeField]
         private Animation _menuAnim = null;
         [SerializeField]
@@ -161,7 +161,7 @@ namespace TELVILIO
         private void InitialFocus()
         {
             ScreenData data = ScreenData.GetInstance();
-            EnumScreen prevScreen = data.GetScreenBefore();
+            EnumScreen prevScreen = (EnumScreen)data.GetScreenBefore();
 
             switch (prevScreen)
             {
@@ -267,7 +267,7 @@ namespace TELVILIO
         private void InitialEnd()
         {
             ScreenData data = ScreenData.GetInstance();
-            EnumScreen prevScreen = data.GetScreenBefore();
+            EnumScreen prevScreen = (EnumScreen)data.GetScreenBefore();
             var info = MissionAdditionalInfo.GetInstance();
             bool canContinue = true;
 

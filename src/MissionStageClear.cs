@@ -19,9 +19,9 @@ namespace TELVILIO
         public GeneralReward RandomReward = null;
         public GameObject CompletedBlock = null;
         public Animation Anim = null;
-        public ButtonESS BronzeInfoButton = null;
-        public ButtonESS SilverInfoButton = null;
-        public ButtonESS GoldInfoButton = null;
+        public ButtonTELVILIO BronzeInfoButton = null;
+        public ButtonTELVILIO SilverInfoButton = null;
+        public ButtonTELVILIO GoldInfoButton = null;
 
         private List<EventDelegate.Callback> _animSequence = null;
 

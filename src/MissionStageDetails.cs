@@ -103,19 +103,19 @@ namespace TELVILIO
 		private MissionRewardChest[] _randomRewards;
 
 		[SerializeField]
-		private ButtonESS _opponentButton;
+		private ButtonTELVILIO _opponentButton;
 
 		[SerializeField]
-		private ButtonESS _accessButton;
+		private ButtonTELVILIO _accessButton;
 
 		[SerializeField]
-		private ButtonESS _bronzeInfoButton;
+		private ButtonTELVILIO _bronzeInfoButton;
 
 		[SerializeField]
-		private ButtonESS _silverInfoButton;
+		private ButtonTELVILIO _silverInfoButton;
 
 		[SerializeField]
-		private ButtonESS _goldInfoButton;
+		private ButtonTELVILIO _goldInfoButton;
 
 		[SerializeField]
 		private UISprite _borderbackgroundSprite;

@@ -39,7 +39,7 @@ namespace TELVILIO
 		private GameObject _goldBlock;
 
 		[SerializeField]
-		private ButtonESS _accessButton;
+		private ButtonTELVILIO _accessButton;
 
 		[SerializeField]
 		private GameObject _newBlock;

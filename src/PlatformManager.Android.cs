@@ -360,7 +360,7 @@ namespace TELVILIO
 		void HandleSyncConnection(bool isPause){
 			if (isPause) {
 				bool isInHomeScreen = BaseExtendScreen<HomeScreen>.GetInstance () != null;
-				bool isConnectedToServer = UtilSync.IsServerConnected () && MatchRoomManager.IsReady;
+				bool isConnectedToServer = UtilSync.IsServerConnected (ConstSync.ServerMatch) && MatchRoomManager.IsReady;
 				// The match server is left only when paused on the home screen while both the sync
 				// connection and the match room are ready.
 				if (isInHomeScreen) {

@@ -263,14 +263,14 @@ namespace TELVILIO
             var matchData = Stats.PlayerData.MatchData;
             // The costume depends on the team's side. With no costume set, a default is picked by
             // rarity class, and its gender is always set to true.
-            string costumeID = side == TeamController.SideType.CT ? matchData.Costume.CT : matchData.Costume.Tero;
+            string costumeID = side == TeamController.SideType.CounterTerrorist ? matchData.Costume.CT : matchData.Costume.Tero;
             if (string.IsNullOrEmpty(costumeID))
             {
                 _costumeData = new GameMatchCostumeData();
                 switch (Stats.PlayerData.RarityClass)
                 {
                     case "Gold":
-                        if (side != TeamController.SideType.CT)
+                        if (side != TeamController.SideType.CounterTerrorist)
                             costumeID = "CMT0024";
                         else
                             costumeID = "CMC0024";
@@ -278,7 +278,7 @@ namespace TELVILIO
                         _costumeData.Gender = true;
                         break;
                     case "Platinum":
-                        if (side != TeamController.SideType.CT)
+                        if (side != TeamController.SideType.CounterTerrorist)
                             costumeID = "CMT0025";
                         else
                             costumeID = "CMC0025";
@@ -286,7 +286,7 @@ namespace TELVILIO
                         _costumeData.Gender = true;
                         break;
                     default:
-                        if (side != TeamController.SideType.CT)
+                        if (side != TeamController.SideType.CounterTerrorist)
                             costumeID = "CMT0001";
                         else
                             costumeID = "CMC0001";

@@ -484,7 +484,7 @@ namespace TELVILIO
 
                 // too close for main weapon, switch to secondary, or knife if no secondary
                 if (player.ActionController.ActState == PlayerActionController.ActionState.Aim && 
-                    player.ActionController.SubActState == PlayerActionController.ActionSubState.Normal && 
+                    player.ActionController.SubActState == PlayerActionController.SubActionState.None && 
                     player.Model.CurrentWeapon == player.Model.MainWeapon)
                 {
                     // check close condition

@@ -22,7 +22,7 @@ namespace TELVILIO
 		public UISprite Background;
 		public UISprite Icon;
 		public UILabel IconLabel;
-		public ButtonESS Button;
+		public ButtonTELVILIO Button;
         public DepthManager DepthManager;
 
         private EventDelegate.Callback _callback;

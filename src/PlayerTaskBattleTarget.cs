@@ -51,7 +51,7 @@ namespace TELVILIO
                 }
             }
 
-            Player.MoveRoute(route);
+            Player.MoveRoute(route, 0f);
             // if player not yet battle, insert action
             if (Player.FocusBattle == null)
             {

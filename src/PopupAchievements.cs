@@ -9,6 +9,11 @@ namespace TELVILIO
 	/// </summary>
 	public class PopupAchievements : SimpleExtendPopup<PopupAchievements>
 	{
+		/// <summary>
+		/// Tabs in the order of the category buttons.
+		/// </summary>
+		public enum Category { Compete, Pellano, Mission }
+
 		#region Declaration
 		[SerializeField]
 		private AchievementItem _achievementItem;

@@ -66,7 +66,7 @@ namespace TELVILIO
             // not stack duplicate cards.
             if (_thisShopCard == null)
             {
-                _thisShopCard = ItemCardUI.ShowSkinCard(CardContainer, costumeID, costumeType);
+                _thisShopCard = ItemCardUI.ShowSkinCard(CardContainer, costumeID, costumeType, false);
             }
             else
             {

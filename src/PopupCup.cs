@@ -384,7 +384,7 @@ namespace TELVILIO {
                     string title = string.Format("{0} Re-Entry", cupName);
                     string message = string.Format("Do you want to reenter {0} for [c][ff447f]{1} {2}[-][/c]?", cupName, rejoinPrice.Value, rejoinPrice.Type);
                     GeneralPopUpConfirmation.ShowConfirmation(title, message, "Yes", "No",
-                        () => Rejoin(cupID, rejoinPrice));
+                        () => Rejoin(cupID, rejoinPrice), null);
                 }
                 else {
                     Rejoin(cupID, rejoinPrice);

@@ -9,7 +9,7 @@ namespace TELVILIO
 	{
 		public UIToggle DummyMatchToggle;
 		public UIToggle DummyScoutToggle;
-		public ButtonESS SkipTutorialButton;
+		public ButtonTELVILIO SkipTutorialButton;
 		public UILabel ToggleMatchUILabel;
 		public UILabel ToggleMatchCamLabel;
 		public UILabel ToggleMatchGroupLabel;
@@ -104,7 +104,7 @@ namespace TELVILIO
 
 		public void GoToHome()
 		{
-			UtilScreen.ChangeScreen(GuildScreen.Name);
+			UtilScreen.ChangeScreen(EnumScreen.HomeScreen);
 		}
 
 		public void ShowMatchID()

@@ -22,7 +22,7 @@ namespace TELVILIO
 
     public UnityEngine.Animation PopupAnimation;
     public UILabel TitleLabel;
-    public ButtonESS NextButton;
+    public ButtonTELVILIO NextButton;
     
     [Header("=== End Season ===")]
     public GameObject EndSeasonContainer;

@@ -100,10 +100,10 @@ namespace TELVILIO
 
         private void SetEnableButton( bool isSelf )
         {
-            Head.GetComponent<ButtonESS>().isEnabled = isSelf;
-            Torso.GetComponent<ButtonESS>().isEnabled = isSelf;
-            Bottom.GetComponent<ButtonESS>().isEnabled = isSelf;
-            Footwear.GetComponent<ButtonESS>().isEnabled = isSelf;
+            Head.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
+            Torso.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
+            Bottom.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
+            Footwear.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
         }
     }
 }

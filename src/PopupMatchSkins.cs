@@ -147,8 +147,8 @@ namespace TELVILIO
 
         private void SetEnableButton( bool isSelf )
         {
-            BlockCT.GetComponent<ButtonESS>().isEnabled = isSelf;
-            BlockTero.GetComponent<ButtonESS>().isEnabled = isSelf;
+            BlockCT.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
+            BlockTero.GetComponent<ButtonTELVILIO>().isEnabled = isSelf;
         }
     }
 }

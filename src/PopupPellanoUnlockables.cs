@@ -26,7 +26,7 @@ namespace TELVILIO
 
         private bool _isListDrawn;
 
-        public static void ShowPopup(int maxLevel, float fillAmount, EventDelegate.Callback callback)
+        public static void ShowPopup(int maxLevel, float fillAmount, EventDelegate.Callback callback = null)
         {
             var popup = ScreenShowPopup("Prefab UI/Popup Pellano Unlocks");
             popup.Show(maxLevel, fillAmount, callback);

@@ -52,13 +52,13 @@ namespace TELVILIO
         private UILabel _freeTryText;
 
         [Header( "===Button===" )]
-        public ButtonESS DismissButton;
+        public ButtonTELVILIO DismissButton;
 
-        public ButtonESS SeePotentialButton;
-        public ButtonESS DrillButton;
-        public ButtonESS PromoteButton;
-        public ButtonESS CloseButton;
-        public ButtonESS RoleButton;
+        public ButtonTELVILIO SeePotentialButton;
+        public ButtonTELVILIO DrillButton;
+        public ButtonTELVILIO PromoteButton;
+        public ButtonTELVILIO CloseButton;
+        public ButtonTELVILIO RoleButton;
 
         [SerializeField]
         private UILabel RoleLabel;
@@ -299,7 +299,7 @@ namespace TELVILIO
                 System.Action tabDrill = delegate
                     {
                         MemberListScreenData.GetInstance().SetFirstTabDrill( playerID );
-                        UtilScreen.ChangeScreen( ScreenName.MemberList );
+                        UtilScreen.ChangeScreen( EnumScreen.MemberListScreen );
                     };
 
                 var tacticScreen = BaseExtendScreen<TacticScreen>.GetInstance();

@@ -36,7 +36,7 @@ namespace TELVILIO
         public UILabel                  InfoLabel;
         public UILabel                  NextRankLabel;
 
-        public ButtonESS                EndButton;
+        public ButtonTELVILIO                EndButton;
 
         public Animation                PopupAnimation;
         public UIPlayTween              ScaleAnimation;
@@ -137,7 +137,7 @@ namespace TELVILIO
 
 
             // mmr increase label
-            MMRIncLabel.text = string.Format(formatText, mmrIncrease.FormatNumber());
+            MMRIncLabel.text = string.Format(formatText, UtilTextFormat.FormatNumber(mmrIncrease));
             MMRIncLabel.alpha = 1f;
             MMRIncLabel.color = displayColor;
             MMRIncLabel.gameObject.SetActive(true);

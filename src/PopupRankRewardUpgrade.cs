@@ -18,7 +18,7 @@ namespace TELVILIO
         [SerializeField] private UILabel            _information;
 
         [Header("Interactives")]
-        [SerializeField] private ButtonESS      _buttonOK;
+        [SerializeField] private ButtonTELVILIO      _buttonOK;
 
         /// <summary>
         /// Both levels must exist in the rank data; the lookups below are used without a null

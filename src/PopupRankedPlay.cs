@@ -15,13 +15,13 @@ namespace TELVILIO
 		[ SerializeField ]	private BlockRankedMyTeam		_blockMyTeam;
 
 		[Header( "Buttons" )]
-		[ SerializeField ]	private ButtonESS				_buttonClose;
-		[ SerializeField ]	private ButtonESS				_buttonHistory;
-		[ SerializeField ]	private ButtonESS				_buttonPlay;
-		[ SerializeField ]	private ButtonESS				_buttonRules;
-		[ SerializeField ]	private ButtonESS				_buttonReward;
-		[ SerializeField ]	private ButtonESS				_buttonRewardsInfo;
-		[ SerializeField ]	private ButtonESS				_buttonTeamProfile;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonClose;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonHistory;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonPlay;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonRules;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonReward;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonRewardsInfo;
+		[ SerializeField ]	private ButtonTELVILIO				_buttonTeamProfile;
 		#endregion
 		#region Methods
 		public static void ShowPopupRankedPlay( EventDelegate.Callback onClose )

@@ -9,7 +9,7 @@ namespace TELVILIO
 	{
 		#region Fields
 		[Header( "Buttons" )]
-		[ SerializeField ]	private ButtonESS _buttonClose;
+		[ SerializeField ]	private ButtonTELVILIO _buttonClose;
 		#endregion
 		#region Methods
 		public static void ShowPopupRules( EventDelegate.Callback onClose )

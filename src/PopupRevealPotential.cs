@@ -19,8 +19,8 @@ namespace TELVILIO
         public UILabel          LabelCash;
         public UILabel          UnlockRandomText;
         public UILabel          RevealedText;
-        public ButtonESS        UnlockRandomButton;
-        public ButtonESS        UnlockAllButton;
+        public ButtonTELVILIO        UnlockRandomButton;
+        public ButtonTELVILIO        UnlockAllButton;
 
 		[SerializeField] private UILabel _freeTryLabel;
 
@@ -99,10 +99,10 @@ namespace TELVILIO
 			else
 			{
 				_freeTryLabel.gameObject.SetActive(false);
-				LabelCredits.text = _gemPrice.FormatNumber();
+				LabelCredits.text = UtilTextFormat.FormatNumber(_gemPrice);
 			}
 
-            LabelCash.text    = _bCoinPrice.FormatNumber();
+            LabelCash.text    = UtilTextFormat.FormatNumber(_bCoinPrice);
 
             int currentTime = UtilTime.GetCurrentTimestamp();
             int lastTime = _playerData.Potential.RevealedTime;

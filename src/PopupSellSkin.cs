@@ -71,7 +71,7 @@ namespace TELVILIO
 
             ModelSkinContainer skin = _modelSkin;
 
-            if (_costumeType.IsMatchType())
+            if (UtilCostume.IsMatchType(_costumeType))
             {
                 skin.InitMatchModel(costumeID, true);
                 skin.MatchContainer.Current.HideWeapon();
@@ -98,7 +98,7 @@ namespace TELVILIO
 
             UserInventoryData.EquipAmountData eqAmount;
 
-            if (_costumeType.IsMatchType())
+            if (UtilCostume.IsMatchType(_costumeType))
             {
                 eqAmount = SelfUserData.GetInstance().UserInventory.MatchSkinList[_shopData.ItemID];
                 // Copies equipped by players are not sellable and are subtracted from the owned
@@ -140,7 +140,7 @@ namespace TELVILIO
 
             _currentAmount = amount;
 
-			var isMatchType = _costumeType.IsMatchType();
+			var isMatchType = UtilCostume.IsMatchType(_costumeType);
 			ItemPrice price = _shopData.GetSkinSellPrice(isMatchType, amount);
 
 			Price.ChangeDisplay(price, false);

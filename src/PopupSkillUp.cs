@@ -22,7 +22,7 @@ public class PopupSkillUp : LayerExtendPopup<PopupSkillUp>
     public GHFigureController FemaleFigure;
     public Animation Anim;
 
-    public ButtonESS ButtonOK;
+    public ButtonTELVILIO ButtonOK;
     public UILabel ButtonLabel;
 
 

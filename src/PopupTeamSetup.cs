@@ -32,8 +32,8 @@ namespace TELVILIO
 		[Header( "Team Setup" )]
 		public UILabel					TitleLabel;
 
-		public ButtonESS				BattleButton;
-		public ButtonESS				CloseButton;
+		public ButtonTELVILIO				BattleButton;
+		public ButtonTELVILIO				CloseButton;
 		public GameObject				CancelButton;
 		public GameObject				LoadingAnimation;
 		public UILabel					LoadingLabel;

@@ -16,8 +16,8 @@ public class PopupTrainingConfirmation : SimpleExtendPopup<PopupTrainingConfirma
     [SerializeField] private UILabel _labelCost;
 
     [Header("Buttons")]
-    [SerializeField] private ButtonESS _buttonConfirm;
-    [SerializeField] private ButtonESS _buttonCancel;
+    [SerializeField] private ButtonTELVILIO _buttonConfirm;
+    [SerializeField] private ButtonTELVILIO _buttonCancel;
 
     private EventDelegate.Callback _onConfirmed;
 

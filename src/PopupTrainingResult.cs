@@ -17,7 +17,7 @@ public class PopupTrainingResult : SimpleExtendPopup<PopupTrainingResult>
     [SerializeField] private UILabel _labelResult;
 
     [Header("Buttons")]
-    [SerializeField] private ButtonESS _buttonContinue;
+    [SerializeField] private ButtonTELVILIO _buttonContinue;
 
     private EventDelegate.Callback _onConfirmed;
 

@@ -27,26 +27,26 @@ public class PopupUnlockBox : SimpleExtendPopup<PopupUnlockBox>
     public UILabel TitleLabel;
     public UILabel TimeLeftLabel;
     public UISprite MidSprite;
-    public ButtonESS ButtonClose;
+    public ButtonTELVILIO ButtonClose;
 
     [Header("Activate [Opt1]")] 
     public GameObject Opt1Container;
     public UILabel Opt1LabelActivate;
-    public ButtonESS Opt1ButtonActivate;
+    public ButtonTELVILIO Opt1ButtonActivate;
 
     [Header("Skip [Opt2]")]
     public GameObject Opt2Container;
     public UILabel Opt2LabelCost;
     public UILabel Opt2LabelSkip;
-    public ButtonESS Opt2ButtonSkip;
+    public ButtonTELVILIO Opt2ButtonSkip;
 
     [Header("Skip or Advance [Opt3]")] 
     public GameObject Opt3Container;
     public UILabel Opt3LabelCost;
     public UILabel Opt3LabelSkip;
-    public ButtonESS Opt3ButtonSkip;
+    public ButtonTELVILIO Opt3ButtonSkip;
     public UILabel Opt3LabelAdvance;
-    public ButtonESS Opt3ButtonAdvance;
+    public ButtonTELVILIO Opt3ButtonAdvance;
 
     private int _boxIdx;
     private int _cost;

@@ -24,9 +24,9 @@ public class PopupWeaponExpireWarning : SimpleExtendPopup<PopupWeaponExpireWarni
     [SerializeField] private UILabel _labelWarningDetail;
 
     [Header("Buttons")]
-    [SerializeField] private ButtonESS _buttonClose;
-    [SerializeField] private ButtonESS _buttonBack;
-    [SerializeField] private ButtonESS _buttonContinue;
+    [SerializeField] private ButtonTELVILIO _buttonClose;
+    [SerializeField] private ButtonTELVILIO _buttonBack;
+    [SerializeField] private ButtonTELVILIO _buttonContinue;
 
     private EventDelegate.Callback OnContinue;
 

@@ -12,7 +12,7 @@ public class PopupWeaponExpired : SimpleExtendPopup<PopupWeaponExpired>
 
     public UILabel TitleLabel;
     public UILabel ContentLabel;
-    public ButtonESS CloseButton;
+    public ButtonTELVILIO CloseButton;
 
     public Transform WeaponCardContainer;
     public Transform PlayerFrameContainer; 

@@ -25,9 +25,9 @@ namespace TELVILIO
 
         private const string DummyServerBaseUrl = "http://203.0.113.10/v0.9.4/";
 
-        private const string ServerBaseUrl = DummyServerBaseUrl;
+        private static string ServerBaseUrl { get { return Environment.GetEnvironmentVariable("TELVILIO_SERVER_URL") ?? DummyServerBaseUrl; } }
 
-        private const string ServerActionRequestUrl = ServerBaseUrl + "actionrequest.php";
+        private static string ServerActionRequestUrl { get { return ServerBaseUrl + "actionrequest.php"; } }
 
         private const int MAX_RETRY = 1;
 

@@ -264,7 +264,7 @@ namespace TELVILIO
         /// </summary>
         public void ChangeWallpaper(string insideId)
         {
-            var matInside = Container.GetPaintMaterial((int)FurnitureType.Wallpaper, insideId);
+            var matInside = Container.GetPaintMaterial((int)ConstFurniture.Types.Wallpaper, insideId);
             Data.WallID = insideId;
             for (int i = 0; i < transform.childCount; i++)
             {
@@ -290,7 +290,7 @@ namespace TELVILIO
 
         public void ChangeFloorTile(string id)
         {
-            var mat = Container.GetPaintMaterial((int)FurnitureType.Floor, id);
+            var mat = Container.GetPaintMaterial((int)ConstFurniture.Types.Floor, id);
             Data.FloorID = id;
             for (int i = 0; i < transform.childCount; i++)
             {

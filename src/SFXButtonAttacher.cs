@@ -9,15 +9,15 @@ namespace TELVILIO
 	/// </summary>
 	public class SFXButtonAttacher : MonoBehaviour {
 
-		public List<ButtonESS> ButtonList;
+		public List<ButtonTELVILIO> ButtonList;
 		public List<UIPlaySound> PlaySoundList;
 		public List<UIEventTrigger> EventTriggerList;
 
 		[ContextMenu("Attach UIPlaySound")]
 		public void AttachButtonSound() {
 			PlaySoundList = new List<UIPlaySound>();
-			ButtonList = UtilGeneral.GetComponentRecursive<ButtonESS> (transform);
-			foreach (ButtonESS _btn in ButtonList) {
+			ButtonList = UtilGeneral.GetComponentRecursive<ButtonTELVILIO> (transform);
+			foreach (ButtonTELVILIO _btn in ButtonList) {
 				// attach UIPlaySound if not attached yet
 				UIPlaySound _sound = _btn.GetComponent<UIPlaySound> ();
 				// Reuses an existing UIPlaySound, so running the tool again only reassigns clips
@@ -34,7 +34,7 @@ namespace TELVILIO
 				PlaySoundList.Add (_sound);
 			}
 
-			// An object carrying both ButtonESS and UIEventTrigger ends with the press sound and
+			// An object carrying both ButtonTELVILIO and UIEventTrigger ends with the press sound and
 			// appears twice in PlaySoundList.
 			EventTriggerList = UtilGeneral.GetComponentRecursive<UIEventTrigger> (transform);
 			foreach (UIEventTrigger _event in EventTriggerList) {
@@ -51,7 +51,7 @@ namespace TELVILIO
 
 		[ContextMenu("List Button or PlaySound")]
 		public void ListButton() {
-			ButtonList = UtilGeneral.GetComponentRecursive<ButtonESS> (transform);
+			ButtonList = UtilGeneral.GetComponentRecursive<ButtonTELVILIO> (transform);
 			EventTriggerList = UtilGeneral.GetComponentRecursive<UIEventTrigger> (transform);
 			PlaySoundList = UtilGeneral.GetComponentRecursive<UIPlaySound> (transform);
 		}

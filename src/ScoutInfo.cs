@@ -16,15 +16,15 @@ namespace TELVILIO
 		public ChartAttrDisplay Chart;
 		public TELVILIO.PlayerFrameDisplay Frame;
 		public PlayerTraitInfoContainer TraitContainer;
-		public ButtonESS OkButton;
+		public ButtonTELVILIO OkButton;
 		public UILabel GachaButtonLabel;
 		public ShopPriceNormal GachaButtonPrice;
         public UITexture GachaButtonTicket;
-        public ButtonESS GachaButton;
+        public ButtonTELVILIO GachaButton;
 		public UILabel OkButtonLabel;
 		[SerializeField]
 		private UILabel RoleLabel;
-		public ButtonESS ButtonRole;
+		public ButtonTELVILIO ButtonRole;
 
         private OtherUserPlayerData _playerData;
 

@@ -24,21 +24,21 @@ namespace TELVILIO
         public const int PanelGetPlayer = 1;
 
         [Header("Header")]
-        [SerializeField] private ButtonESS _buttonBack = null;
+        [SerializeField] private ButtonTELVILIO _buttonBack = null;
         [SerializeField] private UILabel _labelMember = null;
         [SerializeField] private UILabel _labelGCash = null;
         [SerializeField] private UILabel _labelGems = null;
         [SerializeField] private UILabel _labelBCoins = null;
         [Header("Header Tooltip")]
-        [SerializeField] private ButtonESS _buttonMemberTooltip = null;
+        [SerializeField] private ButtonTELVILIO _buttonMemberTooltip = null;
         [SerializeField] private UIWidget _widgetMemberTooltip = null;
         [Header("Content")]
         [SerializeField] private ScoutPlayer _scoutPremium;
         [SerializeField] private ScoutPlayer _scoutNormal;
         [SerializeField] private ScoutTicket _scoutTicket;
-        [SerializeField] private ButtonESS _buttonPremium;
-        [SerializeField] private ButtonESS _buttonNormal;
-        [SerializeField] private ButtonESS _buttonTicket;
+        [SerializeField] private ButtonTELVILIO _buttonPremium;
+        [SerializeField] private ButtonTELVILIO _buttonNormal;
+        [SerializeField] private ButtonTELVILIO _buttonTicket;
         [SerializeField] private UILabel _labelNextFreePremium;
         [SerializeField] private UILabel _labelNextFreeNormal;
         [SerializeField] private GameObject _blockFreePremium;
@@ -254,7 +254,7 @@ namespace TELVILIO
 
         public void GoToHomeScreen()
         {
-            UtilScreen.ChangeScreen(ScreenName.Home);
+            UtilScreen.ChangeScreen(EnumScreen.HomeScreen);
         }
 
         public void SetAgain(Action action)

@@ -7,7 +7,7 @@ namespace TELVILIO
     /// </summary>
     public class ScoutTicketItem : MonoBehaviour
     {
-        public ButtonESS ButtonAction = null;
+        public ButtonTELVILIO ButtonAction = null;
         public GameObject BlockTicket = null;
         public GameObject BlockEmpty = null;
         public UITexture TextureTicket = null;

@@ -31,7 +31,7 @@ namespace TELVILIO
 		public UIPlayTween PlayTween;
 		public TweenProgressBar fillTween;
 		public UILabel GoalLabel;
-		public ButtonESS ProgressButton;
+		public ButtonTELVILIO ProgressButton;
 
 		[Header("===FinishContainer===")]
 		public GameObject FinishContainer;

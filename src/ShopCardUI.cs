@@ -12,7 +12,7 @@ namespace TELVILIO
         public ShopDiscount DiscountAdditionalWeapon;
         public ShopDiscount DiscountSkin;
         public ShopPrice BuyPrice;
-        public ButtonESS BuyButton;
+        public ButtonTELVILIO BuyButton;
         public UIWidget Widget;
 
         public ShopLockedCardUI LockedCard;

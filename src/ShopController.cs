@@ -18,16 +18,16 @@ namespace TELVILIO
         public GHShopNotify NotifyBuy;
         public GHShopNotify NotifySell;
 
-        [SerializeField] private ButtonESS _editRoomButton;
-        [SerializeField] private ButtonESS _expandGHButton;
-        [SerializeField] private ButtonESS _exitButton;
-        [SerializeField] private ButtonESS _matchBuffInfoButton;
+        [SerializeField] private ButtonTELVILIO _editRoomButton;
+        [SerializeField] private ButtonTELVILIO _expandGHButton;
+        [SerializeField] private ButtonTELVILIO _exitButton;
+        [SerializeField] private ButtonTELVILIO _matchBuffInfoButton;
 
         private bool _isRoomChanged = false;
         private PlayerAttribute _furnitureAttr;
         
         public bool IsWaitingShopShow { get; private set; }
-        public ButtonESS TabFurniture;
+        public ButtonTELVILIO TabFurniture;
         private bool _isPremium = false;
 
         public void Initialize() {
@@ -97,7 +97,7 @@ namespace TELVILIO
             _isPremium = GHController.RoomContainer.PaintSelected.IsPremium;
 
             if (_isPremium && charData.Gems < paintsData.Cost) {
-                if (paintsData.Type == (uint)FurnitureModel.FurnType.Floor)
+                if (paintsData.Type == (uint)ConstFurniture.Types.Floor)
                 {
                     GeneralPopUpConfirmation.ShowInformation("Not enough Gems", "You don't have enough gems to buy this floor tile.");
                 }
@@ -110,7 +110,7 @@ namespace TELVILIO
             }
 
             if (!_isPremium && charData.GCash < paintsData.Cost) {
-                if (paintsData.Type == (uint)FurnitureModel.FurnType.Floor)
+                if (paintsData.Type == (uint)ConstFurniture.Types.Floor)
                 {
                     GeneralPopUpConfirmation.ShowInformation("Not enough GCash", "You don't have enough GCash to buy this floor tile.");
                 }

@@ -47,7 +47,7 @@ namespace TELVILIO
         /// </summary>
         public void Initialize()
         {
-            this._currentFilter = ConstFurnitureType.GADGET;
+            this._currentFilter = (int)ConstFurniture.Types.Gadget;
             this._lastTabIdx = this._currentFilter;
 
             this.ShopItemList = new List<ShopFurnitureItem>();
@@ -81,7 +81,7 @@ namespace TELVILIO
         {
             this.SaveLastShown(_currentFilter);
 
-            if (_currentFilter == ConstFurnitureType.ROOM)
+            if (_currentFilter == (int)ConstFurniture.Types.Room)
             {
                 GamePellanoRoomData data = BaseCollectionSystem<
                     CollectionPellanoRooms, GamePellanoRoomData>.GetInstance().GetData(dataID);
@@ -95,8 +95,8 @@ namespace TELVILIO
 
                 ShopController.HideShop();
             }
-            else if (_currentFilter == ConstFurnitureType.FLOOR ||
-                _currentFilter == ConstFurnitureType.WALL)
+            else if (_currentFilter == (int)ConstFurniture.Types.Floor ||
+                _currentFilter == (int)ConstFurniture.Types.Wallpaper)
             {
                 GameFurnitureData data = this._orderedFurnitureData.Find(f => f.FurnitureID == dataID);
 
@@ -120,7 +120,7 @@ namespace TELVILIO
 
                 // No stored copy means the purchase is direct; with one in storage, the stored
                 // piece is placed instead.
-                FurnishController.EditSource source = (SelfUserData.GetInstance().UserPellano.StorageCount(dataID) <= 0) ? FurnishController.EditSource.BuyDirect : FurnishController.EditSource.Buy;
+                FurnishController.EditSource source = (SelfUserData.GetInstance().UserPellano.StorageCount(dataID) <= 0) ? FurnishController.EditSource.Buy : FurnishController.EditSource.FromStorage;
                 FurnitureContainer.SelectFurniture(furniture, source);
                 ShopController.HideShop();
             }
@@ -133,7 +133,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.APPLIANCE);
+            this.Show((int)ConstFurniture.Types.Appliance);
         }
 
         public void FilterDecoration()
@@ -142,7 +142,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.DECORATION);
+            this.Show((int)ConstFurniture.Types.Decoration);
         }
 
         public void FilterFurniture()
@@ -151,7 +151,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.FURNITURE);
+            this.Show((int)ConstFurniture.Types.Furniture);
         }
 
         public void FilterGadget()
@@ -160,7 +160,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.GADGET);
+            this.Show((int)ConstFurniture.Types.Gadget);
         }
 
         public void FilterOffice()
@@ -169,7 +169,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.OFFICE);
+            this.Show((int)ConstFurniture.Types.Office);
         }
 
         public void FilterStorage()
@@ -178,7 +178,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.STORAGE_ONLY);
+            this.Show((int)ConstFurniture.Types.Stored);
         }
 
         public void FilterRoom()
@@ -187,7 +187,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(false);
             }
-            this.Show(ConstFurnitureType.ROOM);
+            this.Show((int)ConstFurniture.Types.Room);
         }
 
         public void FilterFloor()
@@ -196,7 +196,7 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(true);
             }
-            this.Show(ConstFurnitureType.FLOOR);
+            this.Show((int)ConstFurniture.Types.Floor);
         }
 
         public void FilterWallpaper()
@@ -205,13 +205,13 @@ namespace TELVILIO
             {
                 FurnitureContainer.GHController.GHCamera.ToggleCameraAngle(true);
             }
-            this.Show(ConstFurnitureType.WALL);
+            this.Show((int)ConstFurniture.Types.Wallpaper);
         }
 
         public void Show()
         {
             this.Show(_currentFilter);
-            // Tabs is indexed by the filter constant, so tab order must match ConstFurnitureType
+            // Tabs is indexed by the filter constant, so tab order must match ConstFurniture.Types
             // values.
             this.Tabs[_currentFilter].Select();
         }
@@ -234,13 +234,13 @@ namespace TELVILIO
         {
             _currentFilter = filterIndex;
             // ======== SPECIAL FUNCTION (NOT FROM BASE COLLECTION) ========
-            if (_currentFilter == ConstFurnitureType.STORAGE_ONLY)
+            if (_currentFilter == (int)ConstFurniture.Types.Stored)
             {
                 this.ShowStorageOnly();
                 return;
             }
 
-            if (_currentFilter == ConstFurnitureType.ROOM)
+            if (_currentFilter == (int)ConstFurniture.Types.Room)
             {
                 this.ShowPellanoRooms();
                 return;
@@ -274,8 +274,8 @@ namespace TELVILIO
             {
                 // max level should not be more than through floor/wallpaper build level (if lesser)
                 int unlockLevel = 0;
-                if (_currentFilter == ConstFurnitureType.FLOOR ||
-                    _currentFilter == ConstFurnitureType.WALL)
+                if (_currentFilter == (int)ConstFurniture.Types.Floor ||
+                    _currentFilter == (int)ConstFurniture.Types.Wallpaper)
                 {
                     // Floors and walls cannot unlock before room building does; e.g. build level
                     // 10 and item level 3 gives 10.
@@ -297,7 +297,7 @@ namespace TELVILIO
 
                 // get number of the item on storage
                 // walls and floor is limited to 1 only
-                int storedCount = (_currentFilter == ConstFurnitureType.FLOOR || _currentFilter == ConstFurnitureType.WALL) ? 0 : SelfUserData.GetInstance().UserPellano.StorageCount(data.FurnitureID);
+                int storedCount = (_currentFilter == (int)ConstFurniture.Types.Floor || _currentFilter == (int)ConstFurniture.Types.Wallpaper) ? 0 : SelfUserData.GetInstance().UserPellano.StorageCount(data.FurnitureID);
 
                 ShopFurnitureItem block = this.GetItem(countItem);
                 block.gameObject.SetActive(true);
@@ -378,7 +378,7 @@ namespace TELVILIO
 
         private void ShowPellanoRooms()
         {
-            this._currentFilter = ConstFurnitureType.ROOM;
+            this._currentFilter = (int)ConstFurniture.Types.Room;
             SelfUserCharData userCharData = SelfUserData.GetInstance().UserCharData;
 
             int maxGHLevel = userCharData.PellaNo.MaxLevel;

@@ -28,7 +28,7 @@ namespace TELVILIO
         public ShopPriceNormal Price;
         public UILabel ItemName;
         public UILabel PellanoPoint;
-        public ButtonESS ButtonAction;
+        public ButtonTELVILIO ButtonAction;
         public GameObject LockObject;
         public UILabel LockNameLabel;
         public UILabel LockLevelLabel;
@@ -82,7 +82,7 @@ namespace TELVILIO
 
             this.ItemName.text = data.Name;
             this.Price.gameObject.SetActive(true);
-            this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.GEMS : EnumCurrency.GOLD);
+            this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.Gems : EnumCurrency.GCash);
 
             // The stored-count badge is the label's parent; rooms never show a count.
             this.InInventoryCountLabel.transform.parent.gameObject.SetActive(false);
@@ -98,7 +98,7 @@ namespace TELVILIO
             this.LockObject.SetActive(false);
 
             this.ItemName.text = data.Name;
-            this.PellanoPoint.gameObject.SetActive(!(data.Type == ConstFurnitureType.FLOOR) && !(data.Type == ConstFurnitureType.WALL));
+            this.PellanoPoint.gameObject.SetActive(!(data.Type == (int)ConstFurniture.Types.Floor) && !(data.Type == (int)ConstFurniture.Types.Wallpaper));
             this.PellanoPoint.text = string.Format("+{0} Pts", data.PellanoPoint);
             UtilImage.SetFurniture(this.ItemTexture, data.FurnitureID);
 
@@ -118,15 +118,15 @@ namespace TELVILIO
             this.InInventoryCountLabel.transform.parent.gameObject.SetActive(storedCount > 0);
 
             // walls and floor is a special case
-            if (data.Type == ConstFurnitureType.FLOOR || data.Type == ConstFurnitureType.WALL)
+            if (data.Type == (int)ConstFurniture.Types.Floor || data.Type == (int)ConstFurniture.Types.Wallpaper)
             {
                 this.Price.gameObject.SetActive(true);
-                this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.GEMS : EnumCurrency.GOLD);
+                this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.Gems : EnumCurrency.GCash);
             }
             else if (storedCount <= 0)
             {
                 this.Price.gameObject.SetActive(true);
-                this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.GEMS : EnumCurrency.GOLD);
+                this.Price.ChangeDisplay(data.Cost, (data.IsPremium) ? EnumCurrency.Gems : EnumCurrency.GCash);
             }
             else
             {
@@ -164,13 +164,13 @@ namespace TELVILIO
 
             this.ResourceValueLabel.text = string.Empty;
 
-            // Resource icons are indexed by EnumResource order.
+            // Resource icons are indexed by ConstFurniture's resource order (StaminaInt to CoinInt).
             for (int x = 0; x < this.Resources.Length; x++)
                 this.Resources[x].SetActive(false);
 
             if (resources != null)
             {
-                for (int x = 0; x < (int)EnumResource.Count; x++)
+                for (int x = 0; x < ConstFurniture.ResourceNumber; x++)
                 {
                     if (resources[x] != 0)
                     {

@@ -12,7 +12,7 @@ namespace TELVILIO
         public UILabel LabelPrice;
         public GameObject IconGem;
         public UITexture ImageBundle;
-        public ButtonESS ButtonAction;
+        public ButtonTELVILIO ButtonAction;
 
         public void ShowBundle(GameBundle bundle, Action<string> actionBuy)
         {

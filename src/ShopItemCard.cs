@@ -7,7 +7,7 @@ namespace TELVILIO
         public UILabel LabelName;
         public UILabel LabelPrice;
         public UISprite IconPack;
-        public ButtonESS ButtonAction;
+        public ButtonTELVILIO ButtonAction;
 
         /// <summary>
         /// Mengganti representasi GUI dari card pack sesuai parameter

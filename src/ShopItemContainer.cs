@@ -41,12 +41,12 @@ namespace TELVILIO
 			_itemDict = new Dictionary<int, List<GameItemShopData>>();
 			// Lists are sorted by GHLevel so unlocked items come first and locked previews follow
 			// in level order. The AddedLockedItem cutoff relies on this order.
-			_itemDict[(int)EnumItemShop.Weapon]
-				= shopCol.GetItemByType(EnumItemShop.Weapon).OrderBy(o => o.GHLevel).ToList();
-			_itemDict[(int)EnumItemShop.WeaponSkin]
-				= shopCol.GetItemByType(EnumItemShop.WeaponSkin).OrderBy(o => o.GHLevel).ToList();
-			_itemDict[(int)EnumItemShop.PellanoSkin]
-				= shopCol.GetItemByType(EnumItemShop.PellanoSkin).OrderBy(o => o.GHLevel).ToList();
+			_itemDict[GameItemShopData.WeaponItemType]
+				= shopCol.GetItemByType(GameItemShopData.WeaponItemType).OrderBy(o => o.GHLevel).ToList();
+			_itemDict[GameItemShopData.MatchSkinItemType]
+				= shopCol.GetItemByType(GameItemShopData.MatchSkinItemType).OrderBy(o => o.GHLevel).ToList();
+			_itemDict[GameItemShopData.GHSkinItemType]
+				= shopCol.GetItemByType(GameItemShopData.GHSkinItemType).OrderBy(o => o.GHLevel).ToList();
 		}
 
 		/// <summary>
@@ -58,7 +58,7 @@ namespace TELVILIO
 			this.ScrollView.ResetPosition();
 
 			CollectionWeapons colWeapon = CollectionWeapons.GetInstance();
-			List<GameItemShopData> itemList = _itemDict[(int)EnumItemShop.Weapon];
+			List<GameItemShopData> itemList = _itemDict[GameItemShopData.WeaponItemType];
 
 			int userGHLevel = SelfUserData.GetInstance().UserCharData.PellaNo.MaxLevel;
 			int index = 0;
@@ -115,7 +115,7 @@ namespace TELVILIO
 			if (UtilCostume.IsMatchType(costumeType))
 			{
 				CollectionMatchCostumes colSkin = CollectionMatchCostumes.GetInstance();
-				List<GameItemShopData> itemSkinList = _itemDict[(int)EnumItemShop.WeaponSkin];
+				List<GameItemShopData> itemSkinList = _itemDict[GameItemShopData.MatchSkinItemType];
 				foreach (var shopData in itemSkinList)
 				{
 					GameMatchCostumeData costume = colSkin.GetData(shopData.ItemID);
@@ -147,7 +147,7 @@ namespace TELVILIO
 			else
 			{
 				CollectionPellanoCostumes colSkin = CollectionPellanoCostumes.GetInstance();
-				List<GameItemShopData> itemSkinList = _itemDict[(int)EnumItemShop.PellanoSkin];
+				List<GameItemShopData> itemSkinList = _itemDict[GameItemShopData.GHSkinItemType];
 				foreach (var shopData in itemSkinList)
 				{
 					GamePellanoCostumeData costume = colSkin.GetData(shopData.ItemID);

@@ -22,7 +22,7 @@ namespace TELVILIO
 		public UILabel LabelPriceCurrency;
 		public UISprite IconPriceCurrency;
 
-		public ButtonESS ButtonAction;
+		public ButtonTELVILIO ButtonAction;
 		public GameObject BlockButtonBuy;
 		public GameObject BlockButtonPurchased;
 

@@ -35,7 +35,7 @@ namespace TELVILIO
 		public UILabel LabelGems;
 
 		// Button
-		public ButtonESS ButtonBack, ButtonTabDeals, ButtonTabWeapon, ButtonTabSkin, ButtonTabExchange;
+		public ButtonTELVILIO ButtonBack, ButtonTabDeals, ButtonTabWeapon, ButtonTabSkin, ButtonTabExchange;
 
 		// Popup
 		public PopupShopConfirmBundle PopupConfirmBundle;
@@ -73,31 +73,31 @@ namespace TELVILIO
 					ChangeTabWeapon();
 					switch (AccessWeaponType)
 					{
-						case (int)EnumWeaponType.Explosive:
+						case ConstWeapon.Explosive:
 							DisplayItem.TabExplosive();
 							DisplayItem.ToggleExplosive.Select();
 							break;
-						case (int)EnumWeaponType.Knife:
+						case ConstWeapon.Knife:
 							DisplayItem.TabKnife();
 							DisplayItem.ToggleKnife.Select();
 							break;
-						case (int)EnumWeaponType.Pistol:
+						case ConstWeapon.Pistol:
 							DisplayItem.TabPistol();
 							DisplayItem.TogglePistol.Select();
 							break;
-						case (int)EnumWeaponType.Rifle:
+						case ConstWeapon.Rifle:
 							DisplayItem.TabRifle();
 							DisplayItem.ToggleRifle.Select();
 							break;
-						case (int)EnumWeaponType.Shotgun:
+						case ConstWeapon.Shotgun:
 							DisplayItem.TabShotgun();
 							DisplayItem.ToggleShotgun.Select();
 							break;
-						case (int)EnumWeaponType.SMG:
+						case ConstWeapon.SMG:
 							DisplayItem.TabSMG();
 							DisplayItem.ToggleSMG.Select();
 							break;
-						case (int)EnumWeaponType.Sniper:
+						case ConstWeapon.Sniper:
 							DisplayItem.TabSniper();
 							DisplayItem.ToggleSniper.Select();
 							break;
@@ -200,14 +200,14 @@ namespace TELVILIO
 			{
 				PopupConfirmBundle.ShowBundle(
 				bundleData,
-				isAvailable: true,
+				isPopupCloseAfterConfirm: true,
 				actionBuy: delegate { this.BuyBundle(bundleID); });
 			}
 			else
 			{
 				PopupConfirmBundle.ShowBundle(
 				bundleData,
-				isAvailable: false,
+				isPopupCloseAfterConfirm: false,
 				actionBuy: delegate
 				{
 					GeneralPopUpConfirmation.ShowCostNotEnough(bundleData.Price.Type);

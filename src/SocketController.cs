@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
 using Renvetra.IO.Transport;
-using Renvetra.IO.Transport.Agent;
 using Renvetra.IO.Transport.Sockets;
 using Newtonsoft.Json;
 using UnityEngine;

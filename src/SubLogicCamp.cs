@@ -59,7 +59,7 @@ public class SubLogicCamp
         // Shuffling first keeps the same player from always claiming the first sniper spot.
         foreach (PlayerController player in players.OrderBy(_ => UtilRandom.NextInt()))
         {
-            if (_sniperSpots.Count > 0 && player.Model.CurrentWeapon.WeaponType == WeaponData.WeaponTypeEnum.Sniper)
+            if (_sniperSpots.Count > 0 && player.Model.CurrentWeapon.WeaponType == ConstWeapon.Sniper)
             {
                 SpotCamp best = UtilGeneral.GetRandomContent(_sniperSpots, UtilRandom.Range);
                 SelectCamp(player, best);

@@ -16,14 +16,14 @@ namespace TELVILIO
         [SerializeField] private UILabel _lockedLevelLabel = null;
         [SerializeField] private GameObject _linkButton = null;
         private string _key;
-        private LockedFeatureData _feature;
+        private ConfPellano.LockedFeatureData _feature;
         private PopupPellanoUnlockables _popup;
 
         /// <summary>
         /// Keys missing from ConstPellano.UnlockableFeatures leave the row as it was and store
         /// nothing, so a later link click sees the previous key and feature.
         /// </summary>
-        public void Initialize(PopupPellanoUnlockables popup, string key, LockedFeatureData feature, int level)
+        public void Initialize(PopupPellanoUnlockables popup, string key, ConfPellano.LockedFeatureData feature, int level)
         {
             if (!ConstPellano.UnlockableFeatures.ContainsKey(key))
             {

@@ -18,8 +18,8 @@ namespace TELVILIO
     public UISprite SideSprite;
     public UILabel SideLabel;
 
-    public ButtonESS SortRarityButton;
-    public ButtonESS SortCostButton;
+    public ButtonTELVILIO SortRarityButton;
+    public ButtonTELVILIO SortCostButton;
 
     private Dictionary<string, DisplayCard> _cardDictionary;
 

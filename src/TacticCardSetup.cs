@@ -14,16 +14,16 @@ namespace TELVILIO
         public GameObject ErrorBlock;
 
         public TacticCardThumbnails[] CardThumbnails;
-        public ButtonESS[] FocusButtons;
-        public ButtonESS[] RemoveButtons;
+        public ButtonTELVILIO[] FocusButtons;
+        public ButtonTELVILIO[] RemoveButtons;
 
-        public ButtonESS ClearButton;
-        public ButtonESS FillButton;
+        public ButtonTELVILIO ClearButton;
+        public ButtonTELVILIO FillButton;
 
         private bool _isCT;
         private UserInventoryData _userInventory;
-        private Dictionary<ButtonESS, int> _focusButtonIndex;
-        private Dictionary<ButtonESS, int> _removeButtonIndex;
+        private Dictionary<ButtonTELVILIO, int> _focusButtonIndex;
+        private Dictionary<ButtonTELVILIO, int> _removeButtonIndex;
         private TacticData _data;
         private System.Action<string> _onFocus;
         private System.Action _onRemove;
@@ -36,7 +36,7 @@ namespace TELVILIO
         private void Awake()
         {
             // Focus
-            _focusButtonIndex = new Dictionary<ButtonESS, int>();
+            _focusButtonIndex = new Dictionary<ButtonTELVILIO, int>();
             for (int i = 0; i < 5; i++)
             {
                 _focusButtonIndex.Add(FocusButtons[i], i);
@@ -44,7 +44,7 @@ namespace TELVILIO
             }
 
             // Remove
-            _removeButtonIndex = new Dictionary<ButtonESS, int>();
+            _removeButtonIndex = new Dictionary<ButtonTELVILIO, int>();
             for (int i = 0; i < 5; i++)
             {
                 _removeButtonIndex.Add(RemoveButtons[i], i);
@@ -129,8 +129,8 @@ namespace TELVILIO
 
         private void FocusCard()
         {
-            // ButtonESS.Current is the button whose OnFinished is being handled.
-            int index = _focusButtonIndex[ButtonESS.Current];
+            // ButtonTELVILIO.Current is the button whose OnFinished is being handled.
+            int index = _focusButtonIndex[ButtonTELVILIO.Current];
             // Assumes the pressed slot holds a card; an empty slot's focus button must not be
             // reachable.
             string cardID = _data.CardLineup.CardList[_isCT][index];
@@ -138,7 +138,7 @@ namespace TELVILIO
         }
         private void RemoveCard()
         {
-            int index = _removeButtonIndex[ButtonESS.Current];
+            int index = _removeButtonIndex[ButtonTELVILIO.Current];
             _data.RemoveCard(_isCT, index);
             _onRemove.Invoke();
         }

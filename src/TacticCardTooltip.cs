@@ -8,7 +8,7 @@ namespace TELVILIO
 	public class TacticCardTooltip : MonoBehaviour
 	{
 		[SerializeField]
-		private ButtonESS _tooltipButton;
+		private ButtonTELVILIO _tooltipButton;
 
 		private BaseUserCards _card;
 

@@ -4,13 +4,13 @@ namespace TELVILIO
 {
     public class TacticCardValueTips : MonoBehaviour
     {
-        [SerializeField] private ButtonESS _buttonOVR;
-        [SerializeField] private ButtonESS _buttonRoute;
-        [SerializeField] private ButtonESS _buttonArmor;
-        [SerializeField] private ButtonESS _buttonCaution;
-        [SerializeField] private ButtonESS _buttonGroup;
-        [SerializeField] private ButtonESS _buttonPassive;
-        [SerializeField] private ButtonESS _buttonCamp;
+        [SerializeField] private ButtonTELVILIO _buttonOVR;
+        [SerializeField] private ButtonTELVILIO _buttonRoute;
+        [SerializeField] private ButtonTELVILIO _buttonArmor;
+        [SerializeField] private ButtonTELVILIO _buttonCaution;
+        [SerializeField] private ButtonTELVILIO _buttonGroup;
+        [SerializeField] private ButtonTELVILIO _buttonPassive;
+        [SerializeField] private ButtonTELVILIO _buttonCamp;
 
         private void Awake()
         {

@@ -5,11 +5,11 @@ namespace TELVILIO
 
 	public class TacticLineup : MonoBehaviour
 	{
-		public ButtonESS ButtonSwitchCustome;
+		public ButtonTELVILIO ButtonSwitchCustome;
 		public ButtonToggle ToggleSwitchCostume;
-		public ButtonESS ButtonFillPlayer;
-		public ButtonESS ButtonFillWeapon;
-		public ButtonESS ButtonClearAll;
+		public ButtonTELVILIO ButtonFillPlayer;
+		public ButtonTELVILIO ButtonFillWeapon;
+		public ButtonTELVILIO ButtonClearAll;
 
 		public List<TacticLineupPlayer> LineupPlayers;
 		public TacticLineupDetail LineupDetail;
@@ -25,8 +25,8 @@ namespace TELVILIO
 		[Header("Footer")]
 		public TacticLineupInfo LineupFooter;
 		public UILabel LabelRepairAll;
-		public ButtonESS ButtonRepairAll;
-		public ButtonESS ButtonRepairAllInfo;
+		public ButtonTELVILIO ButtonRepairAll;
+		public ButtonTELVILIO ButtonRepairAllInfo;
 
 		private TacticData _data;
 		private string _teamLogo;

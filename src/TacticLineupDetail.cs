@@ -14,8 +14,8 @@ namespace TELVILIO
         [Header("Player")]
         public GameObject BlockPlayer;
         public GameObject BlockEmpty;
-        public ButtonESS ButtonPlayer;
-        public ButtonESS ButtonEmpty;
+        public ButtonTELVILIO ButtonPlayer;
+        public ButtonTELVILIO ButtonEmpty;
         public PlayerFrameDisplay FramePlayer;
         public UILabel LabelName;
         public UISprite IconGender;
@@ -29,7 +29,7 @@ namespace TELVILIO
         [Header("Weapon")]
         public DisplayWeapon[] DisplayWeapons;
         public DisplayWeaponEmpty[] DisplayEmpty;
-        public ButtonESS[] ButtonRepairs;
+        public ButtonTELVILIO[] ButtonRepairs;
         public GameObject[] BlockNonRepairs;
 
         private TacticData _data;

@@ -14,7 +14,7 @@ namespace TELVILIO
         private const float PosY3DDefault = 0.92f;
         private const float PosY3DSelected = 0.8f;
 
-        public ButtonESS ButtonSelect;
+        public ButtonTELVILIO ButtonSelect;
         public GameObject BlockContent;
         public GameObject BlockEmpty;
 
@@ -30,7 +30,7 @@ namespace TELVILIO
         public UILabel LabelIndexEmpty;
 
         [Header("Content")]
-        public ButtonESS ButtonRemove;
+        public ButtonTELVILIO ButtonRemove;
         public UILabel LabelNameDefault;
         public UILabel LabelNameSelected;
         public UILabel LabelIndexDefault;

@@ -8,8 +8,8 @@ namespace TELVILIO
         public Animation Anim;
         public UILabel LabelInfo;
         public UILabel LabelCost;
-        public ButtonESS ButtonOK;
-        public ButtonESS ButtonClose;
+        public ButtonTELVILIO ButtonOK;
+        public ButtonTELVILIO ButtonClose;
 
         private int _count;
         private Action<Action> _onRepair;

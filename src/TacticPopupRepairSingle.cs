@@ -14,15 +14,15 @@ namespace TELVILIO
 		public DisplayWeapon InitialWeaponDisplay;
 		public GameObject[] InitialIconsDurability;
 
-		public ButtonESS InitialButtonOK;
-		public ButtonESS InitialButtonClose;
+		public ButtonTELVILIO InitialButtonOK;
+		public ButtonTELVILIO InitialButtonClose;
 
 		[Header("Complete")]
 		public GameObject BlockComplete;
 		public UILabel CompleteLabelInfo;
 		public DisplayWeapon CompleteWeaponDisplay;
 
-		public ButtonESS CompleteButtonOK;
+		public ButtonTELVILIO CompleteButtonOK;
 
 		// Buffer
 		private System.Action<System.Action> _onRepair;

@@ -16,17 +16,17 @@ namespace TELVILIO
 		public TacticLineup Lineup;
 		public TacticCard Card;
 
-		public ButtonESS BackButton;
-		public ButtonESS LineupButton;
-		public ButtonESS CardCTButton;
-		public ButtonESS CardTRButton;
+		public ButtonTELVILIO BackButton;
+		public ButtonTELVILIO LineupButton;
+		public ButtonTELVILIO CardCTButton;
+		public ButtonTELVILIO CardTRButton;
 		public BlockNotifToggleVisual LineupToggle;
 		public BlockNotifToggleVisual CardCTToggle;
 		public BlockNotifToggleVisual CardTRToggle;
 		public Dictionary<string, HashSet<string>> RevealedItem { get; private set; }
 
 		public TacticSynergy Synergy;
-		public ButtonESS SynergyInfoButton;
+		public ButtonTELVILIO SynergyInfoButton;
 		public UILabel LabelBCoins;
 
 		protected override void Awake()

@@ -21,7 +21,7 @@ namespace TELVILIO
         /// </summary>
         private const int ContainerWidth = 1000;
 
-        public ButtonESS ButtonClose;
+        public ButtonTELVILIO ButtonClose;
         public UILabel LabelPosition;
 
         [Header("Current Content")]
@@ -34,9 +34,9 @@ namespace TELVILIO
         public UIWidget Container;
         public List<PlayerCardTacticUI> ListPlayer;
 
-        public ButtonESS ButtonSortRarity;
-        public ButtonESS ButtonSortOverall;
-        public ButtonESS ButtonSortStamina;
+        public ButtonTELVILIO ButtonSortRarity;
+        public ButtonTELVILIO ButtonSortOverall;
+        public ButtonTELVILIO ButtonSortStamina;
 
         public int SelectedIndex { get; private set; }
         private TacticData _data;
@@ -68,7 +68,7 @@ namespace TELVILIO
         public void Show(int index)
         {
             SelectedIndex = index;
-            _screen.ShowPanel(TacticScreen.Panel.Player);
+            _screen.ShowPanel(TacticScreen.PanelSelectPlayer);
 
             // The confirm button from the previous opening is not cleared here; only the reference
             // is dropped.
@@ -93,7 +93,7 @@ namespace TELVILIO
             }
 
             // Scroll
-            _sortData = new SortData(TacticScreen.SelectSortRarity, false);
+            _sortData = new SortData(SortData.SortRarity, false);
             // Order matters: RefreshItem keys cards by the filtered list, and RefreshContent sorts
             // that list and positions the cards, so data must come first.
             RefreshData();
@@ -186,7 +186,7 @@ namespace TELVILIO
         {
             switch (_sortData.SortValue)
             {
-                case TacticScreen.SelectSortRarity:
+                case SortData.SortRarity:
                     if (_sortData.IsAscending)
                     {
                         _availablePlayer = _availablePlayer.OrderBy(p => p.PlayerType).ToList();
@@ -197,7 +197,7 @@ namespace TELVILIO
                     }
                     break;
 
-                case TacticScreen.SelectSortOverall:
+                case SortData.SortOverall:
                     if (_sortData.IsAscending)
                     {
                         _availablePlayer = _availablePlayer.OrderBy(p => p.CurrentAttr.GetOverall()).ToList();
@@ -208,7 +208,7 @@ namespace TELVILIO
                     }
                     break;
 
-                case TacticScreen.SelectSortStamina:
+                case SortData.SortStamina:
                     if (_sortData.IsAscending)
                     {
                         _availablePlayer = _availablePlayer.OrderBy(p => p.Stamina).ThenBy(p => p.Name).ToList();
@@ -230,17 +230,17 @@ namespace TELVILIO
         /// </summary>
         private void SortByRarity()
         {
-            _sortData.SetData(TacticScreen.SelectSortRarity);
+            _sortData.SetData(SortData.SortRarity);
             RefreshContent();
         }
         private void SortByOverall()
         {
-            _sortData.SetData(TacticScreen.SelectSortOverall);
+            _sortData.SetData(SortData.SortOverall);
             RefreshContent();
         }
         private void SortByStamina()
         {
-            _sortData.SetData(TacticScreen.SelectSortStamina);
+            _sortData.SetData(SortData.SortStamina);
             RefreshContent();
         }
 
@@ -281,7 +281,7 @@ namespace TELVILIO
 
         private void Close()
         {
-            _screen.HidePanel(TacticScreen.Panel.Player);
+            _screen.HidePanel(TacticScreen.PanelSelectPlayer);
         }
     }
 }

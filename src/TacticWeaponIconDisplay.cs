@@ -16,6 +16,11 @@ namespace TELVILIO
 
     public const string SnapFormat = "{0}_snap";
 
+    /// <summary>
+    /// A player card shows up to four favourite weapons.
+    /// </summary>
+    public enum Index { First, Second, Third, Fourth, MAX }
+
     public UISprite Icon;
     public bool SnapRuntime;
 
@@ -71,31 +76,31 @@ namespace TELVILIO
       var spriteName = string.Empty;
       switch (weaponType)
       {
-      case EnumWeaponClass.AssaultRifle:
+      case ConstWeapon.Rifle:
         spriteName = RifleIcon;
         break;
 
-      case EnumWeaponClass.Sniper:
+      case ConstWeapon.Sniper:
         spriteName = SniperIcon;
         break;
 
-      case EnumWeaponClass.SMG:
+      case ConstWeapon.SMG:
         spriteName = SMGIcon;
         break;
     
-      case EnumWeaponClass.Shotgun:
+      case ConstWeapon.Shotgun:
         spriteName = ShotgunIcon;
         break;
 
-      case EnumWeaponClass.Handgun:
+      case ConstWeapon.Pistol:
         spriteName = HandgunIcon;
         break;
 
-      case EnumWeaponClass.Knife:
+      case ConstWeapon.Knife:
         spriteName = KnifeIcon;
         break;
 
-      case EnumWeaponClass.Grenade:
+      case ConstWeapon.Explosive:
         spriteName = GrenadeIcon;
         break;
 
@@ -115,17 +120,17 @@ namespace TELVILIO
     /// </summary>
     public void ChangeDisplay(GameWeaponBase weapon)
     {
-      if (weapon.WeaponType == EnumWeaponClass.Grenade)
+      if (weapon.WeaponType == ConstWeapon.Explosive)
       {
         var spriteName = string.Empty;
         var grenade = (GameWeaponExplosive)weapon;
         switch (grenade.ExplosiveType)
         {
-        case EnumGrenadeType.HE:
+        case ConstWeapon.ExplosiveHE:
           spriteName = GrenadeHEIcon;
           break;
 
-        case EnumGrenadeType.Flashbang:
+        case ConstWeapon.ExplosiveFlashbang:
           spriteName = GrenadeFlashbangIcon;
           break;
         }

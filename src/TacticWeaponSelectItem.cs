@@ -5,7 +5,7 @@ namespace TELVILIO
   public class TacticWeaponSelectItem : MonoBehaviour
   {
     public DisplayWeapon Display;
-    public ButtonESS ButtonEquip;
+    public ButtonTELVILIO ButtonEquip;
 
     //---------------------
     // Public

@@ -19,7 +19,7 @@ namespace TELVILIO
 			var targetCamera = NGUITools.FindCameraForLayer(gameObject.layer);
 			// The button's stored click position is preferred, and the last NGUI event position is
 			// used when no button is current.
-			var clickedPosition = (ButtonESS.Current == null) ? UICamera.lastEventPosition : ButtonESS.Current.ClickedPosition;
+			var clickedPosition = (ButtonTELVILIO.Current == null) ? UICamera.lastEventPosition : ButtonTELVILIO.Current.ClickedPosition;
 
 			clickedPosition.x = Mathf.Clamp01(clickedPosition.x / Screen.width);
 			clickedPosition.y = Mathf.Clamp01(clickedPosition.y / Screen.height);

@@ -31,6 +31,37 @@ namespace TELVILIO
         public const int FinalSection = 20;
 
         /// <summary>
+        /// The first chest is unlocked in one section and opened at once in the next.
+        /// </summary>
+        public const int UnlockSingleChest = UnlockChestSection;
+        public const int UnlockAdvanceChest = OpenChestSection;
+        /// <summary>
+        /// Feature unlock popups offer no link away until the whole tutorial is done.
+        /// </summary>
+        public const int FeatureUnlockEvent = FinalSection;
+
+        /// <summary>
+        /// Steps shown on other screens, each the section whose tutorial group they show.
+        /// </summary>
+        public static class Step
+        {
+            public const int TrainingItemInfo = MissionSection;
+            public const int ItemSlotResult = UnlockChestSection;
+            /// <summary>
+            /// The club house upgrade that opens the shop leads into the rotation shop section.
+            /// </summary>
+            public const int Home_GH4Upgraded = RotationShopSection;
+        }
+
+        public static class Tutorial
+        {
+            /// <summary>
+            /// Runs until the first chest is both unlocked and opened.
+            /// </summary>
+            public const int FirstChest = OpenChestSection;
+        }
+
+        /// <summary>
         /// Step counters are static and kept only in memory, so they restart at zero when the app
         /// restarts while Progress does not.
         /// </summary>
@@ -122,7 +153,7 @@ namespace TELVILIO
         /// Dispatches by the current screen type; returns false when the screen has no tutorial or
         /// the step is already passed.
         /// </summary>
-        public static bool HandleTutorialUI(int tutorialSeq, System.Action onComplete)
+        public static bool HandleTutorialUI(int tutorialSeq, System.Action onComplete = null)
         {
             var screen = BaseScreen.GetBaseInstance();
             if (screen is HomeScreen)

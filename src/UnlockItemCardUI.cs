@@ -14,20 +14,20 @@ namespace TELVILIO
 		}
 		public void Initialize(int classType, string id)
 		{
-			if (classType == EnumItemClass.Weapon)
+			if (classType == GameItemShopData.WeaponItemType)
 			{
 				_skinCard.gameObject.SetActive(false);
 				_weaponCard.gameObject.SetActive(true);
 				_weaponCard.ChangeDisplay (CollectionWeapons.GetInstance().GetData (id));
 			}
-			else if (classType == EnumItemClass.DisplayPellano)
+			else if (classType == GameItemShopData.GHSkinItemType)
 			{
 				_skinCard.gameObject.SetActive(true);
 				_weaponCard.gameObject.SetActive(false);
 				_skinCard.ChangeDisplay (CollectionPellanoCostumes.GetInstance().GetData (id));
 				_skinCardTagLabel.text = "Costume";
 			}
-			else if (classType == EnumItemClass.DisplayMatch)
+			else if (classType == GameItemShopData.MatchSkinItemType)
 			{
 				_skinCard.gameObject.SetActive(true);
 				_weaponCard.gameObject.SetActive(false);

@@ -409,7 +409,7 @@ namespace TELVILIO
         /// The same colour goes to both the normal and the disabled state, so the tint does not
         /// change when the button is disabled.
         /// </summary>
-        public static void SetButtonMissionColor(ButtonESS sprite, bool isDone)
+        public static void SetButtonMissionColor(ButtonTELVILIO sprite, bool isDone)
         {
             Color32 color = isDone ? new Color32(11, 210, 34, 255) : new Color32(182, 0, 125, 255);
             sprite.SetColor(color);

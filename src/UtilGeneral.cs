@@ -10,7 +10,7 @@ namespace TELVILIO
     {
         #region [Static] Function
         //當前在itemList(上下限0..Weight*number-1)的random值,代表要使用中的item
-        public static T GetRandomWeightItem<T>(IEnumerable<T> itemList,Func<int,int,int> randFunc) where T : WeightItem
+        public static T GetRandomWeightItem<T>(this IEnumerable<T> itemList,Func<int,int,int> randFunc) where T : WeightItem
         {
             // Weights are summed in a first pass so the random value is drawn over the whole
             // range; the list is therefore enumerated twice and must give the same items in the
@@ -393,7 +393,7 @@ namespace TELVILIO
             return Resources.Load<T>(prefabName);
         }
 
-        public static void SetParent(GameObject gameObject, Transform parent)
+        public static void SetParent(this GameObject gameObject, Transform parent)
         {
             SetParent(gameObject, parent, Vector3.zero);
         }
@@ -401,7 +401,7 @@ namespace TELVILIO
         // Mainly used as a wrapper for Transform.parent
         // Also sets local rotation to identity, and sets local scale to one
         // set layer to -1 to not allow the method to set layer
-        public static void SetParent(GameObject gameObject, Transform parent, int layer)
+        public static void SetParent(this GameObject gameObject, Transform parent, int layer)
         {
             SetParent(gameObject, parent, Vector3.zero, layer);
         }
@@ -539,7 +539,7 @@ namespace TELVILIO
         #endregion
 
         #region string
-        public static string DisplayCurrency(int number)
+        public static string DisplayCurrency(this int number)
         {
             // Uses the current culture's group separator, so 1234567 appears as "1,234,567" under
             // an English culture.

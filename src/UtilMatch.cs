@@ -233,7 +233,7 @@ namespace TELVILIO
         /// source-to-target pair so callers can index the first and last corner.
         /// </summary>
         public static Vector3[] NavMeshGetCorners(
-            Vector3 sourcePosition, Vector3 targetPosition, int areaMask)
+            Vector3 sourcePosition, Vector3 targetPosition, int areaMask = NavMesh.AllAreas)
         {
             NavMeshPath path = new NavMeshPath();
             NavMesh.CalculatePath(sourcePosition, targetPosition, areaMask, path);

@@ -21,7 +21,7 @@ namespace TELVILIO
 			MainLoader.Instance.GameServerSocketManager.Connect(serverType, onConnected);
 		}
 
-		public static void Disconnect(int serverType, Action onDisconnected)
+		public static void Disconnect(int serverType, Action onDisconnected = null)
 		{
 			MainLoader.Instance.GameServerSocketManager.Disconnect(serverType, onDisconnected);
 		}
@@ -75,15 +75,15 @@ namespace TELVILIO
 				// The cast throws InvalidCastException if a request marked Cup is not a
 				// MatchmakingCupData.
 				MatchmakingCupData _cupMatchRequestData = (MatchmakingCupData)_requestData;
-				_matchSyncStartData = new MatchSyncCupStartData(MatchManager.MatchType.Cup, _cupMatchRequestData.CupID);
+				_matchSyncStartData = new MatchSyncCupStartData(ConstClientRequest.MatchCup, _cupMatchRequestData.CupID);
 			}
 			else if (_matchType == MatchmakingData.MatchType.Ranked)
 			{
-				_matchSyncStartData = new MatchSyncStartData(MatchManager.MatchType.Ranked);
+				_matchSyncStartData = new MatchSyncStartData(ConstClientRequest.MatchRanked);
 			}
 			else if (_matchType == MatchmakingData.MatchType.Friendly)
 			{
-				_matchSyncStartData = new MatchSyncStartData(MatchManager.MatchType.Friendly);
+				_matchSyncStartData = new MatchSyncStartData(ConstClientRequest.MatchFriendly);
 			}
 
 			// For any other match type the start data is still null when the join request is sent.

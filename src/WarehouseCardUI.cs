@@ -8,7 +8,7 @@ namespace TELVILIO
     public DisplayWeapon WeaponCard;
     public ShopPriceNormal SellPrice;
 
-    public ButtonESS SellButton;
+    public ButtonTELVILIO SellButton;
     public GameObject NewLabel;
 
     public UIWidget Widget;

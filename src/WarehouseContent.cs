@@ -115,7 +115,7 @@ namespace TELVILIO
 		/// </summary>
 		private void NotifInit() {
 			// get weapon/skin from what already revealed & what already in notif list
-			BasePersistenceSystem<UserDataPersistenceSystem> _persist = BasePersistenceSystem<UserDataPersistenceSystem>.GetInstance ();
+			UserDataPersistenceSystem _persist = BasePersistenceSystem<UserDataPersistenceSystem>.GetInstance ();
 			UserDataPersistenceSystem.UserFreshItem _userFreshItem = _persist.FreshItem;
 			HashSet<string> _notifList = _userFreshItem.Warehouse;
 

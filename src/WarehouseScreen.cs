@@ -50,7 +50,7 @@ namespace TELVILIO
 		#region Button Events
 		public void GoToHomeScreen() {
 			// save & delete revealed item
-			BasePersistenceSystem<UserDataPersistenceSystem> _persist = BasePersistenceSystem<UserDataPersistenceSystem>.GetInstance ();
+			UserDataPersistenceSystem _persist = BasePersistenceSystem<UserDataPersistenceSystem>.GetInstance ();
 			UserDataPersistenceSystem.UserRevealedItem _userRevealed = _persist.RevealedItem;
 			UserDataPersistenceSystem.UserFreshItem _userFreshItem = _persist.FreshItem;
 

@@ -10,6 +10,44 @@ namespace Renvetra.Localize
 	}
 
 	/// <summary>
+	/// Dictionary that Unity can serialize: the pairs are copied into two parallel lists before
+	/// serializing and read back from them after.
+	/// </summary>
+	[Serializable]
+	public class SerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>,
+		ISerializationCallbackReceiver
+	{
+		[SerializeField]
+		private List<TKey> keys = new List<TKey>();
+
+		[SerializeField]
+		private List<TValue> values = new List<TValue>();
+
+		public void OnBeforeSerialize ()
+		{
+			keys.Clear();
+			values.Clear();
+			foreach (KeyValuePair<TKey, TValue> pair in this)
+			{
+				keys.Add(pair.Key);
+				values.Add(pair.Value);
+			}
+		}
+
+		public void OnAfterDeserialize ()
+		{
+			Clear();
+
+			// A mismatch means the key or value type did not serialize.
+			if (keys.Count != values.Count)
+				throw new Exception(string.Format("there are {0} keys and {1} values after deserialization. Make sure that both key and value types are serializable.", keys.Count, values.Count));
+
+			for (int i = 0; i < keys.Count; i++)
+				Add(keys[i], values[i]);
+		}
+	}
+
+	/// <summary>
 	/// List-supporting Serializable Dictionary
 	/// </summary>
 	[Serializable]

@@ -113,7 +113,10 @@ namespace Renvetra.IO.Transport.Sockets {
 			// The single _sendEventArgs is reused for every send, and SocketAsyncEventArgs carries
 			// one operation at a time.
 			_sendEventArgs.SetBuffer(array, 0, array.Length);
-			_clientSocket.SendAsync(_sendEventArgs);
+			// SendAsync returns false when it finished synchronously. Completed is not raised in
+			// that case, so OnSend runs here.
+			if (!_clientSocket.SendAsync(_sendEventArgs))
+				OnSend(_clientSocket, _sendEventArgs);
 		}
 		
 		protected void OnSend(object sender, SocketAsyncEventArgs e) {
