@@ -1,0 +1,89 @@
+// Stands in for the Unity player's prefab assets under Resources: each popup prefab that the game
+// shows through BaseScreen.ShowPopup(path) is a GameObject holding that popup's component (the
+// stand-in fills its serialized fields with blank placeholders when it is made); a model whose
+// parts the code reaches by child index holds that many empty children.
+using TELVILIO;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Prefabs
+    {
+        /// <summary>Registers the popup prefabs by their Resources path.</summary>
+        public static void Register()
+        {
+            Popup<PopupAchievements>("Prefab UI/Popup Achievements");
+            Popup<PopupBuySkin>("Prefab UI/Popup Buy Skin");
+            Popup<PopupBuyWeapon>("Prefab UI/Popup Buy Weapon");
+            Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Confirmation");
+            Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Information");
+            Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Unlock Potential");
+            Popup<PopupCup>("Prefab UI/Popup Cup");
+            Popup<PopupCupGallery>("Prefab UI/Popup Cup Gallery");
+            Popup<PopupCupLiveAnimation>("Prefab UI/Popup Cup Live Animation");
+            Popup<PopupCupResult>("Prefab UI/Popup Cup Result");
+            Popup<PopupCupToday>("Prefab UI/Popup Cup Today");
+            Popup<PopupCupTree>("Prefab UI/Popup Cup Tree");
+            Popup<PopupCurrentReward>("Prefab UI/Popup Current Reward");
+            Popup<PopupClaimDailyRewards>("Prefab UI/Popup Daily Reward");
+            Popup<PopUpFifteenClaimDailyRewards>("Prefab UI/Popup 15 Days");
+            Popup<PopupDismiss>("Prefab UI/Popup Dismiss");
+            Popup<PopupGetItem>("Prefab UI/Popup Get Item");
+            Popup<PopupGetRewardBox>("Prefab UI/Popup Get RewardBox");
+            Popup<PopupSettings>("Prefab UI/Popup Graphic Options");
+            Popup<PopupLevelUpCard>("Prefab UI/Popup LevelUp Card");
+            Popup<PopupMatchHistory>("Prefab UI/Popup Match History");
+            Popup<PopupNews>("Prefab UI/Popup News");
+            Popup<PopupOpenBox>("Prefab UI/Popup Open Rewardbox");
+            Popup<PopupTeamSetup>("Prefab UI/Popup Opponent Team Details");
+            Popup<PopupPellanoMilestone>("Prefab UI/Popup Pellano Milestone");
+            Popup<PopupPellanoUnlockables>("Prefab UI/Popup Pellano Unlocks");
+            Popup<PopupProfileController>("Prefab UI/Popup Profiles");
+            Popup<PopupRankFluctuation>("Prefab UI/Popup Rank Fluctuation");
+            Popup<PopupRankRewardUpgrade>("Prefab UI/Popup Rank Reward Upgrade");
+            Popup<PopupEndSeason>("Prefab UI/Popup Rank Season End");
+            Popup<PopupRankedPlay>("Prefab UI/Popup Ranked Play");
+            Popup<PopupRankedPlayRules>("Prefab UI/Popup Ranked Play Rules");
+            Popup<PopupRevealPotential>("Prefab UI/Popup Reveal Potential");
+            Popup<PopupSellInformation>("Prefab UI/Popup Sell Information");
+            Popup<PopupSellSkin>("Prefab UI/Popup Sell Skin");
+            Popup<PopupSellWeapon>("Prefab UI/Popup Sell Weapon");
+            Popup<PopupSkillUp>("Prefab UI/Popup Skill UP!");
+            Popup<MissionStageClear>("Prefab UI/Popup Stage Clear");
+            Popup<PopupTeam>("Prefab UI/Popup Team Profile");
+            Popup<PopupTeamSetup>("Prefab UI/Popup Team Setup");
+            Popup<PopupTrainingConfirmation>("Prefab UI/Popup Training Confirmation");
+            Popup<PopupTrainingResult>("Prefab UI/Popup Training Result");
+            Popup<PopupUnlockBox>("Prefab UI/Popup Unlock Rewardbox");
+            Popup<PopupWeaponExpireWarning>("Prefab UI/Popup Weapon Expire Warning");
+            Popup<PopupWeaponExpired>("Prefab UI/Popup Weapon Expired");
+            Popup<Tooltip>("Prefab UI/Tooltip");
+            Popup<TooltipCard>("Prefab UI/Tooltip Card");
+
+            // The Pellano wall and corner pieces: the room tiles switch their parts on and off by index.
+            Parts("3D Assets/Pellano/Walls/GH_Wall_00", 8);
+            Parts("3D Assets/Pellano/Walls/GH_Corner_Middle_00", 2);
+            Parts("3D Assets/Pellano/Walls/GH_Corner_Middle_Inside_00", 2);
+        }
+
+        private static void Parts(string path, int children)
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            EngineLoop.RegisterResource(path, () =>
+            {
+                GameObject go = new GameObject(name);
+                for (int i = 0; i < children; i++)
+                {
+                    new GameObject(i.ToString()).transform.SetParent(go.transform, false);
+                }
+                return go;
+            });
+        }
+
+        private static void Popup<T>(string path) where T : Component
+        {
+            string name = path.Substring(path.LastIndexOf('/') + 1);
+            EngineLoop.RegisterResource(path, () => new GameObject(name).AddComponent<T>().gameObject);
+        }
+    }
+}

@@ -1,0 +1,154 @@
+// Stands in for the Unity player's scene files: the build settings' table from build index to a
+// builder that makes what that scene holds at its root (the screen component; the stand-in fills the
+// serialized fields a scene would have wired with blank placeholders). Tests reuse it.
+using System;
+using System.Collections.Generic;
+using TELVILIO;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Scenes
+    {
+        /// <summary>Registers a builder for every build index the game loads (0 to 19), and the
+        /// popup prefabs (Prefabs.Register).</summary>
+        public static void Register()
+        {
+            Prefabs.Register();
+            Screen<StartScreen>(0, "StartScreen");
+            Screen<LoadingScreen>(1, "LoadingScreen");
+            Screen<HomeScreen>(2, "HomeScreen", WireHome);
+            Screen<MatchScreen>(3, "MatchScreen");
+            Screen<ResultScreen>(4, "ResultScreen");
+            Screen<ScoutScreen>(5, "ScoutScreen");
+            Screen<TacticScreen>(6, "TacticScreen");
+            Screen<MemberListScreen>(7, "MemberListScreen");
+            Screen<ShopScreen>(8, "ShopScreen");
+            Screen<LeaderboardScreen>(9, "LeaderboardScreen");
+            Screen<RankRewardsScreen>(10, "RankRewardsScreen");
+            Screen<WarehouseScreen>(11, "WarehouseScreen");
+            Screen<DreamFinalScreen>(12, "DreamFinalScreen");
+            EngineLoop.RegisterScene(13, "MainLoader", BuildLoader);
+            Screen<MissionScreen>(14, "MissionScreen");
+            string[] maps = { "DeDust", "DeathMatch", "DeDustN", "DeathMatchN", "DeathMatchS" };
+            for (int i = 0; i < maps.Length; i++)
+            {
+                EngineLoop.RegisterScene(15 + i, maps[i], () => { });
+            }
+        }
+
+        private static void Screen<T>(int buildIndex, string name) where T : Component
+        {
+            Screen<T>(buildIndex, name, screen => { });
+        }
+
+        /// <summary>The scene's root object holds the screen; SceneParts, added first, wakes first.</summary>
+        private static void Screen<T>(int buildIndex, string name, Action<T> wire) where T : Component
+        {
+            EngineLoop.RegisterScene(buildIndex, name, () =>
+            {
+                GameObject root = new GameObject(name);
+                root.AddComponent<SceneParts>();
+                wire(root.AddComponent<T>());
+            });
+        }
+
+        /// <summary>The home scene: kept alive between screens, with the team setup popup in
+        /// the scene as panel 1 (hidden).</summary>
+        private static void WireHome(HomeScreen home)
+        {
+            home.ScenePersist = true;
+            home.PanelList = new List<BaseScreen.PanelData>();
+            Panel(home, HomeScreen.PopupPlay, Child(home.gameObject, "Popup Team Setup", false).AddComponent<PopupTeamSetup>().gameObject);
+
+            // The Pellano room: one outside area per expansion step, and the tile prefabs.
+            home.Model = Child(home.gameObject, "Model", true).AddComponent<PellanoModel>();
+            home.Model.OutsideAreaPrefabs = new GameObject[ConstPellano.DefaultPlayerInPellano.Length];
+            for (int i = 0; i < home.Model.OutsideAreaPrefabs.Length; i++)
+            {
+                home.Model.OutsideAreaPrefabs[i] = Asset<PellanoOutAreaModel>("Outside Area " + i);
+            }
+            home.Controller = Child(home.gameObject, "Controller", true).AddComponent<PellanoController>();
+            home.Controller.RoomContainer = Child(home.Controller.gameObject, "RoomContainer", true).AddComponent<RoomContainer>();
+            SceneParts.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
+            home.Controller.RoomContainer.RoomTilePrefab = Asset<RoomTileController>("Room Tile", go => go.AddComponent<BoxCollider>());
+
+            // The member template the room's members are copied from (hidden).
+            home.Controller.Member = Child(home.Controller.gameObject, "Member", true).AddComponent<MemberController>();
+            home.Controller.Member.Player = Child(home.Controller.Member.gameObject, "Player", false).AddComponent<GHPlayerController>();
+
+            // One model per furniture of the game data (loaded before this scene), as
+            // FurnitureContainer.SpawnNewFurniture finds it.
+            foreach (GameFurnitureData furniture in CollectionFurnitures.GetInstance())
+            {
+                EngineLoop.RegisterResource("3D Assets/Furniture/" + furniture.FurnitureID, () =>
+                {
+                    GameObject go = new GameObject("Furniture");
+                    FurnitureController controller = go.AddComponent<FurnitureController>();
+                    controller.Model = go.AddComponent<FurnitureModel>();
+                    controller.Model.Plane = Child(go, "Plane", true).AddComponent<SkinnedMeshRenderer>();
+                    controller.Model.Plane.gameObject.AddComponent<BoxCollider>();
+                    return go;
+                });
+            }
+        }
+
+        /// <summary>A prefab the scene points at: an asset holding a T.</summary>
+        private static GameObject Asset<T>(string name, Action<GameObject> more = null) where T : Component
+        {
+            string path = "Scene Prefabs/" + name;
+            EngineLoop.RegisterResource(path, () =>
+            {
+                GameObject go = new GameObject(name);
+                go.AddComponent<T>();
+                if (more != null)
+                {
+                    more(go);
+                }
+                return go;
+            });
+            return Resources.Load<GameObject>(path);
+        }
+
+        private static void Panel(BaseScreen screen, int index, GameObject panel)
+        {
+            screen.PanelList.Add(new BaseScreen.PanelData { PanelIndex = index, Object = panel });
+        }
+
+        /// <summary>The loader scene: the MainLoader and the objects it owns, wired as the scene
+        /// wires them; the overlay, the collider block and the system popup start hidden.</summary>
+        private static void BuildLoader()
+        {
+            GameObject root = new GameObject("MainLoader");
+            MainLoader loader = root.AddComponent<MainLoader>();
+            loader.FrontLoading = Child(root, "FrontLoading", false);
+            loader.SoundManager = Child(root, "SoundController", true).AddComponent<SoundController>();
+            loader.AudioL = Child(root, "AudioListener", true).AddComponent<AudioListener>();
+            loader.GameServerSocketManager = Child(root, "GameServerSocketManager", true).AddComponent<GameServerSocketManager>();
+
+            ScreenTransition transition = Child(root, "ScreenTransition", true).AddComponent<ScreenTransition>();
+            transition.ColliderBlock = Child(transition.gameObject, "ColliderBlock", false);
+            // The overlays stay hidden until a transition closes the screen.
+            GeneralTransition general = Child(transition.gameObject, "General", true).AddComponent<GeneralTransition>();
+            general.TransitionAnim = Child(general.gameObject, "Overlay", false).AddComponent<Animation>();
+            // One picture per loading tip.
+            general.TextureList = new Texture2D[15];
+            transition.General = general;
+            MatchTransition match = Child(transition.gameObject, "Match", true).AddComponent<MatchTransition>();
+            match.TransitionAnim = Child(match.gameObject, "Overlay", false).AddComponent<Animation>();
+            match.Statistic = Child(match.TransitionAnim.gameObject, "Statistic", true).AddComponent<MatchStatistic>();
+            transition.Match = match;
+            transition.Tutorial = Child(transition.gameObject, "Tutorial", true).AddComponent<TutorialTransition>();
+            SceneParts.SetField(loader, "_transition", transition);
+            SceneParts.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
+        }
+
+        private static GameObject Child(GameObject parent, string name, bool active)
+        {
+            GameObject child = new GameObject(name);
+            child.transform.SetParent(parent.transform, false);
+            child.SetActive(active);
+            return child;
+        }
+    }
+}
