@@ -44,6 +44,13 @@ namespace GameServer
             Actions = new Dictionary<string, Func<ActionContext, JToken>>();
             Log = Console.WriteLine;
             Accounts.Register(this);
+            HomeActions.Register(this);
+            ShopActions.Register(this);
+            MemberActions.Register(this);
+            TacticActions.Register(this);
+            GachaActions.Register(this);
+            MatchActions.Register(this);
+            MiscActions.Register(this);
         }
 
         /// <summary>The game data file's content (static and dynamic config, a new user's data).</summary>

@@ -1,0 +1,223 @@
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace TELVILIO.Tests
+{
+    /// <summary>
+    /// The home jobs (pellano.*) through PellanoRequestHandler as the home screen calls it, against
+    /// the game-server stand-in; a refusal shows the client's error popup.
+    /// </summary>
+    public class HomeActionsTests : ServerSession
+    {
+        public HomeActionsTests()
+        {
+            Assert.True(Login());
+        }
+
+        private JObject Details { get { return Server.Users.Values.Single().Details; } }
+        private JObject ServerChar { get { return (JObject)Details["UserCharData"]; } }
+        private SelfUserData Self { get { return SelfUserData.GetInstance(); } }
+
+        private static void Send(Action<EventDelegate.Callback> request)
+        {
+            bool done = false;
+            request(() => done = true);
+            Assert.True(EngineLoop.RunUntil(() => done, 20f));
+        }
+
+        private static void Refused(Action<EventDelegate.Callback> request)
+        {
+            bool done = false;
+            request(() => done = true);
+            Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == "Error Type: #3001", 20f));
+            Assert.False(done);
+        }
+
+        private void RunBackLoaded(Func<bool> applied)
+        {
+            Assert.True(EngineLoop.RunUntil(applied, 20f));
+        }
+
+        [Fact]
+        public void DailyRewardPaysOnceADay()
+        {
+            int gcash = Self.UserCharData.GCash;
+
+            Send(done => PellanoRequestHandler.ClaimDailyLogin("GR0001", done));
+
+            Assert.Equal(gcash + 500, Self.UserCharData.GCash);
+            Assert.Equal((int)ServerChar["GCash"], Self.UserCharData.GCash);
+            Refused(done => PellanoRequestHandler.ClaimDailyLogin("GR0001", done));
+        }
+
+        [Fact]
+        public void OpenNowTakesGemsAndGivesTheChest()
+        {
+            int bcoins = Self.UserCharData.BCoins;
+
+            Send(done => PellanoRequestHandler.OpenNow(0, done));
+
+            Assert.Equal(100 - 2, (int)ServerChar["Gems"]); // 900 s left: 2 × CreditRate
+            Assert.True(Self.UserCharData.BCoins > bcoins);
+            Assert.Equal((int)ServerChar["BCoins"], Self.UserCharData.BCoins);
+            Assert.Equal(string.Empty, Self.UserInventory.BoxSlot.BoxList[0]);
+            Assert.Equal(0, (int)Details["UserInventory"]["BoxSlot"]["BoxCount"]);
+        }
+
+        [Fact]
+        public void StartedBoxOpensOnlyWhenItsTimeIsOver()
+        {
+            Send(done => PellanoRequestHandler.ActivateBoxRequest(0, done));
+
+            Assert.Equal(0, Self.UserInventory.BoxSlot.ActiveBox);
+            Assert.InRange(Self.UserInventory.BoxSlot.OpenTimestamp - GameServer.Server.Now(), 898, 900);
+            Refused(done => PellanoRequestHandler.OpenChest(0, done));
+        }
+
+        [Fact]
+        public void AdvanceSpendsASkipAndBringsTheBoxNearer()
+        {
+            Send(done => PellanoRequestHandler.ActivateBoxRequest(0, done));
+            int openAt = Self.UserInventory.BoxSlot.OpenTimestamp;
+
+            Send(done => PellanoRequestHandler.AdvanceChest(() => done()));
+
+            Assert.Equal(openAt - 1800, (int)Details["UserInventory"]["BoxSlot"]["OpenTimestamp"]);
+            Assert.Equal(2, (int)ServerChar["AdditionalData"]["SkipChest"]["Amount"]);
+        }
+
+        [Fact]
+        public void ClaimedPendingExpRaisesTheMember()
+        {
+            Details["UserPlayerList"][0]["PendingExp"] = 500;
+            SelfUserPlayerData expected = Self.GetPlayer("ply0001").DeepClone();
+            expected.PendingExp = 500;
+            expected.ModifyExp(0);
+
+            Send(done => PellanoRequestHandler.SendPellanoClaimPendingExp(new System.Collections.Generic.List<string> { "ply0001" }, done));
+
+            SelfUserPlayerData member = Self.GetPlayer("ply0001");
+            Assert.Equal(4, member.Level);
+            Assert.Equal(expected.Exp, member.Exp);
+            Assert.Equal(0, member.PendingExp);
+            Assert.Equal(expected.Potential.RandCount, member.Potential.RandCount);
+            Assert.All(ConstAttribute.AttributeTypeList, key => Assert.Equal(expected.CurrentAttr[key], member.CurrentAttr[key]));
+            Assert.NotNull(HomeAdditionalInfo.GetInstance().LevelUpPlayerList);
+        }
+
+        [Fact]
+        public void BackLoadedSimulationReachesTheServer()
+        {
+            int gcash = (int)ServerChar["GCash"];
+            var simulation = new PellanoRequestHandler.PellanoSimulationActionData();
+            simulation.Chara.GCash = 30;
+            simulation.Player["ply0002"] = new PellanoRequestHandler.PellanoPlayerActionData(-5, 40);
+
+            PellanoRequestHandler.AddBackLoading(simulation);
+
+            RunBackLoaded(() => (int)ServerChar["GCash"] == gcash + 30);
+            Assert.Equal(95, (int)Details["UserPlayerList"][1]["Stamina"]);
+            Assert.Equal(40, (int)Details["UserPlayerList"][1]["PendingExp"]);
+        }
+
+        [Fact]
+        public void OfflineStaminaIsRecovered()
+        {
+            Details["UserPlayerList"][2]["Stamina"] = 50;
+
+            PellanoRequestHandler.RecoverStamina(GameServer.Server.Now() - 3600);
+
+            RunBackLoaded(() => (int)Details["UserPlayerList"][2]["Stamina"] == 70); // 3600 s / StaminaTime 180
+        }
+
+        [Fact]
+        public void FreeGoldComesEveryTwelveHours()
+        {
+            Server.Users.Values.Single().Created -= 12 * 3600;
+
+            Send(done => PellanoRequestHandler.RedeemFreeGold(done));
+
+            Assert.Equal(110, Self.UserCharData.Gems);
+            Refused(done => PellanoRequestHandler.RedeemFreeGold(done));
+        }
+
+        [Fact]
+        public void SeasonRewardFollowsTheHighestRankOnce()
+        {
+            ServerChar["SeasonReward"]["Claimed"] = false;
+            ServerChar["SeasonReward"]["HighestValue"] = 1200; // Silver I: rank level 3
+            int gcash = Self.UserCharData.GCash;
+
+            Send(done => PellanoRequestHandler.ClaimSeasonRewardRequest(done));
+
+            Assert.Equal(gcash + 1500, Self.UserCharData.GCash);
+            Assert.Equal(15, HomeAdditionalInfo.GetInstance().SeasonReward.ItemReward.Single(r => r.RewardType == "Gems").Value);
+            Refused(done => PellanoRequestHandler.ClaimSeasonRewardRequest(done));
+        }
+
+        [Fact]
+        public void FullRankedChestIsClaimedAndStartsAgain()
+        {
+            Details["UserInventory"]["RankedChest"][0]["BarCount"] = 3;
+            int gcash = Self.UserCharData.GCash;
+
+            Send(done => PellanoRequestHandler.ClaimRankedChest(0, rewards => done()));
+
+            Assert.Equal(gcash + 300, Self.UserCharData.GCash);
+            Assert.True(Self.UserInventory.RankedChest[0].ActiveTimestamp > GameServer.Server.Now());
+            Refused(done => PellanoRequestHandler.ClaimRankedChest(1, rewards => done()));
+        }
+
+        [Fact]
+        public void FullSessionChestOpensAndAnotherQueues()
+        {
+            Details["UserInventory"]["SessionBox"][0]["BarCount"] = 10;
+            int bcoins = Self.UserCharData.BCoins;
+
+            Send(done => PellanoRequestHandler.OpenSessionBox(done));
+
+            Assert.True(Self.UserCharData.BCoins > bcoins);
+            Assert.Equal((int)ServerChar["BCoins"], Self.UserCharData.BCoins);
+            Assert.Equal(0, Self.UserInventory.SessionBox.Single().BarCount);
+            Assert.True(Self.UserInventory.SessionBox[0].ActiveTimestamp > GameServer.Server.Now());
+        }
+
+        [Fact]
+        public void ReadNewsIsDropped()
+        {
+            PellanoRequestHandler.SendNewsRead("NEWS0001");
+
+            RunBackLoaded(() => !Details["UserNews"].Any());
+        }
+
+        [Fact]
+        public void BoughtFurnitureIsPaidOnTheServer()
+        {
+            HomeAdditionalInfo.GetInstance().SyncUserPellano();
+            Self.UserPellano.AddNewFurniture("fur0100", "OBG0002");
+            Self.UserCharData.ModifyGCash(-1000);
+            int gems = Self.UserCharData.Gems;
+
+            Send(done => PellanoRequestHandler.EditPellano(true, () => done()));
+
+            Assert.Equal(4000, (int)ServerChar["GCash"]);
+            Assert.Equal("OBG0002", (string)Details["UserPellano"]["FurnitureList"]["fur0100"]["FurnitureID"]);
+            Assert.Equal(gems + 20, Self.UserCharData.Gems); // pellano level 2 (50 points placed): GHReward
+            Assert.Equal((int)ServerChar["Gems"], Self.UserCharData.Gems);
+        }
+
+        [Fact]
+        public void FurnitureBeyondTheBalanceIsRefused()
+        {
+            HomeAdditionalInfo.GetInstance().SyncUserPellano();
+            Self.UserPellano.AddNewFurniture("fur0100", "OBG0007");
+            Self.UserPellano.AddNewFurniture("fur0101", "OBG0007");
+
+            Refused(done => PellanoRequestHandler.EditPellano(true, () => done()));
+            Assert.Equal(5000, (int)ServerChar["GCash"]);
+        }
+    }
+}
