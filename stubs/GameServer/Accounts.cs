@@ -21,7 +21,7 @@ namespace GameServer
             string password = (string)context.ActData["GeneratedPasswd"];
             if (string.IsNullOrEmpty(password))
             {
-                throw new ServerError(Server.ErrorSystem);
+                throw Economy.Refuse("no password");
             }
 
             int now = Server.Now();

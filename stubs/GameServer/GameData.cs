@@ -1,8 +1,12 @@
 // Stands in for the game's server: its game data, read from one plain JSON file beside the
-// server (gamedata.json): "StaticConfig" (SystemStatic), "DataContent" (the 20 collections of
-// SystemData), "DynamicConfig" (SystemDynamic), "NewUser" (a new user's UserDetails) and
-// "Seasons"/"Cups" (first season; cup days). What depends on the date (seasons, the cup
-// schedule) is worked out from the server's clock when it is sent.
+// server (gamedata.json), whose top-level keys are: "DataVersion"; "Seasons" (the first season's
+// month) and "Cups" (the cup of each day); "GachaPools" (each scout machine's pool: [{ Weight,
+// Player }]); "RankedPlay" (ranked and synced matches: RoundCount, Maps, the Bots to play, and
+// the debug matches' DebugPlatinumBot / DebugOrdinaryBot); "LeaderboardBots" (bot teams on the
+// leaderboards: [{ UserID, MMR, Fans }]); "StaticConfig" (SystemStatic), "DataContent" (the 20
+// collections of SystemData), "DynamicConfig" (SystemDynamic) and "NewUser" (a new user's
+// UserDetails). What depends on the date (seasons, the cup schedule) is worked out from the
+// server's clock when it is sent.
 using System;
 using System.IO;
 using Newtonsoft.Json.Linq;

@@ -68,6 +68,10 @@ namespace GameServer
 
         public int Port { get; private set; }
 
+        /// <summary>Held while a request is handled: whoever reads or changes the users from
+        /// another thread (the match socket server, a test) takes it too.</summary>
+        public object Lock { get { return _lock; } }
+
         public Action<string> Log { get; set; }
 
         /// <summary>Serves http://127.0.0.1:port/ on a background thread.</summary>
@@ -237,6 +241,8 @@ namespace GameServer
             }
             catch (ServerError e)
             {
+                JToken reason = e.RetData == null || e.RetData.Type != JTokenType.Object ? null : e.RetData["Reason"];
+                Log(context.ActType + " refused (" + e.Code + ")" + (reason == null ? string.Empty : ": " + reason));
                 if (user != null && context.ActId != null)
                 {
                     user.DoneActIds.Remove(context.ActId);

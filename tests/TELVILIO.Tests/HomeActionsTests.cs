@@ -23,22 +23,19 @@ namespace TELVILIO.Tests
 
         private static void Send(Action<EventDelegate.Callback> request)
         {
-            bool done = false;
-            request(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => done, 20f));
+            Assert.True(Answered(done => request(() => done())));
         }
 
         private static void Refused(Action<EventDelegate.Callback> request)
         {
-            bool done = false;
-            request(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == "Error Type: #3001", 20f));
-            Assert.False(done);
+            AssertRefused(done => request(() => done()));
         }
 
+        /// <summary>Runs frames until the server has applied a back-loaded request, read under its
+        /// lock, as the server's thread writes it.</summary>
         private void RunBackLoaded(Func<bool> applied)
         {
-            Assert.True(EngineLoop.RunUntil(applied, 20f));
+            Assert.True(EngineLoop.RunUntil(() => { lock (Server.Lock) { return applied(); } }, 20f));
         }
 
         [Fact]
@@ -119,8 +116,11 @@ namespace TELVILIO.Tests
             PellanoRequestHandler.AddBackLoading(simulation);
 
             RunBackLoaded(() => (int)ServerChar["GCash"] == gcash + 30);
-            Assert.Equal(95, (int)Details["UserPlayerList"][1]["Stamina"]);
-            Assert.Equal(40, (int)Details["UserPlayerList"][1]["PendingExp"]);
+            lock (Server.Lock)
+            {
+                Assert.Equal(95, (int)Details["UserPlayerList"][1]["Stamina"]);
+                Assert.Equal(40, (int)Details["UserPlayerList"][1]["PendingExp"]);
+            }
         }
 
         [Fact]

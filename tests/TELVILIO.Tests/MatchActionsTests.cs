@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -21,22 +20,6 @@ namespace TELVILIO.Tests
         private static SelfUserData Self
         {
             get { return SelfUserData.GetInstance(); }
-        }
-
-        private static bool Answered(Action<Action> send)
-        {
-            bool done = false;
-            send(() => done = true);
-            return EngineLoop.RunUntil(() => done, 10f);
-        }
-
-        private static void AssertRefused(Action<Action> send)
-        {
-            bool done = false;
-            send(() => done = true);
-            string expected = "Error Type: " + GameServer.Economy.Refused;
-            Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == expected, 10f));
-            Assert.False(done);
         }
 
         /// <summary>MatchFinalizeData as MatchRoomManager.ProcessFinalizeData fills it: home's first

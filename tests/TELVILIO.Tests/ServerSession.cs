@@ -30,7 +30,7 @@ namespace TELVILIO.Tests
             Restart();
         }
 
-        public void Dispose()
+        public virtual void Dispose()
         {
             Server.Stop();
             File.Delete(_prefs);
@@ -55,6 +55,24 @@ namespace TELVILIO.Tests
             LoginManager.DoLoginSequence(() => done = true);
             EngineLoop.RunUntil(() => done, 20f);
             return done;
+        }
+
+        /// <summary>Sends a request and runs frames until its callback came.</summary>
+        protected static bool Answered(Action<Action> send)
+        {
+            bool done = false;
+            send(() => done = true);
+            return EngineLoop.RunUntil(() => done, 10f);
+        }
+
+        /// <summary>A refused request: no callback, the error popup with the refusal's code.</summary>
+        protected static void AssertRefused(Action<Action> send)
+        {
+            bool done = false;
+            send(() => done = true);
+            string expected = "Error Type: " + GameServer.Economy.Refused;
+            Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == expected, 10f));
+            Assert.False(done);
         }
 
         protected static PopupSystem Popup()

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -21,23 +20,6 @@ namespace TELVILIO.Tests
         private static SelfUserData Self
         {
             get { return SelfUserData.GetInstance(); }
-        }
-
-        /// <summary>Sends a request and runs frames until its callback came.</summary>
-        private static bool Answered(Action<Action> send)
-        {
-            bool done = false;
-            send(() => done = true);
-            return EngineLoop.RunUntil(() => done, 10f);
-        }
-
-        /// <summary>A refused request: no callback, the error popup with Restart.</summary>
-        private static void AssertRefused(Action<Action> send)
-        {
-            bool done = false;
-            send(() => done = true);
-            Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == "Error Type: " + GameServer.Economy.Refused, 10f));
-            Assert.False(done);
         }
 
         [Fact]

@@ -1,12 +1,8 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using GameServer.Sockets;
-using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -15,12 +11,12 @@ namespace TELVILIO.Tests
 {
     /// <summary>
     /// Synced ranked matches: the logged-in game (its socket manager pointed at the socket stand-ins on
-    /// free ports) and a second client made of the game's two socket controllers, in one process.
+    /// free ports, started as the server program starts them) and a second client, another user of
+    /// the server, made of the game's two socket controllers, in one process.
     /// </summary>
-    public class SyncMatchTests : IDisposable
+    public class SyncMatchTests : ServerSession
     {
-        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "telvilio-sync-" + Guid.NewGuid().ToString("N") + ".json");
-        private readonly GameServer.Server _server = new GameServer.Server();
+        private const string OtherUser = "essOther0000000000000001";
         private readonly SyncRooms _rooms = new SyncRooms();
         private readonly MatchmakingServer _matchmaking;
         private readonly MatchServer _match;
@@ -29,25 +25,15 @@ namespace TELVILIO.Tests
 
         public SyncMatchTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-            _server.Log = s => { };
-            _server.Start(FreePort());
-            Environment.SetEnvironmentVariable("TELVILIO_SERVER_URL", "http://127.0.0.1:" + _server.Port + "/");
+            GameServer.MatchActions.UseSyncRooms(Server, _rooms);
             _matchmaking = new MatchmakingServer(_rooms, 0.3f) { Log = s => { } };
             _matchmaking.Start(0);
-            _match = new MatchServer(_rooms, room => new JObject { { "MatchID", "match-" + room.RoomID }, { "Map", "de_test" } }) { Log = s => { } };
+            _match = new MatchServer(_rooms, room => GameServer.MatchActions.CreateSyncMatchData(Server, room)) { Log = s => { } };
             _match.Start(0);
-
-            EngineLoop.Reset();
-            UtilGeneral.DestroyInstance();
-            RequestManager.GetInstance().Reset();
-            RequestManager.GetInstance().SetUserSession(null, null);
-            EngineLoop.RegisterScene(13, "loader", () => new GameObject("MainLoader").AddComponent<MainLoader>());
-            MainLoader.SpawnLoader(null);
-            Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
-            bool loggedIn = false;
-            LoginManager.DoLoginSequence(() => loggedIn = true);
-            Assert.True(EngineLoop.RunUntil(() => loggedIn, 20f));
+            GameServer.User other = new GameServer.User { UserID = OtherUser };
+            other.Details = Server.Data.NewUserDetails(OtherUser, GameServer.Server.Now());
+            Server.Users[OtherUser] = other;
+            Assert.True(Login());
             // The screen the match is started from (its coroutines run the sockets' resends).
             EngineLoop.RegisterScene(2, "home", () => new GameObject("Home").AddComponent<Screen>());
             SceneManager.LoadSceneAsync(2, LoadSceneMode.Additive);
@@ -61,7 +47,7 @@ namespace TELVILIO.Tests
             _otherMatch = new MatchSocketController("127.0.0.1", _match.Port);
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
             MatchRoomManager.DebugEndMatch();
             UtilSync.DisconnectAll();
@@ -69,21 +55,11 @@ namespace TELVILIO.Tests
             _otherMatchmaking.Disconnect(null);
             _matchmaking.Stop();
             _match.Stop();
-            _server.Stop();
-            File.Delete(_prefs);
+            base.Dispose();
         }
 
         private class Screen : BaseScreen
         {
-        }
-
-        private static int FreePort()
-        {
-            TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-            return port;
         }
 
         private static void SetSocket(GameServerSocketManager manager, string property, int index, SocketController socket)
@@ -119,11 +95,11 @@ namespace TELVILIO.Tests
 
             MatchmakingResultData assigned = null;
             _otherMatchmaking.Connect(ok => Assert.True(ok));
-            _otherMatchmaking.SendFindRankedMatchRequest(new MatchmakingRankedData("other-user", 1000, 1), result => assigned = result);
+            _otherMatchmaking.SendFindRankedMatchRequest(new MatchmakingRankedData(OtherUser, 1000, 1), result => assigned = result);
             Assert.True(Run(() => assigned != null, 5f));
             _otherMatchmaking.Disconnect(null);
             _otherMatch.Connect(ok => Assert.True(ok));
-            _otherMatch.SendJoinRoomRequest("other-user", assigned.RoomID, new MatchSyncStartData(ConstClientRequest.MatchRanked), data => other = data);
+            _otherMatch.SendJoinRoomRequest(OtherUser, assigned.RoomID, new MatchSyncStartData(ConstClientRequest.MatchRanked), data => other = data);
 
             Assert.True(Run(() => (started != null && other != null) || failed != null, 10f));
             Assert.Null(failed);
@@ -137,10 +113,13 @@ namespace TELVILIO.Tests
             SyncRoomHandler handler;
             MatchData started = StartBoth(out handler);
 
+            // The server's MatchData: the room's first player at home, each with their own lineup.
             SyncRoom room = _rooms.Find(UtilSync.GetMatchRoomID());
-            Assert.Equal("match-" + room.RoomID, started.MatchID);
-            Assert.NotNull(room.Player(SelfUserData.GetInstance().UserID));
-            Assert.NotNull(room.Player("other-user"));
+            Assert.Equal(room.MatchID, started.MatchID);
+            Assert.Equal(room.Players[0].UserID, started.UserData.Home.CharData.UserID);
+            Assert.Equal(room.Players[1].UserID, started.UserData.Away.CharData.UserID);
+            Assert.Contains(OtherUser, new[] { started.UserData.Home.CharData.UserID, started.UserData.Away.CharData.UserID });
+            Assert.Equal(started.RoundCount + 1, started.RandomSeeds.Length);
             Assert.True(UtilSync.IsSyncMatch);
         }
 

@@ -1,8 +1,10 @@
-// Stands in for the game's server: what the shop, scout, tactic and member actions share, worked
-// on the user's details as the server keeps them (JSON): balances and prices, rewards given into
-// the inventory, new keys for weapons and players, and the game's own player rules (levels,
-// potential), which read SystemStatic.
+// Stands in for the game's server: what the action handlers share, worked on the user's details as
+// the server keeps them (JSON): the one refusal, balances and prices, rewards given into the
+// inventory, new keys for weapons, furniture and players, draws by weight, and the game's own
+// player rules (levels, potential), which read SystemStatic.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using Newtonsoft.Json.Linq;
 using TELVILIO;
 
@@ -61,9 +63,29 @@ namespace GameServer
             return (JObject)CharData(context)["TeamData"];
         }
 
+        /// <summary>Also drawn on the match socket server's threads, hence the lock.</summary>
         public static int Random(int maxExclusive)
         {
-            return _random.Next(maxExclusive);
+            lock (_random)
+            {
+                return _random.Next(maxExclusive);
+            }
+        }
+
+        /// <summary>One entry drawn by its weight (the first when all weigh nothing).</summary>
+        public static JToken PickByWeight(IEnumerable<JToken> entries, Func<JToken, int> weight)
+        {
+            List<JToken> list = entries.ToList();
+            int roll = Random(list.Sum(weight));
+            foreach (JToken entry in list)
+            {
+                roll -= weight(entry);
+                if (roll < 0)
+                {
+                    return entry;
+                }
+            }
+            return list.FirstOrDefault();
         }
 
         /// <summary>The request field as a string; refused when it is missing or empty.</summary>
@@ -80,14 +102,25 @@ namespace GameServer
         /// <summary>The user's player with this ID; refused when there is none.</summary>
         public static JObject Player(ActionContext context, string playerID)
         {
-            foreach (JObject player in Players(context))
+            JObject player = FindPlayer(context.User, playerID);
+            if (player == null)
+            {
+                throw Refuse("no player " + playerID);
+            }
+            return player;
+        }
+
+        /// <summary>The user's player (UserPlayerList entry) with this ID, or null.</summary>
+        public static JObject FindPlayer(User user, string playerID)
+        {
+            foreach (JToken player in user.Details["UserPlayerList"])
             {
                 if ((string)player["PlayerID"] == playerID)
                 {
-                    return player;
+                    return (JObject)player;
                 }
             }
-            throw Refuse("no player " + playerID);
+            return null;
         }
 
         public static bool InLineup(ActionContext context, string playerID)
@@ -212,10 +245,11 @@ namespace GameServer
                     break;
                 case "Exp":
                 case "TeamExp":
+                    // Exp goes to every member, TeamExp to the lineup.
                     foreach (JObject player in Players(context))
                     {
                         string playerID = (string)player["PlayerID"];
-                        if (type == "Exp" || InLineup(context, playerID))
+                        if (type == "Exp" ? Team(context)["Members"].Any(m => (string)m == playerID) : InLineup(context, playerID))
                         {
                             player["PendingExp"] = (int)player["PendingExp"] + value;
                         }
@@ -247,21 +281,38 @@ namespace GameServer
                     for (int i = 0; i < Math.Max(1, value); i++)
                     {
                         string gid = NewKey("fur", key => furniture[key] != null);
-                        furniture[gid] = new JObject
-                        {
-                            { "FurnitureID", itemID },
-                            { "IsPlaced", false },
-                            { "Position", new JObject { { "X", 0f }, { "Y", 0f } } },
-                            { "RotationIdx", 0 },
-                            { "ColorIdx", 0 },
-                            { "AttachedTo", new JObject { { "FurnitureGID", string.Empty }, { "PosIdx", 0 } } },
-                        };
+                        furniture[gid] = StoredFurniture(itemID);
                         claim["NewFurniture"][gid] = itemID;
                     }
                     break;
                 default:
                     throw Refuse("reward type " + type);
             }
+        }
+
+        /// <summary>A furniture as NewUserPellano.AddNewFurniture stores it: in storage, at the origin.</summary>
+        public static JObject StoredFurniture(string furnitureID)
+        {
+            return new JObject
+            {
+                { "FurnitureID", furnitureID },
+                { "IsPlaced", false },
+                { "Position", new JObject { { "X", 0f }, { "Y", 0f } } },
+                { "RotationIdx", 0 },
+                { "ColorIdx", 0 },
+                { "AttachedTo", new JObject { { "FurnitureGID", string.Empty }, { "PosIdx", 0 } } },
+            };
+        }
+
+        /// <summary>Exp added to the player by the game's own rule (SelfUserPlayerData.ModifyExp):
+        /// Exp + PendingExp buys as many levels as it can, each spending potential on attributes
+        /// drawn from the player's seed, so the client sees the same levels; none once the
+        /// potential is spent. 0 turns pending exp into levels.</summary>
+        public static void AddExp(ActionContext context, JObject player, int exp)
+        {
+            SelfUserPlayerData game = GamePlayer(context, player);
+            game.ModifyExp(exp);
+            Store(game, player);
         }
 
         /// <summary>The player as the game's own class, for its rules (levels, potential). They

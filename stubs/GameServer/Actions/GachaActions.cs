@@ -89,17 +89,7 @@ namespace GameServer
             foreach (string machine in machines)
             {
                 JArray pool = (JArray)context.Server.Data.Content["GachaPools"][machine];
-                int roll = Economy.Random(pool.Sum(e => (int)e["Weight"]));
-                JToken entry = pool.First();
-                foreach (JToken candidate in pool)
-                {
-                    roll -= (int)candidate["Weight"];
-                    if (roll < 0)
-                    {
-                        entry = candidate;
-                        break;
-                    }
-                }
+                JToken entry = Economy.PickByWeight(pool, e => (int)e["Weight"]);
                 JObject player = (JObject)entry["Player"].DeepClone();
                 player["PlayerID"] = Economy.NewKey("ply", id => players.Any(p => (string)p["PlayerID"] == id));
                 player["Potential"]["RandSeeds"] = Economy.Random(int.MaxValue);

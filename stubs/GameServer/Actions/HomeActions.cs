@@ -2,8 +2,9 @@
 // the home simulation, pending exp and stamina, the reward boxes, free gold, the session chest,
 // season-end and daily rewards, news, ranked chests and the room (edit_pellano). Each is worked
 // out from the request and the user in memory with the game data; what the client's own checks
-// would refuse (a claim made twice, a box not ready, too little currency) is answered "#3001",
-// since none of these handlers reads "#2004" (the client shows its error popup).
+// would refuse (a claim made twice, a box not ready, too little currency) is refused as every
+// action is (Economy.Refuse; all or nothing where it can come part way), since none of these
+// handlers reads "#2004" (the client shows its error popup).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,42 +32,21 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.Actions["pellano.simulation_data"] = SimulationData;
-            server.Actions["pellano.claimpendingexp"] = ClaimPendingExp;
+            server.Actions["pellano.claimpendingexp"] = Economy.Atomic(ClaimPendingExp);
             server.Actions["pellano.reloadplayer"] = ReloadPlayer;
             server.Actions["pellano.recoverstamina"] = RecoverStamina;
             server.Actions["pellano.activatebox"] = ActivateBox;
-            server.Actions["pellano.openchest"] = OpenChest;
-            server.Actions["pellano.redeemboxwithcredits"] = RedeemBoxWithCredits;
+            server.Actions["pellano.openchest"] = Economy.Atomic(OpenChest);
+            server.Actions["pellano.redeemboxwithcredits"] = Economy.Atomic(RedeemBoxWithCredits);
             server.Actions["pellano.advancechest"] = AdvanceChest;
-            server.Actions["pellano.opensessionchest"] = OpenSessionChest;
+            server.Actions["pellano.opensessionchest"] = Economy.Atomic(OpenSessionChest);
             server.Actions["pellano.freegold"] = FreeGold;
-            server.Actions["pellano.claimendseason"] = ClaimEndSeason;
-            server.Actions["pellano.claimdailyreward"] = ClaimDailyReward;
+            server.Actions["pellano.claimendseason"] = Economy.Atomic(ClaimEndSeason);
+            server.Actions["pellano.claimdailyreward"] = Economy.Atomic(ClaimDailyReward);
             server.Actions["pellano.readnews"] = ReadNews;
-            server.Actions["pellano.claimrankedchest"] = ClaimRankedChest;
+            server.Actions["pellano.claimrankedchest"] = Economy.Atomic(ClaimRankedChest);
             server.Actions["pellano.currentrankreward"] = CurrentRankReward;
-            server.Actions["pellano.edit_pellano"] = EditPellano;
-        }
-
-        /// <summary>A refusal: logged, answered "#3001".</summary>
-        public static ServerError Refuse(ActionContext context, string why)
-        {
-            context.Server.Log(context.ActType + " refused: " + why);
-            return new ServerError(Server.ErrorSystem);
-        }
-
-        /// <summary>A furniture as NewUserPellano.AddNewFurniture stores it: in storage, at the origin.</summary>
-        public static JObject StoredFurniture(string furnitureID)
-        {
-            return new JObject
-            {
-                { "FurnitureID", furnitureID },
-                { "IsPlaced", false },
-                { "Position", new JObject { { "X", 0f }, { "Y", 0f } } },
-                { "RotationIdx", 0 },
-                { "ColorIdx", 0 },
-                { "AttachedTo", new JObject { { "FurnitureGID", string.Empty }, { "PosIdx", 0 } } },
-            };
+            server.Actions["pellano.edit_pellano"] = Economy.Atomic(EditPellano);
         }
 
         private static HomeState State(User user)
@@ -74,24 +54,9 @@ namespace GameServer
             return _states.GetValue(user, u => new HomeState { LastFreeGold = u.Created });
         }
 
-        private static JObject CharData(ActionContext context)
-        {
-            return (JObject)context.User.Details["UserCharData"];
-        }
-
-        private static JObject Inventory(ActionContext context)
-        {
-            return (JObject)context.User.Details["UserInventory"];
-        }
-
         private static JObject Static(ActionContext context, string key)
         {
             return (JObject)context.Server.Data.Content["StaticConfig"][key];
-        }
-
-        private static JObject Player(ActionContext context, string playerID)
-        {
-            return (JObject)context.User.Details["UserPlayerList"].FirstOrDefault(p => (string)p["PlayerID"] == playerID);
         }
 
         private static int Clamp(int value, int min, int max)
@@ -107,7 +72,7 @@ namespace GameServer
         private static JToken SimulationData(ActionContext context)
         {
             JObject general = HomeRewards.General(context);
-            JObject charData = CharData(context);
+            JObject charData = Economy.CharData(context);
             JToken chara = context.ActData["Chara"];
             if (chara != null && chara.Type == JTokenType.Object)
             {
@@ -120,14 +85,14 @@ namespace GameServer
             JObject deltas = context.ActData["Player"] as JObject ?? new JObject();
             foreach (KeyValuePair<string, JToken> delta in deltas)
             {
-                JObject player = Player(context, delta.Key);
+                JObject player = Economy.FindPlayer(context.User, delta.Key);
                 if (player == null)
                 {
                     continue;
                 }
                 player["Stamina"] = Clamp((int)player["Stamina"] + (int)delta.Value["Stamina"], 0, (int)general["MaxStamina"]);
                 player["PendingExp"] = (int)player["PendingExp"] + (int)delta.Value["Exp"];
-                HomeRewards.LevelUp(player, general);
+                Economy.AddExp(context, player, 0);
                 updated.Add(player.DeepClone());
             }
             return new JObject { { "PlayerList", updated } };
@@ -135,16 +100,15 @@ namespace GameServer
 
         private static JToken ClaimPendingExp(ActionContext context)
         {
-            JObject general = HomeRewards.General(context);
             JArray updated = new JArray();
             foreach (JToken id in context.ActData["PlayerList"] ?? new JArray())
             {
-                JObject player = Player(context, (string)id);
+                JObject player = Economy.FindPlayer(context.User, (string)id);
                 if (player == null)
                 {
-                    throw Refuse(context, "unknown player " + id);
+                    throw Economy.Refuse("unknown player " + id);
                 }
-                HomeRewards.LevelUp(player, general);
+                Economy.AddExp(context, player, 0);
                 updated.Add(player.DeepClone());
             }
             return new JObject { { "PlayerList", updated } };
@@ -183,7 +147,7 @@ namespace GameServer
 
         private static JObject BoxSlot(ActionContext context)
         {
-            return (JObject)Inventory(context)["BoxSlot"];
+            return (JObject)Economy.Inventory(context)["BoxSlot"];
         }
 
         private static string BoxAt(ActionContext context, int boxIdx)
@@ -192,7 +156,7 @@ namespace GameServer
             string box = boxIdx >= 0 && boxIdx < boxList.Count ? (string)boxList[boxIdx] : null;
             if (string.IsNullOrEmpty(box))
             {
-                throw Refuse(context, "no box in slot " + boxIdx);
+                throw Economy.Refuse("no box in slot " + boxIdx);
             }
             return box;
         }
@@ -213,7 +177,7 @@ namespace GameServer
             int activeBox = (int)slot["ActiveBox"];
             if (activeBox == boxIdx || IsOpen(slot, boxIdx) || (activeBox != -1 && (int)slot["OpenTimestamp"] >= now))
             {
-                throw Refuse(context, "box " + boxIdx + " cannot start now");
+                throw Economy.Refuse("box " + boxIdx + " cannot start now");
             }
             if (activeBox > -1)
             {
@@ -233,7 +197,7 @@ namespace GameServer
             bool ready = ((int)slot["ActiveBox"] == boxIdx && Server.Now() >= (int)slot["OpenTimestamp"]) || IsOpen(slot, boxIdx);
             if (!ready)
             {
-                throw Refuse(context, "box " + boxIdx + " is not open yet");
+                throw Economy.Refuse("box " + boxIdx + " is not open yet");
             }
             return TakeBox(context, boxIdx);
         }
@@ -254,12 +218,7 @@ namespace GameServer
                 timeLeft = IsOpen(slot, boxIdx) ? 0 : (int)context.Server.Data.Find("GameChest", "ChestID", box)["UnlockTime"];
             }
             int cost = (int)Math.Ceiling(timeLeft / 600.0) * (int)Static(context, "RewardBox")["CreditRate"];
-            JObject charData = CharData(context);
-            if ((int)charData["Gems"] < cost)
-            {
-                throw Refuse(context, "opening box " + boxIdx + " costs " + cost + " gems");
-            }
-            charData["Gems"] = (int)charData["Gems"] - cost;
+            Economy.Pay(context, "Gems", cost);
             return TakeBox(context, boxIdx);
         }
 
@@ -295,13 +254,13 @@ namespace GameServer
         private static JToken AdvanceChest(ActionContext context)
         {
             JObject general = HomeRewards.General(context);
-            JObject skip = (JObject)CharData(context)["AdditionalData"]["SkipChest"];
+            JObject skip = (JObject)Economy.CharData(context)["AdditionalData"]["SkipChest"];
             JObject slot = BoxSlot(context);
             int now = Server.Now();
             bool refreshed = now >= (int)skip["NextRefresh"];
             if ((int)slot["ActiveBox"] == -1 || (!refreshed && (int)skip["Amount"] <= 0))
             {
-                throw Refuse(context, "no box to advance or no skip left");
+                throw Economy.Refuse("no box to advance or no skip left");
             }
             if (refreshed)
             {
@@ -324,13 +283,13 @@ namespace GameServer
         /// box of the same kind goes to the end of the queue, SessionCooldown after the last.</summary>
         private static JToken OpenSessionChest(ActionContext context)
         {
-            JArray boxes = (JArray)Inventory(context)["SessionBox"];
+            JArray boxes = (JArray)Economy.Inventory(context)["SessionBox"];
             JObject sessionConf = Static(context, "SessionBox");
             int now = Server.Now();
             JObject first = boxes.Count > 0 ? (JObject)boxes[0] : null;
             if (first == null || now < (int)first["ActiveTimestamp"] || (int)first["BarCount"] < (int)sessionConf["TargetCount"][(int)first["MissionType"]])
             {
-                throw Refuse(context, "the session box is not full");
+                throw Economy.Refuse("the session box is not full");
             }
             HomeRewards rewards = new HomeRewards(context);
             rewards.AddChest((string)first["BoxType"]);
@@ -362,38 +321,24 @@ namespace GameServer
             int now = Server.Now();
             if (now - state.LastFreeGold < FreeGoldDelay)
             {
-                throw Refuse(context, "free gold claimed " + (now - state.LastFreeGold) + " s ago");
+                throw Economy.Refuse("free gold claimed " + (now - state.LastFreeGold) + " s ago");
             }
             state.LastFreeGold = now;
             int freeGold = (int)HomeRewards.General(context)["FreeGold"];
-            JObject charData = CharData(context);
-            charData["Gems"] = (int)charData["Gems"] + freeGold;
-            return new JObject { { "UserGold", charData["Gems"] }, { "FreeGold", freeGold } };
-        }
-
-        /// <summary>SystemStatic.GetRankLevel: the first non-special range holding mmr, else MaxRankLevel.</summary>
-        private static int RankLevel(ActionContext context, int mmr)
-        {
-            foreach (JToken rank in context.Server.Data.Content["StaticConfig"]["Rank"])
-            {
-                if (!(bool)rank["Special"] && (int)rank["MMR"]["Min"] <= mmr && (int)rank["MMR"]["Max"] >= mmr)
-                {
-                    return (int)rank["RankLevel"];
-                }
-            }
-            return (int)HomeRewards.General(context)["MaxRankLevel"];
+            Economy.Earn(context, "Gems", freeGold);
+            return new JObject { { "UserGold", Economy.CharData(context)["Gems"] }, { "FreeGold", freeGold } };
         }
 
         /// <summary>The season's reward by the rank of its highest MMR (DynamicConfig.SeasonReward),
         /// once: its box is opened into the rewards.</summary>
         private static JToken ClaimEndSeason(ActionContext context)
         {
-            JObject season = (JObject)CharData(context)["SeasonReward"];
+            JObject season = (JObject)Economy.CharData(context)["SeasonReward"];
             if ((bool)season["Claimed"])
             {
-                throw Refuse(context, "season " + season["SeasonNo"] + " already claimed");
+                throw Economy.Refuse("season " + season["SeasonNo"] + " already claimed");
             }
-            int level = RankLevel(context, (int)season["HighestValue"]);
+            int level = MatchActions.RankLevel(context.Server, (int)season["HighestValue"]);
             JToken conf = context.Server.Data.Content["DynamicConfig"]["SeasonReward"][level - 1];
             HomeRewards rewards = new HomeRewards(context);
             foreach (string type in new[] { "GCash", "Gems", "BCoins" })
@@ -422,10 +367,10 @@ namespace GameServer
             JToken conf = context.Server.Data.Content["DynamicConfig"]["ActiveDailyReward"].FirstOrDefault(r => (string)r["RewardID"] == rewardID);
             if (conf == null)
             {
-                throw Refuse(context, "no active daily reward " + rewardID);
+                throw Economy.Refuse("no active daily reward " + rewardID);
             }
             JArray days = (JArray)conf["DailyData"];
-            JObject dailyLogin = (JObject)CharData(context)["DailyLogin"];
+            JObject dailyLogin = (JObject)Economy.CharData(context)["DailyLogin"];
             JObject login = (JObject)dailyLogin[rewardID] ?? new JObject { { "LastClaimed", 0 }, { "LoginCount", 0 } };
             int now = Server.Now();
             if ((bool)conf["IsRepeatable"])
@@ -435,7 +380,7 @@ namespace GameServer
             int count = (int)login["LoginCount"];
             if ((int)login["LastClaimed"] / Day == now / Day || count >= days.Count)
             {
-                throw Refuse(context, rewardID + " already claimed today or finished");
+                throw Economy.Refuse(rewardID + " already claimed today or finished");
             }
 
             JToken day = days[count];
@@ -477,12 +422,12 @@ namespace GameServer
         private static JToken ClaimRankedChest(ActionContext context)
         {
             int chestIdx = (int)context.ActData["ChestIdx"];
-            JArray chests = (JArray)Inventory(context)["RankedChest"];
+            JArray chests = (JArray)Economy.Inventory(context)["RankedChest"];
             JToken chest = chestIdx >= 0 && chestIdx < chests.Count ? chests[chestIdx] : null;
             JToken conf = chest != null ? Static(context, "RankedChest")["ChestList"][(int)chest["ChestType"]] : null;
             if (conf == null || Server.Now() < (int)chest["ActiveTimestamp"] || (int)chest["BarCount"] < (int)conf["Target"])
             {
-                throw Refuse(context, "ranked chest " + chestIdx + " is not ready");
+                throw Economy.Refuse("ranked chest " + chestIdx + " is not ready");
             }
             HomeRewards rewards = new HomeRewards(context);
             foreach (JToken reward in conf["Reward"])
@@ -504,7 +449,7 @@ namespace GameServer
         /// <summary>Sent when the rank rewards screen opens; answers the reward of the current rank.</summary>
         private static JToken CurrentRankReward(ActionContext context)
         {
-            int level = RankLevel(context, (int)CharData(context)["MMRData"]["Value"]);
+            int level = MatchActions.RankLevel(context.Server, (int)Economy.CharData(context)["MMRData"]["Value"]);
             return new JObject
             {
                 { "RankLevel", level },
@@ -521,7 +466,7 @@ namespace GameServer
             JToken data = context.Server.Data.Find("GameFurnitures", "FurnitureID", furnitureID);
             if (data == null)
             {
-                throw Refuse(context, "unknown furniture " + furnitureID);
+                throw Economy.Refuse("unknown furniture " + furnitureID);
             }
             return data;
         }
@@ -534,7 +479,7 @@ namespace GameServer
         private static JToken EditPellano(ActionContext context)
         {
             JObject general = HomeRewards.General(context);
-            JObject charData = CharData(context);
+            JObject charData = Economy.CharData(context);
             JObject pellano = (JObject)context.User.Details["UserPellano"];
             JObject furnitureList = (JObject)pellano["FurnitureList"];
             JObject roomList = (JObject)pellano["RoomList"];
@@ -573,7 +518,7 @@ namespace GameServer
                 }
                 else if ((string)furnitureList[gid]["FurnitureID"] != furnitureID)
                 {
-                    throw Refuse(context, gid + " is not a " + furnitureID);
+                    throw Economy.Refuse(gid + " is not a " + furnitureID);
                 }
                 JObject stored = (JObject)edited.DeepClone();
                 stored.Remove("FurnitureGID");
@@ -584,7 +529,7 @@ namespace GameServer
                 JToken sold = furnitureAfter[(string)gid];
                 if (sold == null)
                 {
-                    throw Refuse(context, "no furniture " + gid);
+                    throw Economy.Refuse("no furniture " + gid);
                 }
                 gcash -= (int)Math.Floor((double)general["FurnitureSellMultiplier"] * (int)Furniture(context, (string)sold["FurnitureID"])["Cost"]);
                 furnitureAfter.Remove((string)gid);
@@ -599,7 +544,7 @@ namespace GameServer
                     JToken room = context.Server.Data.Find("GamePellanoRoom", "RoomID", (string)edited.Value["RoomID"]);
                     if (room == null)
                     {
-                        throw Refuse(context, "unknown room " + edited.Value["RoomID"]);
+                        throw Economy.Refuse("unknown room " + edited.Value["RoomID"]);
                     }
                     charge(room, (int)room["Cost"]);
                 }
@@ -622,7 +567,7 @@ namespace GameServer
             int expansionAfter = data["ExpansionLevel"] != null ? (int)data["ExpansionLevel"] : expansionBefore;
             if (expansionAfter < expansionBefore || expansionAfter > expansions.Count)
             {
-                throw Refuse(context, "expansion level " + expansionAfter);
+                throw Economy.Refuse("expansion level " + expansionAfter);
             }
             for (int i = expansionBefore; i < expansionAfter; i++)
             {
@@ -631,7 +576,7 @@ namespace GameServer
 
             if ((int)charData["GCash"] < gcash || (int)charData["Gems"] < gems)
             {
-                throw Refuse(context, "costs " + gcash + " GCash and " + gems + " gems");
+                throw Economy.Refuse("costs " + gcash + " GCash and " + gems + " gems");
             }
             charData["GCash"] = (int)charData["GCash"] - gcash;
             charData["Gems"] = (int)charData["Gems"] - gems;
@@ -657,7 +602,7 @@ namespace GameServer
         private static void LevelByPoints(ActionContext context, HomeRewards rewards)
         {
             JObject general = HomeRewards.General(context);
-            JObject charData = CharData(context);
+            JObject charData = Economy.CharData(context);
             JObject pellaNo = (JObject)charData["PellaNo"];
             int points = 0;
             foreach (KeyValuePair<string, JToken> furniture in (JObject)context.User.Details["UserPellano"]["FurnitureList"])

@@ -1,8 +1,7 @@
-// Stands in for the game's server: the rewards of the home actions, worked out and given to the
-// user in memory. A claim gathers the reply fields the client reads (ItemReward, NewWeapon,
-// NewFurniture: BaseRewardClaim / RewardReturnData); a chest from the game data (GameChest) is
-// drawn here; pending exp turns into levels by the game's own rule (SelfUserPlayerData's
-// ValidateLevelUp and AddLevel, with the same UtilRandom draws), so the client sees the same levels.
+// Stands in for the game's server: a claim of rewards (the home actions, achievements, mission
+// clears), each given to the user in memory by Economy.Give. A claim gathers the reply fields the
+// client reads (ItemReward, NewWeapon, NewFurniture: BaseRewardClaim / RewardReturnData); a chest
+// from the game data (GameChest) is drawn here.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,25 +12,21 @@ namespace GameServer
 {
     public class HomeRewards
     {
-        private static readonly Random _random = new Random();
-
         private readonly ActionContext _context;
+        /// <summary>Economy.Give's ClaimReturn: NewWeapon and NewFurniture.</summary>
+        private readonly JObject _claim = Economy.NewClaim();
 
         public HomeRewards(ActionContext context)
         {
             _context = context;
             ItemReward = new JArray();
-            NewWeapon = new JObject();
-            NewFurniture = new JObject();
         }
 
         public JArray ItemReward { get; private set; }
-        public JObject NewWeapon { get; private set; }
-        public JObject NewFurniture { get; private set; }
+        public JObject NewWeapon { get { return (JObject)_claim["NewWeapon"]; } }
+        public JObject NewFurniture { get { return (JObject)_claim["NewFurniture"]; } }
 
-        private JObject Details { get { return _context.User.Details; } }
-        private JObject CharData { get { return (JObject)Details["UserCharData"]; } }
-        private JObject Inventory { get { return (JObject)Details["UserInventory"]; } }
+        private JObject CharData { get { return Economy.CharData(_context); } }
 
         /// <summary>The claim's reply: the rewards, the new items and the new balances.</summary>
         public JObject Reply()
@@ -60,63 +55,7 @@ namespace GameServer
         /// <summary>Gives one BaseReward, as SelfUserData.ClaimReward takes it on the client.</summary>
         public void Add(JToken reward)
         {
-            string type = (string)reward["RewardType"];
-            int value = (int)reward["Value"];
-            string itemID = reward["ExtraData"] != null ? (string)reward["ExtraData"]["ItemID"] : null;
-            JObject inventory = Inventory;
-            switch (type)
-            {
-                case "GCash":
-                case "Gems":
-                case "BCoins":
-                    CharData[type] = (int)CharData[type] + value;
-                    break;
-                case "Exp":
-                    AddPendingExp(CharData["TeamData"]["Members"].Select(id => (string)id), value);
-                    break;
-                case "TeamExp":
-                    AddPendingExp(CharData["TeamData"]["SeatLineup"].Select(seat => (string)seat["PlayerID"]), value);
-                    break;
-                case "TacticCard":
-                    JObject cards = (JObject)inventory["CardList"];
-                    if (cards[itemID] == null)
-                    {
-                        cards[itemID] = new JObject { { "Level", 1 }, { "Amount", 0 }, { "CardID", itemID } };
-                    }
-                    cards[itemID]["Amount"] = (int)cards[itemID]["Amount"] + Math.Max(1, value);
-                    break;
-                case "GHCostume":
-                case "MatchSkin":
-                    JObject skins = (JObject)inventory[type == "MatchSkin" ? "MatchSkinList" : "PellanoCostumeList"];
-                    if (skins[itemID] == null)
-                    {
-                        skins[itemID] = new JObject { { "Amount", 0 }, { "PlayerList", new JArray() } };
-                    }
-                    skins[itemID]["Amount"] = (int)skins[itemID]["Amount"] + Math.Max(1, value);
-                    break;
-                case "Ticket":
-                    JObject tickets = (JObject)inventory["TicketList"];
-                    tickets[itemID] = (tickets[itemID] != null ? (int)tickets[itemID] : 0) + Math.Max(1, value);
-                    break;
-                case "Weapon":
-                    for (int i = 0; i < Math.Max(1, value); i++)
-                    {
-                        JObject weapon = new JObject { { "WeaponID", itemID }, { "Durability", (int)General(_context)["MaxDurability"] } };
-                        string gid = NewGID((JObject)inventory["WeaponList"], "wpn");
-                        inventory["WeaponList"][gid] = weapon;
-                        NewWeapon[gid] = weapon.DeepClone();
-                    }
-                    break;
-                case "Furniture":
-                    for (int i = 0; i < Math.Max(1, value); i++)
-                    {
-                        JObject furniture = (JObject)Details["UserPellano"]["FurnitureList"];
-                        string gid = NewGID(furniture, "fur");
-                        furniture[gid] = HomeActions.StoredFurniture(itemID);
-                        NewFurniture[gid] = itemID;
-                    }
-                    break;
-            }
+            Economy.Give(_context, reward, _claim);
             ItemReward.Add(reward.DeepClone());
         }
 
@@ -127,9 +66,9 @@ namespace GameServer
             JToken chest = _context.Server.Data.Find("GameChest", "ChestID", chestID);
             if (chest == null)
             {
-                throw HomeActions.Refuse(_context, "unknown chest " + chestID);
+                throw Economy.Refuse("unknown chest " + chestID);
             }
-            int bcoins = _random.Next((int)chest["BCoins"]["Min"], (int)chest["BCoins"]["Max"] + 1);
+            int bcoins = (int)chest["BCoins"]["Min"] + Economy.Random((int)chest["BCoins"]["Max"] - (int)chest["BCoins"]["Min"] + 1);
             if (bcoins > 0)
             {
                 Add(Reward("BCoins", bcoins));
@@ -188,158 +127,20 @@ namespace GameServer
             }
         }
 
-        private void AddPendingExp(IEnumerable<string> playerIDs, int amount)
-        {
-            HashSet<string> ids = new HashSet<string>(playerIDs.Where(id => !string.IsNullOrEmpty(id)));
-            foreach (JToken player in Details["UserPlayerList"])
-            {
-                if (ids.Contains((string)player["PlayerID"]))
-                {
-                    player["PendingExp"] = (int)player["PendingExp"] + amount;
-                }
-            }
-        }
-
         private string Pick(string collection, string keyField, Func<JToken, bool> where)
         {
             List<JToken> pool = _context.Server.Data.Content["DataContent"][collection].Where(where).ToList();
-            return pool.Count == 0 ? null : (string)pool[_random.Next(pool.Count)][keyField];
+            return pool.Count == 0 ? null : (string)pool[Economy.Random(pool.Count)][keyField];
         }
 
         private static bool Roll(int chance)
         {
-            return _random.Next(100) < chance;
-        }
-
-        /// <summary>prefix + the next number that no key of list uses (wpn0013, fur0006 ...).</summary>
-        public static string NewGID(JObject list, string prefix)
-        {
-            int no = list.Count + 1;
-            while (list[prefix + no.ToString("0000")] != null)
-            {
-                no++;
-            }
-            return prefix + no.ToString("0000");
+            return Economy.Random(100) < chance;
         }
 
         public static JObject General(ActionContext context)
         {
             return (JObject)context.Server.Data.Content["StaticConfig"]["General"];
-        }
-
-        /// <summary>SelfUserPlayerData.ValidateLevelUp: Exp + PendingExp buys as many levels as it
-        /// can (BaseExp + IncrementExp × level each); only a level gained clears PendingExp.</summary>
-        public static void LevelUp(JObject player, JObject general)
-        {
-            int baseExp = (int)general["BaseExp"];
-            int incrementExp = (int)general["IncrementExp"];
-            int level = (int)player["Level"];
-            int currentExp = (int)player["Exp"] + (int)player["PendingExp"];
-            int levelUp = 0;
-            while (currentExp > 0)
-            {
-                int expRequired = baseExp + incrementExp * (level + levelUp);
-                if (currentExp < expRequired)
-                {
-                    break;
-                }
-                currentExp -= expRequired;
-                levelUp++;
-            }
-            if (levelUp == 0)
-            {
-                return;
-            }
-
-            AddLevel(player, levelUp, general);
-            player["PendingExp"] = 0;
-            JToken potential = player["Potential"];
-            bool spent = (int)potential["PA"] - (int)potential["CP"] <= 0;
-            player["Exp"] = spent ? (int)player["Level"] * incrementExp + baseExp : currentExp;
-        }
-
-        /// <summary>SelfUserPlayerData.AddLevel: each level spends potential on attributes drawn
-        /// from the player's seed, continuing at RandCount.</summary>
-        private static void AddLevel(JObject player, int numLevel, JObject general)
-        {
-            JObject potential = (JObject)player["Potential"];
-            int remaining = (int)potential["PA"] - (int)potential["CP"];
-            if (remaining <= 0)
-            {
-                return;
-            }
-            string rarity = (string)general["PlayerRarityClass"][(string)player["PlayerType"]];
-            int statInc = (int)general["LevelupAttrInc"][rarity];
-            int limit = (int)general["MaxAttr"];
-            List<string> focus = potential["FocusStats"].Select(s => (string)s).ToList();
-            JObject attr = (JObject)player["CurrentAttr"];
-            for (int level = 0; level < numLevel; level++)
-            {
-                UtilRandom random = new UtilRandom((int)potential["RandSeeds"], (int)potential["RandCount"]);
-                int draws = 0;
-                List<string> pickable = ConstAttribute.AttributeTypeList.Where(key => (int)attr[key] < limit).ToList();
-                List<string> selected = new List<string>();
-                List<int> weights = Weights(pickable, focus);
-                for (int i = 0; i < 3 && pickable.Count > 0; i++)
-                {
-                    int idx = PickIndex(weights, random);
-                    draws++;
-                    selected.Add(pickable[idx]);
-                    pickable.RemoveAt(idx);
-                    weights.RemoveAt(idx);
-                }
-
-                int points = Math.Min(statInc, remaining);
-                int total = 0;
-                Dictionary<string, int> inc = selected.ToDictionary(key => key, key => 0);
-                weights = Weights(selected, focus);
-                for (int i = 0; i < points && selected.Count > 0; i++)
-                {
-                    int idx = PickIndex(weights, random);
-                    draws++;
-                    string key = selected[idx];
-                    inc[key]++;
-                    total++;
-                    if (inc[key] + (int)attr[key] >= limit)
-                    {
-                        selected.RemoveAt(idx);
-                        weights.RemoveAt(idx);
-                    }
-                }
-
-                potential["RandCount"] = (int)potential["RandCount"] + draws;
-                potential["CP"] = (int)potential["CP"] + total;
-                player["Level"] = (int)player["Level"] + 1;
-                foreach (KeyValuePair<string, int> pair in inc)
-                {
-                    attr[pair.Key] = (int)attr[pair.Key] + pair.Value;
-                }
-                remaining -= total;
-                if (remaining <= 0)
-                {
-                    break;
-                }
-            }
-        }
-
-        private static List<int> Weights(List<string> keys, List<string> focus)
-        {
-            return keys.Select(key => focus.Contains(key) ? 5 : 1).ToList();
-        }
-
-        private static int PickIndex(List<int> weights, UtilRandom random)
-        {
-            int draw = random.Next(0, weights.Sum() - 1);
-            int sum = 0;
-            for (int i = 0; i < weights.Count; i++)
-            {
-                sum += weights[i];
-                if (sum > draw)
-                {
-                    return i;
-                }
-            }
-            return -1;
         }
     }
 }

@@ -1,6 +1,7 @@
 // Stands in for the game's server: the match actions. mission.create / rankedplay.create /
 // match.createcupbot and the debug.*match actions make a MatchData (RoundCount + 1 random seeds,
-// the user's lineup as Home and a bot team of the game data as Away) and keep it open; the
+// the user's lineup as Home and a bot team of the game data as Away) and keep it open (and the
+// match socket server has one made for two users, CreateSyncMatchData); the
 // finalize actions take an open match once (MatchID + UpdateKey), record the reported score and
 // KDA and give what the data says (match exp, GCash, MMR, ranked chest bars, session chest bars,
 // stage and cup rewards); rankedplay.completesync / match.completecupsync do the same from the
@@ -21,7 +22,6 @@ namespace GameServer
         public const string Cup = "Cup";
 
         private static readonly string[] ClearStates = { "Clear", "Bronze", "Silver", "Gold" };
-        private static readonly Random Rng = new Random();
         private static readonly ConditionalWeakTable<Server, Book> Books = new ConditionalWeakTable<Server, Book>();
 
         /// <summary>The matches a server has handed out, by MatchID.</summary>
@@ -76,8 +76,8 @@ namespace GameServer
             JArray maps = (JArray)ranked["Maps"];
             int mmr = (int)home.Details["UserCharData"]["MMRData"]["Value"];
             JObject awaySide = away != null ? UserSide(server, away) : BotSide(server, (string)Pick((JArray)ranked["Bots"]), mmr, false);
-            int first = Next(2);
-            return Build(UserSide(server, home), awaySide, (string)Pick(maps), (int)ranked["RoundCount"], first, Next(2), type);
+            int first = Economy.Random(2);
+            return Build(UserSide(server, home), awaySide, (string)Pick(maps), (int)ranked["RoundCount"], first, Economy.Random(2), type);
         }
 
         /// <summary>A cup MatchData: the cup's map and round count.</summary>
@@ -86,7 +86,27 @@ namespace GameServer
             JToken cup = server.Data.Find("GameCup", "CupID", cupID);
             int mmr = (int)home.Details["UserCharData"]["MMRData"]["Value"];
             JObject awaySide = away != null ? UserSide(server, away) : BotSide(server, (string)Pick((JArray)server.Data.Content["RankedPlay"]["Bots"]), mmr, false);
-            return Build(UserSide(server, home), awaySide, (string)cup["Map"], (int)cup["RoundCount"], Next(2), Next(2), type);
+            return Build(UserSide(server, home), awaySide, (string)cup["Map"], (int)cup["RoundCount"], Economy.Random(2), Economy.Random(2), type);
+        }
+
+        /// <summary>The MatchData of a room matchmaking made (MatchServer's matchData): Players[0]'s
+        /// lineup as Home, Players[1]'s as Away, the cup's when the room has a CupID; null (the room
+        /// fails) when either is no user here or the cup is unknown. It runs on a match socket
+        /// thread, so under the server's lock. The client tells match kinds apart only by the bot
+        /// types' names (MatchRoomManager.WatchMatch), so a synced match carries them too.</summary>
+        public static JObject CreateSyncMatchData(Server server, SyncRoom room)
+        {
+            lock (server.Lock)
+            {
+                User home, away;
+                bool cup = !string.IsNullOrEmpty(room.CupID);
+                if (!server.Users.TryGetValue(room.Players[0].UserID, out home) || !server.Users.TryGetValue(room.Players[1].UserID, out away)
+                    || (cup && server.Data.Find("GameCup", "CupID", room.CupID) == null))
+                {
+                    return null;
+                }
+                return cup ? CreateCupMatchData(server, home, away, "CUPBOT", room.CupID) : CreateMatchData(server, home, away, "RANKBOT");
+            }
         }
 
         private static JObject Build(JObject home, JObject away, string map, int rounds, int firstSide, int lastSide, string type)
@@ -94,7 +114,7 @@ namespace GameServer
             JArray seeds = new JArray();
             for (int i = 0; i <= rounds; i++)
             {
-                seeds.Add(Next(int.MaxValue));
+                seeds.Add(Economy.Random(int.MaxValue));
             }
             return new JObject
             {
@@ -121,7 +141,7 @@ namespace GameServer
             JArray players = new JArray();
             foreach (JToken seat in team["SeatLineup"])
             {
-                JObject player = Player(user, (string)seat["PlayerID"]);
+                JObject player = Economy.FindPlayer(user, (string)seat["PlayerID"]);
                 if (player == null)
                 {
                     continue;
@@ -317,7 +337,7 @@ namespace GameServer
                 }
             }
             // PopupDebug changes to the "DeDust" map whatever the data says.
-            JObject matchData = Build(home, away, "DeDust", (int)ranked["RoundCount"], Next(2), Next(2), "RANKBOT");
+            JObject matchData = Build(home, away, "DeDust", (int)ranked["RoundCount"], Economy.Random(2), Economy.Random(2), "RANKBOT");
             Open(context, Ranked, null, matchData);
             return new JObject { { "MatchData", matchData } };
         }
@@ -508,7 +528,7 @@ namespace GameServer
             {
                 JObject cup = (JObject)context.Server.Data.Find("GameCup", "CupID", match.StageOrCupID);
                 charData["GCash"] = (int)charData["GCash"] + (int)staticConfig["Cup"]["GCashPerPlay"][(string)cup["Type"]];
-                JObject claim = new JObject { { "NewWeapon", new JObject() }, { "NewFurniture", new JObject() } };
+                JObject claim = Economy.NewClaim();
                 JObject progress = (JObject)context.User.Details["UserCup"]["CupProgress"][match.StageOrCupID];
                 if (progress != null && isWin)
                 {
@@ -517,7 +537,7 @@ namespace GameServer
                     {
                         JObject history = (JObject)context.User.Details["UserCup"]["CupHistory"];
                         history[match.StageOrCupID] = ((int?)history[match.StageOrCupID] ?? 0) + 1;
-                        GiveReward(context.Server, context.User, (JObject)cup["Rewards"], (JObject)claim["NewWeapon"], (JObject)claim["NewFurniture"]);
+                        Economy.Give(context, cup["Rewards"], claim);
                     }
                 }
                 else if (progress != null)
@@ -539,10 +559,8 @@ namespace GameServer
             JObject reply = Settle(context, Mission, data, true, isWin);
             string stageID = match.StageOrCupID;
             JObject stage = (JObject)context.Server.Data.Find("GameMissionStage", "StageID", stageID);
-            JArray items = new JArray();
             JObject clearReward = new JObject();
-            JObject newWeapon = new JObject();
-            JObject newFurniture = new JObject();
+            HomeRewards rewards = new HomeRewards(context);
             reply["StageID"] = stageID;
             reply["ScoreTeam"] = self;
             reply["ScoreOpp"] = opp;
@@ -603,12 +621,11 @@ namespace GameServer
                     }
                     completion.Add(state);
                     world["CompleteCount"][state] = (int)world["CompleteCount"][state] + 1;
-                    JArray rewards = (JArray)stage["FixedReward"][state] ?? new JArray();
-                    clearReward[state] = rewards.DeepClone();
-                    foreach (JObject reward in rewards)
+                    JArray fixedReward = (JArray)stage["FixedReward"][state] ?? new JArray();
+                    clearReward[state] = fixedReward.DeepClone();
+                    foreach (JObject reward in fixedReward)
                     {
-                        GiveReward(context.Server, context.User, reward, newWeapon, newFurniture);
-                        items.Add(reward.DeepClone());
+                        rewards.Add(reward);
                     }
                 }
                 JObject record = (JObject)stageData["WinRecord"];
@@ -620,7 +637,7 @@ namespace GameServer
                 reply["RandomReward"] = Chest(context, (JArray)stage["RandomReward"]);
             }
             reply["ClearReward"] = clearReward;
-            reply["RewardReturn"] = new JObject { { "ItemReward", items }, { "NewWeapon", newWeapon }, { "NewFurniture", newFurniture } };
+            reply["RewardReturn"] = new JObject { { "ItemReward", rewards.ItemReward }, { "NewWeapon", rewards.NewWeapon }, { "NewFurniture", rewards.NewFurniture } };
             return reply;
         }
 
@@ -640,13 +657,11 @@ namespace GameServer
                     break;
                 }
             }
-            int total = weights == null ? 0 : weights.Sum(w => (int)w["Weight"]);
-            if (free < 0 || total <= 0 || (int)slot["BoxCount"] >= maxSlot)
+            if (free < 0 || weights == null || weights.Sum(w => (int)w["Weight"]) <= 0 || (int)slot["BoxCount"] >= maxSlot)
             {
                 return null;
             }
-            int roll = Next(total);
-            JToken chosen = weights.First(w => (roll -= (int)w["Weight"]) < 0);
+            JToken chosen = Economy.PickByWeight(weights, w => (int)w["Weight"]);
             boxes[free] = chosen["ChestID"];
             slot["BoxCount"] = (int)slot["BoxCount"] + 1;
             return new JObject { { "ChestID", chosen["ChestID"] }, { "ChestIndex", free } };
@@ -667,7 +682,7 @@ namespace GameServer
             int baseExp = (int)rankMatch["Reward"][isWin ? "Win" : "Lose"]["Exp"];
             foreach (JProperty entry in kda.Properties())
             {
-                JObject player = Player(user, entry.Name);
+                JObject player = Economy.FindPlayer(user, entry.Name);
                 if (player == null || exp.Count >= 5)
                 {
                     continue;
@@ -837,99 +852,6 @@ namespace GameServer
         #endregion
 
         #region Shared
-        /// <summary>Gives one BaseReward to the user as SelfUserData.ClaimSingleReward does;
-        /// a weapon or furniture gets a new GID, named in newWeapon / newFurniture.</summary>
-        public static void GiveReward(Server server, User user, JObject reward, JObject newWeapon, JObject newFurniture)
-        {
-            JObject charData = (JObject)user.Details["UserCharData"];
-            JObject inventory = (JObject)user.Details["UserInventory"];
-            string type = (string)reward["RewardType"];
-            int value = (int)reward["Value"];
-            string itemID = reward["ExtraData"] == null ? null : (string)reward["ExtraData"]["ItemID"];
-            int amount = Math.Max(1, value);
-            switch (type)
-            {
-                case "GCash":
-                case "Gems":
-                case "BCoins":
-                    charData[type] = (int)charData[type] + value;
-                    break;
-                case "Exp":
-                case "TeamExp":
-                    IEnumerable<string> ids = type == "Exp"
-                        ? charData["TeamData"]["Members"].Select(m => (string)m)
-                        : charData["TeamData"]["SeatLineup"].Select(s => (string)s["PlayerID"]).Where(id => !string.IsNullOrEmpty(id));
-                    foreach (string id in ids)
-                    {
-                        JObject player = Player(user, id);
-                        if (player != null)
-                        {
-                            player["PendingExp"] = (int)player["PendingExp"] + value;
-                        }
-                    }
-                    break;
-                case "TacticCard":
-                    JObject cards = (JObject)inventory["CardList"];
-                    if (cards[itemID] == null)
-                    {
-                        cards[itemID] = new JObject { { "Level", 1 }, { "Amount", amount }, { "CardID", itemID } };
-                    }
-                    else
-                    {
-                        cards[itemID]["Amount"] = (int)cards[itemID]["Amount"] + amount;
-                    }
-                    break;
-                case "GHCostume":
-                case "MatchSkin":
-                    JObject skins = (JObject)inventory[type == "GHCostume" ? "PellanoCostumeList" : "MatchSkinList"];
-                    if (skins[itemID] == null)
-                    {
-                        skins[itemID] = new JObject { { "Amount", amount }, { "PlayerList", new JArray() } };
-                    }
-                    else
-                    {
-                        skins[itemID]["Amount"] = (int)skins[itemID]["Amount"] + amount;
-                    }
-                    break;
-                case "Ticket":
-                    JObject tickets = (JObject)inventory["TicketList"];
-                    tickets[itemID] = ((int?)tickets[itemID] ?? 0) + amount;
-                    break;
-                case "Weapon":
-                    string weaponGID = NewGID("wpn");
-                    JObject weapon = new JObject { { "WeaponID", itemID }, { "Durability", server.Data.Content["StaticConfig"]["General"]["MaxDurability"] } };
-                    inventory["WeaponList"][weaponGID] = weapon;
-                    newWeapon[weaponGID] = weapon.DeepClone();
-                    break;
-                case "Furniture":
-                    string furnitureGID = NewGID("fur");
-                    user.Details["UserPellano"]["FurnitureList"][furnitureGID] = new JObject
-                    {
-                        { "FurnitureID", itemID },
-                        { "IsPlaced", false },
-                        { "Position", new JObject { { "X", 0.0 }, { "Y", 0.0 } } },
-                        { "RotationIdx", 0 },
-                        { "ColorIdx", 0 },
-                        { "AttachedTo", new JObject { { "FurnitureGID", string.Empty }, { "PosIdx", -1 } } },
-                    };
-                    newFurniture[furnitureGID] = itemID;
-                    break;
-            }
-        }
-
-        /// <summary>The user's player (UserPlayerList entry) with this ID, or null.</summary>
-        public static JObject Player(User user, string playerID)
-        {
-            foreach (JToken player in user.Details["UserPlayerList"])
-            {
-                if ((string)player["PlayerID"] == playerID)
-                {
-                    return (JObject)player;
-                }
-            }
-            return null;
-        }
-
         /// <summary>SystemStatic.GetRankLevel: the first non-special rank whose MMR range holds the
         /// value, else General.MaxRankLevel.</summary>
         public static int RankLevel(Server server, int mmr)
@@ -951,22 +873,9 @@ namespace GameServer
             return stats == null ? 0 : stats.Properties().Sum(p => (int)p.Value[index]);
         }
 
-        private static string NewGID(string prefix)
-        {
-            return prefix + Guid.NewGuid().ToString("N").Substring(0, 12);
-        }
-
-        private static int Next(int max)
-        {
-            lock (Rng)
-            {
-                return Rng.Next(max);
-            }
-        }
-
         private static JToken Pick(JArray list)
         {
-            return list[Next(list.Count)];
+            return list[Economy.Random(list.Count)];
         }
         #endregion
     }

@@ -68,9 +68,7 @@ namespace GameServer
                 exp += (int)training["BaseExpRarity"][RarityClass(context, sacrifice)];
                 RemovePlayer(context, sacrifice);
             }
-            SelfUserPlayerData player = Economy.GamePlayer(context, trained);
-            player.ModifyExp(exp);
-            Economy.Store(player, trained);
+            Economy.AddExp(context, trained, exp);
             return Economy.NewClaim();
         }
 

@@ -165,7 +165,7 @@ namespace GameServer
                 JArray players = new JArray();
                 foreach (JToken member in charData["TeamData"]["Members"])
                 {
-                    JObject player = (JObject)MatchActions.Player(other, (string)member).DeepClone();
+                    JObject player = (JObject)Economy.FindPlayer(other, (string)member).DeepClone();
                     player.Remove("Potential");
                     player.Remove("PendingExp");
                     players.Add(player);
@@ -242,24 +242,15 @@ namespace GameServer
                 throw Economy.Refuse("tier claimed or not reached");
             }
             progress["LastClaimed"] = tier + 1;
-            JObject reward = (JObject)data["Tier"][tier]["Rewards"];
-            JObject newWeapon = new JObject();
-            JObject newFurniture = new JObject();
-            MatchActions.GiveReward(context.Server, context.User, reward, newWeapon, newFurniture);
-            return new JObject
-            {
-                { "AchievementID", achievementID },
-                { "ItemReward", new JArray(reward.DeepClone()) },
-                { "GCash", charData["GCash"] },
-                { "Gems", charData["Gems"] },
-                { "BCoins", charData["BCoins"] },
-                { "NewGHSKin", new JArray() },
-                { "NewMatchSkin", new JArray() },
-                { "NewWeapon", newWeapon },
-                { "NewCard", new JArray() },
-                { "NewFurniture", newFurniture },
-                { "NewExp", new JArray() },
-            };
+            HomeRewards rewards = new HomeRewards(context);
+            rewards.Add(data["Tier"][tier]["Rewards"]);
+            JObject reply = rewards.Reply();
+            reply["AchievementID"] = achievementID;
+            reply["NewGHSKin"] = new JArray();
+            reply["NewMatchSkin"] = new JArray();
+            reply["NewCard"] = new JArray();
+            reply["NewExp"] = new JArray();
+            return reply;
         }
         #endregion
 

@@ -108,17 +108,7 @@ namespace GameServer
             JArray rewards = new JArray();
             foreach (JObject slot in pack["ItemProbability"])
             {
-                int roll = Economy.Random(slot.Properties().Sum(p => (int)p.Value[0]));
-                JProperty picked = slot.Properties().First();
-                foreach (JProperty rarity in slot.Properties())
-                {
-                    roll -= (int)rarity.Value[0];
-                    if (roll < 0)
-                    {
-                        picked = rarity;
-                        break;
-                    }
-                }
+                JProperty picked = (JProperty)Economy.PickByWeight(slot.Properties(), p => (int)((JProperty)p).Value[0]);
                 List<JToken> cards = context.Server.Data.Content["DataContent"]["GameCards"].Where(c => (string)c["Rarity"] == picked.Name).ToList();
                 if (cards.Count == 0)
                 {
