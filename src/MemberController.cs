@@ -67,6 +67,9 @@ namespace TELVILIO
 
             SubsState = SubstituteState.Idle;
 
+            // The member prefab carried its behaviour tree script; the clones made below copy it.
+            Player.Panda.Compile(Resources.Load<TextAsset>("BT/Member.BT").text);
+
             for (int i = 0; i < totalPlayer; i++)
             {
                 CreateNewPlayer(i);

@@ -33,5 +33,14 @@ namespace Panda
         {
             result = false;
         }
+
+        /// <summary>Makes the task new again: starting on its next tick, no state, no result.</summary>
+        internal void Restart()
+        {
+            isStarting = true;
+            result = null;
+            item = null;
+            debugInfo = null;
+        }
     }
 }

@@ -1,5 +1,6 @@
-// Stands in for Unity's UnityEngine.Resources. There are no asset files: Load returns the object
-// that the start program or a test registered for the path (EngineLoop.RegisterResource), or else a
+// Stands in for Unity's UnityEngine.Resources. The only asset files are text assets in a Resources
+// folder beside the program (Resources/<path>.txt, asked for as a TextAsset). Otherwise Load returns
+// the object that the start program or a test registered for the path (EngineLoop.RegisterResource), or else a
 // blank placeholder of the asked type (an empty GameObject; for a component type, a GameObject
 // holding one; another Object type, a new instance), its serialized fields filled with
 // placeholders. Assets are made once per path and type, never get messages, and are meant to be
@@ -46,6 +47,12 @@ namespace UnityEngine
                     _made[path] = asset;
                 }
                 return Convert(asset, type);
+            }
+            string file = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+            if (type == typeof(TextAsset) && System.IO.File.Exists(file))
+            {
+                // A text asset shipped in a Resources folder beside the program, as Unity's are.
+                return new TextAsset(System.IO.File.ReadAllText(file));
             }
             KeyValuePair<string, Type> key = new KeyValuePair<string, Type>(path, type);
             Object blank;
