@@ -60,7 +60,7 @@ public class FurnishController : MonoBehaviour {
 
 	public void ShowPaintEditor(GameFurnitureData paint){
 		DeselectAll ();
-		// Any paint type other than Paint_Floor is treated as a wall.
+		// Any paint type other than Floor is treated as a wall.
 		CurrentEditMode = paint.Type == (int)ConstFurniture.Types.Floor ? EditMode.Floor : EditMode.Wall;
 		PaintEditorObject.Open ();
 		InstructionFooter.text = CurrentEditMode == EditMode.Floor ? FloorSelectedInstructionText : WallSelectedInstructionText;

@@ -490,7 +490,7 @@ namespace TELVILIO
 		}
 
 		/// <summary>
-		/// Match types other than RankedCasual, Cup and Mission call nothing further, which stalls
+		/// Match types other than Ranked, Cup and Mission call nothing further, which stalls
 		/// the chain.
 		/// </summary>
 		private void ChainMatchReward()

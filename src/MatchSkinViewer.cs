@@ -6,14 +6,6 @@ namespace TELVILIO
     {
         public Animator Anim;
 
-        public static class WeaponAnimType
-        {
-            /// <summary>
-            /// The pose with no weapon equipped.
-            /// </summary>
-            public const int General = 0;
-        }
-
         public void SetWeaponAnim(string weaponID)
         {
             var weaponData = CollectionWeapons.GetInstance().GetData(weaponID);

@@ -257,7 +257,7 @@ namespace TELVILIO
 				MatchSkinContainer matchContainer = Controller.MatchSkinContainer;
 				
 				matchContainer.ChangeCostume(_currentCostumeID, true);
-				matchContainer.Current.Viewer.SetWeaponAnim(MatchSkinViewer.WeaponAnimType.General);
+				matchContainer.Current.Viewer.SetWeaponAnim(0);
 				matchContainer.Current.HideWeapon();
 			}
 			else

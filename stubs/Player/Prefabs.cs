@@ -1,7 +1,7 @@
 // Stands in for the Unity player's prefab assets under Resources: each popup prefab that the game
-// shows through BaseScreen.ShowPopup(path) is a GameObject holding that popup's component (the
-// stand-in fills its serialized fields with blank placeholders when it is made); a model whose
-// parts the code reaches by child index holds that many empty children.
+// shows through BaseScreen.ShowPopup(path), and each display prefab that it copies, is a GameObject
+// holding that component (the stand-in fills its serialized fields with blank placeholders when it
+// is made); a model whose parts the code reaches by child index holds that many empty children.
 using TELVILIO;
 using UnityEngine;
 
@@ -59,6 +59,15 @@ namespace Player
             Popup<PopupWeaponExpired>("Prefab UI/Popup Weapon Expired");
             Popup<Tooltip>("Prefab UI/Tooltip");
             Popup<TooltipCard>("Prefab UI/Tooltip Card");
+
+            // The display prefabs that the code copies and then reads its component from.
+            Popup<DisplayCard>("Prefab UI/Display/Display Card");
+            Popup<DisplayWeapon>("Prefab UI/Display/Display Weapon");
+            Popup<ItemCardUI>("Prefab UI/Item Card UI");
+            Popup<PlayerFrameDisplay>("Prefab UI/Player Frame");
+            Popup<GHFigureContainer>("Prefab 3D/Figure Container");
+            Popup<MatchSkinContainer>("Prefab 3D/Match Skin Container");
+            Popup<ModelSkinContainer>("Prefab 3D/Model Skin Container");
 
             // The Pellano wall and corner pieces: the room tiles switch their parts on and off by index.
             Parts("3D Assets/Pellano/Walls/GH_Wall_00", 8);

@@ -1,6 +1,7 @@
 // Stands in for the Unity player's scene files: the build settings' table from build index to a
-// builder that makes what that scene holds at its root (the screen component; the stand-in fills the
-// serialized fields a scene would have wired with blank placeholders). Tests reuse it.
+// builder that makes what that scene holds at its root (the screen component, and the parts whose
+// shape the code depends on; the stand-in fills the other serialized fields a scene would have
+// wired with blank placeholders). Tests reuse it.
 using System;
 using System.Collections.Generic;
 using TELVILIO;
@@ -10,18 +11,19 @@ namespace Player
 {
     public static class Scenes
     {
-        /// <summary>Registers a builder for every build index the game loads (0 to 19), and the
-        /// popup prefabs (Prefabs.Register).</summary>
+        /// <summary>Registers a builder for every build index the game loads (0 to 19), the
+        /// popup prefabs (Prefabs.Register) and the prefabs' shapes (Shapes.Register).</summary>
         public static void Register()
         {
             Prefabs.Register();
+            Shapes.Register();
             Screen<StartScreen>(0, "StartScreen");
             Screen<LoadingScreen>(1, "LoadingScreen");
             Screen<HomeScreen>(2, "HomeScreen", WireHome);
             Screen<MatchScreen>(3, "MatchScreen");
             Screen<ResultScreen>(4, "ResultScreen");
-            Screen<ScoutScreen>(5, "ScoutScreen");
-            Screen<TacticScreen>(6, "TacticScreen");
+            Screen<ScoutScreen>(5, "ScoutScreen", WireScout);
+            Screen<TacticScreen>(6, "TacticScreen", WireTactic);
             Screen<MemberListScreen>(7, "MemberListScreen");
             Screen<ShopScreen>(8, "ShopScreen");
             Screen<LeaderboardScreen>(9, "LeaderboardScreen");
@@ -42,14 +44,12 @@ namespace Player
             Screen<T>(buildIndex, name, screen => { });
         }
 
-        /// <summary>The scene's root object holds the screen; SceneParts, added first, wakes first.</summary>
+        /// <summary>The scene's root object holds the screen.</summary>
         private static void Screen<T>(int buildIndex, string name, Action<T> wire) where T : Component
         {
             EngineLoop.RegisterScene(buildIndex, name, () =>
             {
-                GameObject root = new GameObject(name);
-                root.AddComponent<SceneParts>();
-                wire(root.AddComponent<T>());
+                wire(new GameObject(name).AddComponent<T>());
             });
         }
 
@@ -70,7 +70,7 @@ namespace Player
             }
             home.Controller = Child(home.gameObject, "Controller", true).AddComponent<PellanoController>();
             home.Controller.RoomContainer = Child(home.Controller.gameObject, "RoomContainer", true).AddComponent<RoomContainer>();
-            SceneParts.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
+            Shapes.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
             home.Controller.RoomContainer.RoomTilePrefab = Asset<RoomTileController>("Room Tile", go => go.AddComponent<BoxCollider>());
 
             // The member template the room's members are copied from (hidden).
@@ -91,6 +91,26 @@ namespace Player
                     return go;
                 });
             }
+        }
+
+        /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden).</summary>
+        private static void WireScout(ScoutScreen scout)
+        {
+            scout.PanelList = new List<BaseScreen.PanelData>();
+            PanelGetPlayer getPlayer = Child(scout.gameObject, "Panel Get Player", false).AddComponent<PanelGetPlayer>();
+            Shapes.SetField(scout, "_getPlayer", getPlayer);
+            Panel(scout, ScoutScreen.PanelGetPlayer, getPlayer.gameObject);
+        }
+
+        /// <summary>The tactic scene: the lineup's weapon and player pickers are panels 1 and 2 (hidden).</summary>
+        private static void WireTactic(TacticScreen tactic)
+        {
+            tactic.PanelList = new List<BaseScreen.PanelData>();
+            tactic.Lineup = Child(tactic.gameObject, "Lineup", true).AddComponent<TacticLineup>();
+            tactic.Lineup.WeaponSelect = Child(tactic.gameObject, "Panel Select Weapon", false).AddComponent<TacticSelectWeapon>();
+            tactic.Lineup.PlayerSelect = Child(tactic.gameObject, "Panel Select Player", false).AddComponent<TacticSelectPlayer>();
+            Panel(tactic, TacticScreen.PanelSelectWeapon, tactic.Lineup.WeaponSelect.gameObject);
+            Panel(tactic, TacticScreen.PanelSelectPlayer, tactic.Lineup.PlayerSelect.gameObject);
         }
 
         /// <summary>A prefab the scene points at: an asset holding a T.</summary>
@@ -139,8 +159,8 @@ namespace Player
             match.Statistic = Child(match.TransitionAnim.gameObject, "Statistic", true).AddComponent<MatchStatistic>();
             transition.Match = match;
             transition.Tutorial = Child(transition.gameObject, "Tutorial", true).AddComponent<TutorialTransition>();
-            SceneParts.SetField(loader, "_transition", transition);
-            SceneParts.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
+            Shapes.SetField(loader, "_transition", transition);
+            Shapes.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
         }
 
         private static GameObject Child(GameObject parent, string name, bool active)

@@ -1,6 +1,6 @@
 // The Unity stand-in's own frame loop (no Unity type of this name): what the Unity player does
 // each frame, driven by tests (stepped, deterministic clock) or by the start program (real time),
-// plus the registries that replace scene and asset files. One frame: queued scene/asset operations
+// plus the registries that replace scene and asset files (scenes, resources, shapes of prefabs). One frame: queued scene/asset operations
 // advance; Start for new behaviours; FixedUpdate steps (Time.fixedDeltaTime of game time each) each
 // followed by the WaitForFixedUpdate coroutines; Update; the other coroutines; due Invoke calls;
 // LateUpdate; WaitForEndOfFrame coroutines; then the due Destroy calls.
@@ -159,6 +159,7 @@ namespace UnityEngine
             _operations.Clear();
             Scenes.Reset();
             Resources.Reset();
+            Placeholders.Shapes.Clear();
             WWW.Reset();
             Clock.Reset();
             _quit = false;
@@ -178,6 +179,14 @@ namespace UnityEngine
         public static void RegisterResource(string path, Func<Object> make)
         {
             Resources.Registry[path ?? string.Empty] = make;
+        }
+
+        /// <summary>Registers the shape that the scenes and prefabs give every object of type T (an
+        /// array of so many parts, a template item, a sibling widget): the blank fill calls shape on
+        /// each T under the roots it fills, before it fills the T's empty fields.</summary>
+        public static void RegisterShape<T>(Action<T> shape) where T : Component
+        {
+            Placeholders.Shapes[typeof(T)] = c => shape((T)c);
         }
 
         /// <summary>Gives every empty serialized field of the game's components under root a blank

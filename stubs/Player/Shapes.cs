@@ -1,0 +1,135 @@
+// Stands in for what the Unity player's scenes and prefabs give every object of a type, where the
+// code depends on it and a blank object lacks it: arrays holding the number of parts the code
+// indexes, the first item of a list that the code clones as its template, the widget or collider
+// that a component finds beside it with GetComponent, and pool sizes. The stand-in's blank fill
+// applies these shapes (EngineLoop.RegisterShape) and fills the parts' own fields.
+using System.Collections.Generic;
+using System.Reflection;
+using TELVILIO;
+using UnityEngine;
+
+namespace Player
+{
+    public static class Shapes
+    {
+        /// <summary>Registers the shapes.</summary>
+        public static void Register()
+        {
+            // Home: the news popup's layouts without and with the link button; a member's
+            // figure, whose pelvis bone carries the collider that a tap on the member hits; the
+            // furniture shop's items on their widgets; the fifteen days of the login reward.
+            EngineLoop.RegisterShape<PopupNews>(news => news.ButtonLayout = Objects(news, "Layout", 2));
+            EngineLoop.RegisterShape<GHFigureController>(figure =>
+            {
+                figure.Pelvis = Child(figure, "Pelvis").transform;
+                figure.Pelvis.gameObject.AddComponent<BoxCollider>();
+            });
+            EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
+            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+
+            // Scout (5): the ticket grid's template item.
+            EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));
+
+            // Tactic (6): the five seats of the lineup and the five weapon slots of the selected
+            // seat; five card slots with their focus and remove buttons; the player and weapon
+            // lists' template cards, which sit on a widget.
+            EngineLoop.RegisterShape<TacticCardSetup>(setup =>
+            {
+                setup.CardThumbnails = Parts<TacticCardThumbnails>(setup, "Card", 5);
+                setup.FocusButtons = Parts<ButtonTELVILIO>(setup, "Focus", 5);
+                setup.RemoveButtons = Parts<ButtonTELVILIO>(setup, "Remove", 5);
+            });
+            EngineLoop.RegisterShape<TacticLineup>(lineup => lineup.LineupPlayers = new List<TacticLineupPlayer>(Parts<TacticLineupPlayer>(lineup, "Seat", 5)));
+            EngineLoop.RegisterShape<TacticLineupDetail>(detail =>
+            {
+                detail.DisplayWeapons = Parts<DisplayWeapon>(detail, "Weapon", 5);
+                detail.DisplayEmpty = Parts<DisplayWeaponEmpty>(detail, "Empty", 5);
+                detail.ButtonRepairs = Parts<ButtonTELVILIO>(detail, "Repair", 5);
+                detail.BlockNonRepairs = Objects(detail, "No Repair", 5);
+            });
+            EngineLoop.RegisterShape<TacticSelectPlayer>(select =>
+            {
+                // The code shows each card it fills; the template waits hidden.
+                select.ListPlayer = Template<PlayerCardTacticUI>(select, "Player Card");
+                select.ListPlayer[0].gameObject.SetActive(false);
+            });
+            EngineLoop.RegisterShape<PlayerCardTacticUI>(card => card.gameObject.AddComponent<UIWidget>());
+            EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
+
+            // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
+            // the route and the effects).
+            EngineLoop.RegisterShape<ShopBundle>(shop =>
+            {
+                shop.ListBundle = Template<ShopItemBundle>(shop, "Bundle");
+                shop.ListDeals = Template<ShopItemDeals>(shop, "Deal");
+                shop.ListCard = Template<ShopItemCard>(shop, "Card");
+                shop.ListExchange = Template<ShopItemDeals>(shop, "Exchange");
+            });
+            EngineLoop.RegisterShape<DisplayCard>(card =>
+            {
+                card.ContentBlocks = Objects(card, "Row", 12);
+                card.ContentLabels = Parts<UILabel>(card, "Row Label", 12);
+                card.ContentIcons = Parts<UISprite>(card, "Row Icon", 12);
+            });
+
+            // Leaderboard (9): the rows the pool holds, each on a sprite that takes the rank colour.
+            EngineLoop.RegisterShape<LeaderboardPool>(pool => pool.PooledAmount = 20);
+            EngineLoop.RegisterShape<LeaderboardBlock>(block => block.gameObject.AddComponent<UISprite>());
+            EngineLoop.RegisterShape<LeaderboardScreen>(board => board.PrevSeasonBlocks = Parts<LeaderboardBlock>(board, "Previous Season", 3));
+
+            // Warehouse (11): one durability icon per point of the configured maximum (10); a
+            // badge per weapon type (7) and per costume slot (CT, T and the four Pellano ones).
+            EngineLoop.RegisterShape<DisplayWeapon>(display => display.IconsDurability = Objects(display, "Durability", 10));
+            EngineLoop.RegisterShape<WarehouseContent>(content =>
+            {
+                content.NotifWeaponType = Objects(content, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
+                content.NotifCostumeType = Objects(content, "Costume Badge", 6);
+            });
+
+            // Missions (14): the world and stage lists' template items.
+            EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
+            EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+        }
+
+        /// <summary>count parts holding a T under owner.</summary>
+        private static T[] Parts<T>(Component owner, string name, int count) where T : Component
+        {
+            T[] parts = new T[count];
+            for (int i = 0; i < count; i++)
+            {
+                parts[i] = Child(owner, name + " " + i).AddComponent<T>();
+            }
+            return parts;
+        }
+
+        /// <summary>count empty GameObjects under owner.</summary>
+        private static GameObject[] Objects(Component owner, string name, int count)
+        {
+            GameObject[] parts = new GameObject[count];
+            for (int i = 0; i < count; i++)
+            {
+                parts[i] = Child(owner, name + " " + i);
+            }
+            return parts;
+        }
+
+        private static GameObject Child(Component owner, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.SetParent(owner.transform, false);
+            return go;
+        }
+
+        /// <summary>A list holding the first item, which the code clones for the others.</summary>
+        private static List<T> Template<T>(Component owner, string name) where T : Component
+        {
+            return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        /// <summary>Sets a private serialized field, as the scene file does.</summary>
+        internal static void SetField(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+    }
+}
