@@ -53,11 +53,13 @@ namespace Player
             });
         }
 
-        /// <summary>The home scene: kept alive between screens, with the team setup popup in
-        /// the scene as panel 1 (hidden).</summary>
+        /// <summary>The home scene: kept alive between screens and resumed at once when the game
+        /// comes back to it (only ResumeScreen runs, not the first-time preparation), with the team
+        /// setup popup in the scene as panel 1 (hidden).</summary>
         private static void WireHome(HomeScreen home)
         {
             home.ScenePersist = true;
+            home.SceneQuick = true;
             home.PanelList = new List<BaseScreen.PanelData>();
             Panel(home, HomeScreen.PopupPlay, Child(home.gameObject, "Popup Team Setup", false).AddComponent<PopupTeamSetup>().gameObject);
 
@@ -73,9 +75,16 @@ namespace Player
             Shapes.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
             home.Controller.RoomContainer.RoomTilePrefab = Asset<RoomTileController>("Room Tile", go => go.AddComponent<BoxCollider>());
 
-            // The member template the room's members are copied from (hidden).
+            // The member template the room's members are copied from (hidden): the member prefab
+            // holds the member's parts on one GameObject, where its behaviour tree finds their tasks.
             home.Controller.Member = Child(home.Controller.gameObject, "Member", true).AddComponent<MemberController>();
-            home.Controller.Member.Player = Child(home.Controller.Member.gameObject, "Player", false).AddComponent<GHPlayerController>();
+            GameObject member = Child(home.Controller.Member.gameObject, "Player", false);
+            GHPlayerController player = home.Controller.Member.Player = member.AddComponent<GHPlayerController>();
+            player.Move = member.AddComponent<GHPlayerMoveController>();
+            player.Move.AgentAI = member.AddComponent<Pathfinding.RichAI>();
+            player.Need = member.AddComponent<GHPlayerNeedsController>();
+            player.Viewer = member.AddComponent<GHPlayerViewer>();
+            player.Panda = member.AddComponent<Panda.PandaBehaviour>();
 
             // One model per furniture of the game data (loaded before this scene), as
             // FurnitureContainer.SpawnNewFurniture finds it.
@@ -88,9 +97,39 @@ namespace Player
                     controller.Model = go.AddComponent<FurnitureModel>();
                     controller.Model.Plane = Child(go, "Plane", true).AddComponent<SkinnedMeshRenderer>();
                     controller.Model.Plane.gameObject.AddComponent<BoxCollider>();
+                    string anim = AnimType(furniture.Type);
+                    if (anim != null)
+                    {
+                        // One place to use it: the member walks to the entrance, then steps to the start.
+                        GameObject points = Child(go, "Points", true);
+                        controller.Model.WayPoints = new[] { new FurnitureWayPoint { AnimType = anim } };
+                        controller.Model.WayPoints[0].Entrance = Child(points, "Entrance", true).transform;
+                        controller.Model.WayPoints[0].Entrance.localPosition = new Vector3(0f, 0f, -1f);
+                        controller.Model.WayPoints[0].Start = Child(points, "Start", true).transform;
+                        controller.Model.WayPoints[0].Start.localPosition = new Vector3(0f, 0f, -0.5f);
+                    }
                     return go;
                 });
             }
+        }
+
+        /// <summary>The member's animation at a piece of furniture of that type; floors, walls and
+        /// the room have no place to use.</summary>
+        private static string AnimType(int type)
+        {
+            switch (type)
+            {
+                case (int)ConstFurniture.Types.Gadget:
+                    return "IsPcStart";
+                case (int)ConstFurniture.Types.Appliance:
+                    return "TriggerRefrigerator";
+                case (int)ConstFurniture.Types.Office:
+                    return "TriggerPrinter";
+                case (int)ConstFurniture.Types.Furniture:
+                case (int)ConstFurniture.Types.Decoration:
+                    return "TriggerPhone";
+            }
+            return null;
         }
 
         /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden).</summary>

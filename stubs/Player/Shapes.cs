@@ -24,6 +24,10 @@ namespace Player
                 figure.Pelvis = Child(figure, "Pelvis").transform;
                 figure.Pelvis.gameObject.AddComponent<BoxCollider>();
             });
+            // A member's floating info shows one reward pop-up per need (ConstPlayerNeed).
+            EngineLoop.RegisterShape<GHPlayerInfo>(info => info.PlayerRewards = Parts<GHPlayerReward>(info, "Reward", ConstPlayerNeed.TotalNeed));
+            // The animator-state keeper sits on an animated figure, whose Animator it reads.
+            EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
 

@@ -29,6 +29,9 @@ namespace TELVILIO.Tests
             news.Close();
             Assert.True(EngineLoop.RunUntil(() => Shown<PopUpFifteenClaimDailyRewards>() != null, 5f));
             Assert.True(home.BlockingManager.IsBlocking);
+
+            // Behind the popups the members walk the room and one settles at a piece of furniture.
+            Assert.True(EngineLoop.RunUntil(() => home.Controller.Member.PlayersInPellano.Any(m => m.State == GHPlayerController.GHPlayerState.Interact), 120f));
         }
 
         private static T Shown<T>() where T : Component
