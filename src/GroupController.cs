@@ -362,7 +362,7 @@ namespace TELVILIO
 
         public PlayerController GetBattleTarget(PlayerController player)
         {
-            if (this._battle == null) {
+            if (this._battle == null || !this._battle.IsBattleMode()) {
                 return null;
             }
             return this._battle.GetBattleTarget(player);
@@ -370,7 +370,7 @@ namespace TELVILIO
 
         public Vector3 GetBattlePosition(PlayerController player)
         {
-            if (this._battle == null) {
+            if (this._battle == null || !this._battle.IsBattleMode()) {
                 return player.MoveTarget;
             }
             return this._battle.GetBattlePosition(player);
