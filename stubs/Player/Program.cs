@@ -1,6 +1,6 @@
 // Stands in for the Unity player: registers the scenes, keeps PlayerPrefs in a file of the working
-// folder, loads build index 0 and runs the frame loop in real time until the game quits (or Ctrl+C),
-// then saves PlayerPrefs. The game's Debug log goes to the console (the engine stand-in writes it).
+// folder, points the game's server setting at this machine unless it is set, loads build index 0
+// and runs the frame loop in real time until the game quits (or Ctrl+C), then saves PlayerPrefs. The game's Debug log goes to the console (the engine stand-in writes it).
 using System;
 using System.IO;
 using UnityEngine;
@@ -15,6 +15,11 @@ namespace Player
             if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_PLAYERPREFS")))
             {
                 Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", Path.Combine(Directory.GetCurrentDirectory(), "PlayerPrefs.json"));
+            }
+            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("TELVILIO_SERVER_URL")))
+            {
+                // The game's server setting points at the server stand-in on this machine.
+                Environment.SetEnvironmentVariable("TELVILIO_SERVER_URL", "http://127.0.0.1:8080/");
             }
             Scenes.Register();
             SceneManager.LoadScene(0);
