@@ -1,6 +1,7 @@
 // Stands in for the Unity player: registers the scenes, keeps PlayerPrefs in a file of the working
 // folder, points the game's server setting at this machine unless it is set, loads build index 0
-// and runs the frame loop in real time until the game quits (or Ctrl+C), then saves PlayerPrefs. The game's Debug log goes to the console (the engine stand-in writes it).
+// and runs the frame loop in real time until the game quits (or Ctrl+C), then saves PlayerPrefs.
+// The game's Debug log goes to the console (the engine stand-in writes it).
 using System;
 using System.IO;
 using UnityEngine;
