@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Runtime.CompilerServices;
-using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -13,82 +10,33 @@ using Xunit;
 namespace TELVILIO.Tests
 {
     /// <summary>
-    /// A bot mission match played frame by frame through MatchScreen and MatchController on a
-    /// small map built in code (the map is an engine scene, not written), with the game data of
-    /// the server stand-in's gamedata.json.
+    /// A bot mission match as the game plays it against the server stand-in: the mission's room
+    /// manager asks for the match (mission.create), MatchScreen and MatchController play it frame
+    /// by frame on a small map built in code (the map is an engine scene, not written), and the
+    /// room manager finalizes it (mission.finalize).
     /// </summary>
-    public class MatchTests : IDisposable
+    public class MatchTests : ServerSession
     {
-        private readonly string _prefs = Path.Combine(Path.GetTempPath(), "telvilio-match-" + Guid.NewGuid().ToString("N") + ".json");
+        /// <summary>The finalize data the server took, in order.</summary>
+        private readonly List<JObject> _finalized = new List<JObject>();
+        private int _seed;
 
+        /// <summary>The server's mission.create with the test's seeds in place of random ones;
+        /// its mission.finalize noting what it took.</summary>
         public MatchTests()
         {
-            Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);
-        }
-
-        public void Dispose()
-        {
-            File.Delete(_prefs);
-        }
-
-        /// <summary>Takes the finalize data in place of the mission.finalize request.</summary>
-        private class RoomManager : MissionBotRoomManager
-        {
-            public MatchFinalizeData Finalized;
-
-            public RoomManager()
+            Func<GameServer.ActionContext, JToken> create = Server.Actions["mission.create"], finalize = Server.Actions["mission.finalize"];
+            Server.Actions["mission.create"] = c =>
             {
-                Instance = this;
-            }
-
-            protected override void FinalizeRequest(MatchFinalizeData finalizeData, Action onResult)
-            {
-                Finalized = finalizeData;
-            }
-        }
-
-        private static string GameDataPath([CallerFilePath] string here = "")
-        {
-            return Path.Combine(Path.GetDirectoryName(here), "..", "..", "stubs", "GameServer", "gamedata.json");
-        }
-
-        /// <summary>A match as mission.create returns it: the stage's bots on both sides.</summary>
-        private static MatchData MissionMatch(JObject data, int seed)
-        {
-            JToken content = data["DataContent"];
-            JArray bots = (JArray)content["GameMissionPlayer"];
-            Func<int, JObject> side = first =>
-            {
-                JArray players = new JArray();
-                for (int i = first; i < first + 5; i++)
-                {
-                    JObject player = (JObject)bots[i].DeepClone();
-                    player["Traits"] = new JArray();
-                    player["Stamina"] = 100;
-                    player["PellaNo"]["Costume"] = new JObject();
-                    players.Add(new JObject { ["Player"] = player, ["Weapon"] = new JArray("PRG0001", "PLG0001", "KNF0001", "", "") });
-                }
-                return new JObject
-                {
-                    ["CharData"] = new JObject { ["UserID"] = "U" + first, ["Nationality"] = "ID", ["TeamData"] = new JObject { ["Name"] = "T" + first, ["Logo"] = "LOG00001" } },
-                    ["SetPlayer"] = players,
-                    ["SetCard"] = new JObject { ["CT"] = new JArray(), ["TR"] = new JArray() },
-                    ["FurnitureList"] = new JArray(),
-                };
+                JToken reply = create(c);
+                reply["MatchData"]["RandomSeeds"] = new JArray(Enumerable.Range(_seed, (int)reply["MatchData"]["RoundCount"] + 1));
+                return reply;
             };
-            JObject match = new JObject
+            Server.Actions["mission.finalize"] = c =>
             {
-                ["MatchID"] = "M" + seed,
-                ["Map"] = "DeDust",
-                ["RandomSeeds"] = new JArray(Enumerable.Range(seed, 5)),
-                ["FirstSide"] = 0,
-                ["LastSide"] = 1,
-                ["RoundCount"] = 3,
-                ["UpdateKey"] = "K",
-                ["Type"] = "Mission",
-                ["UserData"] = new JObject { ["Home"] = side(0), ["Away"] = side(5) },
+                _finalized.Add((JObject)c.ActData.DeepClone());
+                return finalize(c);
             };
-            return match.ToObject<MatchData>();
         }
 
         private static GameObject Part(string name, Transform parent, Vector3 position, int layer = 0)
@@ -281,26 +229,18 @@ namespace TELVILIO.Tests
             return pool.gameObject;
         }
 
-        /// <summary>Starts a fresh world with the game data, the loader and the match room, and
-        /// loads the match screen with its map as MatchRoomManager.StartRoom leads to.</summary>
-        private static RoomManager StartMatch(int seed)
+        /// <summary>A fresh start of the game on the mission screen (the scenes of the start
+        /// program, the match scene and map built here), logged in; the mission screen's start of
+        /// the stage's match, played up to the round start.</summary>
+        private MatchController StartMatch(int seed)
         {
+            _seed = seed;
             EngineLoop.Reset();
             UtilGeneral.DestroyInstance();
-            JObject data = JObject.Parse(File.ReadAllText(GameDataPath()));
-            SystemStatic.SyncDataWithJson(data["StaticConfig"]);
-            BasePersistenceSystem<UserDataPersistenceSystem>.GetInstance().Initialize("U0");
-            AnalyticManager.Start("U0");
-            JToken content = data["DataContent"];
-            CollectionFurnitures.GetInstance().SyncListWithJson(content["GameFurnitures"]);
-            CollectionMatchCostumes.GetInstance().SyncListWithJson(content["GameMatchCostumes"]);
-            CollectionPellanoCostumes.GetInstance().SyncListWithJson(content["GamePellanoCostumes"]);
-            CollectionWeapons.GetInstance().SyncListWithJson(content["GameWeapons"]);
-            CollectionTrait.GetInstance().SyncListWithJson(content["GameTrait"]);
-            CollectionCards.GetInstance().SyncListWithJson(content["GameCards"]);
-            SelfUserData.GetInstance().SyncWithJson(data["NewUser"]);
-
-            EngineLoop.RegisterScene(13, "MainLoader", () => new GameObject("MainLoader").AddComponent<MainLoader>());
+            RequestManager.GetInstance().Reset();
+            RequestManager.GetInstance().SetUserSession(null, null);
+            MatchRoomManager.DebugEndMatch();
+            Player.Scenes.Register();
             EngineLoop.RegisterScene(3, "MatchScreen", BuildScreen);
             EngineLoop.RegisterScene(15, "DeDust", BuildMap);
             EngineLoop.RegisterResource("Prefab 3D/Match Pool", BuildPool);
@@ -308,60 +248,77 @@ namespace TELVILIO.Tests
             {
                 EngineLoop.RegisterResource("3D Assets/Chara/" + costume, () => new GameObject(costume).AddComponent<CharaSkin>().gameObject);
             }
+            SceneManager.LoadScene(14);
             MainLoader.SpawnLoader(null);
             Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
-            MainLoader.Instance.GameServerSocketManager.Initialize();
+            Assert.True(Login());
 
-            RoomManager room = new RoomManager();
-            room.PrepareData(MissionMatch(data, seed));
-            SceneManager.LoadSceneAsync(3, LoadSceneMode.Additive);
-            SceneManager.LoadSceneAsync(15, LoadSceneMode.Additive);
-            Assert.True(EngineLoop.RunUntil(() => MatchController.Instance != null && MatchController.Instance.Map != null, 5f));
-            MatchScreen.GetInstance().PrepareScreen();
-            return room;
+            MatchRoomManager.StartMissionMatch("STS0001");
+            Assert.True(EngineLoop.RunUntil(() => MatchScreen.GetInstance() != null && MatchScreen.GetInstance().Match != null
+                && MatchScreen.GetInstance().Match.State == MatchController.GameState.Running, 30f));
+            return MatchScreen.GetInstance().Match;
         }
 
-        /// <summary>Plays the match to its end; the room's finalize data.</summary>
-        private static MatchRoomManager.MatchFinalizeData PlayMatch(RoomManager room)
+        /// <summary>Plays the match to the server's reply and the result screen; the finalize data
+        /// the server took (without the match's ID and key and the session's time).</summary>
+        private JObject PlayMatch()
         {
-            Assert.True(EngineLoop.RunUntil(() => room.Finalized != null, 1500f));
-            return room.Finalized;
+            int count = _finalized.Count;
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is ResultScreen, 1500f));
+            Assert.Equal(count + 1, _finalized.Count);
+            JObject sent = _finalized[count];
+            foreach (string field in new[] { "MatchID", "UpdateKey", "SessionTime" })
+            {
+                sent.Remove(field);
+            }
+            return sent;
         }
 
         [Fact]
         public void BotMatchPlaysRoundsToTheFinalizedResult()
         {
-            RoomManager room = StartMatch(7);
-            MatchController match = MatchScreen.GetInstance().Match;
+            MatchController match = StartMatch(7);
             DataMatchStat stat = DataMatchStat.GetInstance();
+            SelfUserData self = SelfUserData.GetInstance();
+            int gcash = self.UserCharData.GCash;
 
-            Assert.True(EngineLoop.RunUntil(() => match.State == MatchController.GameState.Running, 10f));
             Assert.True(EngineLoop.RunUntil(() => match.State == MatchController.GameState.Ended, 200f));
             Assert.Equal(1, stat.Score.Sum());
             Assert.True(match.TimeCount > 0f && match.TurnCount > 0);
 
-            MatchRoomManager.MatchFinalizeData result = PlayMatch(room);
-            Assert.Equal(DataMatchStat.ScoreToWin, Math.Max(stat.Score[0], stat.Score[1]));
-            Assert.Equal(stat.Score[0], result.Score.HomeTeam);
-            Assert.Equal(stat.Score[1], result.Score.AwayTeam);
-            Assert.Equal(stat.Score[0] > stat.Score[1], ((MatchRoomManager.MatchMissionFinalizeData)result).ClearState.Contains("Clear"));
-            Assert.True(result.HomeKDAStats.Values.Sum(k => k[0]) + result.AwayKDAStats.Values.Sum(k => k[0]) > 0);
+            JObject sent = PlayMatch();
+            Assert.Equal(DataMatchStat.ScoreToWin, stat.Score[0]);
+            Assert.True(stat.Score[1] < stat.Score[0]);
+            Assert.Equal(stat.Score[0], (int)sent["Score"]["HomeTeam"]);
+            Assert.Equal(stat.Score[1], (int)sent["Score"]["AwayTeam"]);
+            Assert.True(sent["HomeKDAStats"].Concat(sent["AwayKDAStats"]).Sum(k => (int)k.First[0]) > 0);
+            // The server recorded the clear and gave the stage's reward (Clear: 100 GCash); the
+            // client holds what the reply said, and the clear reward the mission screen shows.
+            JObject details = Server.Users[self.UserID].Details;
+            Assert.Contains("Clear", details.SelectToken("UserMission.WorldCompletion.WRLD0000.StageCompletion.STS0001.Completion").Values<string>());
+            Assert.Equal(gcash + 100, (int)details["UserCharData"]["GCash"]);
+            Assert.Equal(gcash + 100, self.UserCharData.GCash);
+            Assert.Contains("Clear", self.UserMission.GetStageData("WRLD0000", "STS0001").Completion);
+            Assert.Equal(BaseReward.TypeGCash, MissionAdditionalInfo.GetInstance().ClearReward["Clear"].Single().RewardType);
         }
 
         [Fact]
         public void SameSeedPlaysTheSameMatch()
         {
-            string first = JsonConvert.SerializeObject(PlayMatch(StartMatch(11)));
-            string second = JsonConvert.SerializeObject(PlayMatch(StartMatch(11)));
+            StartMatch(11);
+            JObject first = PlayMatch();
+            // A new user of the same game data plays the second.
+            PlayerPrefs.DeleteAll();
+            PlayerPrefs.Save();
+            StartMatch(11);
 
-            Assert.Equal(first, second);
+            Assert.Equal(first.ToString(), PlayMatch().ToString());
         }
 
         [Fact]
         public void PlantedBombOutlastsTheTerroristsUntilDefused()
         {
-            StartMatch(7);
-            MatchController match = MatchScreen.GetInstance().Match;
+            MatchController match = StartMatch(7);
             Assert.True(EngineLoop.RunUntil(() => match.Bomb.IsActivated || match.State == MatchController.GameState.Ended, 200f));
             Assert.True(match.Bomb.IsActivated);
             int[] score = DataMatchStat.GetInstance().Score.ToArray();
