@@ -18,6 +18,7 @@ namespace Player
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Confirmation");
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Information");
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Unlock Potential");
+            Popup<ChartAttrDisplay>("Prefab UI/Chart Triangle");
             Popup<PopupCup>("Prefab UI/Popup Cup");
             Popup<PopupCupGallery>("Prefab UI/Popup Cup Gallery");
             Popup<PopupCupLiveAnimation>("Prefab UI/Popup Cup Live Animation");

@@ -12,9 +12,11 @@ namespace Player
     public static class Scenes
     {
         /// <summary>Registers a builder for every build index the game loads (0 to 19), the
-        /// popup prefabs (Prefabs.Register) and the prefabs' shapes (Shapes.Register).</summary>
+        /// popup prefabs (Prefabs.Register) and the prefabs' shapes (Shapes.Register). A screen
+        /// is only ever the one its scene holds.</summary>
         public static void Register()
         {
+            EngineLoop.RegisterSceneOnly(typeof(BaseScreen));
             Prefabs.Register();
             Shapes.Register();
             Screen<StartScreen>(0, "StartScreen");
@@ -86,6 +88,8 @@ namespace Player
             player.Viewer = member.AddComponent<GHPlayerViewer>();
             player.Panda = member.AddComponent<Panda.PandaBehaviour>();
 
+            RegisterWeapons();
+
             // One model per furniture of the game data (loaded before this scene), as
             // FurnitureContainer.SpawnNewFurniture finds it.
             foreach (GameFurnitureData furniture in CollectionFurnitures.GetInstance())
@@ -109,6 +113,21 @@ namespace Player
                         controller.Model.WayPoints[0].Start.localPosition = new Vector3(0f, 0f, -0.5f);
                     }
                     return go;
+                });
+            }
+        }
+
+        /// <summary>One model per weapon of the game data, as UtilModel.GetWeaponPath names it: a
+        /// WeaponSkin with its mesh child.</summary>
+        private static void RegisterWeapons()
+        {
+            foreach (GameWeaponBase weapon in CollectionWeapons.GetInstance())
+            {
+                EngineLoop.RegisterResource(UtilModel.GetWeaponPath(weapon), () =>
+                {
+                    WeaponSkin skin = new GameObject(weapon.ModelID).AddComponent<WeaponSkin>();
+                    skin.MainMesh = Child(skin.gameObject, "Mesh", true).AddComponent<SkinnedMeshRenderer>();
+                    return skin.gameObject;
                 });
             }
         }

@@ -31,12 +31,48 @@ namespace Player
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
 
+            // Shared by every screen: a button carries the collider its state lives on; the
+            // confirmation and information popups their text blocks and buttons; the reward popup's
+            // overlay moves it on to the next reward; the team setup its five seats and four tabs; the
+            // team profile its five member cards; the scout and profile panels their traits.
+            EngineLoop.RegisterShape<ButtonTELVILIO>(button => button.gameObject.AddComponent<BoxCollider>());
+            EngineLoop.RegisterShape<GeneralPopUpConfirmation>(popup =>
+            {
+                popup.MidTextBlock = Objects(popup, "Mid Text", 2);
+                int buttons = popup.name == "Popup Confirmation" ? 2 : 1;
+                popup.ButtonList = Parts<ButtonTELVILIO>(popup, "Button", buttons);
+                popup.ButtonLabelList = new UILabel[buttons];
+                for (int i = 0; i < buttons; i++)
+                {
+                    popup.ButtonLabelList[i] = Child(popup.ButtonList[i], "Label").AddComponent<UILabel>();
+                }
+            });
+            EngineLoop.RegisterShape<PopupGetItem>(popup =>
+            {
+                popup.OverlayButton = Child(popup, "Overlay").AddComponent<UIEventTrigger>();
+                popup.OverlayButton.onClick.Add(new EventDelegate(Method(popup, "NextItem")));
+            });
+            EngineLoop.RegisterShape<PopupTeamSetupContent>(content =>
+            {
+                content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
+                content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
+            });
+            EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
+            EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
+            // The popups a screen's scene holds start hidden.
+            EngineLoop.RegisterShape<PopupShopConfirmSingle>(Hidden);
+            EngineLoop.RegisterShape<PopupShopConfirmBundle>(Hidden);
+            EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
+            EngineLoop.RegisterShape<TacticPopupRepairSingle>(Hidden);
+            EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
+
             // Scout (5): the ticket grid's template item.
             EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));
 
             // Tactic (6): the five seats of the lineup and the five weapon slots of the selected
             // seat; five card slots with their focus and remove buttons; the player and weapon
-            // lists' template cards, which sit on a widget.
+            // lists' template cards, which sit on a widget (a player card shows a favourite-weapon
+            // icon per slot, 4).
             EngineLoop.RegisterShape<TacticCardSetup>(setup =>
             {
                 setup.CardThumbnails = Parts<TacticCardThumbnails>(setup, "Card", 5);
@@ -57,7 +93,11 @@ namespace Player
                 select.ListPlayer = Template<PlayerCardTacticUI>(select, "Player Card");
                 select.ListPlayer[0].gameObject.SetActive(false);
             });
-            EngineLoop.RegisterShape<PlayerCardTacticUI>(card => card.gameObject.AddComponent<UIWidget>());
+            EngineLoop.RegisterShape<PlayerCardTacticUI>(card =>
+            {
+                card.gameObject.AddComponent<UIWidget>();
+                card.Icons = Parts<TacticWeaponIconDisplay>(card, "Weapon Icon", 4);
+            });
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
@@ -81,9 +121,14 @@ namespace Player
             EngineLoop.RegisterShape<LeaderboardBlock>(block => block.gameObject.AddComponent<UISprite>());
             EngineLoop.RegisterShape<LeaderboardScreen>(board => board.PrevSeasonBlocks = Parts<LeaderboardBlock>(board, "Previous Season", 3));
 
-            // Warehouse (11): one durability icon per point of the configured maximum (10); a
-            // badge per weapon type (7) and per costume slot (CT, T and the four Pellano ones).
-            EngineLoop.RegisterShape<DisplayWeapon>(display => display.IconsDurability = Objects(display, "Durability", 10));
+            // Warehouse (11): a weapon card's durability icons, up to the 12 points that the buy
+            // popup opens on, and its depth; a badge per weapon type (7) and per costume slot (CT, T and
+            // the four Pellano ones).
+            EngineLoop.RegisterShape<DisplayWeapon>(display =>
+            {
+                display.IconsDurability = Objects(display, "Durability", 12);
+                display.gameObject.AddComponent<DepthManager>();
+            });
             EngineLoop.RegisterShape<WarehouseContent>(content =>
             {
                 content.NotifWeaponType = Objects(content, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
@@ -128,6 +173,19 @@ namespace Player
         private static List<T> Template<T>(Component owner, string name) where T : Component
         {
             return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        private static void Hidden(Component popup)
+        {
+            popup.gameObject.SetActive(false);
+        }
+
+        /// <summary>A handler the prefab wires to an event: target's method of that name (private
+        /// ones too), bound to target so that a copy of the prefab calls its own.</summary>
+        internal static EventDelegate.Callback Method(Component target, string method)
+        {
+            return (EventDelegate.Callback)System.Delegate.CreateDelegate(typeof(EventDelegate.Callback), target,
+                target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
         }
 
         /// <summary>Sets a private serialized field, as the scene file does.</summary>

@@ -39,18 +39,6 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
-        public void DailyRewardPaysOnceADay()
-        {
-            int gcash = Self.UserCharData.GCash;
-
-            Send(done => PellanoRequestHandler.ClaimDailyLogin("GR0001", done));
-
-            Assert.Equal(gcash + 500, Self.UserCharData.GCash);
-            Assert.Equal((int)ServerChar["GCash"], Self.UserCharData.GCash);
-            Refused(done => PellanoRequestHandler.ClaimDailyLogin("GR0001", done));
-        }
-
-        [Fact]
         public void OpenNowTakesGemsAndGivesTheChest()
         {
             int bcoins = Self.UserCharData.BCoins;

@@ -25,10 +25,23 @@ namespace TELVILIO.Tests
             Assert.Equal((string)sent["Title"], news.Title.text);
             Assert.Equal((string)sent["Content"], news.Content.text);
 
-            // Closing the news moves the chain on to the daily login reward.
+            // Closing the news moves the chain on to the daily login reward; its claim is paid on
+            // the server and shown in the reward popup, which the overlay's tap moves on, leaving
+            // the home screen the screen.
             news.Close();
-            Assert.True(EngineLoop.RunUntil(() => Shown<PopUpFifteenClaimDailyRewards>() != null, 5f));
+            PopUpFifteenClaimDailyRewards daily = null;
+            Assert.True(EngineLoop.RunUntil(() => (daily = Shown<PopUpFifteenClaimDailyRewards>()) != null, 5f));
             Assert.True(home.BlockingManager.IsBlocking);
+            int gcash = SelfUserData.GetInstance().UserCharData.GCash;
+            daily.OnClickClaim();
+            PopupGetItem reward = null;
+            Assert.True(EngineLoop.RunUntil(() => (reward = Shown<PopupGetItem>()) != null && reward.gameObject.activeInHierarchy, 10f));
+            reward.OverlayButton.SendMessage("OnClick");
+            EngineLoop.RunFor(1f);
+            Assert.False(reward.gameObject.activeInHierarchy);
+            Assert.Same(home, BaseScreen.GetBaseInstance());
+            Assert.Equal(gcash + 500, SelfUserData.GetInstance().UserCharData.GCash);
+            Assert.Equal((int)Server.Users.Values.Single().Details["UserCharData"]["GCash"], gcash + 500);
 
             // Behind the popups the members walk the room and one settles at a piece of furniture.
             Assert.True(EngineLoop.RunUntil(() => home.Controller.Member.PlayersInPellano.Any(m => m.State == GHPlayerController.GHPlayerState.Interact), 120f));

@@ -160,6 +160,7 @@ namespace UnityEngine
             Scenes.Reset();
             Resources.Reset();
             Placeholders.Shapes.Clear();
+            Placeholders.SceneOnly.Clear();
             WWW.Reset();
             Clock.Reset();
             _quit = false;
@@ -187,6 +188,13 @@ namespace UnityEngine
         public static void RegisterShape<T>(Action<T> shape) where T : Component
         {
             Placeholders.Shapes[typeof(T)] = c => shape((T)c);
+        }
+
+        /// <summary>Registers a base type whose objects only a scene holds (a screen): the blank fill
+        /// gives a field of that type the loaded object of its type, or leaves it null.</summary>
+        public static void RegisterSceneOnly(Type type)
+        {
+            Placeholders.SceneOnly.Add(type);
         }
 
         /// <summary>Gives every empty serialized field of the game's components under root a blank

@@ -10,9 +10,11 @@
 // or above it, or the one part of that type that a component above holds in a single field.
 // That closes the cycles (a model pointing back at its controller); the fill is bounded too:
 // blanks nest at most MaxDepth deep and one fill makes at most MaxObjects of them. Abstract
-// component types with no such object stay null. Before its fields are filled, each component
-// gets (once) the shape registered for its type (EngineLoop.RegisterShape: arrays of parts,
-// template items ... that only a scene knows).
+// component types with no such object stay null. A field of a type that only a scene holds (a
+// screen: EngineLoop.RegisterSceneOnly) never gets a blank: it takes the loaded object of that
+// type, or stays null. Before its fields are filled, each component gets (once) the shapes
+// registered for its type and its bases (EngineLoop.RegisterShape: arrays of parts, template
+// items ... that only a scene knows).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -38,6 +40,8 @@ namespace UnityEngine
         /// <summary>The registered shapes by exact component type.</summary>
         internal static readonly Dictionary<Type, Action<Component>> Shapes = new Dictionary<Type, Action<Component>>();
         private static readonly ConditionalWeakTable<Component, object> _shaped = new ConditionalWeakTable<Component, object>();
+        /// <summary>The base types whose objects only a scene holds.</summary>
+        internal static readonly List<Type> SceneOnly = new List<Type>();
 
         /// <summary>Fills the tree under root. The caller holds messages back (Engine.Hold).</summary>
         internal static void Fill(GameObject root)
@@ -60,13 +64,16 @@ namespace UnityEngine
                     KeyValuePair<Component, int> next = run.Queue.Dequeue();
                     if (!next.Key._destroyed)
                     {
-                        Action<Component> shape;
                         object shaped;
-                        if (Shapes.TryGetValue(next.Key.GetType(), out shape) && !_shaped.TryGetValue(next.Key, out shaped))
+                        List<Action<Component>> shapes = ShapesOf(next.Key.GetType());
+                        if (shapes.Count > 0 && !_shaped.TryGetValue(next.Key, out shaped))
                         {
                             _shaped.Add(next.Key, null);
-                            shape(next.Key);
-                            // The parts the shape added are filled too.
+                            foreach (Action<Component> shape in shapes)
+                            {
+                                shape(next.Key);
+                            }
+                            // The parts the shapes added are filled too.
                             Seed(run, next.Key.gameObject, next.Value);
                         }
                         FillFields(run, next.Key, next.Key, next.Value);
@@ -80,6 +87,22 @@ namespace UnityEngine
                     Engine.AssetDepth--;
                 }
             }
+        }
+
+        /// <summary>The shapes registered for type and its bases, the base's first: an object has
+        /// the parts of the class it extends.</summary>
+        private static List<Action<Component>> ShapesOf(Type type)
+        {
+            List<Action<Component>> shapes = new List<Action<Component>>();
+            for (Type t = type; t != null && !Serialization.IsCoreBase(t); t = t.BaseType)
+            {
+                Action<Component> shape;
+                if (Shapes.TryGetValue(t, out shape))
+                {
+                    shapes.Insert(0, shape);
+                }
+            }
+            return shapes;
         }
 
         /// <summary>Queues the components under go that the fill has not met yet.</summary>
@@ -171,6 +194,10 @@ namespace UnityEngine
                 if (ft.ContainsGenericParameters || Serialization.IsCoreBase(ft))
                 {
                     return null;
+                }
+                if (SceneOnly.Exists(b => b.IsAssignableFrom(ft)))
+                {
+                    return Loaded(ft);
                 }
                 if (!Serialization.IsStandIn(ft.Assembly))
                 {
@@ -284,6 +311,20 @@ namespace UnityEngine
                 if (a == run.Root)
                 {
                     break;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>The live object of type ft in a loaded scene, or null.</summary>
+        private static Component Loaded(Type ft)
+        {
+            foreach (GameObject go in Engine.Objects)
+            {
+                Component c = go._isAsset || go._destroyed ? null : go.FindComponent(ft);
+                if (c != null)
+                {
+                    return c;
                 }
             }
             return null;
