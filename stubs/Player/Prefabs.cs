@@ -60,6 +60,7 @@ namespace Player
             Popup<PopupWeaponExpired>("Prefab UI/Popup Weapon Expired");
             Popup<Tooltip>("Prefab UI/Tooltip");
             Popup<TooltipCard>("Prefab UI/Tooltip Card");
+            Popup<PopupDebug>("Prefab UI/UI Debug");
 
             // The display prefabs that the code copies and then reads its component from.
             Popup<DisplayCard>("Prefab UI/Display/Display Card");

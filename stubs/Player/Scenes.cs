@@ -219,6 +219,8 @@ namespace Player
             transition.Tutorial = Child(transition.gameObject, "Tutorial", true).AddComponent<TutorialTransition>();
             Shapes.SetField(loader, "_transition", transition);
             Shapes.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
+            // The debug button, over every screen, opens the debug popup on the screen.
+            Child(root, "Debug Button", true).AddComponent<UIButton>().onClick.Add(new EventDelegate(PopupDebug.ShowPopup));
         }
 
         private static GameObject Child(GameObject parent, string name, bool active)

@@ -29,7 +29,33 @@ namespace Player
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
-            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup =>
+            {
+                SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15));
+                // The claim button sits in the claim block, the OK button (the only way to close)
+                // in the OK block.
+                SetField(popup, "_blockClaim", Button(popup, "Claim Block", "OnClickClaim"));
+                SetField(popup, "_blockOK", Button(popup, "OK Block", "Close"));
+            });
+            // The daily reward's days are laid out by a grid; the cup of the day lists three cups;
+            // a header amount starts counting when its icon has bounced; the settings' quality
+            // buttons show their mark as child 1.
+            EngineLoop.RegisterShape<PopupClaimDailyRewards>(popup => SetField(popup, "_dailyRewardsHolder", Child(popup, "Days").AddComponent<UIGrid>().transform));
+            EngineLoop.RegisterShape<PopupCupToday>(popup => SetField(popup, "_items", Parts<BlockCupTodayItem>(popup, "Cup", 3)));
+            EngineLoop.RegisterShape<HomeNumberAnimation>(number =>
+            {
+                number.IconTween = Child(number, "Icon").AddComponent<UIPlayTween>();
+                number.IconTween.onFinished.Add(new EventDelegate(Method(number, "OnFinishIconScale")));
+            });
+            EngineLoop.RegisterShape<PopupSettings>(settings =>
+            {
+                foreach (string field in new[] { "_buttonLow", "_buttonHigh" })
+                {
+                    GameObject button = Child(settings, field);
+                    Objects(button.transform, "Part", 2);
+                    SetField(settings, field, button);
+                }
+            });
 
             // Shared by every screen: a button carries the collider its state lives on; the
             // confirmation and information popups their text blocks and buttons; the reward popup's
@@ -173,6 +199,15 @@ namespace Player
         private static List<T> Template<T>(Component owner, string name) where T : Component
         {
             return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        /// <summary>A block under owner holding a button that runs owner's method of that name.</summary>
+        private static GameObject Button(Component owner, string name, string method)
+        {
+            GameObject block = Child(owner, name);
+            ButtonTELVILIO button = Child(block.transform, "Button").AddComponent<ButtonTELVILIO>();
+            button.OnFinished.Add(new EventDelegate(Method(owner, method)));
+            return block;
         }
 
         private static void Hidden(Component popup)

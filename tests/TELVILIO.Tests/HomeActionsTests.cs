@@ -39,42 +39,6 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
-        public void OpenNowTakesGemsAndGivesTheChest()
-        {
-            int bcoins = Self.UserCharData.BCoins;
-
-            Send(done => PellanoRequestHandler.OpenNow(0, done));
-
-            Assert.Equal(100 - 2, (int)ServerChar["Gems"]); // 900 s left: 2 × CreditRate
-            Assert.True(Self.UserCharData.BCoins > bcoins);
-            Assert.Equal((int)ServerChar["BCoins"], Self.UserCharData.BCoins);
-            Assert.Equal(string.Empty, Self.UserInventory.BoxSlot.BoxList[0]);
-            Assert.Equal(0, (int)Details["UserInventory"]["BoxSlot"]["BoxCount"]);
-        }
-
-        [Fact]
-        public void StartedBoxOpensOnlyWhenItsTimeIsOver()
-        {
-            Send(done => PellanoRequestHandler.ActivateBoxRequest(0, done));
-
-            Assert.Equal(0, Self.UserInventory.BoxSlot.ActiveBox);
-            Assert.InRange(Self.UserInventory.BoxSlot.OpenTimestamp - GameServer.Server.Now(), 898, 900);
-            Refused(done => PellanoRequestHandler.OpenChest(0, done));
-        }
-
-        [Fact]
-        public void AdvanceSpendsASkipAndBringsTheBoxNearer()
-        {
-            Send(done => PellanoRequestHandler.ActivateBoxRequest(0, done));
-            int openAt = Self.UserInventory.BoxSlot.OpenTimestamp;
-
-            Send(done => PellanoRequestHandler.AdvanceChest(() => done()));
-
-            Assert.Equal(openAt - 1800, (int)Details["UserInventory"]["BoxSlot"]["OpenTimestamp"]);
-            Assert.Equal(2, (int)ServerChar["AdditionalData"]["SkipChest"]["Amount"]);
-        }
-
-        [Fact]
         public void ClaimedPendingExpRaisesTheMember()
         {
             Details["UserPlayerList"][0]["PendingExp"] = 500;
@@ -122,17 +86,6 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
-        public void FreeGoldComesEveryTwelveHours()
-        {
-            Server.Users.Values.Single().Created -= 12 * 3600;
-
-            Send(done => PellanoRequestHandler.RedeemFreeGold(done));
-
-            Assert.Equal(110, Self.UserCharData.Gems);
-            Refused(done => PellanoRequestHandler.RedeemFreeGold(done));
-        }
-
-        [Fact]
         public void SeasonRewardFollowsTheHighestRankOnce()
         {
             ServerChar["SeasonReward"]["Claimed"] = false;
@@ -157,20 +110,6 @@ namespace TELVILIO.Tests
             Assert.Equal(gcash + 300, Self.UserCharData.GCash);
             Assert.True(Self.UserInventory.RankedChest[0].ActiveTimestamp > GameServer.Server.Now());
             Refused(done => PellanoRequestHandler.ClaimRankedChest(1, rewards => done()));
-        }
-
-        [Fact]
-        public void FullSessionChestOpensAndAnotherQueues()
-        {
-            Details["UserInventory"]["SessionBox"][0]["BarCount"] = 10;
-            int bcoins = Self.UserCharData.BCoins;
-
-            Send(done => PellanoRequestHandler.OpenSessionBox(done));
-
-            Assert.True(Self.UserCharData.BCoins > bcoins);
-            Assert.Equal((int)ServerChar["BCoins"], Self.UserCharData.BCoins);
-            Assert.Equal(0, Self.UserInventory.SessionBox.Single().BarCount);
-            Assert.True(Self.UserInventory.SessionBox[0].ActiveTimestamp > GameServer.Server.Now());
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -75,9 +76,47 @@ namespace TELVILIO.Tests
             Assert.False(done);
         }
 
+        /// <summary>Runs frames until the screen shows a T; that T.</summary>
+        protected static T Shown<T>(float seconds = 10f) where T : Component
+        {
+            T shown = null;
+            Assert.True(EngineLoop.RunUntil(() => (shown = ShownNow<T>()) != null, seconds), typeof(T).Name + " not shown");
+            return shown;
+        }
+
+        /// <summary>The T that the screen shows now, or null.</summary>
+        protected static T ShownNow<T>() where T : Component
+        {
+            BaseScreen screen = BaseScreen.GetBaseInstance();
+            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
+        }
+
+        /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>
+        protected static void Tap(Component button)
+        {
+            button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Taps through the reward popup that is shown to its end.</summary>
+        protected static void TakeRewards()
+        {
+            PopupGetItem reward = Shown<PopupGetItem>();
+            while (reward.gameObject.activeInHierarchy)
+            {
+                Tap(reward.OverlayButton);
+                EngineLoop.RunFor(0.1f);
+            }
+        }
+
+        /// <summary>A private serialized field, as the scene wired it.</summary>
+        protected static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
         protected static PopupSystem Popup()
         {
-            return (PopupSystem)typeof(MainLoader).GetField("SystemPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainLoader.Instance);
+            return Field<PopupSystem>(MainLoader.Instance, "SystemPopup");
         }
     }
 }

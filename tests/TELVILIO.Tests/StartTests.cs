@@ -6,18 +6,17 @@ using Xunit;
 
 namespace TELVILIO.Tests
 {
-    /// <summary>The start as the player runs it: scene 0 to the home screen and its first popups.</summary>
+    /// <summary>The start as the player runs it: scene 0 to the home screen and its popup chain.</summary>
     public class StartTests : ServerSession
     {
         [Fact]
-        public void StartReachesHomeAndShowsTheFirstPopups()
+        public void StartRunsThePopupChainToItsEnd()
         {
             EngineLoop.Reset();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
 
-            PopupNews news = null;
-            Assert.True(EngineLoop.RunUntil(() => (news = Shown<PopupNews>()) != null, 30f));
+            PopupNews news = Shown<PopupNews>(30f);
             HomeScreen home = Assert.IsType<HomeScreen>(BaseScreen.GetBaseInstance());
             Assert.Equal(2, home.SceneIndex);
             Assert.True(home.BlockingManager.IsBlocking);
@@ -25,32 +24,46 @@ namespace TELVILIO.Tests
             Assert.Equal((string)sent["Title"], news.Title.text);
             Assert.Equal((string)sent["Content"], news.Content.text);
 
-            // Closing the news moves the chain on to the daily login reward; its claim is paid on
-            // the server and shown in the reward popup, which the overlay's tap moves on, leaving
-            // the home screen the screen.
+            // Closing the news moves the chain on to the 15-days reward, which only its claim
+            // closes: a tap where the OK button is hidden does nothing.
             news.Close();
-            PopUpFifteenClaimDailyRewards daily = null;
-            Assert.True(EngineLoop.RunUntil(() => (daily = Shown<PopUpFifteenClaimDailyRewards>()) != null, 5f));
-            Assert.True(home.BlockingManager.IsBlocking);
-            int gcash = SelfUserData.GetInstance().UserCharData.GCash;
-            daily.OnClickClaim();
-            PopupGetItem reward = null;
-            Assert.True(EngineLoop.RunUntil(() => (reward = Shown<PopupGetItem>()) != null && reward.gameObject.activeInHierarchy, 10f));
-            reward.OverlayButton.SendMessage("OnClick");
+            PopUpFifteenClaimDailyRewards fifteen = Shown<PopUpFifteenClaimDailyRewards>(5f);
+            GameObject ok = Field<GameObject>(fifteen, "_blockOK");
+            Assert.False(ok.activeSelf);
+            Tap(ok.GetComponentsInChildren<ButtonTELVILIO>(true).Single());
             EngineLoop.RunFor(1f);
-            Assert.False(reward.gameObject.activeInHierarchy);
-            Assert.Same(home, BaseScreen.GetBaseInstance());
-            Assert.Equal(gcash + 500, SelfUserData.GetInstance().UserCharData.GCash);
-            Assert.Equal((int)Server.Users.Values.Single().Details["UserCharData"]["GCash"], gcash + 500);
+            Assert.True(fifteen.gameObject.activeInHierarchy);
+            Tap(Field<GameObject>(fifteen, "_blockClaim").transform.GetComponentInChildren<ButtonTELVILIO>());
+            TakeRewards();
+
+            // Then the daily reward, its week laid out with today's day first; its claim too is
+            // shown in the reward popup.
+            PopupClaimDailyRewards daily = Shown<PopupClaimDailyRewards>();
+            Assert.Equal(7, Field<Transform>(daily, "_dailyRewardsHolder").GetComponentsInChildren<DailyRewardsContainer>().Length);
+            daily.OnClickClaim();
+            TakeRewards();
+
+            // Then the cups of the day: the client's cups, by name (the free-for-all one as such).
+            PopupCupToday cups = Shown<PopupCupToday>();
+            string[] names = Field<BlockCupTodayItem[]>(cups, "_items").Select(item => Field<UILabel>(item, "_labelName").text).ToArray();
+            Assert.Equal(SelfUserData.GetInstance().UserCup.CupList.Select(cup => cup.Type == "FFA" ? "Free for All" : CollectionCup.GetInstance().GetData(cup.CupID).Name), names);
+            cups.Close();
+
+            // The chain ends: nothing blocks the home screen, whose header shows the amounts that
+            // client and server agree on (both claims paid 500).
+            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
+            SelfUserCharData self = SelfUserData.GetInstance().UserCharData;
+            JObject server = (JObject)Server.Users.Values.Single().Details["UserCharData"];
+            Assert.True(EngineLoop.RunUntil(() => home.GCashLabel.text == UtilTextFormat.FormatNumber(self.GCash), 5f), home.GCashLabel.text);
+            Assert.Equal(UtilTextFormat.FormatNumber(self.BCoins), home.BCoinsLabel.text);
+            Assert.Equal(UtilTextFormat.FormatNumber(self.Gems), home.GemsLabel.text);
+            Assert.Equal(6000, self.GCash);
+            Assert.Equal(6000, (int)server["GCash"]);
+            Assert.All(new[] { "GR0001", "GR0002" }, id => Assert.Equal(1, (int)server["DailyLogin"][id]["LoginCount"]));
+            Assert.Empty(self.DailyRewardAvailable());
 
             // Behind the popups the members walk the room and one settles at a piece of furniture.
             Assert.True(EngineLoop.RunUntil(() => home.Controller.Member.PlayersInPellano.Any(m => m.State == GHPlayerController.GHPlayerState.Interact), 120f));
-        }
-
-        private static T Shown<T>() where T : Component
-        {
-            BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
         }
     }
 }
