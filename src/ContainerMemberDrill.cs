@@ -393,6 +393,8 @@ namespace TELVILIO
 
 					int expGiven = CalculateExpGiven(_sacrificedPlayerIDs);
 					_playerAfterGained.ModifyExp(expGiven);
+					UtilAchievement.AchieveOVR(_playerAfterGained.CurrentAttr.GetOverall());
+					UtilAchievement.AchieveTeamOVR(selfUserData.GetLineUpOVR());
 
 					// Sacrifices are removed locally and recorded as dismissed so other screens
 					// can react to the dismissal.

@@ -67,6 +67,12 @@ namespace TELVILIO
             charData.ModifyGCash(gcashPerPlay);
 
             userData.UserCup.UpdateProgress(gameCup, matchResult);
+            UtilAchievement.PlayCupMatch();
+            if (matchResult)
+                UtilAchievement.WinCupMatch();
+            // A loss ends the cup, as does the win that completes it.
+            if (!matchResult || UtilCup.IsUserWonCup(cupID))
+                UtilAchievement.PlayCup(gameCup.Type);
 
             HomeAdditionalInfo.GetInstance().ProcessCupMatchResult(matchResult, _expiredPlayerWeapon, cupID, gcashPerPlay);
 
@@ -76,6 +82,7 @@ namespace TELVILIO
             {
                 userData.ClaimRewardSingle(gameCup.Rewards, result.ClaimReturn);
                 HomeAdditionalInfo.GetInstance().ProcessCupWinResult(cupID, gameCup.Rewards);
+                UtilAchievement.WinCup(gameCup.Type);
             }
             
             UtilGeneral.ExecuteCallback(ref _onResult);

@@ -320,6 +320,7 @@ namespace TELVILIO {
 			if (TutorialManager.HandleTutorialUI(12, () => {
 				TutorialManager.SetTutorialProgress(20);
 				TutorialRequestHandler.SendTutorial(20);
+				UtilAchievement.ClearTutorial();
 			}))
 			{
 				return;

@@ -482,6 +482,9 @@ namespace TELVILIO
             foreach (var charStats in result.PlayerUpdates)
             {
                 var playerChar = player.GetPlayer(charStats.Key);
+                // The server's stats are totals: each kill past the old total is one of this match.
+                for (int kill = playerChar.MatchStats.Kill; kill < charStats.Value.MatchStats.Kill; kill++)
+                    UtilAchievement.AchieveKill();
                 playerChar.MatchStats = charStats.Value.MatchStats;
             }
 
@@ -625,6 +628,8 @@ namespace TELVILIO
             userChar.AddWinLose(isWin);
             userChar.ModifyMMR(deltaMMR);
             userChar.ModifyGCash(reward);
+            UtilAchievement.PlaySeasonMatch();
+            UtilAchievement.AchieveRank(BaseInstanceSystem<SystemStatic>.GetInstance().GetRankName(userChar.MMRData.Value));
             user.UserInventory.AddRankedChest(result.IncreaseRankedBar);
 
             HomeAdditionalInfo.GetInstance().ProcessRankedMatchResult(isWin, _expiredPlayerWeapon, prevMMR);

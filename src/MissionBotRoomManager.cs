@@ -62,9 +62,25 @@ namespace TELVILIO
             // UA
             if (result.ClearState.Contains("Clear"))
             {
+                UtilAchievement.ClearMission();
                 var stage = BaseCollectionSystem<CollectionMissionStage, GameMissionStage>.GetInstance().GetData(result.StageID);
                 if (stage.World.WorldNo > 0 && stage.World.WorldNo <= 10)
                     AnalyticManager.LogFunnelProgressSplit("funnel_mission_{0}", stage.World.WorldNo, stage.StageIndex + 1);
+
+                // Worlds 1 to 10 are the named ones.
+                switch (stage.World.WorldNo)
+                {
+                    case 1: UtilAchievement.ClearHomeVisit(); break;
+                    case 2: UtilAchievement.ClearGarageBattle(); break;
+                    case 3: UtilAchievement.ClearNeighbourhoodSkills(); break;
+                    case 4: UtilAchievement.ClearCampusPlayground(); break;
+                    case 5: UtilAchievement.ClearPreyground(); break;
+                    case 6: UtilAchievement.ClearLocalTourney(); break;
+                    case 7: UtilAchievement.ClearGirlsRoundUp(); break;
+                    case 8: UtilAchievement.ClearBurstUp(); break;
+                    case 9: UtilAchievement.ClearSubMachinery(); break;
+                    case 10: UtilAchievement.ClearNoRifleTown(); break;
+                }
             }
         }
 

@@ -729,6 +729,7 @@ namespace TELVILIO
 		public static void OnFinishedAchievementClaimReward(AchievementClaimReturnData retData)
 		{
 			SelfUserData.GetInstance().UserCharData.ClaimAchievement(retData.AchievementID);
+			ClaimRewardHelper(retData);
 			HomeAdditionalInfo.GetInstance().AchievementRewardData = retData.ItemReward;
 
             BaseExtendScreen<HomeScreen>.GetInstance().BlockingManager.ShowAchievementPopup(null);
@@ -829,6 +830,7 @@ namespace TELVILIO
             // ClaimRankedChest and the next line both rely on the server index fitting the local
             // list.
             selfData.UserInventory.OpenChest(result.BoxIdx);
+            UtilAchievement.OpenChest();
             
             UtilGeneral.ExecuteCallback(ref _onOpenBoxComplete);
         }

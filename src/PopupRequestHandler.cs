@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace TELVILIO
 {
@@ -251,11 +252,28 @@ namespace TELVILIO
 		{
 			UnityEngine.Debug.Log(string.Format("PopupBuyWeapon Request Complete.", new object[0]));
 			SelfUserData instance = SelfUserData.GetInstance();
+			string weaponID = data.NewWeaponInvData.WeaponID;
+			bool isDifferent = !instance.UserInventory.WeaponList.Values.Any(w => w.WeaponID == weaponID);
 			// Balances are overwritten with the server totals rather than adjusted by a price, so
 			// the client never works out costs itself.
 			instance.UserInventory.AddWeapon(data.NewWeaponGID, data.NewWeaponInvData);
 			instance.UserCharData.BCoins = data.BCoins;
 			instance.UserCharData.Gems = data.Gems;
+			if (UtilWeapon.IsMainWeapon(weaponID))
+			{
+				UtilAchievement.BuyMainWeapon(1);
+			}
+			if (isDifferent)
+			{
+				switch (CollectionWeapons.GetInstance().GetData(weaponID).WeaponType)
+				{
+				case ConstWeapon.Pistol: UtilAchievement.BuyDifferentHandgun(); break;
+				case ConstWeapon.SMG: UtilAchievement.BuyDifferentSMG(); break;
+				case ConstWeapon.Rifle: UtilAchievement.BuyDifferentRifle(); break;
+				case ConstWeapon.Shotgun: UtilAchievement.BuyDifferentShotgun(); break;
+				case ConstWeapon.Sniper: UtilAchievement.BuyDifferentSniper(); break;
+				}
+			}
 			if (PopupRequestHandler._onBuyWeaponCallback != null)
 			{
 				// The callback is copied and the field cleared before the call. If the callback
@@ -297,6 +315,7 @@ namespace TELVILIO
 			instance.UserCharData.Gems = data.Gems;
 			// GCash is also taken from the reply, since BuyMethodGCash can pay for skins.
 			instance.UserCharData.GCash = data.GCash;
+			UtilAchievement.BuySkin(data.Amount);
 			if (PopupRequestHandler._onBuySkinCallback != null)
 			{
 				PopupRequestHandler.OnBuySkinCallback onBuySkinCallback = PopupRequestHandler._onBuySkinCallback;

@@ -301,6 +301,7 @@ namespace TELVILIO
                     charData.Team.Members.Add(data.PlayerID);
                     homeAdditionalInfo.PlayerGachaList.Add(data.PlayerID);
                 }
+                UtilAchievement.RecruitTalent(newPlayerList.Count);
 
                 _getPlayer.Show(newPlayerList, shopData, null);
 
@@ -331,6 +332,7 @@ namespace TELVILIO
                     charData.Team.Members.Add(data.PlayerID);
                     homeAdditionalInfo.PlayerGachaList.Add(data.PlayerID);
                 }
+                UtilAchievement.RecruitTalent(newPlayerList.Count);
 
                 _getPlayer.Show(newPlayerList, null, ticket);
 

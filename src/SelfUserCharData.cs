@@ -174,6 +174,7 @@ namespace TELVILIO {
 			if (newLevel > currLevel) {
 				PellaNo.MaxLevel = newLevel;
 				AnalyticManager.LogFunnelProgress("funnel_ghlevel", newLevel);
+				UtilAchievement.AchievePellanoLevel();
 			}
 		}
 

@@ -221,6 +221,12 @@ namespace TELVILIO
             // unplaced copy of this type to attach to the view model.
             ghSet.AddNewFurniture(furModel.OwnedID, selectedFurID);
             UpdateDataModelFurniture(selectedFurID, FurContainer.FurnitureSelected);            
+            UtilAchievement.PurchaseFuniture(1);
+            switch ((ConstFurniture.Types)BaseCollectionSystem<CollectionFurnitures, GameFurnitureData>.GetInstance().GetData(selectedFurID).Type) {
+                case ConstFurniture.Types.Appliance: UtilAchievement.PurchaseApplianceFuniture(1); break;
+                case ConstFurniture.Types.Decoration: UtilAchievement.PurchaseDecorationFurniture(1); break;
+                case ConstFurniture.Types.Gadget: UtilAchievement.PurchaseGadgetFurniture(1); break;
+            }
             GHModel.FurnitureModelPlaced.Add(furModel);            
 
             //Adjust Pellano UI            

@@ -433,6 +433,7 @@ namespace TELVILIO
 				// ShowConfirmPack.
 				charData.ModifyGems(-packData.Gems);
 				charRoot.ClaimRewardMulti(cardReward, null);
+				UtilAchievement.ObtainTacticCard(cardReward.Count);
 
 				ChangeMoneyVisual();
 				PopupCardPack.gameObject.SetActive(true);

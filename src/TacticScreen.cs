@@ -103,6 +103,8 @@ namespace TELVILIO
 					// The flag is set only after a successful save, telling the home screen to
 					// reload the lineup.
 					HomeAdditionalInfo.GetInstance().IsLineUpChange = true;
+					UtilAchievement.EquipMemberWithMainWeapon(tacticData.SeatLineup.FindAll(seat => !string.IsNullOrEmpty(seat.Weapon[ConstWeapon.IndexMain])).Count);
+					UtilAchievement.EquipTacticCard(tacticData.CardLineup.CardList.CT.Count + tacticData.CardLineup.CardList.TR.Count);
 					onComplete();
 				});
 			}

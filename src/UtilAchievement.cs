@@ -37,25 +37,25 @@ namespace TELVILIO
 			string achievementID = string.Empty;
 			switch (tier)
 			{
-			case "Bronze":
+			case ConstCup.TypeBronze:
 				achievementID = "ACH0004";
 				break;
-			case "Silver":
+			case ConstCup.TypeSilver:
 				achievementID = "ACH0005";
 				break;
-			case "Gold":
+			case ConstCup.TypeGold:
 				achievementID = "ACH0006";
 				break;
-			case "Platinum":
+			case ConstCup.TypePlatinum:
 				achievementID = "ACH0007";
 				break;
-			case "Diamond":
+			case ConstCup.TypeDiamond:
 				achievementID = "ACH0008";
 				break;
-			case "Master":
+			case ConstCup.TypeMaster:
 				achievementID = "ACH0009";
 				break;
-			case "FreeForAll":
+			case ConstCup.TypeFFA:
 				achievementID = "ACH0003";
 				break;
 			default:
@@ -81,25 +81,25 @@ namespace TELVILIO
 			string achievementID = string.Empty;
 			switch (tier)
 			{
-			case "Bronze":
+			case ConstCup.TypeBronze:
 				achievementID = "ACH0011";
 				break;
-			case "Silver":
+			case ConstCup.TypeSilver:
 				achievementID = "ACH0012";
 				break;
-			case "Gold":
+			case ConstCup.TypeGold:
 				achievementID = "ACH0013";
 				break;
-			case "Platinum":
+			case ConstCup.TypePlatinum:
 				achievementID = "ACH0014";
 				break;
-			case "Diamond":
+			case ConstCup.TypeDiamond:
 				achievementID = "ACH0015";
 				break;
-			case "Master":
+			case ConstCup.TypeMaster:
 				achievementID = "ACH0016";
 				break;
-			case "FreeForAll":
+			case ConstCup.TypeFFA:
 				achievementID = "ACH0010";
 				break;
 			default:
