@@ -138,6 +138,47 @@ namespace Player
             // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+
+            // Achievements (home): the three category tabs, siblings under one parent in the
+            // Category order, each a button switching to itself, its count in a badge that hides;
+            // the list's hidden template item, whose claim button claims the item it sits in, with
+            // one reward slot and three stars. The buttons find their popup and item when tapped,
+            // as a copy of the prefab does.
+            EngineLoop.RegisterShape<PopupAchievements>(popup =>
+            {
+                AchievementCategory[] categories = Parts<AchievementCategory>(Child(popup, "Categories").transform, "Category", 3);
+                foreach (AchievementCategory category in categories)
+                {
+                    ButtonTELVILIO button = category.gameObject.AddComponent<ButtonTELVILIO>();
+                    SetField(category, "_buttonESS", button);
+                    SetField(category, "_buttonNotification", Child(Child(category, "Badge").transform, "Count").AddComponent<UILabel>());
+                    EventDelegate.Add(button.OnFinished, () => Tapped<PopupAchievements>().SwitchCategory(ButtonTELVILIO.Current.gameObject));
+                }
+                SetField(popup, "_achievementCategoryButtons", categories);
+                AchievementItem item = Child(popup, "Achievement").AddComponent<AchievementItem>();
+                item.gameObject.SetActive(false);
+                SetField(popup, "_achievementItem", item);
+            });
+            EngineLoop.RegisterShape<AchievementItem>(item =>
+            {
+                ButtonTELVILIO claim = Child(item, "Claim").AddComponent<ButtonTELVILIO>();
+                EventDelegate.Add(claim.OnFinished, () => Tapped<PopupAchievements>().OnClaimAchievementRewards(Tapped<AchievementItem>().gameObject));
+                SetField(item, "_taskClaimButton", claim);
+                SetField(item, "_taskRewards", Parts<GeneralReward>(item, "Reward", 1));
+                SetField(item, "_starRank", Parts<UISprite>(item, "Star", 3));
+                SetField(item, "_starBG", Parts<UISprite>(item, "Star Back", 3));
+            });
+        }
+
+        /// <summary>The T on the button just tapped or above it.</summary>
+        private static T Tapped<T>() where T : Component
+        {
+            Transform t = ButtonTELVILIO.Current.transform;
+            while (t.GetComponent<T>() == null)
+            {
+                t = t.parent;
+            }
+            return t.GetComponent<T>();
         }
 
         /// <summary>count parts holding a T under owner.</summary>

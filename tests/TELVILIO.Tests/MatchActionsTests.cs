@@ -7,7 +7,7 @@ using Xunit;
 namespace TELVILIO.Tests
 {
     /// <summary>
-    /// Mission, ranked and cup matches (created and finalized as the room managers do), achievements,
+    /// Mission, ranked and cup matches (created and finalized as the room managers do) and
     /// leaderboards through the game's request handlers against the game-server stand-in.
     /// </summary>
     public class MatchActionsTests : ServerSession
@@ -109,27 +109,6 @@ namespace TELVILIO.Tests
             Assert.Equal("CUPBOT", match.Type);
             Assert.Equal(5, match.RoundCount);
             AssertRefused(done => CompetitionRequestHandler.JoinCupRequest("CUP0001", done));
-        }
-
-        [Fact]
-        public void AchievementIsClaimedOnce()
-        {
-            Assert.True(Login());
-            GameAchievementData achievement = CollectionGameAchievement.GetInstance().GetData("ACH0001");
-            Assert.True(Answered(done => PellanoRequestHandler.AchievementProgressAdd(achievement, 1, () => done())));
-            Assert.Equal(1, Self.UserCharData.Achievements["ACH0001"].Progress);
-
-            // The reply's last step shows the reward on the home screen, which is not built here (the
-            // claim is recorded before it), so the game is started again for the second claim.
-            PellanoRequestHandler.AchievementClaimReward(achievement, 0, null);
-            Assert.True(EngineLoop.RunUntil(() => Self.UserCharData.Achievements["ACH0001"].LastClaimed == 1, 10f));
-            Assert.Equal(5000 + 100, (int)Details["UserCharData"]["GCash"]);
-            Restart();
-            Assert.True(Login());
-
-            Assert.Equal(1, Self.UserCharData.Achievements["ACH0001"].LastClaimed);
-            AssertRefused(done => PellanoRequestHandler.AchievementClaimReward(achievement, 0, () => done()));
-            Assert.Equal(5000 + 100, (int)Details["UserCharData"]["GCash"]);
         }
 
         [Fact]

@@ -300,6 +300,12 @@ namespace TELVILIO.Tests
             Assert.Equal(gcash + 100, self.UserCharData.GCash);
             Assert.Contains("Clear", self.UserMission.GetStageData("WRLD0000", "STS0001").Completion);
             Assert.Equal(BaseReward.TypeGCash, MissionAdditionalInfo.GetInstance().ClearReward["Clear"].Single().RewardType);
+            // The clear and each of the user's kills move their achievements on both sides.
+            int kills = sent["HomeKDAStats"].Sum(k => (int)k.First[0]);
+            Assert.True(kills > 0);
+            Assert.True(EngineLoop.RunUntil(() => self.UserCharData.Achievements.ContainsKey("ACH0033") && self.UserCharData.Achievements["ACH0019"].Progress == kills, 10f));
+            Assert.Equal(1, (int)details.SelectToken("UserCharData.Achievements.ACH0033.Progress"));
+            Assert.Equal(kills, (int)details.SelectToken("UserCharData.Achievements.ACH0019.Progress"));
         }
 
         [Fact]
