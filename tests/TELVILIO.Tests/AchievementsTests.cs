@@ -13,40 +13,27 @@ namespace TELVILIO.Tests
     /// </summary>
     public class AchievementsTests : ServerSession
     {
-        private static T Shown<T>() where T : Component
-        {
-            return BaseScreen.GetBaseInstance().gameObject.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
-        }
-
-        /// <summary>A button's tap: its click, then the frames of its tween, after which it calls
-        /// what the prefab wired.</summary>
-        private static void Tap(Component button)
-        {
-            button.SendMessage("OnClick");
-            EngineLoop.RunFor(0.5f);
-        }
-
         [Fact]
         public void OpenedChestMovesItsAchievementAndTheClaimPaysOnce()
         {
             EngineLoop.Reset();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen && Shown<PopupNews>() != null, 30f));
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen && ShownNow<PopupNews>() != null, 30f));
             HomeScreen home = (HomeScreen)BaseScreen.GetBaseInstance();
             SelfUserCharData self = SelfUserData.GetInstance().UserCharData;
             JObject server = (JObject)Server.Users.Values.Single().Details["UserCharData"];
 
             // The first chest, started and then opened at once with gems; its rewards tapped through.
             home.RewardBoxList[0].OnClickRewardBox();
-            Shown<PopupUnlockBox>().OnUnlockClicked();
-            Assert.True(EngineLoop.RunUntil(() => Shown<PopupUnlockBox>() == null, 5f));
+            ShownNow<PopupUnlockBox>().OnUnlockClicked();
+            Assert.True(EngineLoop.RunUntil(() => ShownNow<PopupUnlockBox>() == null, 5f));
             home.RewardBoxList[0].OnClickRewardBox();
-            Shown<PopupUnlockBox>().OnOpenNowClicked();
-            Assert.True(EngineLoop.RunUntil(() => Shown<PopupGetItem>() != null, 10f));
-            while (Shown<PopupGetItem>() != null)
+            ShownNow<PopupUnlockBox>().OnOpenNowClicked();
+            Assert.True(EngineLoop.RunUntil(() => ShownNow<PopupGetItem>() != null, 10f));
+            while (ShownNow<PopupGetItem>() != null)
             {
-                Shown<PopupGetItem>().OverlayButton.SendMessage("OnClick");
+                ShownNow<PopupGetItem>().OverlayButton.SendMessage("OnClick");
                 EngineLoop.RunFor(0.5f);
             }
             Assert.True(EngineLoop.RunUntil(() => self.Achievements.ContainsKey("ACH0034"), 5f));
@@ -57,7 +44,7 @@ namespace TELVILIO.Tests
             // achievements, the chest's claimable.
             home.ShowPopupAchievement();
             PopupAchievements popup = null;
-            Assert.True(EngineLoop.RunUntil(() => (popup = Shown<PopupAchievements>()) != null, 5f));
+            Assert.True(EngineLoop.RunUntil(() => (popup = ShownNow<PopupAchievements>()) != null, 5f));
             EngineLoop.RunFor(0.5f);
             AchievementCategory[] tabs = popup.GetComponentsInChildren<AchievementCategory>();
             Assert.Equal(3, tabs.Length);
@@ -65,6 +52,7 @@ namespace TELVILIO.Tests
             UILabel badge = tabs[1].GetComponentInChildren<UILabel>();
             Assert.Equal("1", badge.text);
             Tap(tabs[1]);
+            EngineLoop.RunFor(0.5f);
             Assert.False(tabs[1].GetComponent<ButtonTELVILIO>().isEnabled);
             AchievementItem[] items = popup.GetComponentsInChildren<AchievementItem>().Where(i => i.gameObject.activeSelf).ToArray();
             Assert.Equal(CollectionGameAchievement.GetInstance().AchievementGroup["Pellano"].Keys, items.Select(i => i.GetAchievementData().AchievementID));
@@ -76,7 +64,8 @@ namespace TELVILIO.Tests
             // next tier (10 chests) is not reached.
             int gcash = self.GCash;
             Tap(claim);
-            Assert.True(EngineLoop.RunUntil(() => self.Achievements["ACH0034"].LastClaimed == 1 && Shown<PopupGetItem>() != null, 10f));
+            EngineLoop.RunFor(0.5f);
+            Assert.True(EngineLoop.RunUntil(() => self.Achievements["ACH0034"].LastClaimed == 1 && ShownNow<PopupGetItem>() != null, 10f));
             Assert.Equal(gcash + 100, self.GCash);
             Assert.Equal(gcash + 100, (int)server["GCash"]);
             Assert.Equal(1, (int)server["Achievements"]["ACH0034"]["LastClaimed"]);

@@ -88,7 +88,7 @@ namespace TELVILIO.Tests
         protected static T ShownNow<T>() where T : Component
         {
             BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
+            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>
