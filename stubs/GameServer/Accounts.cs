@@ -1,7 +1,8 @@
 // Stands in for the game's server: the account actions. register_login makes a user (fresh
 // UserID, the password it sent, a new user's data from the game data file), login_standard checks
 // UserID + password ("#2004" when either is unknown, which the client answers with its
-// recreate-account popup), and initialdata.get sends the config and the user's details.
+// recreate-account popup), and initialdata.get sends the config and the user's details (ending the
+// user's season first when a new one has begun).
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -77,9 +78,11 @@ namespace GameServer
         {
             int now = Server.Now();
             GameData data = context.Server.Data;
+            JObject config = data.ConfigData(now);
+            HomeActions.EndSeason(context.User, (int)config["DataContent"]["CurrentSeason"]["SeasonNo"]);
             return new JObject
             {
-                { "ConfigData", data.ConfigData(now) },
+                { "ConfigData", config },
                 { "DynamicConfig", data.DynamicConfig() },
                 { "UserDetails", context.User.Details },
             };

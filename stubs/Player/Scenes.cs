@@ -33,7 +33,7 @@ namespace Player
             Screen<WarehouseScreen>(11, "WarehouseScreen");
             Screen<DreamFinalScreen>(12, "DreamFinalScreen");
             EngineLoop.RegisterScene(13, "MainLoader", BuildLoader);
-            Screen<MissionScreen>(14, "MissionScreen");
+            Screen<MissionScreen>(14, "MissionScreen", WireMission);
             string[] maps = { "DeDust", "DeathMatch", "DeDustN", "DeathMatchN", "DeathMatchS" };
             for (int i = 0; i < maps.Length; i++)
             {
@@ -149,6 +149,14 @@ namespace Player
                     return "TriggerPhone";
             }
             return null;
+        }
+
+        /// <summary>The mission scene: kept alive like the home scene, so that coming back to it
+        /// (from a match's result, the tactic screen or home) resumes it.</summary>
+        private static void WireMission(MissionScreen mission)
+        {
+            mission.ScenePersist = true;
+            mission.SceneQuick = true;
         }
 
         /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden).</summary>

@@ -59,8 +59,9 @@ namespace Player
 
             // Shared by every screen: a button carries the collider its state lives on; the
             // confirmation and information popups their text blocks and buttons; the reward popup's
-            // overlay moves it on to the next reward; the team setup its five seats and four tabs; the
-            // team profile its five member cards; the scout and profile panels their traits.
+            // overlay moves it on to the next reward; the team setup its five seats (five weapons
+            // each) and four tabs; the team profile its five member cards; the scout and profile
+            // panels their traits.
             EngineLoop.RegisterShape<ButtonTELVILIO>(button => button.gameObject.AddComponent<BoxCollider>());
             EngineLoop.RegisterShape<GeneralPopUpConfirmation>(popup =>
             {
@@ -83,6 +84,7 @@ namespace Player
                 content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
                 content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
             });
+            EngineLoop.RegisterShape<PopupTeamSetupBlock>(seat => seat.Weapons = Parts<PopupTeamSetupWeapon>(seat, "Weapon", 5));
             EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
             EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
             // The popups a screen's scene holds start hidden.
@@ -161,9 +163,29 @@ namespace Player
                 content.NotifCostumeType = Objects(content, "Costume Badge", 6);
             });
 
-            // Missions (14): the world and stage lists' template items.
+            // Missions (14): the world and stage lists' template items; a stage's details show two
+            // clear rewards and up to four chests.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+            EngineLoop.RegisterShape<MissionStageDetails>(details =>
+            {
+                SetField(details, "_clearRewards", Parts<GeneralReward>(details, "Clear Reward", 2));
+                SetField(details, "_randomRewards", Parts<MissionRewardChest>(details, "Chest", 4));
+            });
+            // The stage clear popup's rows show a reward each; the chest row slides in by the tween
+            // its play tween plays.
+            EngineLoop.RegisterShape<MissionClearItem>(row => row.ClearRewards = Parts<GeneralReward>(row, "Reward", 1));
+            EngineLoop.RegisterShape<MissionBoxContainer>(boxes =>
+            {
+                UIPlayTween play = Child(boxes, "Container").AddComponent<UIPlayTween>();
+                SetField(boxes, "_playTween", play);
+                SetField(boxes, "_missionContainerTween", play.gameObject.AddComponent<TweenPosition>());
+            });
+
+            // Cups and ranked play (the home's popups): a header button per cup of the day (three);
+            // a chest bar per ranked chest (two).
+            EngineLoop.RegisterShape<PopupCup>(popup => SetField(popup, "_headerCupButtons", Parts<ButtonCupSelection>(popup, "Cup", 3)));
+            EngineLoop.RegisterShape<BlockRankedSeason>(season => SetField(season, "_rankRewards", Parts<BarRankedReward>(season, "Chest Bar", 2)));
 
             // Achievements (home): the three category tabs, siblings under one parent in the
             // Category order, each a button switching to itself, its count in a badge that hides;

@@ -329,6 +329,21 @@ namespace GameServer
             return new JObject { { "UserGold", Economy.CharData(context)["Gems"] }, { "FreeGold", freeGold } };
         }
 
+        /// <summary>A user whose season is behind the current one (seasonNo) has its season ended:
+        /// the season's reward waits unclaimed for its highest MMR, as SeasonRewardData holds it.</summary>
+        public static void EndSeason(User user, int seasonNo)
+        {
+            JObject charData = (JObject)user.Details["UserCharData"];
+            JObject season = (JObject)charData["SeasonReward"];
+            if ((int)season["SeasonNo"] < seasonNo)
+            {
+                season["Claimed"] = false;
+                season["MMR"] = charData["MMRData"]["Value"];
+                season["HighestValue"] = charData["MMRData"]["HighestValue"];
+                season["SeasonNo"] = seasonNo;
+            }
+        }
+
         /// <summary>The season's reward by the rank of its highest MMR (DynamicConfig.SeasonReward),
         /// once: its box is opened into the rewards.</summary>
         private static JToken ClaimEndSeason(ActionContext context)
