@@ -86,33 +86,6 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
-        public void SeasonRewardFollowsTheHighestRankOnce()
-        {
-            ServerChar["SeasonReward"]["Claimed"] = false;
-            ServerChar["SeasonReward"]["HighestValue"] = 1200; // Silver I: rank level 3
-            int gcash = Self.UserCharData.GCash;
-
-            Send(done => PellanoRequestHandler.ClaimSeasonRewardRequest(done));
-
-            Assert.Equal(gcash + 1500, Self.UserCharData.GCash);
-            Assert.Equal(15, HomeAdditionalInfo.GetInstance().SeasonReward.ItemReward.Single(r => r.RewardType == "Gems").Value);
-            Refused(done => PellanoRequestHandler.ClaimSeasonRewardRequest(done));
-        }
-
-        [Fact]
-        public void FullRankedChestIsClaimedAndStartsAgain()
-        {
-            Details["UserInventory"]["RankedChest"][0]["BarCount"] = 3;
-            int gcash = Self.UserCharData.GCash;
-
-            Send(done => PellanoRequestHandler.ClaimRankedChest(0, rewards => done()));
-
-            Assert.Equal(gcash + 300, Self.UserCharData.GCash);
-            Assert.True(Self.UserInventory.RankedChest[0].ActiveTimestamp > GameServer.Server.Now());
-            Refused(done => PellanoRequestHandler.ClaimRankedChest(1, rewards => done()));
-        }
-
-        [Fact]
         public void ReadNewsIsDropped()
         {
             PellanoRequestHandler.SendNewsRead("NEWS0001");

@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -47,6 +49,34 @@ namespace TELVILIO.Tests
             EngineLoop.RegisterScene(13, "loader", () => new GameObject("MainLoader").AddComponent<MainLoader>());
             MainLoader.SpawnLoader(null);
             Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
+        }
+
+        /// <summary>A new start of the game as the player runs it (the start program's scenes from
+        /// scene 0), by a user back on the day (today's news read, today's daily rewards claimed), to
+        /// the home screen with its popup chain at its end (the cups of the day closed).</summary>
+        protected HomeScreen StartAtHome()
+        {
+            JObject user = (JObject)Server.Data.Content["NewUser"];
+            user["UserNews"] = new JArray();
+            JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
+            user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
+
+            StartGame();
+            Shown<PopupCupToday>(30f).Close();
+            HomeScreen home = HomeScreen.GetInstance();
+            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
+            return home;
+        }
+
+        /// <summary>A new start of the game as the player runs it: a fresh world, singletons gone,
+        /// the start program's scenes from scene 0.</summary>
+        protected static void StartGame()
+        {
+            EngineLoop.Reset();
+            UtilGeneral.DestroyInstance();
+            RequestManager.GetInstance().Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
         }
 
         /// <summary>LoginManager's whole sequence; true when it reached its end.</summary>
