@@ -1,7 +1,8 @@
 // Stands in for the game's server: the account actions. register_login makes a user (fresh
 // UserID, the password it sent, a new user's data from the game data file), login_standard checks
 // UserID + password ("#2004" when either is unknown, which the client answers with its
-// recreate-account popup), and initialdata.get sends the config and the user's details.
+// recreate-account popup), and initialdata.get sends the config and the user's details (with
+// today's deals).
 using System;
 using Newtonsoft.Json.Linq;
 
@@ -77,6 +78,7 @@ namespace GameServer
         {
             int now = Server.Now();
             GameData data = context.Server.Data;
+            ShopActions.RenewDeals(context);
             return new JObject
             {
                 { "ConfigData", data.ConfigData(now) },

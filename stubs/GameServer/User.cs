@@ -18,6 +18,8 @@ namespace GameServer
         public int Created;
         public int LastLogin;
         public bool Banned;
+        /// <summary>The server day (Unix days) the user's daily deals were drawn on.</summary>
+        public int DealsDay;
 
         /// <summary>UserCharData, UserPlayerList, UserInventory, UserMission, UserNews, UserPellano, UserCup.</summary>
         public JObject Details;

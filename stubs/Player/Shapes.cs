@@ -30,6 +30,8 @@ namespace Player
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+            // The match history lists the last four matches.
+            EngineLoop.RegisterShape<PopupMatchHistory>(history => history.MatchHistoryItems = Parts<ItemMatchHistory>(history, "Match", 4));
 
             // Shared by every screen: a button carries the collider its state lives on; the
             // confirmation and information popups their text blocks and buttons; the reward popup's
@@ -101,7 +103,7 @@ namespace Player
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
-            // the route and the effects).
+            // the route and the effects); the item tabs' badges, as the warehouse's.
             EngineLoop.RegisterShape<ShopBundle>(shop =>
             {
                 shop.ListBundle = Template<ShopItemBundle>(shop, "Bundle");
@@ -115,9 +117,15 @@ namespace Player
                 card.ContentLabels = Parts<UILabel>(card, "Row Label", 12);
                 card.ContentIcons = Parts<UISprite>(card, "Row Icon", 12);
             });
+            EngineLoop.RegisterShape<ShopItem>(item =>
+            {
+                item.NotifWeaponType = Objects(item, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
+                item.NotifCostumeType = Objects(item, "Costume Badge", 6);
+            });
 
-            // Leaderboard (9): the rows the pool holds, each on a sprite that takes the rank colour.
-            EngineLoop.RegisterShape<LeaderboardPool>(pool => pool.PooledAmount = 20);
+            // Leaderboard (9): the rows the pool holds (two pages of twenty: the page scrolled from
+            // stays shown beside the next), each on a sprite that takes the rank colour.
+            EngineLoop.RegisterShape<LeaderboardPool>(pool => pool.PooledAmount = 40);
             EngineLoop.RegisterShape<LeaderboardBlock>(block => block.gameObject.AddComponent<UISprite>());
             EngineLoop.RegisterShape<LeaderboardScreen>(board => board.PrevSeasonBlocks = Parts<LeaderboardBlock>(board, "Previous Season", 3));
 

@@ -1,5 +1,6 @@
 // Stands in for the game's server: the shop and warehouse actions. shop.buybundle (refused when
-// the price is "Real": the stand-in takes no payment), shop.buydeals (today's deals, once each),
+// the price is "Real": the stand-in takes no payment), shop.buydeals (today's deals, once each;
+// RenewDeals draws them anew each day when the user's data is sent),
 // shop.buyexchange, shop.buycardpack (one card per ItemProbability slot: a rarity by its chance,
 // a card of that rarity, its count), popup.buyskin (the shop price per copy, with its discount),
 // and the sales popup.sellweapon (price x BCoinsSellMultiplier x durability) and popup.sellskin
@@ -8,11 +9,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 
 namespace GameServer
 {
     public static class ShopActions
     {
+        private const int Day = 86400;
+
         public static void Register(Server server)
         {
             server.Actions["shop.buybundle"] = Economy.Atomic(BuyBundle);
@@ -49,6 +53,35 @@ namespace GameServer
                 Economy.Give(context, reward, claim);
             }
             return claim;
+        }
+
+        /// <summary>The user's deals, drawn anew (none bought) once the server day (UTC) they were
+        /// drawn on is over: a deal per SlotNo by Weight (GameDeals), and for a "RandomCard" deal a
+        /// card of its rarity, which the client reads from ExtraData. While the tutorial's shop
+        /// step is ahead, the tutorial's deal (which the tutorial buys) holds its slot.</summary>
+        public static void RenewDeals(ActionContext context)
+        {
+            int today = Server.Now() / Day;
+            if (context.User.DealsDay == today)
+            {
+                return;
+            }
+            context.User.DealsDay = today;
+            JObject charData = Economy.CharData(context);
+            bool tutorial = (int)charData["Tutorial"]["Progress"] < TutorialManager.RotationShopSection;
+            JArray list = new JArray();
+            JObject extra = new JObject();
+            foreach (IGrouping<int, JToken> slot in context.Server.Data.Content["DataContent"]["GameDeals"].GroupBy(d => (int)d["SlotNo"]).OrderBy(g => g.Key))
+            {
+                JToken deal = slot.FirstOrDefault(d => tutorial && (string)d["DealID"] == ConstTutorial.DealTutorial)
+                    ?? Economy.PickByWeight(slot, d => (int)d["Weight"]);
+                list.Add(deal["DealID"]);
+                if ((string)deal["Content"]["RewardType"] == "RandomCard")
+                {
+                    extra[(string)deal["DealID"]] = CardOfRarity(context, (string)deal["Content"]["ExtraData"]["Rarity"])["CardID"];
+                }
+            }
+            charData["DailyDeals"] = new JObject { { "ListDeals", list }, { "ExtraData", extra }, { "BoughtDeals", new JArray() } };
         }
 
         /// <summary>One of the user's deals of the day, once; a "RandomCard" is the card the day's
@@ -109,12 +142,7 @@ namespace GameServer
             foreach (JObject slot in pack["ItemProbability"])
             {
                 JProperty picked = (JProperty)Economy.PickByWeight(slot.Properties(), p => (int)((JProperty)p).Value[0]);
-                List<JToken> cards = context.Server.Data.Content["DataContent"]["GameCards"].Where(c => (string)c["Rarity"] == picked.Name).ToList();
-                if (cards.Count == 0)
-                {
-                    throw Economy.Refuse("no card of rarity " + picked.Name);
-                }
-                JToken card = cards[Economy.Random(cards.Count)];
+                JToken card = CardOfRarity(context, picked.Name);
                 JObject reward = new JObject
                 {
                     { "RewardType", "TacticCard" },
@@ -125,6 +153,17 @@ namespace GameServer
                 rewards.Add(reward);
             }
             return rewards;
+        }
+
+        /// <summary>A card of the game data of that rarity, drawn at random.</summary>
+        private static JToken CardOfRarity(ActionContext context, string rarity)
+        {
+            List<JToken> cards = context.Server.Data.Content["DataContent"]["GameCards"].Where(c => (string)c["Rarity"] == rarity).ToList();
+            if (cards.Count == 0)
+            {
+                throw Economy.Refuse("no card of rarity " + rarity);
+            }
+            return cards[Economy.Random(cards.Count)];
         }
 
         /// <summary>Amount copies of a skin (match skin or pellano costume) at the unit price of
