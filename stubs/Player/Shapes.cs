@@ -29,7 +29,33 @@ namespace Player
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
-            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup =>
+            {
+                SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15));
+                // The claim button sits in the claim block, the OK button (the only way to close)
+                // in the OK block.
+                SetField(popup, "_blockClaim", Button(popup, "Claim Block", "OnClickClaim"));
+                SetField(popup, "_blockOK", Button(popup, "OK Block", "Close"));
+            });
+            // The daily reward's days are laid out by a grid; the cup of the day lists three cups;
+            // a header amount starts counting when its icon has bounced; the settings' quality
+            // buttons show their mark as child 1.
+            EngineLoop.RegisterShape<PopupClaimDailyRewards>(popup => SetField(popup, "_dailyRewardsHolder", Child(popup, "Days").AddComponent<UIGrid>().transform));
+            EngineLoop.RegisterShape<PopupCupToday>(popup => SetField(popup, "_items", Parts<BlockCupTodayItem>(popup, "Cup", 3)));
+            EngineLoop.RegisterShape<HomeNumberAnimation>(number =>
+            {
+                number.IconTween = Child(number, "Icon").AddComponent<UIPlayTween>();
+                number.IconTween.onFinished.Add(new EventDelegate(Method(number, "OnFinishIconScale")));
+            });
+            EngineLoop.RegisterShape<PopupSettings>(settings =>
+            {
+                foreach (string field in new[] { "_buttonLow", "_buttonHigh" })
+                {
+                    GameObject button = Child(settings, field);
+                    Objects(button.transform, "Part", 2);
+                    SetField(settings, field, button);
+                }
+            });
             // The match history lists the last four matches.
             EngineLoop.RegisterShape<PopupMatchHistory>(history => history.MatchHistoryItems = Parts<ItemMatchHistory>(history, "Match", 4));
 
@@ -146,6 +172,47 @@ namespace Player
             // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+
+            // Achievements (home): the three category tabs, siblings under one parent in the
+            // Category order, each a button switching to itself, its count in a badge that hides;
+            // the list's hidden template item, whose claim button claims the item it sits in, with
+            // one reward slot and three stars. The buttons find their popup and item when tapped,
+            // as a copy of the prefab does.
+            EngineLoop.RegisterShape<PopupAchievements>(popup =>
+            {
+                AchievementCategory[] categories = Parts<AchievementCategory>(Child(popup, "Categories").transform, "Category", 3);
+                foreach (AchievementCategory category in categories)
+                {
+                    ButtonTELVILIO button = category.gameObject.AddComponent<ButtonTELVILIO>();
+                    SetField(category, "_buttonESS", button);
+                    SetField(category, "_buttonNotification", Child(Child(category, "Badge").transform, "Count").AddComponent<UILabel>());
+                    EventDelegate.Add(button.OnFinished, () => Tapped<PopupAchievements>().SwitchCategory(ButtonTELVILIO.Current.gameObject));
+                }
+                SetField(popup, "_achievementCategoryButtons", categories);
+                AchievementItem item = Child(popup, "Achievement").AddComponent<AchievementItem>();
+                item.gameObject.SetActive(false);
+                SetField(popup, "_achievementItem", item);
+            });
+            EngineLoop.RegisterShape<AchievementItem>(item =>
+            {
+                ButtonTELVILIO claim = Child(item, "Claim").AddComponent<ButtonTELVILIO>();
+                EventDelegate.Add(claim.OnFinished, () => Tapped<PopupAchievements>().OnClaimAchievementRewards(Tapped<AchievementItem>().gameObject));
+                SetField(item, "_taskClaimButton", claim);
+                SetField(item, "_taskRewards", Parts<GeneralReward>(item, "Reward", 1));
+                SetField(item, "_starRank", Parts<UISprite>(item, "Star", 3));
+                SetField(item, "_starBG", Parts<UISprite>(item, "Star Back", 3));
+            });
+        }
+
+        /// <summary>The T on the button just tapped or above it.</summary>
+        private static T Tapped<T>() where T : Component
+        {
+            Transform t = ButtonTELVILIO.Current.transform;
+            while (t.GetComponent<T>() == null)
+            {
+                t = t.parent;
+            }
+            return t.GetComponent<T>();
         }
 
         /// <summary>count parts holding a T under owner.</summary>
@@ -181,6 +248,15 @@ namespace Player
         private static List<T> Template<T>(Component owner, string name) where T : Component
         {
             return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        /// <summary>A block under owner holding a button that runs owner's method of that name.</summary>
+        private static GameObject Button(Component owner, string name, string method)
+        {
+            GameObject block = Child(owner, name);
+            ButtonTELVILIO button = Child(block.transform, "Button").AddComponent<ButtonTELVILIO>();
+            button.OnFinished.Add(new EventDelegate(Method(owner, method)));
+            return block;
         }
 
         private static void Hidden(Component popup)

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -57,43 +56,15 @@ namespace TELVILIO.Tests
         /// <summary>No screen transition blocks a tap.</summary>
         private static bool Settled()
         {
-            ScreenTransition transition = (ScreenTransition)typeof(MainLoader).GetField("_transition", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainLoader.Instance);
-            return !transition.ColliderBlock.activeSelf;
+            return !Field<ScreenTransition>(MainLoader.Instance, "_transition").ColliderBlock.activeSelf;
         }
 
         /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
-        private static void Tap(ButtonTELVILIO button)
+        private static void Press(ButtonTELVILIO button)
         {
             Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
-            button.SendMessage("OnClick");
+            Tap(button);
             EngineLoop.RunFor(0.3f);
-        }
-
-        /// <summary>The shown component of type T in the screen's scene (a layered popup sits at its root).</summary>
-        private static T Shown<T>() where T : Component
-        {
-            return BaseScreen.GetBaseInstance().SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault();
-        }
-
-        private static T WaitShown<T>() where T : Component
-        {
-            T shown = null;
-            Assert.True(EngineLoop.RunUntil(() => (shown = Shown<T>()) != null, 10f), typeof(T).Name);
-            return shown;
-        }
-
-        /// <summary>Taps the reward popup's overlay through its rewards until it has closed.</summary>
-        private static void TakeRewards()
-        {
-            PopupGetItem reward = WaitShown<PopupGetItem>();
-            Assert.True(EngineLoop.RunUntil(() =>
-            {
-                if (reward.gameObject.activeInHierarchy)
-                {
-                    reward.OverlayButton.SendMessage("OnClick");
-                }
-                return !reward.gameObject.activeInHierarchy;
-            }, 10f));
         }
 
         /// <summary>The balances agree between server and client, and the labels show them.</summary>
@@ -130,8 +101,8 @@ namespace TELVILIO.Tests
             for (int i = 0; i < 2; i++)
             {
                 ShopItemDeals deal = shop.DisplayBundle.ListDeals[i];
-                Tap(deal.ButtonAction);
-                Tap(shop.PopupConfirmSingle.ButtonBuy);
+                Press(deal.ButtonAction);
+                Press(shop.PopupConfirmSingle.ButtonBuy);
                 TakeRewards();
                 Assert.True(deal.BlockButtonPurchased.activeSelf);
                 Assert.False(deal.ButtonAction.isEnabled);
@@ -148,9 +119,9 @@ namespace TELVILIO.Tests
             Assert.Equal(2, (int)inventory["MatchSkinList"]["CMC0002"]["Amount"]);
 
             // The card's 80 BCoins are beyond the 50 left: its buy button gives the notice instead.
-            Tap(shop.DisplayBundle.ListDeals[2].ButtonAction);
-            Tap(shop.PopupConfirmSingle.ButtonBuy);
-            Assert.Equal("Not Enough BCoins", WaitShown<GeneralPopUpConfirmation>().TitleLabel.text);
+            Press(shop.DisplayBundle.ListDeals[2].ButtonAction);
+            Press(shop.PopupConfirmSingle.ButtonBuy);
+            Assert.Equal("Not Enough BCoins", Shown<GeneralPopUpConfirmation>().TitleLabel.text);
             Assert.Equal(50, (int)ServerData("UserCharData")["BCoins"]);
             Assert.Equal(2, Char.DailyDeals.BoughtDeals.Count);
         }
@@ -190,12 +161,12 @@ namespace TELVILIO.Tests
         public void BothExchangesTurnGemsIntoCurrency()
         {
             ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
-            Tap(shop.ButtonTabExchange);
+            Press(shop.ButtonTabExchange);
 
             foreach (ShopItemDeals exchange in shop.DisplayBundle.ListExchange.Take(2))
             {
-                Tap(exchange.ButtonAction);
-                Tap(shop.PopupConfirmSingle.ButtonBuy);
+                Press(exchange.ButtonAction);
+                Press(shop.PopupConfirmSingle.ButtonBuy);
                 TakeRewards();
                 AssertBalances(shop);
             }
@@ -211,11 +182,11 @@ namespace TELVILIO.Tests
             for (int pack = 0; pack < 2; pack++)
             {
                 JObject before = (JObject)ServerData("UserInventory")["CardList"];
-                Tap(shop.DisplayBundle.ListCard[pack].ButtonAction);
-                Tap(WaitShown<GeneralPopUpConfirmation>().ButtonList[0]);
+                Press(shop.DisplayBundle.ListCard[pack].ButtonAction);
+                Press(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
 
                 // The pack opens, then the reward popup shows the card it gave.
-                PopupGetItem reward = WaitShown<PopupGetItem>();
+                PopupGetItem reward = Shown<PopupGetItem>();
                 Assert.Equal(pack == 1, shop.PopupCardPack.CardSteel.activeSelf);
                 JObject after = (JObject)ServerData("UserInventory")["CardList"];
                 string cardID = after.Properties().Single(card => before[card.Name] == null || (int)before[card.Name]["Amount"] < (int)card.Value["Amount"]).Name;
@@ -235,14 +206,14 @@ namespace TELVILIO.Tests
             // Every weapon is new to the user: each kind has its badge until its cards are seen.
             GameObject[] badges = shop.DisplayItem.NotifWeaponType;
             Assert.True(badges[0].activeSelf && badges[1].activeSelf);
-            Tap(shop.ButtonTabWeapon);
+            Press(shop.ButtonTabWeapon);
             Assert.False(badges[0].activeSelf);
             Assert.True(badges[1].activeSelf);
 
             // The rifle tab's first card, Rifle Mk1, bought at the buy popup's 12 points of
             // durability at 100 BCoins each.
-            Tap(shop.DisplayItem.Container.CardList.First(card => card.gameObject.activeInHierarchy).BuyButton);
-            WaitShown<PopupBuyWeapon>().BuyWithCash();
+            Press(shop.DisplayItem.Container.CardList.First(card => card.gameObject.activeInHierarchy).BuyButton);
+            Shown<PopupBuyWeapon>().BuyWithCash();
             TakeRewards();
 
             AssertBalances(shop);
@@ -258,12 +229,12 @@ namespace TELVILIO.Tests
         public void SkinIsBoughtFromItsTab()
         {
             ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
-            Tap(shop.ButtonTabSkin);
+            Press(shop.ButtonTabSkin);
             shop.DisplayItem.TabHead();
 
             // Two caps of the first kind at 200 GCash each.
-            Tap(shop.DisplayItem.Container.CardList.First(card => card.gameObject.activeInHierarchy).BuyButton);
-            PopupBuySkin popup = WaitShown<PopupBuySkin>();
+            Press(shop.DisplayItem.Container.CardList.First(card => card.gameObject.activeInHierarchy).BuyButton);
+            PopupBuySkin popup = Shown<PopupBuySkin>();
             popup.AddAmount();
             Assert.Equal("x2", popup.AmountLabel.text);
             popup.BuyWithCash();
@@ -281,9 +252,9 @@ namespace TELVILIO.Tests
             ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
 
             // The gem pack costs real money: confirmed, it is refused, and nothing is given.
-            Tap(shop.DisplayBundle.ListBundle[1].ButtonAction);
+            Press(shop.DisplayBundle.ListBundle[1].ButtonAction);
             Assert.Equal("Gem Pack", shop.PopupConfirmBundle.LabelName.text);
-            Tap(shop.PopupConfirmBundle.ButtonAction);
+            Press(shop.PopupConfirmBundle.ButtonAction);
 
             Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == "Error Type: " + GameServer.Economy.Refused, 10f));
             JObject server = ServerData("UserCharData");
@@ -308,13 +279,13 @@ namespace TELVILIO.Tests
                 }
                 WarehouseCardUI card = container.CardList.Single(c => c.gameObject.activeInHierarchy);
                 Assert.Equal(prices[i].DisplayCurrency(), card.SellPrice.PriceLabel.text);
-                Tap(card.SellButton);
-                PopupSellWeapon popup = WaitShown<PopupSellWeapon>();
+                Press(card.SellButton);
+                PopupSellWeapon popup = Shown<PopupSellWeapon>();
                 Assert.Equal(prices[i].DisplayCurrency(), popup.Price.PriceLabel.text);
                 int bcoins = Char.BCoins;
                 popup.Sell();
 
-                PopupSellInformation sold = WaitShown<PopupSellInformation>();
+                PopupSellInformation sold = Shown<PopupSellInformation>();
                 Assert.Contains(prices[i].DisplayCurrency(), sold.Price.text);
                 Assert.Equal(bcoins + prices[i], Char.BCoins);
                 AssertBalances(warehouse.CashLabel, warehouse.BCoinsLabel);
@@ -344,14 +315,14 @@ namespace TELVILIO.Tests
                 }
                 WarehouseCardUI card = warehouse.Content.Container.CardList.Single(c => c.gameObject.activeInHierarchy);
                 Assert.Equal(prices[i].DisplayCurrency(), card.SellPrice.PriceLabel.text);
-                Tap(card.SellButton);
-                PopupSellSkin popup = WaitShown<PopupSellSkin>();
+                Press(card.SellButton);
+                PopupSellSkin popup = Shown<PopupSellSkin>();
                 Assert.Equal(prices[i].DisplayCurrency(), popup.Price.PriceLabel.text);
                 popup.Sell();
 
-                Assert.Contains(prices[i].DisplayCurrency(), WaitShown<PopupSellInformation>().Price.text);
+                Assert.Contains(prices[i].DisplayCurrency(), Shown<PopupSellInformation>().Price.text);
                 AssertBalances(warehouse.CashLabel, warehouse.BCoinsLabel);
-                Shown<PopupSellInformation>().Close();
+                ShownNow<PopupSellInformation>().Close();
             }
             Assert.Equal(new[] { 200 + 30, 5000 + 100 }, new[] { Char.BCoins, Char.GCash });
             JObject inventory = ServerData("UserInventory");
@@ -402,7 +373,7 @@ namespace TELVILIO.Tests
             HomeScreen home = Home();
             home.ShowPopupTeamProfile();
 
-            PopupTeamInfo info = WaitShown<PopupTeam>().Info;
+            PopupTeamInfo info = Shown<PopupTeam>().Info;
             Assert.Equal(Char.Team.Name + "#" + Char.Team.PIN, info.Name.text);
             Assert.Equal(Char.GetMemberCount() + "/" + Char.Team.MaxMembers, info.Member.text);
             PlayerAttribute total = new PlayerAttribute();
@@ -428,13 +399,13 @@ namespace TELVILIO.Tests
             });
             HomeScreen home = Home();
             home.ShowMatchHistory();
-            ItemMatchHistory match = WaitShown<PopupMatchHistory>().MatchHistoryItems[0];
+            ItemMatchHistory match = Shown<PopupMatchHistory>().MatchHistoryItems[0];
             Assert.Equal("Veteran Bots", match.TeamLabel.text);
             Assert.Equal("5 - 8", match.ScoreLabel.text);
 
             match.OnClickInfo();
             PopupTeamInfo info = null;
-            Assert.True(EngineLoop.RunUntil(() => (info = Shown<PopupTeam>()?.Info) != null && info.Name.text.StartsWith("Veteran Bots"), 10f));
+            Assert.True(EngineLoop.RunUntil(() => (info = ShownNow<PopupTeam>()?.Info) != null && info.Name.text.StartsWith("Veteran Bots"), 10f));
             JArray members;
             lock (Server.Lock)
             {
