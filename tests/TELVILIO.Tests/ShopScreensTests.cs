@@ -91,7 +91,7 @@ namespace TELVILIO.Tests
         public void DealsAreBoughtUntilTheBalanceFallsShort()
         {
             // Today's draw is the rifle (150 BCoins), the match skin (500 GCash) and a card (80 BCoins).
-            foreach (JToken deal in Server.Data.Content["DataContent"]["GameDeals"].Where(d => (int)d["SlotNo"] < 2 && (string)d["DealID"] != "DLA0001" && (string)d["DealID"] != "DLA0002"))
+            foreach (JToken deal in Server.Data.Content["DataContent"]["GameDeals"].Where(d => (string)d["DealID"] == "DLA0004" || (string)d["DealID"] == "DLA0005"))
             {
                 deal["Weight"] = 0;
             }
