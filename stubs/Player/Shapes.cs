@@ -193,6 +193,34 @@ namespace Player
             // Cups and ranked play (the home's popups): a header button per cup of the day (three);
             // a chest bar per ranked chest (two).
             EngineLoop.RegisterShape<PopupCup>(popup => SetField(popup, "_headerCupButtons", Parts<ButtonCupSelection>(popup, "Cup", 3)));
+            // The cup tree: a tree per cup length (one to four matches, as the stages are named),
+            // each with a line per stage reached (the matches and the title) and a lose mark per match.
+            EngineLoop.RegisterShape<PopupCupTree>(popup =>
+            {
+                PopupCupTree.CupTreeView[] trees = new PopupCupTree.CupTreeView[4];
+                for (int i = 0; i < trees.Length; i++)
+                {
+                    trees[i].Tree = Child(popup, "Tree " + (i + 1));
+                    trees[i].LoseMarks = Objects(trees[i].Tree.transform, "Lose", i + 1);
+                    trees[i].Lines = new PopupCupTree.CupTreeLineView[i + 2];
+                    for (int j = 0; j < trees[i].Lines.Length; j++)
+                    {
+                        trees[i].Lines[j].Line = Objects(trees[i].Tree.transform, "Line " + j, 1);
+                    }
+                }
+                SetField(popup, "_trees", trees);
+            });
+            // The cup result's win and lost blocks, each with the cup's logo and the journey's text.
+            EngineLoop.RegisterShape<PopupCupResult>(popup =>
+            {
+                foreach (string result in new[] { "Win", "Lost" })
+                {
+                    PopupCupResult.BlockResultView block = new PopupCupResult.BlockResultView { Block = Child(popup, "Block " + result) };
+                    block.TextureLogo = Child(block.Block.transform, "Logo").AddComponent<UITexture>();
+                    block.LabelJourneyDesc = Child(block.Block.transform, "Journey").AddComponent<UILabel>();
+                    SetField(popup, "_block" + result, block);
+                }
+            });
             EngineLoop.RegisterShape<BlockRankedSeason>(season => SetField(season, "_rankRewards", Parts<BarRankedReward>(season, "Chest Bar", 2)));
 
             // Achievements (home): the three category tabs, siblings under one parent in the
