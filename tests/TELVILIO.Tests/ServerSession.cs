@@ -65,8 +65,6 @@ namespace TELVILIO.Tests
             Shown<PopupCupToday>(30f).Close();
             HomeScreen home = HomeScreen.GetInstance();
             Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
-            // The transition opens the screen to the user's taps.
-            EngineLoop.RunFor(1f);
             return home;
         }
 
