@@ -1,6 +1,7 @@
 // Stands in for NGUI's ActiveAnimation: plays an Animation (drawing is inert here) and runs onFinished
 // once the play is over, on the next frame after Play returns, so the callbacks that callers add
-// after Play are run.
+// after Play are run; a named clip of the Animation leaves the objects it switches as they stand at
+// the end of the play.
 using System.Collections.Generic;
 using UnityEngine;
 using AnimationOrTween;
@@ -10,6 +11,8 @@ public class ActiveAnimation : MonoBehaviour
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 
 	private bool _playing;
+	private AnimationClip _clip;
+	private bool _forward;
 
 	public bool isPlaying
 	{
@@ -48,6 +51,8 @@ public class ActiveAnimation : MonoBehaviour
 		if (active == null) active = go.AddComponent<ActiveAnimation>();
 		active._playing = true;
 		active.enabled = true;
+		active._clip = anim.GetClip(clipName);
+		active._forward = playDirection != Direction.Reverse;
 		return active;
 	}
 
@@ -61,6 +66,10 @@ public class ActiveAnimation : MonoBehaviour
 	{
 		_playing = false;
 		enabled = false;
+		if (_clip != null)
+		{
+			_clip.SampleAnimation(gameObject, _forward ? _clip.length : 0f);
+		}
 		EventDelegate.Execute(onFinished);
 	}
 }

@@ -26,7 +26,7 @@ namespace Player
             Screen<ResultScreen>(4, "ResultScreen");
             Screen<ScoutScreen>(5, "ScoutScreen", WireScout);
             Screen<TacticScreen>(6, "TacticScreen", WireTactic);
-            Screen<MemberListScreen>(7, "MemberListScreen");
+            Screen<MemberListScreen>(7, "MemberListScreen", WireMembers);
             Screen<ShopScreen>(8, "ShopScreen");
             Screen<LeaderboardScreen>(9, "LeaderboardScreen");
             Screen<RankRewardsScreen>(10, "RankRewardsScreen");
@@ -151,11 +151,16 @@ namespace Player
             return null;
         }
 
-        /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden).</summary>
+        /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden);
+        /// the state its animator's gacha trigger leads to shows the podium, and on leaving it,
+        /// plays the podium's animation.</summary>
         private static void WireScout(ScoutScreen scout)
         {
             scout.PanelList = new List<BaseScreen.PanelData>();
             PanelGetPlayer getPlayer = Child(scout.gameObject, "Panel Get Player", false).AddComponent<PanelGetPlayer>();
+            getPlayer.Podium = Child(getPlayer.gameObject, "Podium", true).AddComponent<ScoutPodium>();
+            getPlayer.Anim = getPlayer.gameObject.AddComponent<Animator>();
+            getPlayer.Anim.AddStateBehaviour("triggerGacha", new ShowPodium { ScoutPodium = getPlayer.Podium });
             Shapes.SetField(scout, "_getPlayer", getPlayer);
             Panel(scout, ScoutScreen.PanelGetPlayer, getPlayer.gameObject);
         }
@@ -169,6 +174,16 @@ namespace Player
             tactic.Lineup.PlayerSelect = Child(tactic.gameObject, "Panel Select Player", false).AddComponent<TacticSelectPlayer>();
             Panel(tactic, TacticScreen.PanelSelectWeapon, tactic.Lineup.WeaponSelect.gameObject);
             Panel(tactic, TacticScreen.PanelSelectPlayer, tactic.Lineup.PlayerSelect.gameObject);
+        }
+
+        /// <summary>The member scene: the member list and the drill list, each with the card it
+        /// copies for a member (hidden).</summary>
+        private static void WireMembers(MemberListScreen members)
+        {
+            members.MemberListContainer = Child(members.gameObject, "Members", true).AddComponent<ContainerMemberList>();
+            members.MemberListContainer.ItemPrefab = Child(members.MemberListContainer.gameObject, "Member", false).AddComponent<BlockMemberListItem>();
+            members.MemberDrillContainer = Child(members.gameObject, "Drill", true).AddComponent<ContainerMemberDrill>();
+            members.MemberDrillContainer.ItemPrefab = Child(members.MemberDrillContainer.gameObject, "Member", false).AddComponent<BlockMemberDrillItem>();
         }
 
         /// <summary>A prefab the scene points at: an asset holding a T.</summary>

@@ -31,11 +31,15 @@ namespace Player
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
 
-            // Shared by every screen: a button carries the collider its state lives on; the
-            // confirmation and information popups their text blocks and buttons; the reward popup's
-            // overlay moves it on to the next reward; the team setup its five seats and four tabs; the
-            // team profile its five member cards; the scout and profile panels their traits.
-            EngineLoop.RegisterShape<ButtonTELVILIO>(button => button.gameObject.AddComponent<BoxCollider>());
+            // Shared by every screen: a button carries its sprite and the collider its state lives
+            // on; the confirmation and information popups their text blocks and buttons; the reward
+            // popup's overlay moves it on to the next reward; the team setup its five seats and four
+            // tabs; the team profile its five member cards; the scout and profile panels their traits.
+            EngineLoop.RegisterShape<ButtonTELVILIO>(button =>
+            {
+                button.Target = button.gameObject.AddComponent<UISprite>();
+                button.gameObject.AddComponent<BoxCollider>();
+            });
             EngineLoop.RegisterShape<GeneralPopUpConfirmation>(popup =>
             {
                 popup.MidTextBlock = Objects(popup, "Mid Text", 2);
@@ -63,11 +67,12 @@ namespace Player
             EngineLoop.RegisterShape<PopupShopConfirmSingle>(Hidden);
             EngineLoop.RegisterShape<PopupShopConfirmBundle>(Hidden);
             EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
-            EngineLoop.RegisterShape<TacticPopupRepairSingle>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
 
-            // Scout (5): the ticket grid's template item.
+            // Scout (5): the ticket grid's template item; a podium per player of a multi scout (10,
+            // the pulls of PremiumMulti).
             EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));
+            EngineLoop.RegisterShape<ScoutPodiumMultiple>(multiple => multiple.Containers = Parts<PodiumContainer>(multiple, "Podium", 10));
 
             // Tactic (6): the five seats of the lineup and the five weapon slots of the selected
             // seat; five card slots with their focus and remove buttons; the player and weapon
@@ -99,6 +104,68 @@ namespace Player
                 card.Icons = Parts<TacticWeaponIconDisplay>(card, "Weapon Icon", 4);
             });
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
+            EngineLoop.RegisterShape<TacticWeaponSelectItem>(item =>
+            {
+                // A weapon item's card, with its own select button beside the item's equip button.
+                item.Display = Child(item, "Display").AddComponent<DisplayWeapon>();
+                item.Display.ButtonAction = Child(item.Display, "Action").AddComponent<ButtonTELVILIO>();
+            });
+            // The card tabs' template card. The repair popup: its durability icons (MaxDurability,
+            // 10), and its repair animation, which ends on the complete block in place of the first.
+            EngineLoop.RegisterShape<TacticCardList>(list => list.CardList = Template<DisplayCard>(list, "Card"));
+            EngineLoop.RegisterShape<TacticPopupRepairSingle>(popup =>
+            {
+                Hidden(popup);
+                popup.InitialIconsDurability = Objects(popup, "Durability", 10);
+                popup.BlockInitial = Child(popup, "Initial");
+                popup.BlockComplete = Child(popup, "Complete");
+                popup.Anim = popup.gameObject.AddComponent<Animation>();
+                AnimationClip repair = new AnimationClip();
+                repair.SetCurve("Initial", typeof(GameObject), "m_IsActive", AnimationCurve.Linear(0f, 0f, 1f, 0f));
+                repair.SetCurve("Complete", typeof(GameObject), "m_IsActive", AnimationCurve.Linear(0f, 1f, 1f, 1f));
+                popup.Anim.AddClip(repair, "RepairProgress");
+            });
+
+            // Members (7): a member card's favourite-weapon icons (4, as a player card's) and its
+            // match skins, the second the T side; the drill's four sacrifice frames and its trainee's
+            // bar with the preview; a player frame's tap opens the member's profile, whose buttons
+            // dismiss, reveal the potential and train, and whose costume and match-skin slots each
+            // open the skin picker (hidden) on their type.
+            EngineLoop.RegisterShape<BlockMemberListItem>(item =>
+            {
+                item.Icons = Parts<TacticWeaponIconDisplay>(item, "Weapon Icon", 4);
+                item.Tero = Child(item, "T Skin").AddComponent<BlockMatchSkins>();
+                item.Tero.IsTero = true;
+            });
+            EngineLoop.RegisterShape<ContainerMemberDrill>(drill => drill.MemberSacrificedFrames = Parts<BlockMemberDrillSacrificedFrame>(drill, "Sacrificed", 4));
+            EngineLoop.RegisterShape<BlockMemberDrillTrainingItem>(item => item.XPBar = Child(item, "XP Bar").AddComponent<BarVisualPreview>());
+            EngineLoop.RegisterShape<PlayerFrameDisplay>(frame =>
+            {
+                frame.Button = Child(frame, "Button").AddComponent<ButtonTELVILIO>();
+                frame.Button.OnFinished.Add(new EventDelegate(frame.ShowPopupProfile));
+            });
+            EngineLoop.RegisterShape<PopupProfile>(profile =>
+            {
+                profile.DismissButton = Child(profile, "Dismiss").AddComponent<ButtonTELVILIO>();
+                profile.DismissButton.OnFinished.Add(new EventDelegate(profile.DismissPlayer));
+                profile.SeePotentialButton = Child(profile, "See Potential").AddComponent<ButtonTELVILIO>();
+                profile.SeePotentialButton.OnFinished.Add(new EventDelegate(profile.UnlockedPotentialConfirmation));
+                profile.DrillButton = Child(profile, "Drill").AddComponent<ButtonTELVILIO>();
+                profile.DrillButton.OnFinished.Add(new EventDelegate(profile.DrillPlayer));
+            });
+            EngineLoop.RegisterShape<PopupEverydayLooks>(looks =>
+            {
+                looks.Head = SkinSlot(looks, "Head", EnumCostume.PellanoHead);
+                looks.Torso = SkinSlot(looks, "Torso", EnumCostume.PellanoTorso);
+                looks.Bottom = SkinSlot(looks, "Bottom", EnumCostume.PellanoBottom);
+                looks.Footwear = SkinSlot(looks, "Footwear", EnumCostume.PellanoFootwear);
+            });
+            EngineLoop.RegisterShape<PopupMatchSkins>(skins =>
+            {
+                skins.BlockCT = SkinSlot(skins, "CT", EnumCostume.MatchCT);
+                skins.BlockTero = SkinSlot(skins, "T", EnumCostume.MatchTero);
+            });
+            EngineLoop.RegisterShape<SelectSkinContainer>(Hidden);
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
             // the route and the effects).
@@ -173,6 +240,16 @@ namespace Player
         private static List<T> Template<T>(Component owner, string name) where T : Component
         {
             return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        /// <summary>A costume slot: its button opens the skin picker on its type.</summary>
+        private static BlockSkinBase SkinSlot(Component owner, string name, EnumCostume type)
+        {
+            BlockSkinBase slot = Child(owner, name).AddComponent<BlockSkinBase>();
+            ShowSelectSkins show = slot.gameObject.AddComponent<ShowSelectSkins>();
+            show.CostumeType = type;
+            slot.gameObject.AddComponent<ButtonTELVILIO>().OnFinished.Add(new EventDelegate(show.ShowSelectSkin));
+            return slot;
         }
 
         private static void Hidden(Component popup)

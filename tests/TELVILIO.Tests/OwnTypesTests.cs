@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
@@ -53,39 +52,6 @@ namespace TELVILIO.Tests
             SetProgress(TutorialManager.FinalSection);
             popup.Show(ConstPellano.ShopFeature, feature, null);
             Assert.True(two.activeSelf);
-        }
-
-        [Fact]
-        public void TheScoutResultPanelShowsThePlayerTheGachaReplyGave()
-        {
-            EngineLoop.Reset();
-            SystemStatic.SyncDataWithJson(JObject.Parse("{'General':{'MaxAttrGroup':300,'PlayerRarityClass':{'P101':'Ordinary'},'LevelupAttrInc':{'Ordinary':3}}}"));
-            // The recruit tutorial's draw: no repeat-draw button.
-            SetProgress(TutorialManager.OpenChestSection);
-            var panel = Make<PanelGetPlayer>();
-            // The podium's figure sits deeper than one fill reaches.
-            for (int i = 0; i < 3; i++)
-            {
-                EngineLoop.FillPlaceholders(panel.gameObject);
-            }
-            var player = new SelfUserPlayerData
-            {
-                PlayerID = "G1", Name = "Rook", PlayerType = "P101", PlayerRole = "Fragger",
-                CurrentAttr = new PlayerAttribute(), BaseAttr = new PlayerAttribute(),
-                Traits = new List<string>(), Potential = new PotentialStats { Revealed = new HashSet<string>() },
-                PellaNo = new BasePlayerData.GHPlayerSpriteData
-                {
-                    Avatar = new BasePlayerData.GHMeshData(), Costume = new BasePlayerData.GHCostumeData(),
-                },
-            };
-
-            panel.Show(new List<SelfUserPlayerData> { player }, null, new ConfTicketGacha { TicketID = "T1" });
-            panel.Podium.ShowPodium();
-            panel.PlayPodiumAnimation();
-
-            Assert.Equal("Rook", panel.Podium.Info.NameLabel.text);
-            Assert.True(panel.Podium.Info.gameObject.activeSelf);
-            Assert.False(panel.OverlayCollider.activeSelf);
         }
     }
 }

@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -32,6 +34,8 @@ namespace TELVILIO.Tests
 
         public virtual void Dispose()
         {
+            // The world ends with the test, so what its objects save as they go goes to its own prefs.
+            EngineLoop.Reset();
             Server.Stop();
             File.Delete(_prefs);
         }
@@ -73,6 +77,48 @@ namespace TELVILIO.Tests
             string expected = "Error Type: " + GameServer.Economy.Refused;
             Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == expected, 10f));
             Assert.False(done);
+        }
+
+        /// <summary>The start as the player runs it, up to the home screen, open (its first
+        /// popups may still be showing).</summary>
+        protected static HomeScreen StartToHome()
+        {
+            EngineLoop.Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            return Open<HomeScreen>(() => { });
+        }
+
+        /// <summary>Runs change, then frames until T is the screen and the transition has opened it.</summary>
+        protected static T Open<T>(Action change) where T : BaseScreen
+        {
+            change();
+            FieldInfo transition = typeof(MainLoader).GetField("_transition", BindingFlags.Instance | BindingFlags.NonPublic);
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T
+                && !((ScreenTransition)transition.GetValue(MainLoader.Instance)).General.TransitionClosed, 30f));
+            EngineLoop.RunFor(0.1f);
+            return (T)BaseScreen.GetBaseInstance();
+        }
+
+        /// <summary>A tap on the button: its pop tween, then its OnFinished handlers.</summary>
+        protected static void Tap(ButtonTELVILIO button)
+        {
+            Assert.True(button.isEnabled && button.gameObject.activeInHierarchy);
+            button.SendMessage("OnClick");
+            EngineLoop.RunFor(0.2f);
+        }
+
+        /// <summary>The part that the scene wired to a private field of owner.</summary>
+        protected static T Part<T>(object owner, string field)
+        {
+            return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+        }
+
+        /// <summary>The first active T of the current screen's scene (the screen and its popups), or null.</summary>
+        protected static T Shown<T>() where T : Component
+        {
+            BaseScreen screen = BaseScreen.GetBaseInstance();
+            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault();
         }
 
         protected static PopupSystem Popup()

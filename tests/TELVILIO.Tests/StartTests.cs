@@ -46,11 +46,5 @@ namespace TELVILIO.Tests
             // Behind the popups the members walk the room and one settles at a piece of furniture.
             Assert.True(EngineLoop.RunUntil(() => home.Controller.Member.PlayersInPellano.Any(m => m.State == GHPlayerController.GHPlayerState.Interact), 120f));
         }
-
-        private static T Shown<T>() where T : Component
-        {
-            BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
-        }
     }
 }

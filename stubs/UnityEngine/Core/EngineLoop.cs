@@ -2,8 +2,8 @@
 // each frame, driven by tests (stepped, deterministic clock) or by the start program (real time),
 // plus the registries that replace scene and asset files (scenes, resources, shapes of prefabs). One frame: queued scene/asset operations
 // advance; Start for new behaviours; FixedUpdate steps (Time.fixedDeltaTime of game time each) each
-// followed by the WaitForFixedUpdate coroutines; Update; the other coroutines; due Invoke calls;
-// LateUpdate; WaitForEndOfFrame coroutines; then the due Destroy calls.
+// followed by the WaitForFixedUpdate coroutines; Update; the other coroutines; the animators' state
+// moves; due Invoke calls; LateUpdate; WaitForEndOfFrame coroutines; then the due Destroy calls.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -64,6 +64,7 @@ namespace UnityEngine
                 Engine.RunStarts();
                 Engine.Broadcast(Engine.Phase.Update);
                 Scheduler.RunAfterUpdate();
+                Animator.UpdateStates();
                 Scheduler.RunInvokes();
                 Engine.Broadcast(Engine.Phase.LateUpdate);
                 Clock.InEndOfFrame = true;
@@ -156,6 +157,7 @@ namespace UnityEngine
         {
             Engine.ResetAll();
             Scheduler.Clear();
+            Animator.ClearStates();
             _operations.Clear();
             Scenes.Reset();
             Resources.Reset();

@@ -1,7 +1,11 @@
 // Stands in for Unity's Animator and its parameter/state types, and StateMachineBehaviour. No
 // controller runs headless: parameters hold the values set on them (each one typed by the setter
 // that made it) and read back through Get* and `parameters`; the current state is the one last
-// played; no transition is ever in progress.
+// played; no transition is ever in progress. Of the controller asset, only the states that hold
+// behaviours are kept (AddStateBehaviour, as a scene builder wires them): a trigger that leads to
+// such a state moves the animator there at its next update (after Update; the trigger is used
+// up), running the state's OnStateEnter, and its clips being blank, leaves it at the update after,
+// running OnStateExit.
 using System.Collections.Generic;
 using System.Text;
 
@@ -13,9 +17,13 @@ namespace UnityEngine
         private static readonly Dictionary<int, string> HashNames = new Dictionary<int, string>();
         private static uint[] _crcTable;
 
+        private static readonly List<Animator> _moving = new List<Animator>();
+
         private List<AnimatorControllerParameter> _params;
         private Animator _paramsOwner;
         private int _stateHash;
+        private readonly Dictionary<int, List<StateMachineBehaviour>> _stateBehaviours = new Dictionary<int, List<StateMachineBehaviour>>();
+        private List<StateMachineBehaviour> _entered;
 
         public Animator()
         {
@@ -71,8 +79,90 @@ namespace UnityEngine
             return hash;
         }
 
-        public void SetTrigger(string name) { Set(StringToHash(name), AnimatorControllerParameterType.Trigger).defaultBool = true; }
-        public void SetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger).defaultBool = true; }
+        public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
+
+        public void SetTrigger(int id)
+        {
+            Set(id, AnimatorControllerParameterType.Trigger).defaultBool = true;
+            if (_stateBehaviours.ContainsKey(id) && !_moving.Contains(this))
+            {
+                _moving.Add(this);
+            }
+        }
+
+        /// <summary>Stand-in for the controller asset: the state that the trigger leads to holds
+        /// behaviour.</summary>
+        public void AddStateBehaviour(string trigger, StateMachineBehaviour behaviour)
+        {
+            int hash = StringToHash(trigger);
+            if (!_stateBehaviours.ContainsKey(hash))
+            {
+                _stateBehaviours[hash] = new List<StateMachineBehaviour>();
+            }
+            _stateBehaviours[hash].Add(behaviour);
+        }
+
+        /// <summary>The animators' update: each one leaves the state it entered at its last update
+        /// (OnStateExit), or enters the state that a set trigger leads to (OnStateEnter).</summary>
+        internal static void UpdateStates()
+        {
+            foreach (Animator animator in _moving.ToArray())
+            {
+                if (IsNullOrDestroyed(animator) || !animator.isActiveAndEnabled)
+                {
+                    continue;
+                }
+                List<StateMachineBehaviour> entered = animator._entered;
+                animator._entered = null;
+                if (entered != null)
+                {
+                    animator.Run(entered, false);
+                }
+                foreach (KeyValuePair<int, List<StateMachineBehaviour>> state in animator._stateBehaviours)
+                {
+                    AnimatorControllerParameter trigger = animator.Find(state.Key);
+                    if (animator._entered == null && trigger != null && trigger.defaultBool)
+                    {
+                        trigger.defaultBool = false;
+                        animator._stateHash = state.Key;
+                        animator._entered = state.Value;
+                        animator.Run(state.Value, true);
+                    }
+                }
+                if (animator._entered == null)
+                {
+                    _moving.Remove(animator);
+                }
+            }
+        }
+
+        private void Run(List<StateMachineBehaviour> behaviours, bool enter)
+        {
+            foreach (StateMachineBehaviour behaviour in behaviours)
+            {
+                try
+                {
+                    if (enter)
+                    {
+                        behaviour.OnStateEnter(this, GetCurrentAnimatorStateInfo(0), 0);
+                    }
+                    else
+                    {
+                        behaviour.OnStateExit(this, GetCurrentAnimatorStateInfo(0), 0);
+                    }
+                }
+                catch (System.Exception e)
+                {
+                    Messages.LogException(e, behaviour, enter ? "OnStateEnter" : "OnStateExit");
+                }
+            }
+        }
+
+        internal static void ClearStates()
+        {
+            _moving.Clear();
+        }
+
         public void ResetTrigger(string name) { Set(StringToHash(name), AnimatorControllerParameterType.Trigger).defaultBool = false; }
         public void ResetTrigger(int id) { Set(id, AnimatorControllerParameterType.Trigger).defaultBool = false; }
         public void SetBool(string name, bool value) { Set(StringToHash(name), AnimatorControllerParameterType.Bool).defaultBool = value; }

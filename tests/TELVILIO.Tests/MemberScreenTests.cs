@@ -1,0 +1,170 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using Xunit;
+
+namespace TELVILIO.Tests
+{
+    /// <summary>
+    /// The member screen (HomeScreen.ChangeScreenMemberList) as a user taps through it from the
+    /// start: the list, the drill, dismissal and a member's profile, against the game-server stand-in.
+    /// </summary>
+    public class MemberScreenTests : ServerSession
+    {
+        private JObject Details { get { return Server.Users.Values.Single().Details; } }
+        private static SelfUserData Self { get { return SelfUserData.GetInstance(); } }
+
+        private static MemberListScreen OpenMembers()
+        {
+            return Open<MemberListScreen>(StartToHome().ChangeScreenMemberList);
+        }
+
+        private static List<T> Items<T>(ContainerMemberList list) where T : BlockMemberItem
+        {
+            return list.Container.GetComponentsInChildren<T>().ToList();
+        }
+
+        private static PopupProfileController Profile(MemberListScreen screen, string name)
+        {
+            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == name).Frame.Button);
+            return Shown<PopupProfileController>();
+        }
+
+        private JToken ServerPlayer(string id)
+        {
+            return Details["UserPlayerList"].Single(p => (string)p["PlayerID"] == id);
+        }
+
+        [Fact]
+        public void TheListSortsFiltersAndOpensAMembersProfile()
+        {
+            MemberListScreen screen = OpenMembers();
+            List<BlockMemberListItem> items = Items<BlockMemberListItem>(screen.MemberListContainer);
+            Assert.Equal(Self.UserPlayerList.Select(p => p.Name).OrderBy(n => n), items.Select(i => i.Name.text));
+
+            Tap(screen.ButtonSortOVR);
+            Assert.Equal(Self.UserPlayerList.OrderByDescending(p => p.CurrentAttr.GetOverall()).Select(p => p.Name), Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
+            Tap(screen.ButtonSortOVR);
+            Assert.Equal(Self.UserPlayerList.OrderBy(p => p.CurrentAttr.GetOverall()).Select(p => p.Name), Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
+
+            // No gold member: the list is empty and says so.
+            Tap(screen.ButtonFilterGold);
+            Assert.Empty(Items<BlockMemberListItem>(screen.MemberListContainer));
+            Assert.True(screen.MemberListContainer.EmptyLabel.activeSelf);
+            Tap(screen.ButtonFilterBronze);
+            Assert.Equal(new[] { "Sven" }, Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
+            Tap(screen.ButtonFilterAll);
+
+            PopupProfileController profile = Profile(screen, "Sven");
+            Assert.Equal("Sven", profile.Profile.Name.text);
+            Assert.True(profile.Profile.DismissButton.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void AMemberIsTrainedWithAnotherSacrificed()
+        {
+            MemberListScreen screen = OpenMembers();
+            ContainerMemberDrill drill = screen.MemberDrillContainer;
+            Tap(screen.ButtonDrill);
+            Tap(Items<BlockMemberDrillItem>(drill).Single(i => i.Name.text == "Ardi").Button);
+            EngineLoop.RunFor(1.2f);
+            // Only the member outside the lineup can be given up; a second tap takes it back.
+            BlockMemberDrillItem budi = Items<BlockMemberDrillItem>(drill).Single();
+            Tap(budi.Button);
+            Tap(budi.Button);
+            Assert.False(drill.ButtonDrill.isEnabled);
+            Tap(budi.Button);
+            Assert.Equal("50", drill.LabelCost.text);
+
+            Tap(drill.ButtonDrill);
+            Tap(Part<ButtonTELVILIO>(Shown<PopupTrainingConfirmation>(), "_buttonConfirm"));
+            PopupTrainingResult result = null;
+            Assert.True(EngineLoop.RunUntil(() => (result = Shown<PopupTrainingResult>()) != null, 5f));
+            Tap(Part<ButtonTELVILIO>(result, "_buttonContinue"));
+            Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            EngineLoop.RunFor(1.2f);
+
+            Assert.Equal(50, Self.GetPlayer("ply0001").Exp);
+            Assert.Equal(50, (int)ServerPlayer("ply0001")["Exp"]);
+            Assert.Null(Self.GetPlayer("ply0006"));
+            Assert.Equal(5, Details["UserPlayerList"].Count());
+            Assert.Equal(150, Self.UserCharData.BCoins);
+            Assert.Equal(150, (int)Details["UserCharData"]["BCoins"]);
+            Assert.Equal("150", screen.LabelBCoins.text);
+            Assert.True(drill.MemberTrainingItem.gameObject.activeSelf);
+            Assert.Equal("Ardi", drill.MemberTrainingItem.Name.text);
+        }
+
+        [Fact]
+        public void AMemberOutsideTheLineupIsDismissedAndALineupMemberIsRefused()
+        {
+            MemberListScreen screen = OpenMembers();
+            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Ardi").DismissButton);
+            GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
+            Assert.Contains("line up", notice.TextOnlyLabel.text);
+            Tap(notice.ButtonList[0]);
+
+            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Budi").DismissButton);
+            Tap(Shown<PopupDismiss>().DismissButton);
+            PopupDismiss complete = null;
+            Assert.True(EngineLoop.RunUntil(() => (complete = Shown<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
+            Tap(complete.OkButton);
+
+            Assert.DoesNotContain("Budi", Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
+            Assert.Equal(5, Self.UserPlayerList.Count);
+            Assert.Equal(5, Details["UserPlayerList"].Count());
+            // Half the member's overall (216) in BCoins.
+            Assert.Equal(200 + 108, Self.UserCharData.BCoins);
+            Assert.Equal(200 + 108, (int)Details["UserCharData"]["BCoins"]);
+            Assert.Equal("308", screen.LabelBCoins.text);
+        }
+
+        [Fact]
+        public void RevealingAMembersPotentialShowsOneMoreStat()
+        {
+            PopupProfileController profile = Profile(OpenMembers(), "Ardi");
+            Tap(profile.Profile.SeePotentialButton);
+            Shown<PopupRevealPotential>().UnlockRandomPotential();
+            GeneralPopUpConfirmation info = null;
+            Assert.True(EngineLoop.RunUntil(() => (info = Shown<GeneralPopUpConfirmation>()) != null, 10f));
+
+            Assert.Contains("1 of 9 potential revealed", info.TextOnlyLabel.text);
+            string revealed = Self.GetPlayer("ply0001").Potential.Revealed.Single();
+            Assert.Equal(revealed, (string)ServerPlayer("ply0001")["Potential"]["Revealed"].Single());
+            Assert.Equal(150, (int)Details["UserCharData"]["BCoins"]);
+            Assert.Equal(150, Self.UserCharData.BCoins);
+        }
+
+        [Fact]
+        public void ACostumeAndAMatchSkinAreEquippedAndKept()
+        {
+            MemberListScreen screen = OpenMembers();
+            PopupProfileController profile = Profile(screen, "Budi");
+            profile.ChangeTabEverydayLooks();
+            Tap(profile.EverydayLooks.Head.GetComponent<ButtonTELVILIO>());
+            BlockSkinSelect cap = profile.SelectSkins.GetComponentsInChildren<BlockSkinSelect>().Single();
+            Assert.Equal("Cap 1", cap.Name.text);
+            cap.SelectSkin();
+            cap.EquipSkin();
+            Assert.Equal("Cap 1", profile.EverydayLooks.Head.Name.text);
+
+            profile.ChangeTabMatchSkins();
+            Tap(profile.MatchSkins.BlockCT.GetComponent<ButtonTELVILIO>());
+            BlockSkinSelect urban = profile.SelectSkins.GetComponentsInChildren<BlockSkinSelect>().Single();
+            Assert.Equal("CT Urban", urban.Name.text);
+            urban.SelectSkin();
+            urban.EquipSkin();
+            profile.PrepareClose();
+            Assert.True(EngineLoop.RunUntil(() => !profile.gameObject.activeSelf, 5f));
+
+            SelfUserPlayerData budi = Self.GetPlayer("ply0006");
+            Assert.Equal("GHC0011", budi.PellaNo.Costume.Head);
+            Assert.Equal("CMC0002", budi.MatchData.Costume.CT);
+            Assert.Equal("GHC0011", (string)ServerPlayer("ply0006")["PellaNo"]["Costume"]["Head"]);
+            Assert.Equal("CMC0002", (string)ServerPlayer("ply0006")["MatchData"]["Costume"]["CT"]);
+            Assert.Equal("ply0006", (string)Details["UserInventory"]["PellanoCostumeList"]["GHC0011"]["PlayerList"].Single());
+            Assert.Equal("ply0006", (string)Details["UserInventory"]["MatchSkinList"]["CMC0002"]["PlayerList"].Single());
+        }
+    }
+}
