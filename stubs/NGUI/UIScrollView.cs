@@ -1,7 +1,9 @@
 // Stands in for NGUI's UIScrollView: moving the view moves its object and shifts its panel's clip
 // offset the other way, so the content stays put; ResetPosition goes back to where the view began.
+// As in NGUI, a scroll view is a panel.
 using UnityEngine;
 
+[RequireComponent(typeof(UIPanel))]
 public class UIScrollView : MonoBehaviour
 {
 	private bool _captured;

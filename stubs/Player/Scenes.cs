@@ -76,6 +76,8 @@ namespace Player
             home.Controller.RoomContainer = Child(home.Controller.gameObject, "RoomContainer", true).AddComponent<RoomContainer>();
             Shapes.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
             home.Controller.RoomContainer.RoomTilePrefab = Asset<RoomTileController>("Room Tile", go => go.AddComponent<BoxCollider>());
+            home.Controller.GHCamera = Child(home.Controller.gameObject, "GHCamera", true).AddComponent<PellanoCamera>();
+            WireEditMode(home);
 
             // The member template the room's members are copied from (hidden): the member prefab
             // holds the member's parts on one GameObject, where its behaviour tree finds their tasks.
@@ -99,6 +101,7 @@ namespace Player
                     GameObject go = new GameObject("Furniture");
                     FurnitureController controller = go.AddComponent<FurnitureController>();
                     controller.Model = go.AddComponent<FurnitureModel>();
+                    controller.Model.FurnitureID = furniture.FurnitureID;
                     controller.Model.Plane = Child(go, "Plane", true).AddComponent<SkinnedMeshRenderer>();
                     controller.Model.Plane.gameObject.AddComponent<BoxCollider>();
                     string anim = AnimType(furniture.Type);
@@ -114,6 +117,30 @@ namespace Player
                     }
                     return go;
                 });
+            }
+        }
+
+        /// <summary>The edit mode, hidden in play: the shop and the editors it opens are the ones
+        /// that the home screen, the room's controller and each other point at; the shop's list
+        /// places rooms in the room's container and looks through the room's camera.</summary>
+        private static void WireEditMode(HomeScreen home)
+        {
+            PellanoController controller = home.Controller;
+            ShopController shop = home.ShopController = controller.ShopController = Child(home.gameObject, "Shop", false).AddComponent<ShopController>();
+            shop.GHCamera = controller.GHCamera;
+            shop.ShopContainer = Child(shop.gameObject, "Shop List", true).AddComponent<ShopFurnitureContainer>();
+            shop.ShopContainer.RoomContainer = controller.RoomContainer;
+            FurnishController furnish = home.FurnishController = controller.FurnishController = Child(home.gameObject, "Furnish", false).AddComponent<FurnishController>();
+            furnish.FurnitureEditorObject = shop.FurnishObjectContainer = Child(furnish.gameObject, "Furniture Editor", false).AddComponent<FurnishObjectEditorContainer>();
+            furnish.RoomEditorObject = shop.RoomObjectContainer = Child(furnish.gameObject, "Room Editor", false).AddComponent<RoomObjectEditorContainer>();
+            furnish.PaintEditorObject = Child(furnish.gameObject, "Paint Editor", false).AddComponent<PaintObjectEditorContainer>();
+            // The room editor's resize handles, one a side, follow the selected room's edges on
+            // widgets of the edit mode's own, as the room is placed before its editor opens.
+            furnish.RoomEditorObject.ExpandButtons = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                furnish.RoomEditorObject.ExpandButtons[i] = Child(shop.gameObject, "Resize " + i, true).AddComponent<UIWidget>().transform;
+                Shapes.SetField(Child(furnish.RoomEditorObject.ExpandButtons[i].gameObject, "Handle", true).AddComponent<RoomScaleButton>(), "_directionIdx", i);
             }
         }
 

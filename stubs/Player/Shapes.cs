@@ -17,7 +17,7 @@ namespace Player
         {
             // Home: the news popup's layouts without and with the link button; a member's
             // figure, whose pelvis bone carries the collider that a tap on the member hits; the
-            // furniture shop's items on their widgets; the fifteen days of the login reward.
+            // fifteen days of the login reward.
             EngineLoop.RegisterShape<PopupNews>(news => news.ButtonLayout = Objects(news, "Layout", 2));
             EngineLoop.RegisterShape<GHFigureController>(figure =>
             {
@@ -28,7 +28,6 @@ namespace Player
             EngineLoop.RegisterShape<GHPlayerInfo>(info => info.PlayerRewards = Parts<GHPlayerReward>(info, "Reward", ConstPlayerNeed.TotalNeed));
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
-            EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
 
             // Shared by every screen: a button carries the collider its state lives on; the
@@ -65,6 +64,49 @@ namespace Player
             EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairSingle>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
+
+            // Home's edit mode: a shop cell's icon per resource (ConstFurniture), its stored
+            // count on a badge of its own; a list tab per furniture type (ConstFurniture.Types);
+            // the furniture editor on a widget, its colour button's collider and the price's two
+            // parts (the currency and the stored mark); a room's four edge anchors; the
+            // unlockables list, whose first child is the hidden row template. The selections,
+            // and the piece a piece of furniture stands on, are the code's own.
+            EngineLoop.RegisterShape<ShopFurnitureItem>(item =>
+            {
+                item.gameObject.AddComponent<UIWidget>();
+                item.Resources = Objects(item, "Resource", ConstFurniture.ResourceNumber);
+                item.InInventoryCountLabel = Child(Child(item, "Stored").transform, "Count").AddComponent<UILabel>();
+            });
+            EngineLoop.RegisterShape<ShopFurnitureContainer>(list => list.Tabs = Parts<BlockToggleVisual>(list, "Tab", System.Enum.GetValues(typeof(ConstFurniture.Types)).Length));
+            EngineLoop.RegisterShape<FurnishObjectEditorContainer>(editor =>
+            {
+                editor.gameObject.AddComponent<UIWidget>();
+                editor.ButtonColor = Child(editor, "Button Color");
+                editor.ButtonColor.AddComponent<BoxCollider>();
+                editor.Price = Child(editor, "Price").AddComponent<ShopPriceNormal>();
+                Objects(editor.Price, "Price Part", 2);
+            });
+            EngineLoop.RegisterShape<RoomContainer>(rooms => SetField(rooms, "_roomSelectedAnchors", System.Array.ConvertAll(Objects(rooms, "Anchor", 4), anchor => anchor.transform)));
+            EngineLoop.RegisterRunTime<FurnitureContainer>("FurnitureSelected");
+            EngineLoop.RegisterRunTime<RoomContainer>("RoomSelected", "PaintSelected");
+            EngineLoop.RegisterRunTime<FurnitureModel>("AttachedToModel");
+            EngineLoop.RegisterShape<PopupPellanoUnlockables>(popup =>
+            {
+                Transform list = Child(popup, "List").transform;
+                list.gameObject.AddComponent<UIWidget>();
+                GameObject row = Child(list, "Row");
+                row.SetActive(false);
+                row.AddComponent<UIWidget>();
+                row.AddComponent<SubPopupGHUnlockables>();
+                SetField(popup, "_unlockableListRoot", list);
+                SetField(popup, "_unlockableListItemPrefab", row);
+            });
+            EngineLoop.RegisterShape<SubPopupGHUnlockables>(row =>
+            {
+                GameObject unlocked = Child(row, "Unlocked");
+                Child(unlocked.transform, "Link");
+                SetField(row, "_unlockedLabel", unlocked);
+            });
 
             // Scout (5): the ticket grid's template item.
             EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));

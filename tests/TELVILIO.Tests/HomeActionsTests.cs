@@ -180,32 +180,5 @@ namespace TELVILIO.Tests
 
             RunBackLoaded(() => !Details["UserNews"].Any());
         }
-
-        [Fact]
-        public void BoughtFurnitureIsPaidOnTheServer()
-        {
-            HomeAdditionalInfo.GetInstance().SyncUserPellano();
-            Self.UserPellano.AddNewFurniture("fur0100", "OBG0002");
-            Self.UserCharData.ModifyGCash(-1000);
-            int gems = Self.UserCharData.Gems;
-
-            Send(done => PellanoRequestHandler.EditPellano(true, () => done()));
-
-            Assert.Equal(4000, (int)ServerChar["GCash"]);
-            Assert.Equal("OBG0002", (string)Details["UserPellano"]["FurnitureList"]["fur0100"]["FurnitureID"]);
-            Assert.Equal(gems + 20, Self.UserCharData.Gems); // pellano level 2 (50 points placed): GHReward
-            Assert.Equal((int)ServerChar["Gems"], Self.UserCharData.Gems);
-        }
-
-        [Fact]
-        public void FurnitureBeyondTheBalanceIsRefused()
-        {
-            HomeAdditionalInfo.GetInstance().SyncUserPellano();
-            Self.UserPellano.AddNewFurniture("fur0100", "OBG0007");
-            Self.UserPellano.AddNewFurniture("fur0101", "OBG0007");
-
-            Refused(done => PellanoRequestHandler.EditPellano(true, () => done()));
-            Assert.Equal(5000, (int)ServerChar["GCash"]);
-        }
     }
 }

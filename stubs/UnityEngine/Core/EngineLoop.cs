@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using UnityEngine.SceneManagement;
 
@@ -161,6 +162,7 @@ namespace UnityEngine
             Resources.Reset();
             Placeholders.Shapes.Clear();
             Placeholders.SceneOnly.Clear();
+            Placeholders.RunTime.Clear();
             WWW.Reset();
             Clock.Reset();
             _quit = false;
@@ -195,6 +197,17 @@ namespace UnityEngine
         public static void RegisterSceneOnly(Type type)
         {
             Placeholders.SceneOnly.Add(type);
+        }
+
+        /// <summary>Registers fields of T that the code itself sets at run time (a selection, a current
+        /// item): the blank fill leaves them empty.</summary>
+        public static void RegisterRunTime<T>(params string[] fields) where T : Component
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo f = typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Placeholders.RunTime.Add(f.DeclaringType.GetField(name, Serialization.Declared));
+            }
         }
 
         /// <summary>Gives every empty serialized field of the game's components under root a blank

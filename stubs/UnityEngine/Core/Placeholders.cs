@@ -12,7 +12,8 @@
 // blanks nest at most MaxDepth deep and one fill makes at most MaxObjects of them. Abstract
 // component types with no such object stay null. A field of a type that only a scene holds (a
 // screen: EngineLoop.RegisterSceneOnly) never gets a blank: it takes the loaded object of that
-// type, or stays null. Before its fields are filled, each component gets (once) the shapes
+// type, or stays null. A field that the code sets at run time (EngineLoop.RegisterRunTime: a
+// selection) stays empty. Before its fields are filled, each component gets (once) the shapes
 // registered for its type and its bases (EngineLoop.RegisterShape: arrays of parts, template
 // items ... that only a scene knows).
 using System;
@@ -42,6 +43,8 @@ namespace UnityEngine
         private static readonly ConditionalWeakTable<Component, object> _shaped = new ConditionalWeakTable<Component, object>();
         /// <summary>The base types whose objects only a scene holds.</summary>
         internal static readonly List<Type> SceneOnly = new List<Type>();
+        /// <summary>The fields that the code sets at run time, left empty.</summary>
+        internal static readonly HashSet<FieldInfo> RunTime = new HashSet<FieldInfo>();
 
         /// <summary>Fills the tree under root. The caller holds messages back (Engine.Hold).</summary>
         internal static void Fill(GameObject root)
@@ -160,7 +163,7 @@ namespace UnityEngine
         {
             foreach (FieldInfo f in Fields(target.GetType()))
             {
-                if (ReferenceEquals(f.GetValue(target), null))
+                if (ReferenceEquals(f.GetValue(target), null) && !RunTime.Contains(f))
                 {
                     object value = Make(run, f.FieldType, f.Name, owner, depth);
                     if (value != null)

@@ -1,0 +1,156 @@
+using System.Linq;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace TELVILIO.Tests
+{
+    /// <summary>The room's edit mode as a user walks it from the home screen's edit button, against
+    /// the game-server stand-in.</summary>
+    public class RoomEditTests : ServerSession
+    {
+        private HomeScreen _home;
+
+        private JObject Details { get { return Server.Users.Values.Single().Details; } }
+
+        [Fact]
+        public void TheEditWalkFurnishesPaintsBuildsAndExpandsAsTheServerAgrees()
+        {
+            EngineLoop.Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            Assert.True(EngineLoop.RunUntil(() => (_home = BaseScreen.GetBaseInstance() as HomeScreen) != null && Shown<PopupNews>() != null, 30f));
+            PellanoController room = _home.Controller;
+            ShopController shop = room.ShopController;
+            ShopFurnitureContainer list = shop.ShopContainer;
+            FurnishObjectEditorContainer editor = room.FurnishController.FurnitureEditorObject;
+            SelfUserCharData self = SelfUserData.GetInstance().UserCharData;
+            NewUserPellano pellano = SelfUserData.GetInstance().UserPellano;
+
+            // The edit button opens the shop; a bed is bought where the camera looks, then a
+            // television beside it, which takes the room to level 3: its milestone is stepped through.
+            room.ChangeToEditMode();
+            Assert.True(shop.ShopFooter.activeInHierarchy);
+            list.FilterFurniture();
+            Item(list, "OBF0002").ClickedShopBuyFurniture();
+            FurnitureModel bed = room.FurContainer.FurnitureSelected;
+            Assert.Equal("800", editor.Price.PriceLabel.text);
+            editor.Confirm();
+            EngineLoop.RunFor(1.5f);
+            Assert.Equal(4200, self.GCash);
+            Assert.Null(Shown<PopupPellanoMilestone>());
+            list.FilterAppliance();
+            Item(list, "OBA0006").ClickedShopBuyFurniture();
+            FurnitureModel tv = room.FurContainer.FurnitureSelected;
+            tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
+            editor.Confirm();
+            PopupPellanoMilestone milestone = null;
+            Assert.True(EngineLoop.RunUntil(() => (milestone = Shown<PopupPellanoMilestone>()) != null, 5f));
+            Assert.Equal("Level 3", milestone.GHLevel.text);
+            Assert.Equal(3, (int)Details["UserCharData"]["PellaNo"]["MaxLevel"]);
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                PopupGetItem reward = Shown<PopupGetItem>();
+                if (reward != null && reward.gameObject.activeInHierarchy) reward.OverlayButton.SendMessage("OnClick"); else milestone.Next();
+                EngineLoop.RunFor(0.5f);
+                return !milestone.gameObject.activeInHierarchy;
+            }, 10f));
+
+            // The bed is turned and moved; the television is stored, taken back from storage and sold.
+            shop.OnEditObjectsButtonClicked();
+            bed.Controller.SendMessage("OnClick");
+            room.FurContainer.RotateSelectedFurniture();
+            bed.Controller.OnFurnitureDragged(new Vector3(6f, 0f, -3f));
+            editor.Confirm();
+            Assert.Equal(1, pellano.FurnitureList[bed.OwnedID].RotationIdx);
+            Assert.Equal(6f, pellano.FurnitureList[bed.OwnedID].Position.X);
+            tv.Controller.SendMessage("OnClick");
+            editor.Store();
+            Assert.False(pellano.FurnitureList[tv.OwnedID].IsPlaced);
+            room.FurnishController.OnBackButtonClicked();
+            list.FilterStorage();
+            ShopFurnitureItem stored = Item(list, "OBA0006");
+            Assert.Equal("x1", stored.InInventoryCountLabel.text);
+            Assert.True(stored.InInventoryCountLabel.gameObject.activeInHierarchy);
+            stored.ClickedShopBuyFurniture();
+            tv = room.FurContainer.FurnitureSelected;
+            tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
+            editor.Confirm();
+            EngineLoop.RunFor(1.5f);
+            Assert.True(pellano.FurnitureList[tv.OwnedID].IsPlaced);
+            shop.OnEditObjectsButtonClicked();
+            tv.Controller.SendMessage("OnClick");
+            editor.Sell();
+            Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            Assert.Equal(3600 + 300, self.GCash);
+            Assert.True(tv == null);
+            room.FurnishController.OnBackButtonClicked();
+
+            // The floor and the wall of the room are painted, a bedroom is built and the clubhouse
+            // expanded, which leaves too little for another television.
+            RoomTileController baseTile = room.RoomContainer.GetComponentsInChildren<RoomModel>().Single(r => r.IsBase).GetComponentInChildren<RoomTileController>();
+            list.FilterFloor();
+            Item(list, "OBL0002").ClickedShopBuyFurniture();
+            baseTile.SendMessage("OnClick");
+            room.FurnishController.PaintEditorObject.Confirm();
+            EngineLoop.RunFor(1.5f);
+            list.FilterWallpaper();
+            Item(list, "OBW0002").ClickedShopBuyFurniture();
+            baseTile.SendMessage("OnClick");
+            room.FurnishController.PaintEditorObject.Confirm();
+            EngineLoop.RunFor(1.5f);
+            list.FilterRoom();
+            Item(list, "RM0001").ClickedShopBuyFurniture();
+            room.FurnishController.RoomEditorObject.Confirm();
+            EngineLoop.RunFor(1.5f);
+            shop.UpgradePellano();
+            Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            Assert.Equal(3900 - 200 - 200 - 1000 - 2000, self.GCash);
+            Assert.Equal(2, pellano.ExpansionLevel);
+            list.FilterAppliance();
+            Item(list, "OBA0006").ClickedShopBuyFurniture();
+            editor.Confirm();
+            GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
+            Assert.Equal("Not enough GCash", notice.TitleLabel.text);
+            Tap(notice.ButtonList[0]);
+            editor.Cancel();
+
+            // Leaving edit mode sends the room; the server ends where the client is.
+            shop.Close();
+            Assert.Equal(EnumPellano.PlayMode, room.PellanoState);
+            Assert.False(shop.gameObject.activeSelf);
+            Assert.True(EngineLoop.RunUntil(() => { lock (Server.Lock) { return (int)Details["UserCharData"]["GCash"] == 500; } }, 20f));
+            lock (Server.Lock)
+            {
+                Assert.True(JToken.DeepEquals(JToken.Parse(JsonConvert.SerializeObject(pellano)), Details["UserPellano"]));
+                Assert.Equal(self.Gems, (int)Details["UserCharData"]["Gems"]);
+            }
+            Assert.Equal("OBL0002", pellano.BaseRoomFloorID);
+            Assert.Equal("OBW0002", pellano.BaseRoomWallID);
+            Assert.Equal("RM0001", pellano.RoomList.Values.Single().RoomID);
+            Assert.Equal(2, pellano.FurnitureList.Values.Count(f => f.FurnitureID == "OBF0002")); // the bed and the level 3 reward
+
+            // The unlockables popup lists each feature the room's level unlocks.
+            _home.OnGHUnlockablesClicked();
+            Assert.Equal(SystemStatic.GetInstance().Pellano.FeatureLocked.Count, Shown<PopupPellanoUnlockables>().GetComponentsInChildren<SubPopupGHUnlockables>().Length);
+        }
+
+        private static ShopFurnitureItem Item(ShopFurnitureContainer list, string id)
+        {
+            return list.ShopItemList.Single(i => i.gameObject.activeInHierarchy && i.DataID == id);
+        }
+
+        private static void Tap(Component button)
+        {
+            button.SendMessage("OnClick");
+            EngineLoop.RunFor(0.5f);
+        }
+
+        private T Shown<T>() where T : Component
+        {
+            return _home.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
+        }
+    }
+}
