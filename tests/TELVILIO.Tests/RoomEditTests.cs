@@ -50,13 +50,20 @@ namespace TELVILIO.Tests
             Assert.True(EngineLoop.RunUntil(() => (milestone = Shown<PopupPellanoMilestone>()) != null, 5f));
             Assert.Equal("Level 3", milestone.GHLevel.text);
             Assert.Equal(3, (int)Details["UserCharData"]["PellaNo"]["MaxLevel"]);
-            Assert.True(EngineLoop.RunUntil(() =>
+            for (int step = 0; step < 6 && milestone.gameObject.activeInHierarchy; step++)
             {
                 PopupGetItem reward = Shown<PopupGetItem>();
-                if (reward != null && reward.gameObject.activeInHierarchy) reward.OverlayButton.SendMessage("OnClick"); else milestone.Next();
-                EngineLoop.RunFor(0.5f);
-                return !milestone.gameObject.activeInHierarchy;
-            }, 10f));
+                if (reward != null)
+                {
+                    Tap(reward.OverlayButton);
+                }
+                else
+                {
+                    milestone.Next();
+                    EngineLoop.RunFor(0.5f);
+                }
+            }
+            Assert.False(milestone.gameObject.activeInHierarchy);
 
             // The bed is turned and moved; the television is stored, taken back from storage and sold.
             shop.OnEditObjectsButtonClicked();
