@@ -11,8 +11,6 @@ namespace TELVILIO.Tests
     /// the game-server stand-in.</summary>
     public class RoomEditTests : ServerSession
     {
-        private HomeScreen _home;
-
         private JObject Details { get { return Server.Users.Values.Single().Details; } }
 
         [Fact]
@@ -21,8 +19,9 @@ namespace TELVILIO.Tests
             EngineLoop.Reset();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
-            Assert.True(EngineLoop.RunUntil(() => (_home = BaseScreen.GetBaseInstance() as HomeScreen) != null && Shown<PopupNews>() != null, 30f));
-            PellanoController room = _home.Controller;
+            Shown<PopupNews>(30f);
+            HomeScreen home = HomeScreen.GetInstance();
+            PellanoController room = home.Controller;
             ShopController shop = room.ShopController;
             ShopFurnitureContainer list = shop.ShopContainer;
             FurnishObjectEditorContainer editor = room.FurnishController.FurnitureEditorObject;
@@ -40,28 +39,21 @@ namespace TELVILIO.Tests
             editor.Confirm();
             EngineLoop.RunFor(1.5f);
             Assert.Equal(4200, self.GCash);
-            Assert.Null(Shown<PopupPellanoMilestone>());
+            Assert.Null(ShownNow<PopupPellanoMilestone>());
             list.FilterAppliance();
             Item(list, "OBA0006").ClickedShopBuyFurniture();
             FurnitureModel tv = room.FurContainer.FurnitureSelected;
             tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
             editor.Confirm();
-            PopupPellanoMilestone milestone = null;
-            Assert.True(EngineLoop.RunUntil(() => (milestone = Shown<PopupPellanoMilestone>()) != null, 5f));
+            PopupPellanoMilestone milestone = Shown<PopupPellanoMilestone>();
             Assert.Equal("Level 3", milestone.GHLevel.text);
             Assert.Equal(3, (int)Details["UserCharData"]["PellaNo"]["MaxLevel"]);
-            for (int step = 0; step < 6 && milestone.gameObject.activeInHierarchy; step++)
+            milestone.Next();
+            TakeRewards();
+            for (int step = 0; step < 5 && milestone.gameObject.activeInHierarchy; step++)
             {
-                PopupGetItem reward = Shown<PopupGetItem>();
-                if (reward != null)
-                {
-                    Tap(reward.OverlayButton);
-                }
-                else
-                {
-                    milestone.Next();
-                    EngineLoop.RunFor(0.5f);
-                }
+                milestone.Next();
+                EngineLoop.RunFor(0.5f);
             }
             Assert.False(milestone.gameObject.activeInHierarchy);
 
@@ -91,6 +83,7 @@ namespace TELVILIO.Tests
             tv.Controller.SendMessage("OnClick");
             editor.Sell();
             Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            EngineLoop.RunFor(0.5f);
             Assert.Equal(3600 + 300, self.GCash);
             Assert.True(tv == null);
             room.FurnishController.OnBackButtonClicked();
@@ -114,6 +107,7 @@ namespace TELVILIO.Tests
             EngineLoop.RunFor(1.5f);
             shop.UpgradePellano();
             Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            EngineLoop.RunFor(0.5f);
             Assert.Equal(3900 - 200 - 200 - 1000 - 2000, self.GCash);
             Assert.Equal(2, pellano.ExpansionLevel);
             list.FilterAppliance();
@@ -122,6 +116,7 @@ namespace TELVILIO.Tests
             GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
             Assert.Equal("Not enough GCash", notice.TitleLabel.text);
             Tap(notice.ButtonList[0]);
+            EngineLoop.RunFor(0.5f);
             editor.Cancel();
 
             // Leaving edit mode sends the room; the server ends where the client is.
@@ -140,24 +135,13 @@ namespace TELVILIO.Tests
             Assert.Equal(2, pellano.FurnitureList.Values.Count(f => f.FurnitureID == "OBF0002")); // the bed and the level 3 reward
 
             // The unlockables popup lists each feature the room's level unlocks.
-            _home.OnGHUnlockablesClicked();
+            home.OnGHUnlockablesClicked();
             Assert.Equal(SystemStatic.GetInstance().Pellano.FeatureLocked.Count, Shown<PopupPellanoUnlockables>().GetComponentsInChildren<SubPopupGHUnlockables>().Length);
         }
 
         private static ShopFurnitureItem Item(ShopFurnitureContainer list, string id)
         {
             return list.ShopItemList.Single(i => i.gameObject.activeInHierarchy && i.DataID == id);
-        }
-
-        private static void Tap(Component button)
-        {
-            button.SendMessage("OnClick");
-            EngineLoop.RunFor(0.5f);
-        }
-
-        private T Shown<T>() where T : Component
-        {
-            return _home.gameObject.GetComponentsInChildren<T>().FirstOrDefault();
         }
     }
 }
