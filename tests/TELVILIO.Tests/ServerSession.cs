@@ -84,11 +84,12 @@ namespace TELVILIO.Tests
             return shown;
         }
 
-        /// <summary>The T that the screen shows now, or null.</summary>
+        /// <summary>The T that the screen's scene shows now (a layered popup sits at the scene's
+        /// root), or null.</summary>
         protected static T ShownNow<T>() where T : Component
         {
             BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>
