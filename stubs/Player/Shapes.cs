@@ -17,7 +17,7 @@ namespace Player
         {
             // Home: the news popup's layouts without and with the link button; a member's
             // figure, whose pelvis bone carries the collider that a tap on the member hits; the
-            // furniture shop's items on their widgets; the fifteen days of the login reward.
+            // fifteen days of the login reward.
             EngineLoop.RegisterShape<PopupNews>(news => news.ButtonLayout = Objects(news, "Layout", 2));
             EngineLoop.RegisterShape<GHFigureController>(figure =>
             {
@@ -28,8 +28,35 @@ namespace Player
             EngineLoop.RegisterShape<GHPlayerInfo>(info => info.PlayerRewards = Parts<GHPlayerReward>(info, "Reward", ConstPlayerNeed.TotalNeed));
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
-            EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
-            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup =>
+            {
+                SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15));
+                // The claim button sits in the claim block, the OK button (the only way to close)
+                // in the OK block.
+                SetField(popup, "_blockClaim", Button(popup, "Claim Block", "OnClickClaim"));
+                SetField(popup, "_blockOK", Button(popup, "OK Block", "Close"));
+            });
+            // The daily reward's days are laid out by a grid; the cup of the day lists three cups;
+            // a header amount starts counting when its icon has bounced; the settings' quality
+            // buttons show their mark as child 1.
+            EngineLoop.RegisterShape<PopupClaimDailyRewards>(popup => SetField(popup, "_dailyRewardsHolder", Child(popup, "Days").AddComponent<UIGrid>().transform));
+            EngineLoop.RegisterShape<PopupCupToday>(popup => SetField(popup, "_items", Parts<BlockCupTodayItem>(popup, "Cup", 3)));
+            EngineLoop.RegisterShape<HomeNumberAnimation>(number =>
+            {
+                number.IconTween = Child(number, "Icon").AddComponent<UIPlayTween>();
+                number.IconTween.onFinished.Add(new EventDelegate(Method(number, "OnFinishIconScale")));
+            });
+            EngineLoop.RegisterShape<PopupSettings>(settings =>
+            {
+                foreach (string field in new[] { "_buttonLow", "_buttonHigh" })
+                {
+                    GameObject button = Child(settings, field);
+                    Objects(button.transform, "Part", 2);
+                    SetField(settings, field, button);
+                }
+            });
+            // The match history lists the last four matches.
+            EngineLoop.RegisterShape<PopupMatchHistory>(history => history.MatchHistoryItems = Parts<ItemMatchHistory>(history, "Match", 4));
 
             // Shared by every screen: a button carries its sprite and the collider its state lives
             // on; the confirmation and information popups their text blocks and buttons; the reward
@@ -68,6 +95,49 @@ namespace Player
             EngineLoop.RegisterShape<PopupShopConfirmBundle>(Hidden);
             EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
+
+            // Home's edit mode: a shop cell's icon per resource (ConstFurniture), its stored
+            // count on a badge of its own; a list tab per furniture type (ConstFurniture.Types);
+            // the furniture editor on a widget, its colour button's collider and the price's two
+            // parts (the currency and the stored mark); a room's four edge anchors; the
+            // unlockables list, whose first child is the hidden row template. The selections,
+            // and the piece a piece of furniture stands on, are the code's own.
+            EngineLoop.RegisterShape<ShopFurnitureItem>(item =>
+            {
+                item.gameObject.AddComponent<UIWidget>();
+                item.Resources = Objects(item, "Resource", ConstFurniture.ResourceNumber);
+                item.InInventoryCountLabel = Child(Child(item, "Stored").transform, "Count").AddComponent<UILabel>();
+            });
+            EngineLoop.RegisterShape<ShopFurnitureContainer>(list => list.Tabs = Parts<BlockToggleVisual>(list, "Tab", System.Enum.GetValues(typeof(ConstFurniture.Types)).Length));
+            EngineLoop.RegisterShape<FurnishObjectEditorContainer>(editor =>
+            {
+                editor.gameObject.AddComponent<UIWidget>();
+                editor.ButtonColor = Child(editor, "Button Color");
+                editor.ButtonColor.AddComponent<BoxCollider>();
+                editor.Price = Child(editor, "Price").AddComponent<ShopPriceNormal>();
+                Objects(editor.Price, "Price Part", 2);
+            });
+            EngineLoop.RegisterShape<RoomContainer>(rooms => SetField(rooms, "_roomSelectedAnchors", System.Array.ConvertAll(Objects(rooms, "Anchor", 4), anchor => anchor.transform)));
+            EngineLoop.RegisterRunTime<FurnitureContainer>("FurnitureSelected");
+            EngineLoop.RegisterRunTime<RoomContainer>("RoomSelected", "PaintSelected");
+            EngineLoop.RegisterRunTime<FurnitureModel>("AttachedToModel");
+            EngineLoop.RegisterShape<PopupPellanoUnlockables>(popup =>
+            {
+                Transform list = Child(popup, "List").transform;
+                list.gameObject.AddComponent<UIWidget>();
+                GameObject row = Child(list, "Row");
+                row.SetActive(false);
+                row.AddComponent<UIWidget>();
+                row.AddComponent<SubPopupGHUnlockables>();
+                SetField(popup, "_unlockableListRoot", list);
+                SetField(popup, "_unlockableListItemPrefab", row);
+            });
+            EngineLoop.RegisterShape<SubPopupGHUnlockables>(row =>
+            {
+                GameObject unlocked = Child(row, "Unlocked");
+                Child(unlocked.transform, "Link");
+                SetField(row, "_unlockedLabel", unlocked);
+            });
 
             // Scout (5): the ticket grid's template item; a podium per player of a multi scout (10,
             // the pulls of PremiumMulti).
@@ -168,7 +238,7 @@ namespace Player
             EngineLoop.RegisterShape<SelectSkinContainer>(Hidden);
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
-            // the route and the effects).
+            // the route and the effects); the item tabs' badges, as the warehouse's.
             EngineLoop.RegisterShape<ShopBundle>(shop =>
             {
                 shop.ListBundle = Template<ShopItemBundle>(shop, "Bundle");
@@ -182,9 +252,15 @@ namespace Player
                 card.ContentLabels = Parts<UILabel>(card, "Row Label", 12);
                 card.ContentIcons = Parts<UISprite>(card, "Row Icon", 12);
             });
+            EngineLoop.RegisterShape<ShopItem>(item =>
+            {
+                item.NotifWeaponType = Objects(item, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
+                item.NotifCostumeType = Objects(item, "Costume Badge", 6);
+            });
 
-            // Leaderboard (9): the rows the pool holds, each on a sprite that takes the rank colour.
-            EngineLoop.RegisterShape<LeaderboardPool>(pool => pool.PooledAmount = 20);
+            // Leaderboard (9): the rows the pool holds (two pages of twenty: the page scrolled from
+            // stays shown beside the next), each on a sprite that takes the rank colour.
+            EngineLoop.RegisterShape<LeaderboardPool>(pool => pool.PooledAmount = 40);
             EngineLoop.RegisterShape<LeaderboardBlock>(block => block.gameObject.AddComponent<UISprite>());
             EngineLoop.RegisterShape<LeaderboardScreen>(board => board.PrevSeasonBlocks = Parts<LeaderboardBlock>(board, "Previous Season", 3));
 
@@ -205,6 +281,47 @@ namespace Player
             // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+
+            // Achievements (home): the three category tabs, siblings under one parent in the
+            // Category order, each a button switching to itself, its count in a badge that hides;
+            // the list's hidden template item, whose claim button claims the item it sits in, with
+            // one reward slot and three stars. The buttons find their popup and item when tapped,
+            // as a copy of the prefab does.
+            EngineLoop.RegisterShape<PopupAchievements>(popup =>
+            {
+                AchievementCategory[] categories = Parts<AchievementCategory>(Child(popup, "Categories").transform, "Category", 3);
+                foreach (AchievementCategory category in categories)
+                {
+                    ButtonTELVILIO button = category.gameObject.AddComponent<ButtonTELVILIO>();
+                    SetField(category, "_buttonESS", button);
+                    SetField(category, "_buttonNotification", Child(Child(category, "Badge").transform, "Count").AddComponent<UILabel>());
+                    EventDelegate.Add(button.OnFinished, () => Tapped<PopupAchievements>().SwitchCategory(ButtonTELVILIO.Current.gameObject));
+                }
+                SetField(popup, "_achievementCategoryButtons", categories);
+                AchievementItem item = Child(popup, "Achievement").AddComponent<AchievementItem>();
+                item.gameObject.SetActive(false);
+                SetField(popup, "_achievementItem", item);
+            });
+            EngineLoop.RegisterShape<AchievementItem>(item =>
+            {
+                ButtonTELVILIO claim = Child(item, "Claim").AddComponent<ButtonTELVILIO>();
+                EventDelegate.Add(claim.OnFinished, () => Tapped<PopupAchievements>().OnClaimAchievementRewards(Tapped<AchievementItem>().gameObject));
+                SetField(item, "_taskClaimButton", claim);
+                SetField(item, "_taskRewards", Parts<GeneralReward>(item, "Reward", 1));
+                SetField(item, "_starRank", Parts<UISprite>(item, "Star", 3));
+                SetField(item, "_starBG", Parts<UISprite>(item, "Star Back", 3));
+            });
+        }
+
+        /// <summary>The T on the button just tapped or above it.</summary>
+        private static T Tapped<T>() where T : Component
+        {
+            Transform t = ButtonTELVILIO.Current.transform;
+            while (t.GetComponent<T>() == null)
+            {
+                t = t.parent;
+            }
+            return t.GetComponent<T>();
         }
 
         /// <summary>count parts holding a T under owner.</summary>
@@ -250,6 +367,15 @@ namespace Player
             show.CostumeType = type;
             slot.gameObject.AddComponent<ButtonTELVILIO>().OnFinished.Add(new EventDelegate(show.ShowSelectSkin));
             return slot;
+        }
+
+        /// <summary>A block under owner holding a button that runs owner's method of that name.</summary>
+        private static GameObject Button(Component owner, string name, string method)
+        {
+            GameObject block = Child(owner, name);
+            ButtonTELVILIO button = Child(block.transform, "Button").AddComponent<ButtonTELVILIO>();
+            button.OnFinished.Add(new EventDelegate(Method(owner, method)));
+            return block;
         }
 
         private static void Hidden(Component popup)

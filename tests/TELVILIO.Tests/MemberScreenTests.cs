@@ -17,7 +17,7 @@ namespace TELVILIO.Tests
 
         private static MemberListScreen OpenMembers()
         {
-            return Open<MemberListScreen>(StartToHome().ChangeScreenMemberList);
+            return Open<MemberListScreen>(home => home.ChangeScreenMemberList());
         }
 
         private static List<T> Items<T>(ContainerMemberList list) where T : BlockMemberItem
@@ -27,7 +27,7 @@ namespace TELVILIO.Tests
 
         private static PopupProfileController Profile(MemberListScreen screen, string name)
         {
-            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == name).Frame.Button);
+            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == name).Frame.Button);
             return Shown<PopupProfileController>();
         }
 
@@ -43,18 +43,18 @@ namespace TELVILIO.Tests
             List<BlockMemberListItem> items = Items<BlockMemberListItem>(screen.MemberListContainer);
             Assert.Equal(Self.UserPlayerList.Select(p => p.Name).OrderBy(n => n), items.Select(i => i.Name.text));
 
-            Tap(screen.ButtonSortOVR);
+            Press(screen.ButtonSortOVR);
             Assert.Equal(Self.UserPlayerList.OrderByDescending(p => p.CurrentAttr.GetOverall()).Select(p => p.Name), Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
-            Tap(screen.ButtonSortOVR);
+            Press(screen.ButtonSortOVR);
             Assert.Equal(Self.UserPlayerList.OrderBy(p => p.CurrentAttr.GetOverall()).Select(p => p.Name), Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
 
             // No gold member: the list is empty and says so.
-            Tap(screen.ButtonFilterGold);
+            Press(screen.ButtonFilterGold);
             Assert.Empty(Items<BlockMemberListItem>(screen.MemberListContainer));
             Assert.True(screen.MemberListContainer.EmptyLabel.activeSelf);
-            Tap(screen.ButtonFilterBronze);
+            Press(screen.ButtonFilterBronze);
             Assert.Equal(new[] { "Sven" }, Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
-            Tap(screen.ButtonFilterAll);
+            Press(screen.ButtonFilterAll);
 
             PopupProfileController profile = Profile(screen, "Sven");
             Assert.Equal("Sven", profile.Profile.Name.text);
@@ -66,23 +66,21 @@ namespace TELVILIO.Tests
         {
             MemberListScreen screen = OpenMembers();
             ContainerMemberDrill drill = screen.MemberDrillContainer;
-            Tap(screen.ButtonDrill);
-            Tap(Items<BlockMemberDrillItem>(drill).Single(i => i.Name.text == "Ardi").Button);
+            Press(screen.ButtonDrill);
+            Press(Items<BlockMemberDrillItem>(drill).Single(i => i.Name.text == "Ardi").Button);
             EngineLoop.RunFor(1.2f);
             // Only the member outside the lineup can be given up; a second tap takes it back.
             BlockMemberDrillItem budi = Items<BlockMemberDrillItem>(drill).Single();
-            Tap(budi.Button);
-            Tap(budi.Button);
+            Press(budi.Button);
+            Press(budi.Button);
             Assert.False(drill.ButtonDrill.isEnabled);
-            Tap(budi.Button);
+            Press(budi.Button);
             Assert.Equal("50", drill.LabelCost.text);
 
-            Tap(drill.ButtonDrill);
-            Tap(Part<ButtonTELVILIO>(Shown<PopupTrainingConfirmation>(), "_buttonConfirm"));
-            PopupTrainingResult result = null;
-            Assert.True(EngineLoop.RunUntil(() => (result = Shown<PopupTrainingResult>()) != null, 5f));
-            Tap(Part<ButtonTELVILIO>(result, "_buttonContinue"));
-            Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            Press(drill.ButtonDrill);
+            Press(Field<ButtonTELVILIO>(Shown<PopupTrainingConfirmation>(), "_buttonConfirm"));
+            Press(Field<ButtonTELVILIO>(Shown<PopupTrainingResult>(), "_buttonContinue"));
+            Press(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
             EngineLoop.RunFor(1.2f);
 
             Assert.Equal(50, Self.GetPlayer("ply0001").Exp);
@@ -100,16 +98,16 @@ namespace TELVILIO.Tests
         public void AMemberOutsideTheLineupIsDismissedAndALineupMemberIsRefused()
         {
             MemberListScreen screen = OpenMembers();
-            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Ardi").DismissButton);
+            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Ardi").DismissButton);
             GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
             Assert.Contains("line up", notice.TextOnlyLabel.text);
-            Tap(notice.ButtonList[0]);
+            Press(notice.ButtonList[0]);
 
-            Tap(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Budi").DismissButton);
-            Tap(Shown<PopupDismiss>().DismissButton);
+            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Budi").DismissButton);
+            Press(Shown<PopupDismiss>().DismissButton);
             PopupDismiss complete = null;
-            Assert.True(EngineLoop.RunUntil(() => (complete = Shown<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
-            Tap(complete.OkButton);
+            Assert.True(EngineLoop.RunUntil(() => (complete = ShownNow<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
+            Press(complete.OkButton);
 
             Assert.DoesNotContain("Budi", Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
             Assert.Equal(5, Self.UserPlayerList.Count);
@@ -124,11 +122,9 @@ namespace TELVILIO.Tests
         public void RevealingAMembersPotentialShowsOneMoreStat()
         {
             PopupProfileController profile = Profile(OpenMembers(), "Ardi");
-            Tap(profile.Profile.SeePotentialButton);
+            Press(profile.Profile.SeePotentialButton);
             Shown<PopupRevealPotential>().UnlockRandomPotential();
-            GeneralPopUpConfirmation info = null;
-            Assert.True(EngineLoop.RunUntil(() => (info = Shown<GeneralPopUpConfirmation>()) != null, 10f));
-
+            GeneralPopUpConfirmation info = Shown<GeneralPopUpConfirmation>();
             Assert.Contains("1 of 9 potential revealed", info.TextOnlyLabel.text);
             string revealed = Self.GetPlayer("ply0001").Potential.Revealed.Single();
             Assert.Equal(revealed, (string)ServerPlayer("ply0001")["Potential"]["Revealed"].Single());
@@ -142,7 +138,7 @@ namespace TELVILIO.Tests
             MemberListScreen screen = OpenMembers();
             PopupProfileController profile = Profile(screen, "Budi");
             profile.ChangeTabEverydayLooks();
-            Tap(profile.EverydayLooks.Head.GetComponent<ButtonTELVILIO>());
+            Press(profile.EverydayLooks.Head.GetComponent<ButtonTELVILIO>());
             BlockSkinSelect cap = profile.SelectSkins.GetComponentsInChildren<BlockSkinSelect>().Single();
             Assert.Equal("Cap 1", cap.Name.text);
             cap.SelectSkin();
@@ -150,7 +146,7 @@ namespace TELVILIO.Tests
             Assert.Equal("Cap 1", profile.EverydayLooks.Head.Name.text);
 
             profile.ChangeTabMatchSkins();
-            Tap(profile.MatchSkins.BlockCT.GetComponent<ButtonTELVILIO>());
+            Press(profile.MatchSkins.BlockCT.GetComponent<ButtonTELVILIO>());
             BlockSkinSelect urban = profile.SelectSkins.GetComponentsInChildren<BlockSkinSelect>().Single();
             Assert.Equal("CT Urban", urban.Name.text);
             urban.SelectSkin();

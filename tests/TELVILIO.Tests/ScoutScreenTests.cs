@@ -22,12 +22,12 @@ namespace TELVILIO.Tests
 
         private static ScoutScreen OpenScout()
         {
-            return Open<ScoutScreen>(StartToHome().ChangeScreenScout);
+            return Open<ScoutScreen>(home => home.ChangeScreenScout());
         }
 
         private static ButtonTELVILIO Price(ScoutScreen screen, string content, string price)
         {
-            return Part<ButtonTELVILIO>(Part<GachaPrice>(Part<ScoutPlayer>(screen, content), price), "_buttonAction");
+            return Field<ButtonTELVILIO>(Field<GachaPrice>(Field<ScoutPlayer>(screen, content), price), "_buttonAction");
         }
 
         /// <summary>Runs frames until the podium presents a player (the info panel up, the
@@ -40,7 +40,7 @@ namespace TELVILIO.Tests
 
         private static void Closes(PanelGetPlayer panel)
         {
-            Tap(panel.Podium.Info.OkButton);
+            Press(panel.Podium.Info.OkButton);
             Assert.True(EngineLoop.RunUntil(() => !panel.gameObject.activeSelf, 5f));
         }
 
@@ -48,30 +48,30 @@ namespace TELVILIO.Tests
         public void SingleScoutsShowTheScoutedPlayerAndAMultiOneWithoutTheGemsIsRefused()
         {
             ScoutScreen screen = OpenScout();
-            PanelGetPlayer panel = Part<PanelGetPlayer>(screen, "_getPlayer");
+            PanelGetPlayer panel = Field<PanelGetPlayer>(screen, "_getPlayer");
 
             // The day's free local scout.
-            Tap(Part<ButtonTELVILIO>(screen, "_buttonNormal"));
-            Tap(Price(screen, "_scoutNormal", "_priceSingle"));
+            Press(Field<ButtonTELVILIO>(screen, "_buttonNormal"));
+            Press(Price(screen, "_scoutNormal", "_priceSingle"));
             string local = Presented(panel);
             Assert.Equal(local, Self.UserPlayerList.Last().Name);
-            Assert.Equal("7/20", Part<UILabel>(screen, "_labelMember").text);
+            Assert.Equal("7/20", Field<UILabel>(screen, "_labelMember").text);
             Closes(panel);
 
             // The free premium scout, then once more for its gems.
-            Tap(Part<ButtonTELVILIO>(screen, "_buttonPremium"));
-            Tap(Price(screen, "_scoutPremium", "_priceSingle"));
+            Press(Field<ButtonTELVILIO>(screen, "_buttonPremium"));
+            Press(Price(screen, "_scoutPremium", "_priceSingle"));
             Presented(panel);
-            Tap(panel.Podium.Info.GachaButton);
+            Press(panel.Podium.Info.GachaButton);
             string again = Presented(panel);
             Assert.Equal(again, Self.UserPlayerList.Last().Name);
             Closes(panel);
-            Assert.Equal("70", Part<UILabel>(screen, "_labelGems").text);
+            Assert.Equal("70", Field<UILabel>(screen, "_labelGems").text);
             Assert.Equal(70, (int)Details["UserCharData"]["Gems"]);
             Assert.Equal(9, Details["UserPlayerList"].Count());
             Assert.Equal(Self.UserCharData.Team.Members, Details["UserCharData"]["TeamData"]["Members"].Values<string>());
 
-            Tap(Price(screen, "_scoutPremium", "_priceMultiple"));
+            Press(Price(screen, "_scoutPremium", "_priceMultiple"));
             Assert.Equal("Not Enough Gems", Shown<GeneralPopUpConfirmation>().TitleLabel.text);
             Assert.Equal(9, Details["UserPlayerList"].Count());
         }
@@ -81,32 +81,32 @@ namespace TELVILIO.Tests
         {
             Server.Data.Content["NewUser"]["UserCharData"]["Gems"] = 300;
             ScoutScreen screen = OpenScout();
-            PanelGetPlayer panel = Part<PanelGetPlayer>(screen, "_getPlayer");
+            PanelGetPlayer panel = Field<PanelGetPlayer>(screen, "_getPlayer");
 
-            Tap(Price(screen, "_scoutPremium", "_priceMultiple"));
+            Press(Price(screen, "_scoutPremium", "_priceMultiple"));
             for (int left = 9; left > 0; left--)
             {
                 Assert.Equal(Self.UserPlayerList[15 - left].Name, Presented(panel));
                 Assert.Equal("OK (" + left + ")", panel.Podium.Info.OkButtonLabel.text);
-                Tap(panel.Podium.Info.OkButton);
+                Press(panel.Podium.Info.OkButton);
             }
             Assert.Equal(Self.UserPlayerList[15].Name, Presented(panel));
             Closes(panel);
 
             Assert.Equal(16, Details["UserPlayerList"].Count());
             Assert.Equal(300 - 270, (int)Details["UserCharData"]["Gems"]);
-            Assert.Equal("30", Part<UILabel>(screen, "_labelGems").text);
+            Assert.Equal("30", Field<UILabel>(screen, "_labelGems").text);
         }
 
         [Fact]
         public void ATicketScoutShowsTheScoutedPlayer()
         {
             ScoutScreen screen = OpenScout();
-            PanelGetPlayer panel = Part<PanelGetPlayer>(screen, "_getPlayer");
+            PanelGetPlayer panel = Field<PanelGetPlayer>(screen, "_getPlayer");
 
-            Tap(Part<ButtonTELVILIO>(screen, "_buttonTicket"));
-            ScoutTicketItem ticket = Part<ScoutTicket>(screen, "_scoutTicket").ListItem[0];
-            Tap(ticket.ButtonAction);
+            Press(Field<ButtonTELVILIO>(screen, "_buttonTicket"));
+            ScoutTicketItem ticket = Field<ScoutTicket>(screen, "_scoutTicket").ListItem[0];
+            Press(ticket.ButtonAction);
             Assert.Equal(Self.UserPlayerList.Last().Name, Presented(panel));
             // The last ticket is used: no scouting again with it.
             Assert.False(panel.Podium.Info.GachaButton.gameObject.activeSelf);

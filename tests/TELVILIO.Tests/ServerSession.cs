@@ -79,51 +79,87 @@ namespace TELVILIO.Tests
             Assert.False(done);
         }
 
-        /// <summary>The start as the player runs it, up to the home screen, open (its first
-        /// popups may still be showing).</summary>
-        protected static HomeScreen StartToHome()
+        /// <summary>From the start to the home screen, its transition over, as a user first sees it
+        /// (its popup chain left open).</summary>
+        protected static HomeScreen Home()
         {
             EngineLoop.Reset();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
-            return Open<HomeScreen>(() => { });
+            return ChangeTo<HomeScreen>(() => { });
         }
 
-        /// <summary>Runs change, then frames until T is the screen and the transition has opened it.</summary>
-        protected static T Open<T>(Action change) where T : BaseScreen
+        /// <summary>The screen that a home button's handler changes to, once its transition is over.</summary>
+        protected static T Open<T>(Action<HomeScreen> change) where T : BaseScreen
+        {
+            return ChangeTo<T>(() => change(Home()));
+        }
+
+        /// <summary>Runs change, then frames until T is the screen and its transition is over.</summary>
+        protected static T ChangeTo<T>(Action change) where T : BaseScreen
         {
             change();
-            FieldInfo transition = typeof(MainLoader).GetField("_transition", BindingFlags.Instance | BindingFlags.NonPublic);
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T
-                && !((ScreenTransition)transition.GetValue(MainLoader.Instance)).General.TransitionClosed, 30f));
-            EngineLoop.RunFor(0.1f);
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T && TransitionOver(), 30f));
             return (T)BaseScreen.GetBaseInstance();
         }
 
-        /// <summary>A tap on the button: its pop tween, then its OnFinished handlers.</summary>
-        protected static void Tap(ButtonTELVILIO button)
+        /// <summary>No screen transition blocks a tap or is still opening.</summary>
+        private static bool TransitionOver()
         {
-            Assert.True(button.isEnabled && button.gameObject.activeInHierarchy);
-            button.SendMessage("OnClick");
-            EngineLoop.RunFor(0.2f);
+            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
+            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
         }
 
-        /// <summary>The part that the scene wired to a private field of owner.</summary>
-        protected static T Part<T>(object owner, string field)
+        /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
+        protected static void Press(ButtonTELVILIO button)
         {
-            return (T)owner.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
+            Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
+            Tap(button);
+            EngineLoop.RunFor(0.3f);
         }
 
-        /// <summary>The first active T of the current screen's scene (the screen and its popups), or null.</summary>
-        protected static T Shown<T>() where T : Component
+        /// <summary>Runs frames until the screen shows a T; that T.</summary>
+        protected static T Shown<T>(float seconds = 10f) where T : Component
+        {
+            T shown = null;
+            Assert.True(EngineLoop.RunUntil(() => (shown = ShownNow<T>()) != null, seconds), typeof(T).Name + " not shown");
+            return shown;
+        }
+
+        /// <summary>The T that the screen's scene shows now (a layered popup sits at the scene's
+        /// root), or null.</summary>
+        protected static T ShownNow<T>() where T : Component
         {
             BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault();
+            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault(c => c.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>
+        protected static void Tap(Component button)
+        {
+            button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Taps through the reward popup that is shown to its end.</summary>
+        protected static void TakeRewards()
+        {
+            PopupGetItem reward = Shown<PopupGetItem>();
+            while (reward.gameObject.activeInHierarchy)
+            {
+                Tap(reward.OverlayButton);
+                EngineLoop.RunFor(0.1f);
+            }
+        }
+
+        /// <summary>A private serialized field, as the scene wired it.</summary>
+        protected static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
         }
 
         protected static PopupSystem Popup()
         {
-            return (PopupSystem)typeof(MainLoader).GetField("SystemPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainLoader.Instance);
+            return Field<PopupSystem>(MainLoader.Instance, "SystemPopup");
         }
     }
 }

@@ -18,13 +18,13 @@ namespace TELVILIO.Tests
 
         private static TacticScreen OpenTactic()
         {
-            return Open<TacticScreen>(StartToHome().ChangeScreenTactic);
+            return Open<TacticScreen>(home => home.ChangeScreenTactic());
         }
 
         /// <summary>The back button saves the tactic, then the game goes back home.</summary>
         private static void SaveAndGoBack(TacticScreen screen)
         {
-            Open<HomeScreen>(() => Tap(screen.BackButton));
+            ChangeTo<HomeScreen>(() => Press(screen.BackButton));
         }
 
         [Fact]
@@ -33,11 +33,11 @@ namespace TELVILIO.Tests
             TacticScreen screen = OpenTactic();
             TacticLineup lineup = screen.Lineup;
             // Opened and closed without a choice, the seat keeps its player.
-            Tap(lineup.LineupDetail.ButtonPlayer);
-            Tap(lineup.PlayerSelect.ButtonClose);
+            Press(lineup.LineupDetail.ButtonPlayer);
+            Press(lineup.PlayerSelect.ButtonClose);
             Assert.Equal("Ardi", lineup.LineupPlayers[0].LabelNameDefault.text);
 
-            Tap(lineup.LineupDetail.ButtonPlayer);
+            Press(lineup.LineupDetail.ButtonPlayer);
             PlayerCardTacticUI budi = lineup.PlayerSelect.ListPlayer.Single(c => c.gameObject.activeSelf);
             Assert.Equal("Budi", budi.Name.text);
             budi.OnClickCard();
@@ -56,12 +56,12 @@ namespace TELVILIO.Tests
         {
             TacticScreen screen = OpenTactic();
             TacticLineup lineup = screen.Lineup;
-            Tap(lineup.LineupDetail.DisplayWeapons[0].ButtonAction);
+            Press(lineup.LineupDetail.DisplayWeapons[0].ButtonAction);
             // The one rifle not in the lineup: the worn Rifle Mk2.
             TacticWeaponSelectItem rifle = lineup.WeaponSelect.ListWeapon.Single(w => w.gameObject.activeSelf);
             Assert.Equal("Rifle Mk2", rifle.Display.LabelName.text);
-            Tap(rifle.Display.ButtonAction);
-            Tap(rifle.ButtonEquip);
+            Press(rifle.Display.ButtonAction);
+            Press(rifle.ButtonEquip);
             Assert.False(lineup.WeaponSelect.gameObject.activeSelf);
             Assert.Equal("Rifle Mk2", lineup.LineupDetail.DisplayWeapons[0].LabelName.text);
 
@@ -79,23 +79,22 @@ namespace TELVILIO.Tests
             TacticScreen screen = OpenTactic();
             TacticLineup lineup = screen.Lineup;
 
-            Tap(lineup.LineupDetail.ButtonRepairs[0]);
+            Press(lineup.LineupDetail.ButtonRepairs[0]);
             TacticPopupRepairSingle single = lineup.PopupRepairSingle;
             Assert.Equal("Restore 8 DUR(durability) of Rifle Mk1?", single.InitialLabelInfo.text);
             Assert.Equal(2, single.InitialIconsDurability.Count(icon => !icon.activeSelf));
-            Tap(single.InitialButtonOK);
+            Press(single.InitialButtonOK);
             Assert.True(EngineLoop.RunUntil(() => single.BlockComplete.activeInHierarchy, 5f));
             Assert.False(single.BlockInitial.activeSelf);
-            Tap(single.CompleteButtonOK);
+            Press(single.CompleteButtonOK);
             Assert.False(single.gameObject.activeSelf);
             // 8 points at the rifle's refill price, 50.
             Assert.Equal(2000 - 400, Self.UserCharData.BCoins);
             Assert.Equal(10, (int)Details["UserInventory"]["WeaponList"]["wpn0001"]["Durability"]);
 
-            Tap(lineup.ButtonRepairAll);
-            Tap(lineup.PopupRepairAll.ButtonOK);
-            GeneralPopUpConfirmation done = null;
-            Assert.True(EngineLoop.RunUntil(() => (done = Shown<GeneralPopUpConfirmation>()) != null, 5f));
+            Press(lineup.ButtonRepairAll);
+            Press(lineup.PopupRepairAll.ButtonOK);
+            GeneralPopUpConfirmation done = Shown<GeneralPopUpConfirmation>();
             Assert.Contains("1 weapon(s)", done.TextOnlyLabel.text);
             Assert.Equal(10, Self.UserInventory.WeaponList["wpn0003"].Durability);
             Assert.Equal(10, (int)Details["UserInventory"]["WeaponList"]["wpn0003"]["Durability"]);
@@ -108,13 +107,13 @@ namespace TELVILIO.Tests
         {
             NewUser["UserInventory"]["CardList"]["T000002"]["Amount"] = 3;
             TacticScreen screen = OpenTactic();
-            Tap(screen.CardTRButton);
+            Press(screen.CardTRButton);
             DisplayCard[] cards = screen.Card.CardList.CardList.Where(c => c.gameObject.activeSelf).ToArray();
             Assert.Equal(new[] { "T000002", "T000003" }, cards.Select(c => c.UserCard.CardID).OrderBy(id => id));
 
             cards.Single(c => c.UserCard.CardID == "T000002").TacticShowPopupLevelup();
             Shown<PopupLevelUpCard>().SendRequestLevelUp();
-            Assert.True(EngineLoop.RunUntil(() => Shown<PopupGetItem>() != null, 5f));
+            Shown<PopupGetItem>();
             BaseUserCards card = Self.UserInventory.CardList["T000002"];
             Assert.Equal(2, card.Level);
             Assert.Equal(1, card.Amount);
@@ -132,14 +131,14 @@ namespace TELVILIO.Tests
         {
             NewUser["UserCharData"]["BCoins"] = 2000;
             TacticLineup lineup = OpenTactic().Lineup;
-            Tap(lineup.LineupDetail.DisplayWeapons[0].ButtonAction);
-            ShopScreen shop = Open<ShopScreen>(() => Tap(lineup.WeaponSelect.ButtonShop));
+            Press(lineup.LineupDetail.DisplayWeapons[0].ButtonAction);
+            ShopScreen shop = ChangeTo<ShopScreen>(() => Press(lineup.WeaponSelect.ButtonShop));
             ShopCardUI rifle = shop.DisplayItem.Container.CardList.First(c => c.gameObject.activeSelf);
             Assert.Equal("Rifle Mk1", rifle.WeaponCard.LabelName.text);
-            Tap(rifle.BuyButton);
+            Press(rifle.BuyButton);
             // The popup offers the weapon with 12 points, at 100 BCoins each.
             Shown<PopupBuyWeapon>().BuyWithCash();
-            Assert.True(EngineLoop.RunUntil(() => Shown<PopupGetItem>() != null, 5f));
+            Shown<PopupGetItem>();
 
             Assert.Equal(2000 - 1200, Self.UserCharData.BCoins);
             Assert.Equal(2000 - 1200, (int)Details["UserCharData"]["BCoins"]);
