@@ -26,7 +26,7 @@ namespace Player
             Screen<ResultScreen>(4, "ResultScreen");
             Screen<ScoutScreen>(5, "ScoutScreen", WireScout);
             Screen<TacticScreen>(6, "TacticScreen", WireTactic);
-            Screen<MemberListScreen>(7, "MemberListScreen");
+            Screen<MemberListScreen>(7, "MemberListScreen", WireMembers);
             Screen<ShopScreen>(8, "ShopScreen");
             Screen<LeaderboardScreen>(9, "LeaderboardScreen");
             Screen<RankRewardsScreen>(10, "RankRewardsScreen");
@@ -76,6 +76,8 @@ namespace Player
             home.Controller.RoomContainer = Child(home.Controller.gameObject, "RoomContainer", true).AddComponent<RoomContainer>();
             Shapes.SetField(home.Controller.RoomContainer, "_tilePrefab", Asset<TileModel>("Tile"));
             home.Controller.RoomContainer.RoomTilePrefab = Asset<RoomTileController>("Room Tile", go => go.AddComponent<BoxCollider>());
+            home.Controller.GHCamera = Child(home.Controller.gameObject, "GHCamera", true).AddComponent<PellanoCamera>();
+            WireEditMode(home);
 
             // The member template the room's members are copied from (hidden): the member prefab
             // holds the member's parts on one GameObject, where its behaviour tree finds their tasks.
@@ -99,6 +101,7 @@ namespace Player
                     GameObject go = new GameObject("Furniture");
                     FurnitureController controller = go.AddComponent<FurnitureController>();
                     controller.Model = go.AddComponent<FurnitureModel>();
+                    controller.Model.FurnitureID = furniture.FurnitureID;
                     controller.Model.Plane = Child(go, "Plane", true).AddComponent<SkinnedMeshRenderer>();
                     controller.Model.Plane.gameObject.AddComponent<BoxCollider>();
                     string anim = AnimType(furniture.Type);
@@ -114,6 +117,30 @@ namespace Player
                     }
                     return go;
                 });
+            }
+        }
+
+        /// <summary>The edit mode, hidden in play: the shop and the editors it opens are the ones
+        /// that the home screen, the room's controller and each other point at; the shop's list
+        /// places rooms in the room's container and looks through the room's camera.</summary>
+        private static void WireEditMode(HomeScreen home)
+        {
+            PellanoController controller = home.Controller;
+            ShopController shop = home.ShopController = controller.ShopController = Child(home.gameObject, "Shop", false).AddComponent<ShopController>();
+            shop.GHCamera = controller.GHCamera;
+            shop.ShopContainer = Child(shop.gameObject, "Shop List", true).AddComponent<ShopFurnitureContainer>();
+            shop.ShopContainer.RoomContainer = controller.RoomContainer;
+            FurnishController furnish = home.FurnishController = controller.FurnishController = Child(home.gameObject, "Furnish", false).AddComponent<FurnishController>();
+            furnish.FurnitureEditorObject = shop.FurnishObjectContainer = Child(furnish.gameObject, "Furniture Editor", false).AddComponent<FurnishObjectEditorContainer>();
+            furnish.RoomEditorObject = shop.RoomObjectContainer = Child(furnish.gameObject, "Room Editor", false).AddComponent<RoomObjectEditorContainer>();
+            furnish.PaintEditorObject = Child(furnish.gameObject, "Paint Editor", false).AddComponent<PaintObjectEditorContainer>();
+            // The room editor's resize handles, one a side, follow the selected room's edges on
+            // widgets of the edit mode's own, as the room is placed before its editor opens.
+            furnish.RoomEditorObject.ExpandButtons = new Transform[4];
+            for (int i = 0; i < 4; i++)
+            {
+                furnish.RoomEditorObject.ExpandButtons[i] = Child(shop.gameObject, "Resize " + i, true).AddComponent<UIWidget>().transform;
+                Shapes.SetField(Child(furnish.RoomEditorObject.ExpandButtons[i].gameObject, "Handle", true).AddComponent<RoomScaleButton>(), "_directionIdx", i);
             }
         }
 
@@ -159,11 +186,16 @@ namespace Player
             mission.SceneQuick = true;
         }
 
-        /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden).</summary>
+        /// <summary>The scout scene: the panel that presents the scouted players is panel 1 (hidden);
+        /// the state its animator's gacha trigger leads to shows the podium, and on leaving it,
+        /// plays the podium's animation.</summary>
         private static void WireScout(ScoutScreen scout)
         {
             scout.PanelList = new List<BaseScreen.PanelData>();
             PanelGetPlayer getPlayer = Child(scout.gameObject, "Panel Get Player", false).AddComponent<PanelGetPlayer>();
+            getPlayer.Podium = Child(getPlayer.gameObject, "Podium", true).AddComponent<ScoutPodium>();
+            getPlayer.Anim = getPlayer.gameObject.AddComponent<Animator>();
+            getPlayer.Anim.AddStateBehaviour("triggerGacha", new ShowPodium { ScoutPodium = getPlayer.Podium });
             Shapes.SetField(scout, "_getPlayer", getPlayer);
             Panel(scout, ScoutScreen.PanelGetPlayer, getPlayer.gameObject);
         }
@@ -177,6 +209,16 @@ namespace Player
             tactic.Lineup.PlayerSelect = Child(tactic.gameObject, "Panel Select Player", false).AddComponent<TacticSelectPlayer>();
             Panel(tactic, TacticScreen.PanelSelectWeapon, tactic.Lineup.WeaponSelect.gameObject);
             Panel(tactic, TacticScreen.PanelSelectPlayer, tactic.Lineup.PlayerSelect.gameObject);
+        }
+
+        /// <summary>The member scene: the member list and the drill list, each with the card it
+        /// copies for a member (hidden).</summary>
+        private static void WireMembers(MemberListScreen members)
+        {
+            members.MemberListContainer = Child(members.gameObject, "Members", true).AddComponent<ContainerMemberList>();
+            members.MemberListContainer.ItemPrefab = Child(members.MemberListContainer.gameObject, "Member", false).AddComponent<BlockMemberListItem>();
+            members.MemberDrillContainer = Child(members.gameObject, "Drill", true).AddComponent<ContainerMemberDrill>();
+            members.MemberDrillContainer.ItemPrefab = Child(members.MemberDrillContainer.gameObject, "Member", false).AddComponent<BlockMemberDrillItem>();
         }
 
         /// <summary>A prefab the scene points at: an asset holding a T.</summary>

@@ -35,6 +35,8 @@ namespace TELVILIO.Tests
 
         public virtual void Dispose()
         {
+            // The world ends with the test, so what its objects save as they go goes to its own prefs.
+            EngineLoop.Reset();
             Server.Stop();
             File.Delete(_prefs);
         }
@@ -104,6 +106,45 @@ namespace TELVILIO.Tests
             string expected = "Error Type: " + GameServer.Economy.Refused;
             Assert.True(EngineLoop.RunUntil(() => Popup().TextLabel.text == expected, 10f));
             Assert.False(done);
+        }
+
+        /// <summary>From the start to the home screen, its transition over, as a user first sees it
+        /// (its popup chain left open).</summary>
+        protected static HomeScreen Home()
+        {
+            EngineLoop.Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            return ChangeTo<HomeScreen>(() => { });
+        }
+
+        /// <summary>The screen that a home button's handler changes to, once its transition is over.</summary>
+        protected static T Open<T>(Action<HomeScreen> change) where T : BaseScreen
+        {
+            return ChangeTo<T>(() => change(Home()));
+        }
+
+        /// <summary>Runs change, then frames until T is the screen and its transition is over.</summary>
+        protected static T ChangeTo<T>(Action change) where T : BaseScreen
+        {
+            change();
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T && TransitionOver(), 30f));
+            return (T)BaseScreen.GetBaseInstance();
+        }
+
+        /// <summary>No screen transition blocks a tap or is still opening.</summary>
+        private static bool TransitionOver()
+        {
+            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
+            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
+        }
+
+        /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
+        protected static void Press(ButtonTELVILIO button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
+            Tap(button);
+            EngineLoop.RunFor(0.3f);
         }
 
         /// <summary>Runs frames until the screen shows a T; that T.</summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -33,38 +32,6 @@ namespace TELVILIO.Tests
             {
                 return (JObject)Server.Users.Values.Single(user => user.SessKey != null).Details[key].DeepClone();
             }
-        }
-
-        /// <summary>From the start to the home screen, its transition over, as a user first sees it.</summary>
-        private static HomeScreen Home()
-        {
-            EngineLoop.Reset();
-            Player.Scenes.Register();
-            SceneManager.LoadScene(0);
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen && Settled(), 30f));
-            return (HomeScreen)BaseScreen.GetBaseInstance();
-        }
-
-        /// <summary>The screen that a home button's handler changes to, once its transition is over.</summary>
-        private static T Open<T>(Action<HomeScreen> change) where T : BaseScreen
-        {
-            change(Home());
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is T && Settled(), 30f));
-            return (T)BaseScreen.GetBaseInstance();
-        }
-
-        /// <summary>No screen transition blocks a tap.</summary>
-        private static bool Settled()
-        {
-            return !Field<ScreenTransition>(MainLoader.Instance, "_transition").ColliderBlock.activeSelf;
-        }
-
-        /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
-        private static void Press(ButtonTELVILIO button)
-        {
-            Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
-            Tap(button);
-            EngineLoop.RunFor(0.3f);
         }
 
         /// <summary>The balances agree between server and client, and the labels show them.</summary>
