@@ -17,12 +17,18 @@ namespace TELVILIO.Tests
         private JObject ServerChar { get { return (JObject)Details["UserCharData"]; } }
         private static SelfUserCharData Self { get { return SelfUserData.GetInstance().UserCharData; } }
 
+        /// <summary>The start to the home screen, its transition over.</summary>
+        private HomeScreen AtHome()
+        {
+            return ChangeTo<HomeScreen>(() => StartAtHome());
+        }
+
         [Fact]
         public void FullRankedChestIsClaimedFromTheRankedPopup()
         {
             // A user whose win chest three ranked wins have filled.
             NewUser["UserInventory"]["RankedChest"][0]["BarCount"] = 3;
-            HomeScreen home = StartAtHome();
+            HomeScreen home = AtHome();
             int gcash = Self.GCash;
 
             home.RankPlayClicked();
@@ -46,11 +52,9 @@ namespace TELVILIO.Tests
         [Fact]
         public void RankRewardsShowEveryRankAndTheUsersOwn()
         {
-            HomeScreen home = StartAtHome();
+            HomeScreen home = AtHome();
 
-            home.ChangeScreenRankReward();
-            RankRewardsScreen rewards = null;
-            Assert.True(EngineLoop.RunUntil(() => (rewards = BaseScreen.GetBaseInstance() as RankRewardsScreen) != null && rewards.FrameRankContainer.childCount > 0, 10f));
+            RankRewardsScreen rewards = ChangeTo<RankRewardsScreen>(home.ChangeScreenRankReward);
             RewardMMRLogo[] ranks = rewards.FrameRankContainer.GetComponentsInChildren<RewardMMRLogo>();
 
             // One frame per tier, a block per rank of the game data; the user's own (Bronze I) marked.
@@ -60,8 +64,7 @@ namespace TELVILIO.Tests
             Assert.Equal(UtilColor.GetInstance().CurrentMMRRankRewardsColor, ranks[0].BackgroundSprite.color);
             Assert.NotEqual(UtilColor.GetInstance().CurrentMMRRankRewardsColor, ranks[1].BackgroundSprite.color);
 
-            rewards.BackToHomeScreen();
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() == home, 10f));
+            Assert.Same(home, ChangeTo<HomeScreen>(rewards.BackToHomeScreen));
         }
 
         [Fact]
