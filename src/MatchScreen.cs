@@ -806,6 +806,7 @@ namespace TELVILIO
 
             IsSkipping = false;
             Match.PrepareGame();
+            TraitUI.GHCharacter.InitializeTraitGH();
 
             foreach (TeamController team in Match.TeamList)
             {

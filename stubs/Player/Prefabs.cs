@@ -2,6 +2,9 @@
 // shows through BaseScreen.ShowPopup(path), and each display prefab that it copies, is a GameObject
 // holding that component (the stand-in fills its serialized fields with blank placeholders when it
 // is made); a model whose parts the code reaches by child index holds that many empty children.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using TELVILIO;
 using UnityEngine;
 
@@ -69,10 +72,35 @@ namespace Player
             Popup<MatchSkinContainer>("Prefab 3D/Match Skin Container");
             Popup<ModelSkinContainer>("Prefab 3D/Model Skin Container");
 
+            EngineLoop.RegisterResource("Prefab 3D/Match Pool", MatchPoolPrefab);
+
             // The Pellano wall and corner pieces: the room tiles switch their parts on and off by index.
             Parts("3D Assets/Pellano/Walls/GH_Wall_00", 8);
             Parts("3D Assets/Pellano/Walls/GH_Corner_Middle_00", 2);
             Parts("3D Assets/Pellano/Walls/GH_Corner_Middle_Inside_00", 2);
+        }
+
+        /// <summary>The match pool: a sound of each kind, a muzzle flash per weapon type, a blood
+        /// effect per weapon animation type (1 to 7), and the damage numbers of each kind, each
+        /// with the animation it plays.</summary>
+        private static GameObject MatchPoolPrefab()
+        {
+            MatchPool pool = new GameObject("Match Pool").AddComponent<MatchPool>();
+            pool.Sounds = ((MatchPool.Sound[])Enum.GetValues(typeof(MatchPool.Sound))).Select(s => new MatchPool.SoundData { SoundType = s }).ToArray();
+            pool.Muzzles = ((MatchPool.Weapon[])Enum.GetValues(typeof(MatchPool.Weapon))).Select(w => new MatchPool.MuzzleObject { WeaponType = w, Object = Scenes.Child(pool.gameObject, "Muzzle " + w, true) }).ToArray();
+            pool.Bloods = Enumerable.Range(1, 7).Select(i => new MatchPool.BloodObject { WeaponSubType = i, Object = Scenes.Child(pool.gameObject, "Blood " + i, true) }).ToArray();
+            pool.DamageNormal = Damage(pool, MatchDamage.DamageType.Normal);
+            pool.DamageMiss = Damage(pool, MatchDamage.DamageType.Miss);
+            pool.DamageCrit = Damage(pool, MatchDamage.DamageType.Critical);
+            return pool.gameObject;
+        }
+
+        private static MatchDamage Damage(MatchPool pool, MatchDamage.DamageType type)
+        {
+            MatchDamage damage = Scenes.Child(pool.gameObject, "Damage " + type, true).AddComponent<MatchDamage>();
+            damage.Type = type;
+            damage.AnimList = new List<string> { "Damage" };
+            return damage;
         }
 
         private static void Parts(string path, int children)

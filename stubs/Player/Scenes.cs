@@ -20,7 +20,7 @@ namespace Player
             Screen<StartScreen>(0, "StartScreen");
             Screen<LoadingScreen>(1, "LoadingScreen");
             Screen<HomeScreen>(2, "HomeScreen", WireHome);
-            Screen<MatchScreen>(3, "MatchScreen");
+            Screen<MatchScreen>(3, "MatchScreen", MatchScene.Wire);
             Screen<ResultScreen>(4, "ResultScreen");
             Screen<ScoutScreen>(5, "ScoutScreen", WireScout);
             Screen<TacticScreen>(6, "TacticScreen", WireTactic);
@@ -35,7 +35,7 @@ namespace Player
             string[] maps = { "DeDust", "DeathMatch", "DeDustN", "DeathMatchN", "DeathMatchS" };
             for (int i = 0; i < maps.Length; i++)
             {
-                EngineLoop.RegisterScene(15 + i, maps[i], () => { });
+                EngineLoop.RegisterScene(15 + i, maps[i], MatchScene.BuildMap);
             }
         }
 
@@ -202,7 +202,7 @@ namespace Player
             Shapes.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
         }
 
-        private static GameObject Child(GameObject parent, string name, bool active)
+        internal static GameObject Child(GameObject parent, string name, bool active)
         {
             GameObject child = new GameObject(name);
             child.transform.SetParent(parent.transform, false);
