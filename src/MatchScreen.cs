@@ -806,7 +806,6 @@ namespace TELVILIO
 
             IsSkipping = false;
             Match.PrepareGame();
-            TraitUI.GHCharacter.InitializeTraitGH();
 
             foreach (TeamController team in Match.TeamList)
             {

@@ -76,29 +76,19 @@ namespace Player
                 card.ContentIcons = Parts<UISprite>(card, "Row Icon", 12);
             });
 
-            // Match (3): the killfeed on its widget (the trait close-up fades it), its row
-            // templates (the code copies nine more of each) and its four special-kill banners;
-            // the statistic's ten rows (its own and the loader's match transition's); the
-            // profile's four favourite weapons; the trait messages; the intro's five tactic cards
-            // a side and five players; the trait close-up's camera (the first child of its
-            // animator), its five figures a side and the two colours (most, least) of each tint.
-            // A player's figure holds one animated model per gender.
+            // Match (3): the killfeed's row templates (the code copies nine more of each) and its
+            // four special-kill banners; the statistic's ten rows (its own and the loader's match
+            // transition's); the profile's four favourite weapons; the trait messages; a
+            // billboard's effect rows (one per attribute); the intro's five tactic cards a side
+            // and five players, each holding one figure per gender (child 0 for Gender true).
+            // The trait close-up is switched off in the scene (its Disable toggle): nothing sets
+            // it up (InitializeTraitGH has no caller) and it looks its animator up on a hidden
+            // figure; its camera is the first child of its animator.
             EngineLoop.RegisterShape<MatchKillfeed>(feed =>
             {
-                feed.gameObject.AddComponent<UIWidget>();
                 feed.NormalKillfeedItemList = Template<MatchKillfeedItem>(feed, "Kill");
                 feed.HeadshotKillfeedItemList = Template<MatchKillfeedItem>(feed, "Headshot");
                 feed.SpecialKillFeedList = new List<SpecialKillFeedItem>(Parts<SpecialKillFeedItem>(feed, "Special", 4));
-            });
-            // The camera info's background (its first child) and its two labels fade by their
-            // AnimatedAlpha.
-            EngineLoop.RegisterShape<MatchCameraInfo>(info =>
-            {
-                Child(info, "Background").AddComponent<AnimatedAlpha>();
-                info.NameLabel = Child(info, "Name").AddComponent<UILabel>();
-                info.NameLabel.gameObject.AddComponent<AnimatedAlpha>();
-                info.WeaponLabel = Child(info, "Weapon").AddComponent<UILabel>();
-                info.WeaponLabel.gameObject.AddComponent<AnimatedAlpha>();
             });
             EngineLoop.RegisterShape<MatchStatistic>(stat =>
             {
@@ -117,22 +107,30 @@ namespace Player
             });
             EngineLoop.RegisterShape<MatchPersonalStats>(profile => profile.WeaponIcons = Parts<TacticWeaponIconDisplay>(profile, "Weapon", (int)TacticWeaponIconDisplay.Index.MAX));
             EngineLoop.RegisterShape<TraitEffect>(effect => effect.Effects = Parts<TraitEffectItem>(effect, "Effect", TraitEffect.MaxSize));
+            EngineLoop.RegisterShape<ActiveCardBillboard>(billboard =>
+            {
+                billboard.StatusIncLabel = Parts<UILabel>(billboard, "Effect", ConstAttribute.AttributeTypeList.Length);
+                billboard.SpriteList = Parts<UISprite>(billboard, "Effect Icon", ConstAttribute.AttributeTypeList.Length);
+            });
             EngineLoop.RegisterShape<MatchIntroUI>(intro =>
             {
                 SetField(intro, "_teamTacticsTerro", Parts<TacticCardThumbnails>(intro, "Card T", 5));
                 SetField(intro, "_teamTacticsCT", Parts<TacticCardThumbnails>(intro, "Card CT", 5));
                 SetField(intro, "_matchSkinContainers", Parts<MatchSkinContainer>(intro, "Skin", 5));
-                SetField(intro, "_ghModels", Figures(intro, "Figure", 5));
+                GameObject[] figures = Objects(intro, "Figure", 5);
+                foreach (GameObject figure in figures)
+                {
+                    Child(figure.transform, "Male").AddComponent<GHFigureController>();
+                    Child(figure.transform, "Female").AddComponent<GHFigureController>();
+                }
+                SetField(intro, "_ghModels", figures);
             });
             EngineLoop.RegisterShape<TraitGHCharacter>(trait =>
             {
                 Animator animator = Child(trait, "Camera Animator").AddComponent<Animator>();
                 Child(animator, "Camera").AddComponent<Camera>();
                 SetField(trait, "_CameraAnimator", animator);
-                SetField(trait, "_ghModelTL", Figures(trait, "Figure Left", 5));
-                SetField(trait, "_ghModelTR", Figures(trait, "Figure Right", 5));
-                SetField(trait, "_TraitEffectPositiveColor", new Color[2]);
-                SetField(trait, "_TraitEffectNegativeColor", new Color[2]);
+                SetField(trait, "Disable", true);
             });
 
             // Leaderboard (9): the rows the pool holds, each on a sprite that takes the rank colour.
@@ -174,19 +172,6 @@ namespace Player
                 parts[i] = Child(owner, name + " " + i);
             }
             return parts;
-        }
-
-        /// <summary>count figures, each holding the animated model of either gender (child 0 for
-        /// Gender true, child 1 for false).</summary>
-        private static GameObject[] Figures(Component owner, string name, int count)
-        {
-            GameObject[] figures = Objects(owner, name, count);
-            foreach (GameObject figure in figures)
-            {
-                Child(figure.transform, "Male").AddComponent<GHFigureController>().gameObject.AddComponent<Animator>();
-                Child(figure.transform, "Female").AddComponent<GHFigureController>().gameObject.AddComponent<Animator>();
-            }
-            return figures;
         }
 
         private static GameObject Child(Component owner, string name)
