@@ -21,6 +21,7 @@ namespace Player
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Confirmation");
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Information");
             Popup<GeneralPopUpConfirmation>("Prefab UI/Popup Unlock Potential");
+            Popup<ChartAttrDisplay>("Prefab UI/Chart Triangle");
             Popup<PopupCup>("Prefab UI/Popup Cup");
             Popup<PopupCupGallery>("Prefab UI/Popup Cup Gallery");
             Popup<PopupCupLiveAnimation>("Prefab UI/Popup Cup Live Animation");
@@ -62,6 +63,7 @@ namespace Player
             Popup<PopupWeaponExpired>("Prefab UI/Popup Weapon Expired");
             Popup<Tooltip>("Prefab UI/Tooltip");
             Popup<TooltipCard>("Prefab UI/Tooltip Card");
+            Popup<PopupDebug>("Prefab UI/UI Debug");
 
             // The display prefabs that the code copies and then reads its component from.
             Popup<DisplayCard>("Prefab UI/Display/Display Card");

@@ -29,14 +29,76 @@ namespace Player
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
             EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
-            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
+            EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup =>
+            {
+                SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15));
+                // The claim button sits in the claim block, the OK button (the only way to close)
+                // in the OK block.
+                SetField(popup, "_blockClaim", Button(popup, "Claim Block", "OnClickClaim"));
+                SetField(popup, "_blockOK", Button(popup, "OK Block", "Close"));
+            });
+            // The daily reward's days are laid out by a grid; the cup of the day lists three cups;
+            // a header amount starts counting when its icon has bounced; the settings' quality
+            // buttons show their mark as child 1.
+            EngineLoop.RegisterShape<PopupClaimDailyRewards>(popup => SetField(popup, "_dailyRewardsHolder", Child(popup, "Days").AddComponent<UIGrid>().transform));
+            EngineLoop.RegisterShape<PopupCupToday>(popup => SetField(popup, "_items", Parts<BlockCupTodayItem>(popup, "Cup", 3)));
+            EngineLoop.RegisterShape<HomeNumberAnimation>(number =>
+            {
+                number.IconTween = Child(number, "Icon").AddComponent<UIPlayTween>();
+                number.IconTween.onFinished.Add(new EventDelegate(Method(number, "OnFinishIconScale")));
+            });
+            EngineLoop.RegisterShape<PopupSettings>(settings =>
+            {
+                foreach (string field in new[] { "_buttonLow", "_buttonHigh" })
+                {
+                    GameObject button = Child(settings, field);
+                    Objects(button.transform, "Part", 2);
+                    SetField(settings, field, button);
+                }
+            });
+
+            // Shared by every screen: a button carries the collider its state lives on; the
+            // confirmation and information popups their text blocks and buttons; the reward popup's
+            // overlay moves it on to the next reward; the team setup its five seats and four tabs; the
+            // team profile its five member cards; the scout and profile panels their traits.
+            EngineLoop.RegisterShape<ButtonTELVILIO>(button => button.gameObject.AddComponent<BoxCollider>());
+            EngineLoop.RegisterShape<GeneralPopUpConfirmation>(popup =>
+            {
+                popup.MidTextBlock = Objects(popup, "Mid Text", 2);
+                int buttons = popup.name == "Popup Confirmation" ? 2 : 1;
+                popup.ButtonList = Parts<ButtonTELVILIO>(popup, "Button", buttons);
+                popup.ButtonLabelList = new UILabel[buttons];
+                for (int i = 0; i < buttons; i++)
+                {
+                    popup.ButtonLabelList[i] = Child(popup.ButtonList[i], "Label").AddComponent<UILabel>();
+                }
+            });
+            EngineLoop.RegisterShape<PopupGetItem>(popup =>
+            {
+                popup.OverlayButton = Child(popup, "Overlay").AddComponent<UIEventTrigger>();
+                popup.OverlayButton.onClick.Add(new EventDelegate(Method(popup, "NextItem")));
+            });
+            EngineLoop.RegisterShape<PopupTeamSetupContent>(content =>
+            {
+                content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
+                content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
+            });
+            EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
+            EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
+            // The popups a screen's scene holds start hidden.
+            EngineLoop.RegisterShape<PopupShopConfirmSingle>(Hidden);
+            EngineLoop.RegisterShape<PopupShopConfirmBundle>(Hidden);
+            EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
+            EngineLoop.RegisterShape<TacticPopupRepairSingle>(Hidden);
+            EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
 
             // Scout (5): the ticket grid's template item.
             EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));
 
             // Tactic (6): the five seats of the lineup and the five weapon slots of the selected
             // seat; five card slots with their focus and remove buttons; the player and weapon
-            // lists' template cards, which sit on a widget.
+            // lists' template cards, which sit on a widget (a player card shows a favourite-weapon
+            // icon per slot, 4).
             EngineLoop.RegisterShape<TacticCardSetup>(setup =>
             {
                 setup.CardThumbnails = Parts<TacticCardThumbnails>(setup, "Card", 5);
@@ -57,7 +119,11 @@ namespace Player
                 select.ListPlayer = Template<PlayerCardTacticUI>(select, "Player Card");
                 select.ListPlayer[0].gameObject.SetActive(false);
             });
-            EngineLoop.RegisterShape<PlayerCardTacticUI>(card => card.gameObject.AddComponent<UIWidget>());
+            EngineLoop.RegisterShape<PlayerCardTacticUI>(card =>
+            {
+                card.gameObject.AddComponent<UIWidget>();
+                card.Icons = Parts<TacticWeaponIconDisplay>(card, "Weapon Icon", 4);
+            });
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
@@ -138,9 +204,14 @@ namespace Player
             EngineLoop.RegisterShape<LeaderboardBlock>(block => block.gameObject.AddComponent<UISprite>());
             EngineLoop.RegisterShape<LeaderboardScreen>(board => board.PrevSeasonBlocks = Parts<LeaderboardBlock>(board, "Previous Season", 3));
 
-            // Warehouse (11): one durability icon per point of the configured maximum (10); a
-            // badge per weapon type (7) and per costume slot (CT, T and the four Pellano ones).
-            EngineLoop.RegisterShape<DisplayWeapon>(display => display.IconsDurability = Objects(display, "Durability", 10));
+            // Warehouse (11): a weapon card's durability icons, up to the 12 points that the buy
+            // popup opens on, and its depth; a badge per weapon type (7) and per costume slot (CT, T and
+            // the four Pellano ones).
+            EngineLoop.RegisterShape<DisplayWeapon>(display =>
+            {
+                display.IconsDurability = Objects(display, "Durability", 12);
+                display.gameObject.AddComponent<DepthManager>();
+            });
             EngineLoop.RegisterShape<WarehouseContent>(content =>
             {
                 content.NotifWeaponType = Objects(content, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
@@ -150,6 +221,47 @@ namespace Player
             // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+
+            // Achievements (home): the three category tabs, siblings under one parent in the
+            // Category order, each a button switching to itself, its count in a badge that hides;
+            // the list's hidden template item, whose claim button claims the item it sits in, with
+            // one reward slot and three stars. The buttons find their popup and item when tapped,
+            // as a copy of the prefab does.
+            EngineLoop.RegisterShape<PopupAchievements>(popup =>
+            {
+                AchievementCategory[] categories = Parts<AchievementCategory>(Child(popup, "Categories").transform, "Category", 3);
+                foreach (AchievementCategory category in categories)
+                {
+                    ButtonTELVILIO button = category.gameObject.AddComponent<ButtonTELVILIO>();
+                    SetField(category, "_buttonESS", button);
+                    SetField(category, "_buttonNotification", Child(Child(category, "Badge").transform, "Count").AddComponent<UILabel>());
+                    EventDelegate.Add(button.OnFinished, () => Tapped<PopupAchievements>().SwitchCategory(ButtonTELVILIO.Current.gameObject));
+                }
+                SetField(popup, "_achievementCategoryButtons", categories);
+                AchievementItem item = Child(popup, "Achievement").AddComponent<AchievementItem>();
+                item.gameObject.SetActive(false);
+                SetField(popup, "_achievementItem", item);
+            });
+            EngineLoop.RegisterShape<AchievementItem>(item =>
+            {
+                ButtonTELVILIO claim = Child(item, "Claim").AddComponent<ButtonTELVILIO>();
+                EventDelegate.Add(claim.OnFinished, () => Tapped<PopupAchievements>().OnClaimAchievementRewards(Tapped<AchievementItem>().gameObject));
+                SetField(item, "_taskClaimButton", claim);
+                SetField(item, "_taskRewards", Parts<GeneralReward>(item, "Reward", 1));
+                SetField(item, "_starRank", Parts<UISprite>(item, "Star", 3));
+                SetField(item, "_starBG", Parts<UISprite>(item, "Star Back", 3));
+            });
+        }
+
+        /// <summary>The T on the button just tapped or above it.</summary>
+        private static T Tapped<T>() where T : Component
+        {
+            Transform t = ButtonTELVILIO.Current.transform;
+            while (t.GetComponent<T>() == null)
+            {
+                t = t.parent;
+            }
+            return t.GetComponent<T>();
         }
 
         /// <summary>count parts holding a T under owner.</summary>
@@ -185,6 +297,28 @@ namespace Player
         private static List<T> Template<T>(Component owner, string name) where T : Component
         {
             return new List<T> { Child(owner, name).AddComponent<T>() };
+        }
+
+        /// <summary>A block under owner holding a button that runs owner's method of that name.</summary>
+        private static GameObject Button(Component owner, string name, string method)
+        {
+            GameObject block = Child(owner, name);
+            ButtonTELVILIO button = Child(block.transform, "Button").AddComponent<ButtonTELVILIO>();
+            button.OnFinished.Add(new EventDelegate(Method(owner, method)));
+            return block;
+        }
+
+        private static void Hidden(Component popup)
+        {
+            popup.gameObject.SetActive(false);
+        }
+
+        /// <summary>A handler the prefab wires to an event: target's method of that name (private
+        /// ones too), bound to target so that a copy of the prefab calls its own.</summary>
+        internal static EventDelegate.Callback Method(Component target, string method)
+        {
+            return (EventDelegate.Callback)System.Delegate.CreateDelegate(typeof(EventDelegate.Callback), target,
+                target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic));
         }
 
         /// <summary>Sets a private serialized field, as the scene file does.</summary>
