@@ -83,6 +83,8 @@ namespace Player
                 content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
                 content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
             });
+            // A team setup seat's five weapon slots (main, secondary, knife, two grenades).
+            EngineLoop.RegisterShape<PopupTeamSetupBlock>(block => block.Weapons = Parts<PopupTeamSetupWeapon>(block, "Weapon", 5));
             EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
             EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
             // The popups a screen's scene holds start hidden.

@@ -1,7 +1,6 @@
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -17,17 +16,7 @@ namespace TELVILIO.Tests
 
         public HomeScreenTests()
         {
-            JObject user = (JObject)Server.Data.Content["NewUser"];
-            user["UserNews"] = new JArray();
-            JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
-            user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
-
-            EngineLoop.Reset();
-            Player.Scenes.Register();
-            SceneManager.LoadScene(0);
-            Shown<PopupCupToday>(30f).Close();
-            _home = HomeScreen.GetInstance();
-            Assert.True(EngineLoop.RunUntil(() => !_home.BlockingManager.IsBlocking, 5f));
+            _home = StartAtHome();
         }
 
         private JObject Details { get { return Server.Users.Values.Single().Details; } }

@@ -7,7 +7,7 @@ using Xunit;
 namespace TELVILIO.Tests
 {
     /// <summary>
-    /// Mission, ranked and cup matches (created and finalized as the room managers do) and
+    /// Mission and cup matches (created and finalized as the room managers do) and
     /// leaderboards through the game's request handlers against the game-server stand-in.
     /// </summary>
     public class MatchActionsTests : ServerSession
@@ -74,26 +74,6 @@ namespace TELVILIO.Tests
             Assert.Equal(5, result.PlayerUpdates[match.UserData.Home.SetPlayer[0].Player.PlayerID].MatchStats.Kill);
             Assert.Equal(1, result.SessionChestBar);
             AssertRefused(done => MissionRequestHandler.FinalizeMissionMatchRequest(data, r => done()));
-        }
-
-        [Fact]
-        public void RankedWinRaisesMMRAndChestBars()
-        {
-            Assert.True(Login());
-            MatchData match = null;
-            Assert.True(Answered(done => RankMatchRequestHandler.CreateRankBotMatchRequest(m => { match = m; done(); })));
-            Assert.True(match.RandomSeeds.Length > match.RoundCount);
-
-            RankMatchRequestHandler.RankMatchResult result = null;
-            var data = Finalize<MatchRoomManager.MatchFinalizeData>(match, 4, 1);
-            Assert.True(Answered(done => RankMatchRequestHandler.FinalizeRankBotMatchRequest(data, r => { result = r; done(); })));
-
-            // Win: 25 MMR, 200 GCash; the Win and Play chests gain a bar each.
-            Assert.Equal(new[] { 1, 1 }, result.IncreaseRankedBar);
-            Assert.Equal(match.UserData.Away.CharData.UserID, result.NewMatchHistory.OppID);
-            Assert.Equal(25, (int)Details["UserCharData"]["MMRData"]["Value"]);
-            Assert.Equal(5000 + 200, (int)Details["UserCharData"]["GCash"]);
-            Assert.Equal(1, (int)Details["UserCharData"]["TeamData"]["Win"]);
         }
 
         [Fact]

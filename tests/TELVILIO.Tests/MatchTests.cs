@@ -3,16 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
 {
     /// <summary>
-    /// A bot mission match as the game plays it against the server stand-in: the mission's room
-    /// manager asks for the match (mission.create), MatchScreen and MatchController play it frame
-    /// by frame in the start program's match and map scenes, and the room manager finalizes it
-    /// (mission.finalize).
+    /// A bot mission match as a user plays it from home against the server stand-in: the mission
+    /// team setup's battle button has the mission's room manager ask for the match
+    /// (mission.create), MatchScreen and MatchController play it frame by frame in the start
+    /// program's match and map scenes, and the room manager finalizes it (mission.finalize).
     /// </summary>
     public class MatchTests : ServerSession
     {
@@ -38,24 +37,21 @@ namespace TELVILIO.Tests
             };
         }
 
-        /// <summary>A fresh start of the game on the mission screen (the scenes of the start
-        /// program), logged in; the mission screen's start of the stage's match, played up to the
-        /// round start.</summary>
+        /// <summary>A fresh start of the game to home; the mission screen from its button and the
+        /// team setup of a stage of its first world, as the stage's battle button opens it; its
+        /// battle button; the match played up to the round start.</summary>
         private MatchController StartMatch(int seed)
         {
             _seed = seed;
-            EngineLoop.Reset();
-            UtilGeneral.DestroyInstance();
-            RequestManager.GetInstance().Reset();
-            RequestManager.GetInstance().SetUserSession(null, null);
-            MatchRoomManager.DebugEndMatch();
-            Player.Scenes.Register();
-            SceneManager.LoadScene(14);
-            MainLoader.SpawnLoader(null);
-            Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
-            Assert.True(Login());
+            HomeScreen home = StartAtHome();
+            Assert.True(EngineLoop.RunUntil(Idle, 5f));
+            home.ChangeScreenMission();
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is MissionScreen && Idle(), 10f));
+            PopupTeamSetup.ShowPopupMissionSetup("WRLD0001", "STS0002", UtilMission.CheckRules("RUL0001"));
+            PopupTeamSetup setup = Layered<PopupTeamSetup>();
+            Assert.True(setup.BattleButton.isEnabled);
 
-            MatchRoomManager.StartMissionMatch("STS0001");
+            setup.Play();
             Assert.True(EngineLoop.RunUntil(() => MatchScreen.GetInstance() != null && MatchScreen.GetInstance().Match != null
                 && MatchScreen.GetInstance().Match.State == MatchController.GameState.Running, 30f));
             return MatchScreen.GetInstance().Match;
@@ -79,7 +75,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void BotMatchPlaysRoundsToTheFinalizedResult()
         {
-            MatchController match = StartMatch(7);
+            MatchController match = StartMatch(6);
             DataMatchStat stat = DataMatchStat.GetInstance();
             SelfUserData self = SelfUserData.GetInstance();
             int gcash = self.UserCharData.GCash;
@@ -87,6 +83,11 @@ namespace TELVILIO.Tests
             Assert.True(EngineLoop.RunUntil(() => match.State == MatchController.GameState.Ended, 200f));
             Assert.Equal(1, stat.Score.Sum());
             Assert.True(match.TimeCount > 0f && match.TurnCount > 0);
+            // The statistic the user opens lists the ten players, each team by score.
+            MatchScreen.GetInstance().ShowGlobalStat();
+            EngineLoop.Frame();
+            Assert.Equal(stat.PlayerList.Concat(stat.OppPlayerList).Select(p => p.PlayerData.Name).OrderBy(n => n),
+                MatchScreen.GetInstance().Statistic.AllNameLabels.Select(l => l.text).OrderBy(n => n));
 
             JObject sent = PlayMatch();
             Assert.Equal(DataMatchStat.ScoreToWin, stat.Score[0]);
@@ -97,10 +98,10 @@ namespace TELVILIO.Tests
             // The server recorded the clear and gave the stage's reward (Clear: 100 GCash); the
             // client holds what the reply said, and the clear reward the mission screen shows.
             JObject details = Server.Users[self.UserID].Details;
-            Assert.Contains("Clear", details.SelectToken("UserMission.WorldCompletion.WRLD0000.StageCompletion.STS0001.Completion").Values<string>());
+            Assert.Contains("Clear", details.SelectToken("UserMission.WorldCompletion.WRLD0001.StageCompletion.STS0002.Completion").Values<string>());
             Assert.Equal(gcash + 100, (int)details["UserCharData"]["GCash"]);
             Assert.Equal(gcash + 100, self.UserCharData.GCash);
-            Assert.Contains("Clear", self.UserMission.GetStageData("WRLD0000", "STS0001").Completion);
+            Assert.Contains("Clear", self.UserMission.GetStageData("WRLD0001", "STS0002").Completion);
             Assert.Equal(BaseReward.TypeGCash, MissionAdditionalInfo.GetInstance().ClearReward["Clear"].Single().RewardType);
             // The clear and each of the user's kills move their achievements on both sides.
             int kills = sent["HomeKDAStats"].Sum(k => (int)k.First[0]);

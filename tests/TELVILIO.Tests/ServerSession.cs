@@ -4,7 +4,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -40,13 +42,60 @@ namespace TELVILIO.Tests
         /// <summary>As a new start of the game: a fresh world, singletons gone, the loader scene up.</summary>
         protected void Restart()
         {
+            Fresh();
+            EngineLoop.RegisterScene(13, "loader", () => new GameObject("MainLoader").AddComponent<MainLoader>());
+            MainLoader.SpawnLoader(null);
+            Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
+        }
+
+        /// <summary>A fresh world, as in a new process: the engine's, the systems' and the game's
+        /// plain singletons gone, no session, no match.</summary>
+        private static void Fresh()
+        {
             EngineLoop.Reset();
             UtilGeneral.DestroyInstance();
             RequestManager.GetInstance().Reset();
             RequestManager.GetInstance().SetUserSession(null, null);
-            EngineLoop.RegisterScene(13, "loader", () => new GameObject("MainLoader").AddComponent<MainLoader>());
-            MainLoader.SpawnLoader(null);
-            Assert.True(EngineLoop.RunUntil(MainLoader.IsReady, 5f));
+            MatchRoomManager.DebugEndMatch();
+            foreach (Type type in new[] { typeof(HomeAdditionalInfo), typeof(MissionAdditionalInfo), typeof(ScreenData), typeof(DataMatchStat) })
+            {
+                foreach (FieldInfo instance in type.GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == type))
+                {
+                    instance.SetValue(null, null);
+                }
+            }
+        }
+
+        /// <summary>The start as the player runs it (scene 0 on a fresh world), for a user back on
+        /// the day (today's news read, today's daily rewards claimed): the cups of the day closed,
+        /// home with its popup chain and the transition at their end.</summary>
+        protected HomeScreen StartAtHome()
+        {
+            JObject user = (JObject)Server.Data.Content["NewUser"];
+            user["UserNews"] = new JArray();
+            JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
+            user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
+            Fresh();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            Shown<PopupCupToday>(30f).Close();
+            HomeScreen home = HomeScreen.GetInstance();
+            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
+            return home;
+        }
+
+        /// <summary>No screen transition runs (the user can tap again).</summary>
+        protected static bool Idle()
+        {
+            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
+            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
+        }
+
+        /// <summary>The active T of the screen's scene that sits at the scene's root level, as a
+        /// layered popup (with its own cameras) does; null if none.</summary>
+        protected static T Layered<T>() where T : Component
+        {
+            return BaseScreen.GetBaseInstance().SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault();
         }
 
         /// <summary>LoginManager's whole sequence; true when it reached its end.</summary>
