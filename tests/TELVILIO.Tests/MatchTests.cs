@@ -43,12 +43,11 @@ namespace TELVILIO.Tests
         private MatchController StartMatch(int seed)
         {
             _seed = seed;
-            HomeScreen home = StartAtHome();
-            Assert.True(EngineLoop.RunUntil(Idle, 5f));
-            home.ChangeScreenMission();
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is MissionScreen && Idle(), 10f));
+            StartAtHome();
+            HomeScreen home = ChangeTo<HomeScreen>(() => { });
+            ChangeTo<MissionScreen>(home.ChangeScreenMission);
             PopupTeamSetup.ShowPopupMissionSetup("WRLD0001", "STS0002", UtilMission.CheckRules("RUL0001"));
-            PopupTeamSetup setup = Layered<PopupTeamSetup>();
+            PopupTeamSetup setup = Shown<PopupTeamSetup>();
             Assert.True(setup.BattleButton.isEnabled);
 
             setup.Play();

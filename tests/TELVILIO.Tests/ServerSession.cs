@@ -35,6 +35,8 @@ namespace TELVILIO.Tests
 
         public virtual void Dispose()
         {
+            // The world ends with the test, so what its objects save as they go goes to its own prefs.
+            EngineLoop.Reset();
             Server.Stop();
             File.Delete(_prefs);
         }
@@ -84,20 +86,6 @@ namespace TELVILIO.Tests
             return home;
         }
 
-        /// <summary>No screen transition runs (the user can tap again).</summary>
-        protected static bool Idle()
-        {
-            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
-            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
-        }
-
-        /// <summary>The active T of the screen's scene that sits at the scene's root level, as a
-        /// layered popup (with its own cameras) does; null if none.</summary>
-        protected static T Layered<T>() where T : Component
-        {
-            return BaseScreen.GetBaseInstance().SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault();
-        }
-
         /// <summary>LoginManager's whole sequence; true when it reached its end.</summary>
         protected bool Login()
         {
@@ -125,6 +113,45 @@ namespace TELVILIO.Tests
             Assert.False(done);
         }
 
+        /// <summary>From the start to the home screen, its transition over, as a user first sees it
+        /// (its popup chain left open).</summary>
+        protected static HomeScreen Home()
+        {
+            EngineLoop.Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            return ChangeTo<HomeScreen>(() => { });
+        }
+
+        /// <summary>The screen that a home button's handler changes to, once its transition is over.</summary>
+        protected static T Open<T>(Action<HomeScreen> change) where T : BaseScreen
+        {
+            return ChangeTo<T>(() => change(Home()));
+        }
+
+        /// <summary>Runs change, then frames until T is the screen and its transition is over.</summary>
+        protected static T ChangeTo<T>(Action change) where T : BaseScreen
+        {
+            change();
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T && TransitionOver(), 30f));
+            return (T)BaseScreen.GetBaseInstance();
+        }
+
+        /// <summary>No screen transition blocks a tap or is still opening.</summary>
+        private static bool TransitionOver()
+        {
+            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
+            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
+        }
+
+        /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
+        protected static void Press(ButtonTELVILIO button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
+            Tap(button);
+            EngineLoop.RunFor(0.3f);
+        }
+
         /// <summary>Runs frames until the screen shows a T; that T.</summary>
         protected static T Shown<T>(float seconds = 10f) where T : Component
         {
@@ -133,11 +160,12 @@ namespace TELVILIO.Tests
             return shown;
         }
 
-        /// <summary>The T that the screen shows now, or null.</summary>
+        /// <summary>The T that the screen's scene shows now (a layered popup sits at the scene's
+        /// root), or null.</summary>
         protected static T ShownNow<T>() where T : Component
         {
             BaseScreen screen = BaseScreen.GetBaseInstance();
-            return screen == null ? null : screen.gameObject.GetComponentsInChildren<T>().FirstOrDefault(c => c.gameObject.activeInHierarchy);
+            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault(c => c.gameObject.activeInHierarchy);
         }
 
         /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>

@@ -57,8 +57,8 @@ namespace TELVILIO.Tests
         private void PlayRanked()
         {
             Server.Data.Content["RankedPlay"]["RoundCount"] = 3;
-            HomeScreen home = StartAtHome();
-            Assert.True(EngineLoop.RunUntil(Idle, 5f));
+            StartAtHome();
+            HomeScreen home = ChangeTo<HomeScreen>(() => { });
             UseSocketServers();
             home.RankPlayClicked();
             Tap(Field<ButtonTELVILIO>(Shown<PopupRankedPlay>(), "_buttonPlay"));
