@@ -19,8 +19,8 @@ namespace GameServer
         private const int FreeGoldDelay = 12 * 3600;
         private const int Day = 86400;
 
-        /// <summary>What the server keeps of a user beyond its details: the last free gold claim and
-        /// the last stamina recovery.</summary>
+        /// <summary>What the server keeps of a user beyond its details: the last free gold claim (-1:
+        /// none yet) and the last stamina recovery.</summary>
         private class HomeState
         {
             public int LastFreeGold = -1;
@@ -51,7 +51,7 @@ namespace GameServer
 
         private static HomeState State(User user)
         {
-            return _states.GetValue(user, u => new HomeState { LastFreeGold = u.Created });
+            return _states.GetValue(user, u => new HomeState());
         }
 
         private static JObject Static(ActionContext context, string key)
@@ -319,9 +319,10 @@ namespace GameServer
         {
             HomeState state = State(context.User);
             int now = Server.Now();
-            if (now - state.LastFreeGold < FreeGoldDelay)
+            int last = state.LastFreeGold < 0 ? context.User.Created : state.LastFreeGold;
+            if (now - last < FreeGoldDelay)
             {
-                throw Economy.Refuse("free gold claimed " + (now - state.LastFreeGold) + " s ago");
+                throw Economy.Refuse("free gold claimed " + (now - last) + " s ago");
             }
             state.LastFreeGold = now;
             int freeGold = (int)HomeRewards.General(context)["FreeGold"];
