@@ -77,25 +77,6 @@ namespace TELVILIO.Tests
             user["UserNews"] = new JArray();
             JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
             user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
-            Fresh();
-            Player.Scenes.Register();
-            SceneManager.LoadScene(0);
-            Shown<PopupCupToday>(30f).Close();
-            HomeScreen home = HomeScreen.GetInstance();
-            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
-            return home;
-        }
-
-        /// <summary>A new start of the game as the player runs it (the start program's scenes from
-        /// scene 0), by a user back on the day (today's news read, today's daily rewards claimed), to
-        /// the home screen with its popup chain at its end (the cups of the day closed).</summary>
-        protected HomeScreen StartAtHome()
-        {
-            JObject user = (JObject)Server.Data.Content["NewUser"];
-            user["UserNews"] = new JArray();
-            JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
-            user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
-
             StartGame();
             Shown<PopupCupToday>(30f).Close();
             HomeScreen home = HomeScreen.GetInstance();
@@ -103,13 +84,11 @@ namespace TELVILIO.Tests
             return home;
         }
 
-        /// <summary>A new start of the game as the player runs it: a fresh world, singletons gone,
-        /// the start program's scenes from scene 0.</summary>
+        /// <summary>A new start of the game as the player runs it: a fresh world, the start
+        /// program's scenes from scene 0.</summary>
         protected static void StartGame()
         {
-            EngineLoop.Reset();
-            UtilGeneral.DestroyInstance();
-            RequestManager.GetInstance().Reset();
+            Fresh();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
         }
