@@ -10,9 +10,9 @@ namespace TELVILIO
         HomeScreen = ConstScreen.ScreenHome,
         Home_Screen = ConstScreen.ScreenHome,
         /// <summary>
-        /// Only the match scene itself exists; UtilScreen does not map this id, so it gives -1.
+        /// The screen a new user's first start loads: the intro (see TutorialID.MATCH).
         /// </summary>
-        MatchLoadingScreen = ConstScreen.ScreenMatch,
+        MatchLoadingScreen = ConstScreen.ScreenIntro,
         ScoutScreen = ConstScreen.ScreenRecruit,
         /// <summary>
         /// The mission team setup opens the tactic screen, which then hands back to the mission

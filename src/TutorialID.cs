@@ -6,9 +6,10 @@ namespace TELVILIO
     public class TutorialID
     {
         /// <summary>
-        /// The tutorial's first match is the mission match, whose end completes this section.
+        /// The tutorial's first "match" is the intro, which a user sees until the section it
+        /// precedes (the Pellano's, on the home screen) is done.
         /// </summary>
-        public const int MATCH = TutorialManager.MissionSection;
+        public const int MATCH = TutorialManager.PellanoSection;
         public const int FINISH = TutorialManager.FinalSection;
     }
 }

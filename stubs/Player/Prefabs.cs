@@ -2,6 +2,7 @@
 // shows through BaseScreen.ShowPopup(path), and each display prefab that it copies, is a GameObject
 // holding that component (the stand-in fills its serialized fields with blank placeholders when it
 // is made); a model whose parts the code reaches by child index holds that many empty children.
+using System.Collections.Generic;
 using TELVILIO;
 using UnityEngine;
 
@@ -70,6 +71,19 @@ namespace Player
             Popup<MatchSkinContainer>("Prefab 3D/Match Skin Container");
             Popup<ModelSkinContainer>("Prefab 3D/Model Skin Container");
 
+            // The tutorial's groups, which TutorialMainUI adds by their code: the entries a user taps
+            // through, one each, or as many as the code reads. Group 3's seventh names the team's
+            // members; group 10, a popup, registers the team; group 11 then shows it.
+            foreach (string code in new[] { "1", "2", "5", "7", "7b", "8", "8b", "9", "12", "12b", "12c", "12d", "12e",
+                "13", "13b", "14", "15", "15b", "15b2", "15d", "15e", "15f", "15h", "16", "16b", "16c", "16d",
+                "17", "17a", "17b", "17c", "17d", "18", "18b", "19", "19a", "19b", "19c", "20", "20c", "21" })
+            {
+                Tutorial<BaseTutorialSequence>(code);
+            }
+            Tutorial<CustomLabelTutorial>("3", 7);
+            Tutorial<RegisterTutorialSequence>("10", 1, true);
+            Tutorial<TeamFormTutorialSequence>("11");
+
             // The Pellano wall and corner pieces: the room tiles switch their parts on and off by index.
             Parts("3D Assets/Pellano/Walls/GH_Wall_00", 8);
             Parts("3D Assets/Pellano/Walls/GH_Corner_Middle_00", 2);
@@ -85,6 +99,29 @@ namespace Player
                 for (int i = 0; i < children; i++)
                 {
                     new GameObject(i.ToString()).transform.SetParent(go.transform, false);
+                }
+                return go;
+            });
+        }
+
+        /// <summary>A tutorial group: its TutorialGroup (on a popup if it is one) and its entries,
+        /// the last a T.</summary>
+        private static void Tutorial<T>(string code, int entries = 1, bool popup = false) where T : BaseTutorialSequence
+        {
+            EngineLoop.RegisterResource(string.Format(ConstPrefab.NewTutorialGroup, code), () =>
+            {
+                GameObject go = new GameObject("Tutorial Group " + code);
+                if (popup)
+                {
+                    go.AddComponent<BasePopup>();
+                }
+                TutorialGroup group = go.AddComponent<TutorialGroup>();
+                group.TutorialList = new List<BaseTutorialSequence>();
+                for (int i = 0; i < entries; i++)
+                {
+                    GameObject entry = new GameObject("Entry " + i);
+                    entry.transform.SetParent(go.transform, false);
+                    group.TutorialList.Add(i < entries - 1 ? entry.AddComponent<BaseTutorialSequence>() : entry.AddComponent<T>());
                 }
                 return go;
             });

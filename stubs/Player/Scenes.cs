@@ -194,7 +194,8 @@ namespace Player
         }
 
         /// <summary>The loader scene: the MainLoader and the objects it owns, wired as the scene
-        /// wires them; the overlay, the collider block and the system popup start hidden.</summary>
+        /// wires them; the overlay, the collider block and the system popup start hidden; the
+        /// tutorial's overlay.</summary>
         private static void BuildLoader()
         {
             GameObject root = new GameObject("MainLoader");
@@ -219,6 +220,8 @@ namespace Player
             transition.Tutorial = Child(transition.gameObject, "Tutorial", true).AddComponent<TutorialTransition>();
             Shapes.SetField(loader, "_transition", transition);
             Shapes.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
+            // The tutorial's overlay, over every screen: its camera and the container of its groups.
+            Child(root, "TutorialMainUI", true).AddComponent<TutorialMainUI>();
         }
 
         private static GameObject Child(GameObject parent, string name, bool active)

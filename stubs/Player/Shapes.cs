@@ -28,7 +28,11 @@ namespace Player
             EngineLoop.RegisterShape<GHPlayerInfo>(info => info.PlayerRewards = Parts<GHPlayerReward>(info, "Reward", ConstPlayerNeed.TotalNeed));
             // The animator-state keeper sits on an animated figure, whose Animator it reads.
             EngineLoop.RegisterShape<PreserveAnimatorOnDisable>(keeper => keeper.gameObject.AddComponent<Animator>());
-            EngineLoop.RegisterShape<ShopFurnitureItem>(item => item.gameObject.AddComponent<UIWidget>());
+            EngineLoop.RegisterShape<ShopFurnitureItem>(item =>
+            {
+                item.gameObject.AddComponent<UIWidget>();
+                item.Resources = Objects(item, "Resource", ConstFurniture.ResourceNumber);
+            });
             EngineLoop.RegisterShape<PopUpFifteenClaimDailyRewards>(popup => SetField(popup, "_rewardContainers", Parts<FifteenDaysRewardContainer>(popup, "Day", 15)));
 
             // Shared by every screen: a button carries the collider its state lives on; the
@@ -57,6 +61,7 @@ namespace Player
                 content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
                 content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
             });
+            EngineLoop.RegisterShape<PopupTeamSetupBlock>(seat => seat.Weapons = Parts<PopupTeamSetupWeapon>(seat, "Weapon", 5));
             EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
             EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
             // The popups a screen's scene holds start hidden.
@@ -65,6 +70,23 @@ namespace Player
             EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairSingle>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
+
+            // The tutorial's team registration: a toggle per logo it offers, and the hidden country
+            // list whose first row is the template of the others; each toggle calls the sequence.
+            EngineLoop.RegisterShape<RegisterTutorialSequence>(register =>
+            {
+                register.LogoList = new List<LogoElement>(Parts<LogoElement>(register, "Logo", RegisterTutorialSequence.AvailLogo.Length));
+                foreach (LogoElement logo in register.LogoList)
+                {
+                    logo.gameObject.AddComponent<UIToggle>().onChange.Add(new EventDelegate(Method(register, "OnLogoSelected")));
+                }
+                register.PopupNationality = Child(register, "Popup Nationality");
+                register.PopupNationality.SetActive(false);
+                register.NationalityWrapper = Child(register.PopupNationality.GetComponent<Transform>(), "Countries").transform;
+                register.NationalityTemplate = Child(register.NationalityWrapper, "Country").AddComponent<NationalityElement>();
+                register.NationalityTemplate.gameObject.AddComponent<UIToggle>().onChange.Add(new EventDelegate(Method(register, "OnNationalityChanged")));
+                register.NationalityList = new List<NationalityElement> { register.NationalityTemplate };
+            });
 
             // Scout (5): the ticket grid's template item.
             EngineLoop.RegisterShape<ScoutTicket>(tickets => tickets.ListItem = Template<ScoutTicketItem>(tickets, "Ticket"));
@@ -99,6 +121,7 @@ namespace Player
                 card.Icons = Parts<TacticWeaponIconDisplay>(card, "Weapon Icon", 4);
             });
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
+            EngineLoop.RegisterShape<TacticCardList>(list => list.CardList = Template<DisplayCard>(list, "Card"));
 
             // Shop (8): the template item of each tab; a card's stat rows (eight tactic values,
             // the route and the effects).
@@ -138,6 +161,12 @@ namespace Player
             // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+            // A stage's details: its two clear rewards and four chest slots.
+            EngineLoop.RegisterShape<MissionStageDetails>(details =>
+            {
+                SetField(details, "_clearRewards", Parts<GeneralReward>(details, "Clear Reward", 2));
+                SetField(details, "_randomRewards", Parts<MissionRewardChest>(details, "Chest", 4));
+            });
         }
 
         /// <summary>count parts holding a T under owner.</summary>

@@ -26,6 +26,8 @@ namespace TELVILIO.Tests
             probe.Stop();
             Server.Start(port);
             Server.Log = s => { };
+            // The tests' users are returning players, past the tutorial (a new user starts it).
+            Server.Data.Content["NewUser"]["UserCharData"]["Tutorial"]["Progress"] = TutorialManager.FinalSection;
             Environment.SetEnvironmentVariable("TELVILIO_SERVER_URL", "http://127.0.0.1:" + port + "/");
             Restart();
         }
