@@ -1,9 +1,11 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace TELVILIO.Tests
@@ -34,6 +36,8 @@ namespace TELVILIO.Tests
 
         public virtual void Dispose()
         {
+            // The world ends with the test, so what its objects save as they go goes to its own prefs.
+            EngineLoop.Reset();
             Server.Stop();
             File.Delete(_prefs);
         }
@@ -77,9 +81,87 @@ namespace TELVILIO.Tests
             Assert.False(done);
         }
 
+        /// <summary>From the start to the home screen, its transition over, as a user first sees it
+        /// (its popup chain left open).</summary>
+        protected static HomeScreen Home()
+        {
+            EngineLoop.Reset();
+            Player.Scenes.Register();
+            SceneManager.LoadScene(0);
+            return ChangeTo<HomeScreen>(() => { });
+        }
+
+        /// <summary>The screen that a home button's handler changes to, once its transition is over.</summary>
+        protected static T Open<T>(Action<HomeScreen> change) where T : BaseScreen
+        {
+            return ChangeTo<T>(() => change(Home()));
+        }
+
+        /// <summary>Runs change, then frames until T is the screen and its transition is over.</summary>
+        protected static T ChangeTo<T>(Action change) where T : BaseScreen
+        {
+            change();
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() != null && BaseScreen.GetBaseInstance() is T && TransitionOver(), 30f));
+            return (T)BaseScreen.GetBaseInstance();
+        }
+
+        /// <summary>No screen transition blocks a tap or is still opening.</summary>
+        private static bool TransitionOver()
+        {
+            ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
+            return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;
+        }
+
+        /// <summary>A user's tap on a shown, enabled button: its click tween runs, then its handlers.</summary>
+        protected static void Press(ButtonTELVILIO button)
+        {
+            Assert.True(button.gameObject.activeInHierarchy && button.isEnabled, button.name);
+            Tap(button);
+            EngineLoop.RunFor(0.3f);
+        }
+
+        /// <summary>Runs frames until the screen shows a T; that T.</summary>
+        protected static T Shown<T>(float seconds = 10f) where T : Component
+        {
+            T shown = null;
+            Assert.True(EngineLoop.RunUntil(() => (shown = ShownNow<T>()) != null, seconds), typeof(T).Name + " not shown");
+            return shown;
+        }
+
+        /// <summary>The T that the screen's scene shows now (a layered popup sits at the scene's
+        /// root), or null.</summary>
+        protected static T ShownNow<T>() where T : Component
+        {
+            BaseScreen screen = BaseScreen.GetBaseInstance();
+            return screen == null ? null : screen.SceneData.GetRootGameObjects().SelectMany(root => root.GetComponentsInChildren<T>()).FirstOrDefault(c => c.gameObject.activeInHierarchy);
+        }
+
+        /// <summary>A user's tap on a button (nothing happens if it is hidden).</summary>
+        protected static void Tap(Component button)
+        {
+            button.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+        }
+
+        /// <summary>Taps through the reward popup that is shown to its end.</summary>
+        protected static void TakeRewards()
+        {
+            PopupGetItem reward = Shown<PopupGetItem>();
+            while (reward.gameObject.activeInHierarchy)
+            {
+                Tap(reward.OverlayButton);
+                EngineLoop.RunFor(0.1f);
+            }
+        }
+
+        /// <summary>A private serialized field, as the scene wired it.</summary>
+        protected static T Field<T>(object target, string name)
+        {
+            return (T)target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+        }
+
         protected static PopupSystem Popup()
         {
-            return (PopupSystem)typeof(MainLoader).GetField("SystemPopup", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainLoader.Instance);
+            return Field<PopupSystem>(MainLoader.Instance, "SystemPopup");
         }
     }
 }

@@ -2,11 +2,12 @@
 // each frame, driven by tests (stepped, deterministic clock) or by the start program (real time),
 // plus the registries that replace scene and asset files (scenes, resources, shapes of prefabs). One frame: queued scene/asset operations
 // advance; Start for new behaviours; FixedUpdate steps (Time.fixedDeltaTime of game time each) each
-// followed by the WaitForFixedUpdate coroutines; Update; the other coroutines; due Invoke calls;
-// LateUpdate; WaitForEndOfFrame coroutines; then the due Destroy calls.
+// followed by the WaitForFixedUpdate coroutines; Update; the other coroutines; the animators' state
+// moves; due Invoke calls; LateUpdate; WaitForEndOfFrame coroutines; then the due Destroy calls.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Reflection;
 using System.Threading;
 using UnityEngine.SceneManagement;
 
@@ -64,6 +65,7 @@ namespace UnityEngine
                 Engine.RunStarts();
                 Engine.Broadcast(Engine.Phase.Update);
                 Scheduler.RunAfterUpdate();
+                Animator.UpdateStates();
                 Scheduler.RunInvokes();
                 Engine.Broadcast(Engine.Phase.LateUpdate);
                 Clock.InEndOfFrame = true;
@@ -156,11 +158,13 @@ namespace UnityEngine
         {
             Engine.ResetAll();
             Scheduler.Clear();
+            Animator.ClearStates();
             _operations.Clear();
             Scenes.Reset();
             Resources.Reset();
             Placeholders.Shapes.Clear();
             Placeholders.SceneOnly.Clear();
+            Placeholders.RunTime.Clear();
             WWW.Reset();
             Clock.Reset();
             _quit = false;
@@ -195,6 +199,17 @@ namespace UnityEngine
         public static void RegisterSceneOnly(Type type)
         {
             Placeholders.SceneOnly.Add(type);
+        }
+
+        /// <summary>Registers fields of T that the code itself sets at run time (a selection, a current
+        /// item): the blank fill leaves them empty.</summary>
+        public static void RegisterRunTime<T>(params string[] fields) where T : Component
+        {
+            foreach (string name in fields)
+            {
+                FieldInfo f = typeof(T).GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                Placeholders.RunTime.Add(f.DeclaringType.GetField(name, Serialization.Declared));
+            }
         }
 
         /// <summary>Gives every empty serialized field of the game's components under root a blank
