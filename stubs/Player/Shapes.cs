@@ -114,7 +114,6 @@ namespace Player
                 register.NationalityList = new List<NationalityElement> { register.NationalityTemplate };
             });
 
-            // Scout (5): the ticket grid's template item.
             // Home's edit mode: a shop cell's icon per resource (ConstFurniture), its stored
             // count on a badge of its own; a list tab per furniture type (ConstFurniture.Types);
             // the furniture editor on a widget, its colour button's collider and the price's two
@@ -193,7 +192,6 @@ namespace Player
                 card.Icons = Parts<TacticWeaponIconDisplay>(card, "Weapon Icon", 4);
             });
             EngineLoop.RegisterShape<TacticSelectWeapon>(select => select.ListWeapon = Template<TacticWeaponSelectItem>(select, "Weapon"));
-            EngineLoop.RegisterShape<TacticCardList>(list => list.CardList = Template<DisplayCard>(list, "Card"));
             EngineLoop.RegisterShape<TacticWeaponSelectItem>(item =>
             {
                 // A weapon item's card, with its own select button beside the item's equip button.

@@ -106,7 +106,7 @@ namespace TELVILIO.Tests
         }
 
         /// <summary>No screen transition blocks a tap or is still opening.</summary>
-        private static bool TransitionOver()
+        protected static bool TransitionOver()
         {
             ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
             return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;

@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -27,9 +26,7 @@ namespace TELVILIO.Tests
             TapThrough("1");
             TapThrough("2");
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen, 30f));
-            PopupNews news = null;
-            Assert.True(EngineLoop.RunUntil(() => (news = BaseScreen.GetBaseInstance().GetComponentsInChildren<PopupNews>().FirstOrDefault()) != null, 30f));
-            news.Close();
+            Shown<PopupNews>(30f).Close();
 
             // The Pellano section names the five members who joined, then points at the missions.
             TutorialGroup group = Group("3");
@@ -54,26 +51,13 @@ namespace TELVILIO.Tests
             return (int)Server.Users.Values.Single().Details["UserCharData"]["Tutorial"]["Progress"];
         }
 
-        /// <summary>Taps the reward popup on until it has shown every reward.</summary>
-        private static void TakeRewards()
-        {
-            PopupGetItem reward = null;
-            Assert.True(EngineLoop.RunUntil(() => (reward = BaseScreen.GetBaseInstance().GetComponentsInChildren<PopupGetItem>().FirstOrDefault()) != null, 30f));
-            while (reward.gameObject.activeInHierarchy)
-            {
-                reward.OverlayButton.SendMessage("OnClick");
-                EngineLoop.RunFor(0.5f);
-            }
-        }
-
         /// <summary>The tutorial group of that code, once it shows and the screen takes taps (no
         /// transition blocks them).</summary>
         private static TutorialGroup Group(string code)
         {
             TutorialGroup group = null;
-            ScreenTransition transition = (ScreenTransition)typeof(MainLoader).GetField("_transition", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(MainLoader.Instance);
             Assert.True(EngineLoop.RunUntil(() => (group = TutorialMainUI.GetInstance().TutorialGroup) != null
-                && group.name.StartsWith("Tutorial Group " + code + "(") && !transition.ColliderBlock.activeSelf, 30f), "group " + code);
+                && group.name.StartsWith("Tutorial Group " + code + "(") && TransitionOver(), 30f), "group " + code);
             return group;
         }
 
@@ -81,10 +65,10 @@ namespace TELVILIO.Tests
         private static void TapThrough(string code)
         {
             TutorialGroup group = Group(code);
-            while (group != null)
+            for (int taps = 0; group != null; taps++)
             {
-                BaseTutorialSequence entry = group.TutorialList.First(e => e.gameObject.activeSelf);
-                entry.OnClick();
+                Assert.True(taps < group.TutorialList.Count, "group " + code + " did not end");
+                Tap(group.TutorialList.First(e => e.gameObject.activeSelf));
                 EngineLoop.RunFor(0.1f);
             }
         }

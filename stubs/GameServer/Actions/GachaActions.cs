@@ -7,6 +7,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 
 namespace GameServer
 {
@@ -14,7 +15,7 @@ namespace GameServer
     {
         public static void Register(Server server)
         {
-            server.Actions["gacha.buy_gachashop"] = Economy.Atomic(BuyGachaShop);
+            server.Actions["gacha.buy_gachashop"] = MiscActions.EndsSection(TutorialManager.RecruitSection, Economy.Atomic(BuyGachaShop));
             server.Actions["gacha.use_gachaticket"] = Economy.Atomic(UseGachaTicket);
         }
 

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 
 namespace GameServer
 {
@@ -35,18 +36,18 @@ namespace GameServer
             server.Actions["pellano.claimpendingexp"] = Economy.Atomic(ClaimPendingExp);
             server.Actions["pellano.reloadplayer"] = ReloadPlayer;
             server.Actions["pellano.recoverstamina"] = RecoverStamina;
-            server.Actions["pellano.activatebox"] = ActivateBox;
+            server.Actions["pellano.activatebox"] = MiscActions.EndsSection(TutorialManager.UnlockChestSection, ActivateBox);
             server.Actions["pellano.openchest"] = Economy.Atomic(OpenChest);
-            server.Actions["pellano.redeemboxwithcredits"] = Economy.Atomic(RedeemBoxWithCredits);
+            server.Actions["pellano.redeemboxwithcredits"] = MiscActions.EndsSection(TutorialManager.OpenChestSection, Economy.Atomic(RedeemBoxWithCredits));
             server.Actions["pellano.advancechest"] = AdvanceChest;
             server.Actions["pellano.opensessionchest"] = Economy.Atomic(OpenSessionChest);
             server.Actions["pellano.freegold"] = FreeGold;
             server.Actions["pellano.claimendseason"] = Economy.Atomic(ClaimEndSeason);
-            server.Actions["pellano.claimdailyreward"] = Economy.Atomic(ClaimDailyReward);
+            server.Actions["pellano.claimdailyreward"] = MiscActions.EndsSection(TutorialManager.DailyLoginSection, Economy.Atomic(ClaimDailyReward));
             server.Actions["pellano.readnews"] = ReadNews;
             server.Actions["pellano.claimrankedchest"] = Economy.Atomic(ClaimRankedChest);
             server.Actions["pellano.currentrankreward"] = CurrentRankReward;
-            server.Actions["pellano.edit_pellano"] = Economy.Atomic(EditPellano);
+            server.Actions["pellano.edit_pellano"] = MiscActions.EndsSection(TutorialManager.FurnishSection, Economy.Atomic(EditPellano));
         }
 
         private static HomeState State(User user)

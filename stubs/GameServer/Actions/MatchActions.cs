@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 using GameServer.Sockets;
 
 namespace GameServer
@@ -43,9 +44,9 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.Actions["mission.create"] = MissionCreate;
-            server.Actions["mission.finalize"] = Economy.Atomic(MissionFinalize);
+            server.Actions["mission.finalize"] = MiscActions.EndsSection(TutorialManager.MissionSection, Economy.Atomic(MissionFinalize));
             server.Actions["rankedplay.create"] = RankedCreate;
-            server.Actions["rankedplay.finalize"] = Economy.Atomic(c => FinalizeBot(c, Ranked));
+            server.Actions["rankedplay.finalize"] = MiscActions.EndsSection(TutorialManager.RankedMatchSection, Economy.Atomic(c => FinalizeBot(c, Ranked)));
             server.Actions["rankedplay.completesync"] = Economy.Atomic(c => CompleteSync(c, Ranked));
             server.Actions["rankedplay.load"] = RankedLoad;
             server.Actions["competition.joincup"] = Economy.Atomic(JoinCup);

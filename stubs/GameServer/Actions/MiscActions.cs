@@ -1,12 +1,14 @@
 // Stands in for the game's server: leaderboards (the users in memory and the game data's
 // "LeaderboardBots"), other teams' profiles (user.getuserother, users and bot teams),
 // achievements (progress added; each tier claimed once, in order, when its requirement is met),
-// the profile edit of registration and the tutorial progress.
+// the profile edit of registration and the tutorial progress, which the actions that end a section
+// of it keep too (EndsSection).
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 
 namespace GameServer
 {
@@ -31,7 +33,7 @@ namespace GameServer
             server.Actions["achivement.progressadd"] = c => AchievementProgress(c, true);
             server.Actions["achivement.progressset"] = c => AchievementProgress(c, false);
             server.Actions["achivement.claim"] = Economy.Atomic(AchievementClaim);
-            server.Actions["profile.editchardata"] = EditCharData;
+            server.Actions["profile.editchardata"] = EndsSection(TutorialManager.CreateTeamSection, EditCharData);
             server.Actions["tutorial.settutprogress"] = SetTutorial;
             server.Actions["tutorial.skiptutorial"] = SkipTutorial;
         }
@@ -271,6 +273,35 @@ namespace GameServer
             charData["TeamData"]["Name"] = name;
             charData["TeamData"]["Logo"] = logo;
             return new JObject();
+        }
+
+        /// <summary>The action that ends that section of the tutorial (TutorialManager's numbers):
+        /// done by a user in the section, it keeps the step the client takes with it. The daily
+        /// login's also gives the starter chest, timing in the first slot, as the client does.</summary>
+        public static Func<ActionContext, JToken> EndsSection(int section, Func<ActionContext, JToken> action)
+        {
+            return context =>
+            {
+                JToken reply = action(context);
+                JToken tutorial = context.User.Details["UserCharData"]["Tutorial"];
+                if ((int)tutorial["Progress"] == section - 1)
+                {
+                    tutorial["Progress"] = section;
+                    if (section == TutorialManager.DailyLoginSection)
+                    {
+                        JObject slot = (JObject)context.User.Details["UserInventory"]["BoxSlot"];
+                        slot["BoxList"][0] = ConstTutorial.StarterPackage;
+                        slot["BoxCount"] = (int)slot["BoxCount"] + 1;
+                        if ((int)slot["ActiveBox"] > -1)
+                        {
+                            ((JArray)slot["OpenBox"]).Add((int)slot["ActiveBox"]);
+                        }
+                        slot["ActiveBox"] = 0;
+                        slot["OpenTimestamp"] = Server.Now() + (int)context.Server.Data.Find("GameChest", "ChestID", ConstTutorial.StarterPackage)["UnlockTime"];
+                    }
+                }
+                return reply;
+            };
         }
 
         private static JToken SetTutorial(ActionContext context)

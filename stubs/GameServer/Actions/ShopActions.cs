@@ -20,7 +20,7 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.Actions["shop.buybundle"] = Economy.Atomic(BuyBundle);
-            server.Actions["shop.buydeals"] = Economy.Atomic(BuyDeals);
+            server.Actions["shop.buydeals"] = MiscActions.EndsSection(TutorialManager.RotationShopSection, Economy.Atomic(BuyDeals));
             server.Actions["shop.buyexchange"] = Economy.Atomic(BuyExchange);
             server.Actions["shop.buycardpack"] = Economy.Atomic(BuyCardPack);
             server.Actions["popup.buyskin"] = Economy.Atomic(BuySkin);

@@ -15,7 +15,7 @@ namespace GameServer
     {
         public static void Register(Server server)
         {
-            server.Actions["tactic.data"] = Economy.Atomic(TacticData);
+            server.Actions["tactic.data"] = MiscActions.EndsSection(TutorialManager.TacticChangeSection, Economy.Atomic(TacticData));
             server.Actions["tactic.refillweapon"] = Economy.Atomic(RefillWeapon);
             server.Actions["tactic.cardlevelup"] = Economy.Atomic(CardLevelUp);
             server.Actions["popup.buyweapon"] = Economy.Atomic(BuyWeapon);
