@@ -130,6 +130,9 @@ namespace Player
             shop.GHCamera = controller.GHCamera;
             shop.ShopContainer = Child(shop.gameObject, "Shop List", true).AddComponent<ShopFurnitureContainer>();
             shop.ShopContainer.RoomContainer = controller.RoomContainer;
+            // The furniture tab's button shows the furniture (the tutorial's furnishing taps it).
+            shop.TabFurniture = Child(shop.gameObject, "Tab Furniture", true).AddComponent<ButtonTELVILIO>();
+            shop.TabFurniture.OnFinished.Add(new EventDelegate(shop.ShopContainer.FilterFurniture));
             FurnishController furnish = home.FurnishController = controller.FurnishController = Child(home.gameObject, "Furnish", false).AddComponent<FurnishController>();
             furnish.FurnitureEditorObject = shop.FurnishObjectContainer = Child(furnish.gameObject, "Furniture Editor", false).AddComponent<FurnishObjectEditorContainer>();
             furnish.RoomEditorObject = shop.RoomObjectContainer = Child(furnish.gameObject, "Room Editor", false).AddComponent<RoomObjectEditorContainer>();
