@@ -88,7 +88,8 @@ namespace Player
                 content.Block = Parts<PopupTeamSetupBlock>(content, "Seat", 5);
                 content.Tabs = Parts<BlockToggleVisual>(content, "Tab", 4);
             });
-            EngineLoop.RegisterShape<PopupTeamSetupBlock>(seat => seat.Weapons = Parts<PopupTeamSetupWeapon>(seat, "Weapon", 5));
+            // A team setup seat's five weapon slots (main, secondary, knife, two grenades).
+            EngineLoop.RegisterShape<PopupTeamSetupBlock>(block => block.Weapons = Parts<PopupTeamSetupWeapon>(block, "Weapon", 5));
             EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
             EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
             // The popups a screen's scene holds start hidden.
@@ -274,6 +275,63 @@ namespace Player
             {
                 item.NotifWeaponType = Objects(item, "Weapon Badge", ConstWeapon.WeaponTypeNumber);
                 item.NotifCostumeType = Objects(item, "Costume Badge", 6);
+            });
+
+            // Match (3): the killfeed's row templates (the code copies nine more of each) and its
+            // four special-kill banners; the statistic's ten rows (its own and the loader's match
+            // transition's); the profile's four favourite weapons; the trait messages; a
+            // billboard's effect rows (one per attribute); the intro's five tactic cards a side
+            // and five players, each holding one figure per gender (child 0 for Gender true).
+            // The trait close-up is switched off in the scene (its Disable toggle): nothing sets
+            // it up (InitializeTraitGH has no caller) and it looks its animator up on a hidden
+            // figure; its camera is the first child of its animator.
+            EngineLoop.RegisterShape<MatchKillfeed>(feed =>
+            {
+                feed.NormalKillfeedItemList = Template<MatchKillfeedItem>(feed, "Kill");
+                feed.HeadshotKillfeedItemList = Template<MatchKillfeedItem>(feed, "Headshot");
+                feed.SpecialKillFeedList = new List<SpecialKillFeedItem>(Parts<SpecialKillFeedItem>(feed, "Special", 4));
+            });
+            EngineLoop.RegisterShape<MatchStatistic>(stat =>
+            {
+                stat.AllNameLabels = Parts<UILabel>(stat, "Name", 10);
+                stat.AllKillLabels = Parts<UILabel>(stat, "Kill", 10);
+                stat.AllAssistLabels = Parts<UILabel>(stat, "Assist", 10);
+                stat.AllDeathLabels = Parts<UILabel>(stat, "Death", 10);
+                stat.AllMVPLabels = Parts<UILabel>(stat, "MVP", 10);
+                stat.AllScoreLabels = Parts<UILabel>(stat, "Score", 10);
+                stat.AllNameSprites = Parts<UISprite>(stat, "Name Row", 10);
+                stat.AllKillSprites = Parts<UISprite>(stat, "Kill Row", 10);
+                stat.AllAssistSprites = Parts<UISprite>(stat, "Assist Row", 10);
+                stat.AllDeathSprites = Parts<UISprite>(stat, "Death Row", 10);
+                stat.AllMVPSprites = Parts<UISprite>(stat, "MVP Row", 10);
+                stat.AllScoreSprites = Parts<UISprite>(stat, "Score Row", 10);
+            });
+            EngineLoop.RegisterShape<MatchPersonalStats>(profile => profile.WeaponIcons = Parts<TacticWeaponIconDisplay>(profile, "Weapon", (int)TacticWeaponIconDisplay.Index.MAX));
+            EngineLoop.RegisterShape<TraitEffect>(effect => effect.Effects = Parts<TraitEffectItem>(effect, "Effect", TraitEffect.MaxSize));
+            EngineLoop.RegisterShape<ActiveCardBillboard>(billboard =>
+            {
+                billboard.StatusIncLabel = Parts<UILabel>(billboard, "Effect", ConstAttribute.AttributeTypeList.Length);
+                billboard.SpriteList = Parts<UISprite>(billboard, "Effect Icon", ConstAttribute.AttributeTypeList.Length);
+            });
+            EngineLoop.RegisterShape<MatchIntroUI>(intro =>
+            {
+                SetField(intro, "_teamTacticsTerro", Parts<TacticCardThumbnails>(intro, "Card T", 5));
+                SetField(intro, "_teamTacticsCT", Parts<TacticCardThumbnails>(intro, "Card CT", 5));
+                SetField(intro, "_matchSkinContainers", Parts<MatchSkinContainer>(intro, "Skin", 5));
+                GameObject[] figures = Objects(intro, "Figure", 5);
+                foreach (GameObject figure in figures)
+                {
+                    Child(figure.transform, "Male").AddComponent<GHFigureController>();
+                    Child(figure.transform, "Female").AddComponent<GHFigureController>();
+                }
+                SetField(intro, "_ghModels", figures);
+            });
+            EngineLoop.RegisterShape<TraitGHCharacter>(trait =>
+            {
+                Animator animator = Child(trait, "Camera Animator").AddComponent<Animator>();
+                Child(animator, "Camera").AddComponent<Camera>();
+                SetField(trait, "_CameraAnimator", animator);
+                SetField(trait, "Disable", true);
             });
 
             // Leaderboard (9): the rows the pool holds (two pages of twenty: the page scrolled from
