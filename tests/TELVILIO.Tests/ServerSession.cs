@@ -53,8 +53,8 @@ namespace TELVILIO.Tests
         }
 
         /// <summary>A fresh world, as in a new process: the engine's, the systems' and the game's
-        /// plain singletons gone, no session, no match.</summary>
-        private static void Fresh()
+        /// plain singletons gone, no session, no match, the tutorial's steps at their start.</summary>
+        protected static void Fresh()
         {
             EngineLoop.Reset();
             UtilGeneral.DestroyInstance();
@@ -67,6 +67,11 @@ namespace TELVILIO.Tests
                 {
                     instance.SetValue(null, null);
                 }
+            }
+            // The tutorial's step counters, which only memory keeps.
+            foreach (FieldInfo step in typeof(TutorialManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(int)))
+            {
+                step.SetValue(null, 0);
             }
         }
 

@@ -7,7 +7,7 @@ using Xunit;
 namespace TELVILIO.Tests
 {
     /// <summary>A new user's tutorial, from the start: the intro, then each section on its screen.</summary>
-    public partial class TutorialTests : ServerSession
+    public class TutorialTests : ServerSession
     {
         public TutorialTests()
         {
@@ -17,33 +17,64 @@ namespace TELVILIO.Tests
         [Fact]
         public void NewUserPlaysTheIntroAndRegistersTheTeam()
         {
+            // A new user's start opens the intro; its two groups lead to the home screen.
             EngineLoop.Reset();
             Player.Scenes.Register();
             SceneManager.LoadScene(0);
-
-            // A new user's start opens the intro; its two groups lead to the home screen.
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is DreamFinalScreen, 30f));
             TapThrough("1");
             TapThrough("2");
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen, 30f));
-            Shown<PopupNews>(30f).Close();
+            ChangeTo<HomeScreen>(() => { });
+            Shown<PopupNews>().Close();
 
-            // The Pellano section names the five members who joined, then points at the missions.
+            // The clubhouse section names the five members who joined, then points at the missions.
             TutorialGroup group = Group("3");
             string[] names = SelfUserData.GetInstance().UserPlayerList.Take(5).Select(p => p.Name).ToArray();
+            Assert.All(names, name => Assert.Contains(name, ((CustomLabelTutorial)group.TutorialList[6]).TextContentLabel.text));
             TapThrough("3");
             Assert.Equal(TutorialManager.PellanoSection, Progress());
             TapThrough("5");
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is MissionScreen, 30f));
-            // The mission section: the user taps the tutorial's world, then the group selects its stage.
+
+            // The mission section: the user taps the tutorial's world, the groups select its stage and
+            // start its match, which the server finalizes; home then leads on to the registration.
+            ChangeTo<MissionScreen>(() => { });
             Group("7");
-            MissionWorldItem world = BaseScreen.GetBaseInstance().GetComponentsInChildren<MissionWorldItem>().First(w => w.World != null && w.World.WorldID == ConstTutorial.WorldTutorial);
-            world.SendMessage("SelectWorld");
-            EngineLoop.RunFor(1f);
+            BaseScreen.GetBaseInstance().GetComponentsInChildren<MissionWorldItem>().Single(w => w.World.WorldID == ConstTutorial.WorldTutorial).SendMessage("SelectWorld");
             TapThrough("7");
             TapThrough("7b");
             TapThrough("8");
-            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is MatchScreen, 30f));
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is ResultScreen, 1500f));
+            Assert.Equal(TutorialManager.MissionSection, Progress());
+            ChangeTo<HomeScreen>(() => { });
+            TapThrough("9");
+
+            // An empty name shows its notice; a name, a logo and a country register the team on the
+            // server, and the next group shows it.
+            RegisterTutorialSequence register = (RegisterTutorialSequence)Group("10").TutorialList[0];
+            register.OnRegisterClick();
+            GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
+            Assert.Equal("Invalid Name", notice.TitleLabel.text);
+            Press(notice.ButtonList[0]);
+            register.NameInput.value = "Night Owls";
+            Tap(register.LogoList[2]);
+            register.OnDropDownClick();
+            Tap(register.NationalityList[11]);
+            Assert.False(register.PopupNationality.activeSelf);
+            register.OnRegisterClick();
+            TeamFormTutorialSequence team = (TeamFormTutorialSequence)Group("11").TutorialList[0];
+            Assert.Equal("Night Owls", team.TeamLabel.text);
+            JToken charData = Server.Users.Values.Single().Details["UserCharData"];
+            Assert.Equal("Night Owls", (string)charData["UserName"]);
+            Assert.Equal("Night Owls", (string)charData["TeamData"]["Name"]);
+            Assert.Equal(RegisterTutorialSequence.AvailLogo[2], (string)charData["TeamData"]["Logo"]);
+            Assert.Equal(UtilCountry.CountryCodeList[11], (string)charData["Nationality"]);
+            Assert.Equal(TutorialManager.CreateTeamSection, Progress());
+
+            // A second start resumes at the stored section: the first chest.
+            Fresh();
+            Home();
+            Group("12");
+            Assert.Equal("Night Owls", SelfUserData.GetInstance().UserCharData.Team.Name);
         }
 
         private int Progress()

@@ -70,7 +70,9 @@ namespace GameServer
 
         #region Match data
         /// <summary>A ranked MatchData: home's lineup against away's, or against a bot team of the
-        /// game data ("RankedPlay.Bots") when away is null; map and rounds from "RankedPlay".</summary>
+        /// game data ("RankedPlay.Bots") when away is null; map and rounds from "RankedPlay", but the
+        /// tutorial's ranked match is one round (the client starts no round after its first two
+        /// while the user is in that section: TutorialManager.HandleMatchScreen).</summary>
         public static JObject CreateMatchData(Server server, User home, User away, string type)
         {
             JObject ranked = (JObject)server.Data.Content["RankedPlay"];
@@ -78,7 +80,8 @@ namespace GameServer
             int mmr = (int)home.Details["UserCharData"]["MMRData"]["Value"];
             JObject awaySide = away != null ? UserSide(server, away) : BotSide(server, (string)Pick((JArray)ranked["Bots"]), mmr, false);
             int first = Economy.Random(2);
-            return Build(UserSide(server, home), awaySide, (string)Pick(maps), (int)ranked["RoundCount"], first, Economy.Random(2), type);
+            int rounds = MiscActions.InSection(home, TutorialManager.RankedMatchSection) ? 1 : (int)ranked["RoundCount"];
+            return Build(UserSide(server, home), awaySide, (string)Pick(maps), rounds, first, Economy.Random(2), type);
         }
 
         /// <summary>A cup MatchData: the cup's map and round count.</summary>

@@ -283,10 +283,9 @@ namespace GameServer
             return context =>
             {
                 JToken reply = action(context);
-                JToken tutorial = context.User.Details["UserCharData"]["Tutorial"];
-                if ((int)tutorial["Progress"] == section - 1)
+                if (InSection(context.User, section))
                 {
-                    tutorial["Progress"] = section;
+                    context.User.Details["UserCharData"]["Tutorial"]["Progress"] = section;
                     if (section == TutorialManager.DailyLoginSection)
                     {
                         JObject slot = (JObject)context.User.Details["UserInventory"]["BoxSlot"];
@@ -302,6 +301,12 @@ namespace GameServer
                 }
                 return reply;
             };
+        }
+
+        /// <summary>True while the user is in that section of the tutorial (its Progress just below it).</summary>
+        public static bool InSection(User user, int section)
+        {
+            return (int)user.Details["UserCharData"]["Tutorial"]["Progress"] == section - 1;
         }
 
         private static JToken SetTutorial(ActionContext context)
