@@ -130,6 +130,9 @@ namespace Player
             shop.GHCamera = controller.GHCamera;
             shop.ShopContainer = Child(shop.gameObject, "Shop List", true).AddComponent<ShopFurnitureContainer>();
             shop.ShopContainer.RoomContainer = controller.RoomContainer;
+            // The furniture tab's button shows the furniture (the tutorial's furnishing taps it).
+            shop.TabFurniture = Child(shop.gameObject, "Tab Furniture", true).AddComponent<ButtonTELVILIO>();
+            shop.TabFurniture.OnFinished.Add(new EventDelegate(shop.ShopContainer.FilterFurniture));
             FurnishController furnish = home.FurnishController = controller.FurnishController = Child(home.gameObject, "Furnish", false).AddComponent<FurnishController>();
             furnish.FurnitureEditorObject = shop.FurnishObjectContainer = Child(furnish.gameObject, "Furniture Editor", false).AddComponent<FurnishObjectEditorContainer>();
             furnish.RoomEditorObject = shop.RoomObjectContainer = Child(furnish.gameObject, "Room Editor", false).AddComponent<RoomObjectEditorContainer>();
@@ -244,7 +247,8 @@ namespace Player
         }
 
         /// <summary>The loader scene: the MainLoader and the objects it owns, wired as the scene
-        /// wires them; the overlay, the collider block and the system popup start hidden.</summary>
+        /// wires them; the overlay, the collider block and the system popup start hidden; the
+        /// tutorial's overlay.</summary>
         private static void BuildLoader()
         {
             GameObject root = new GameObject("MainLoader");
@@ -271,6 +275,8 @@ namespace Player
             Shapes.SetField(loader, "SystemPopup", Child(root, "PopupSystem", false).AddComponent<PopupSystem>());
             // The debug button, over every screen, opens the debug popup on the screen.
             Child(root, "Debug Button", true).AddComponent<UIButton>().onClick.Add(new EventDelegate(PopupDebug.ShowPopup));
+            // The tutorial's overlay, over every screen: its camera and the container of its groups.
+            Child(root, "TutorialMainUI", true).AddComponent<TutorialMainUI>();
         }
 
         internal static GameObject Child(GameObject parent, string name, bool active)

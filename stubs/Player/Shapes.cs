@@ -98,6 +98,23 @@ namespace Player
             EngineLoop.RegisterShape<PopupCardTransition>(Hidden);
             EngineLoop.RegisterShape<TacticPopupRepairAll>(Hidden);
 
+            // The tutorial's team registration: a toggle per logo it offers, and the hidden country
+            // list whose first row is the template of the others; each toggle calls the sequence.
+            EngineLoop.RegisterShape<RegisterTutorialSequence>(register =>
+            {
+                register.LogoList = new List<LogoElement>(Parts<LogoElement>(register, "Logo", RegisterTutorialSequence.AvailLogo.Length));
+                foreach (LogoElement logo in register.LogoList)
+                {
+                    logo.gameObject.AddComponent<UIToggle>().onChange.Add(new EventDelegate(Method(register, "OnLogoSelected")));
+                }
+                register.PopupNationality = Child(register, "Popup Nationality");
+                register.PopupNationality.SetActive(false);
+                register.NationalityWrapper = Child(register.PopupNationality.GetComponent<Transform>(), "Countries").transform;
+                register.NationalityTemplate = Child(register.NationalityWrapper, "Country").AddComponent<NationalityElement>();
+                register.NationalityTemplate.gameObject.AddComponent<UIToggle>().onChange.Add(new EventDelegate(Method(register, "OnNationalityChanged")));
+                register.NationalityList = new List<NationalityElement> { register.NationalityTemplate };
+            });
+
             // Home's edit mode: a shop cell's icon per resource (ConstFurniture), its stored
             // count on a badge of its own; a list tab per furniture type (ConstFurniture.Types);
             // the furniture editor on a widget, its colour button's collider and the price's two
@@ -337,10 +354,10 @@ namespace Player
                 content.NotifCostumeType = Objects(content, "Costume Badge", 6);
             });
 
-            // Missions (14): the world and stage lists' template items; a stage's details show two
-            // clear rewards and up to four chests.
+            // Missions (14): the world and stage lists' template items.
             EngineLoop.RegisterShape<MissionWorldController>(worlds => SetField(worlds, "_itemList", Template<MissionWorldItem>(worlds, "World")));
             EngineLoop.RegisterShape<MissionStageController>(stages => SetField(stages, "_itemList", Template<MissionStageItem>(stages, "Stage")));
+            // A stage's details: its two clear rewards and four chest slots.
             EngineLoop.RegisterShape<MissionStageDetails>(details =>
             {
                 SetField(details, "_clearRewards", Parts<GeneralReward>(details, "Clear Reward", 2));

@@ -29,6 +29,8 @@ namespace TELVILIO.Tests
             probe.Stop();
             Server.Start(port);
             Server.Log = s => { };
+            // The tests' users are returning players, past the tutorial (a new user starts it).
+            Server.Data.Content["NewUser"]["UserCharData"]["Tutorial"]["Progress"] = TutorialManager.FinalSection;
             Environment.SetEnvironmentVariable("TELVILIO_SERVER_URL", "http://127.0.0.1:" + port + "/");
             Restart();
         }
@@ -51,8 +53,8 @@ namespace TELVILIO.Tests
         }
 
         /// <summary>A fresh world, as in a new process: the engine's, the systems' and the game's
-        /// plain singletons gone, no session, no match.</summary>
-        private static void Fresh()
+        /// plain singletons gone, no session, no match, the tutorial's steps at their start.</summary>
+        protected static void Fresh()
         {
             EngineLoop.Reset();
             UtilGeneral.DestroyInstance();
@@ -65,6 +67,11 @@ namespace TELVILIO.Tests
                 {
                     instance.SetValue(null, null);
                 }
+            }
+            // The tutorial's step counters, which only memory keeps.
+            foreach (FieldInfo step in typeof(TutorialManager).GetFields(BindingFlags.Static | BindingFlags.NonPublic).Where(f => f.FieldType == typeof(int)))
+            {
+                step.SetValue(null, 0);
             }
         }
 
@@ -145,7 +152,7 @@ namespace TELVILIO.Tests
         }
 
         /// <summary>No screen transition blocks a tap or is still opening.</summary>
-        private static bool TransitionOver()
+        protected static bool TransitionOver()
         {
             ScreenTransition transition = Field<ScreenTransition>(MainLoader.Instance, "_transition");
             return !transition.ColliderBlock.activeSelf && !transition.General.TransitionClosed;

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json.Linq;
+using TELVILIO;
 using GameServer.Sockets;
 
 namespace GameServer
@@ -43,9 +44,9 @@ namespace GameServer
         public static void Register(Server server)
         {
             server.Actions["mission.create"] = MissionCreate;
-            server.Actions["mission.finalize"] = Economy.Atomic(MissionFinalize);
+            server.Actions["mission.finalize"] = MiscActions.EndsSection(TutorialManager.MissionSection, Economy.Atomic(MissionFinalize));
             server.Actions["rankedplay.create"] = RankedCreate;
-            server.Actions["rankedplay.finalize"] = Economy.Atomic(c => FinalizeBot(c, Ranked));
+            server.Actions["rankedplay.finalize"] = MiscActions.EndsSection(TutorialManager.RankedMatchSection, Economy.Atomic(c => FinalizeBot(c, Ranked)));
             server.Actions["rankedplay.completesync"] = Economy.Atomic(c => CompleteSync(c, Ranked));
             server.Actions["rankedplay.load"] = RankedLoad;
             server.Actions["competition.joincup"] = Economy.Atomic(JoinCup);
@@ -69,7 +70,9 @@ namespace GameServer
 
         #region Match data
         /// <summary>A ranked MatchData: home's lineup against away's, or against a bot team of the
-        /// game data ("RankedPlay.Bots") when away is null; map and rounds from "RankedPlay".</summary>
+        /// game data ("RankedPlay.Bots") when away is null; map and rounds from "RankedPlay", but the
+        /// tutorial's ranked match is one round (the client starts no round after its first two
+        /// while the user is in that section: TutorialManager.HandleMatchScreen).</summary>
         public static JObject CreateMatchData(Server server, User home, User away, string type)
         {
             JObject ranked = (JObject)server.Data.Content["RankedPlay"];
@@ -77,7 +80,8 @@ namespace GameServer
             int mmr = (int)home.Details["UserCharData"]["MMRData"]["Value"];
             JObject awaySide = away != null ? UserSide(server, away) : BotSide(server, (string)Pick((JArray)ranked["Bots"]), mmr, false);
             int first = Economy.Random(2);
-            return Build(UserSide(server, home), awaySide, (string)Pick(maps), (int)ranked["RoundCount"], first, Economy.Random(2), type);
+            int rounds = MiscActions.InSection(home, TutorialManager.RankedMatchSection) ? 1 : (int)ranked["RoundCount"];
+            return Build(UserSide(server, home), awaySide, (string)Pick(maps), rounds, first, Economy.Random(2), type);
         }
 
         /// <summary>A cup MatchData: the cup's map and round count.</summary>
