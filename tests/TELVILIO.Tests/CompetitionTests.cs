@@ -22,21 +22,14 @@ namespace TELVILIO.Tests
             Server.Data.Content["RankedPlay"]["Maps"] = new JArray("DeDust");
             Server.Data.Content["RankedPlay"]["Bots"] = new JArray("BOT0001");
             Server.Data.Content["RankedPlay"]["RoundCount"] = 3;
-            foreach (string create in new[] { "mission.create", "rankedplay.create", "match.createcupbot" })
+            SeedMatches("mission.create", () => _seed);
+            foreach (string create in new[] { "rankedplay.create", "match.createcupbot" })
             {
-                Func<GameServer.ActionContext, JToken> made = Server.Actions[create];
-                Server.Actions[create] = c =>
+                SeedMatches(create, () => _seed, match =>
                 {
-                    JToken reply = made(c);
-                    JToken match = reply["MatchData"];
-                    match["RandomSeeds"] = new JArray(Enumerable.Range(_seed, (int)match["RoundCount"] + 1));
-                    if (create != "mission.create")
-                    {
-                        match["FirstSide"] = 0;
-                        match["LastSide"] = 1;
-                    }
-                    return reply;
-                };
+                    match["FirstSide"] = 0;
+                    match["LastSide"] = 1;
+                });
             }
         }
 

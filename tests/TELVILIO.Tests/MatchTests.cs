@@ -23,13 +23,8 @@ namespace TELVILIO.Tests
         /// its mission.finalize noting what it took.</summary>
         public MatchTests()
         {
-            Func<GameServer.ActionContext, JToken> create = Server.Actions["mission.create"], finalize = Server.Actions["mission.finalize"];
-            Server.Actions["mission.create"] = c =>
-            {
-                JToken reply = create(c);
-                reply["MatchData"]["RandomSeeds"] = new JArray(Enumerable.Range(_seed, (int)reply["MatchData"]["RoundCount"] + 1));
-                return reply;
-            };
+            SeedMatches("mission.create", () => _seed);
+            Func<GameServer.ActionContext, JToken> finalize = Server.Actions["mission.finalize"];
             Server.Actions["mission.finalize"] = c =>
             {
                 _finalized.Add((JObject)c.ActData.DeepClone());

@@ -100,6 +100,24 @@ namespace TELVILIO.Tests
             SceneManager.LoadScene(0);
         }
 
+        /// <summary>The match that the create action makes is drawn from the seeds from seed() on
+        /// (the server draws them otherwise), and more changes it further.</summary>
+        protected void SeedMatches(string create, Func<int> seed, Action<JToken> more = null)
+        {
+            Func<GameServer.ActionContext, JToken> made = Server.Actions[create];
+            Server.Actions[create] = c =>
+            {
+                JToken reply = made(c);
+                JToken match = reply["MatchData"];
+                match["RandomSeeds"] = new JArray(Enumerable.Range(seed(), (int)match["RoundCount"] + 1));
+                if (more != null)
+                {
+                    more(match);
+                }
+                return reply;
+            };
+        }
+
         /// <summary>LoginManager's whole sequence; true when it reached its end.</summary>
         protected bool Login()
         {

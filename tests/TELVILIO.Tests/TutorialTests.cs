@@ -9,9 +9,12 @@ namespace TELVILIO.Tests
     /// <summary>A new user's tutorial, from the start: the intro, then each section on its screen.</summary>
     public class TutorialTests : ServerSession
     {
+        /// <summary>A new user; the mission's match is drawn from fixed seeds (the server draws
+        /// them otherwise), which the user loses.</summary>
         public TutorialTests()
         {
             Server.Data.Content["NewUser"]["UserCharData"]["Tutorial"]["Progress"] = 0;
+            SeedMatches("mission.create", () => 1);
         }
 
         [Fact]
@@ -36,7 +39,8 @@ namespace TELVILIO.Tests
             TapThrough("5");
 
             // The mission section: the user taps the tutorial's world, the groups select its stage and
-            // start its match, which the server finalizes; home then leads on to the registration.
+            // start its match, which the server finalizes; back on the mission screen its result's
+            // group leads home, and home on to the registration.
             ChangeTo<MissionScreen>(() => { });
             Group("7");
             BaseScreen.GetBaseInstance().GetComponentsInChildren<MissionWorldItem>().Single(w => w.World.WorldID == ConstTutorial.WorldTutorial).SendMessage("SelectWorld");
@@ -45,6 +49,8 @@ namespace TELVILIO.Tests
             TapThrough("8");
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is ResultScreen, 1500f));
             Assert.Equal(TutorialManager.MissionSection, Progress());
+            ChangeTo<MissionScreen>(() => { });
+            TapThrough("8b");
             ChangeTo<HomeScreen>(() => { });
             TapThrough("9");
 
