@@ -374,7 +374,7 @@ namespace Player
             });
 
             // Cups and ranked play (the home's popups): a header button per cup of the day (three);
-            // a chest bar per ranked chest (two).
+            // a chest bar per ranked chest (two); the MMR change's end button.
             EngineLoop.RegisterShape<PopupCup>(popup => SetField(popup, "_headerCupButtons", Parts<ButtonCupSelection>(popup, "Cup", 3)));
             // The cup tree: a tree per cup length (one to four matches, as the stages are named),
             // each with a line per stage reached (the matches and the title) and a lose mark per match.
@@ -405,6 +405,11 @@ namespace Player
                 }
             });
             EngineLoop.RegisterShape<BlockRankedSeason>(season => SetField(season, "_rankRewards", Parts<BarRankedReward>(season, "Chest Bar", 2)));
+            EngineLoop.RegisterShape<PopupRankFluctuation>(popup =>
+            {
+                popup.EndButton = Child(popup, "End").AddComponent<ButtonTELVILIO>();
+                popup.EndButton.OnFinished.Add(new EventDelegate(Method(popup, "Close")));
+            });
 
             // Achievements (home): the three category tabs, siblings under one parent in the
             // Category order, each a button switching to itself, its count in a badge that hides;

@@ -163,10 +163,13 @@ namespace TELVILIO.Tests
             PopupRankFluctuation mmr = Shown<PopupRankFluctuation>();
             Assert.Equal("+25", mmr.MMRIncLabel.text);
             Assert.True(EngineLoop.RunUntil(() => mmr.EndButton.gameObject.activeSelf, 10f));
-            mmr.Close();
+            Press(mmr.EndButton);
             TakeRewards();
             Assert.Equal(25, Self.MMRData.Value);
             Assert.Equal(25, (int)ServerChar["MMRData"]["Value"]);
+            // Bronze reached: the rank achievement moves on both sides.
+            Assert.True(EngineLoop.RunUntil(() => Self.Achievements.ContainsKey("ACH0020"), 5f));
+            Assert.Equal(1, (int)ServerChar["Achievements"]["ACH0020"]["Progress"]);
             Assert.Equal(gcash + 200, Self.GCash);
             Assert.Equal(gcash + 200, (int)ServerChar["GCash"]);
 
@@ -215,7 +218,7 @@ namespace TELVILIO.Tests
             RankRewardsScreen rewards = ChangeTo<RankRewardsScreen>(home.ChangeScreenRankReward);
             RewardMMRLogo[] ranks = rewards.FrameRankContainer.GetComponentsInChildren<RewardMMRLogo>();
 
-            // One frame per tier, a block per rank of the game data; the user's own (Bronze I) marked.
+            // One frame per tier, a block per rank of the game data; the user's own (Bronze, tier I) marked.
             Assert.Equal(6, rewards.FrameRankContainer.childCount);
             Assert.Equal(SystemStatic.GetInstance().Rank.Count, ranks.Length);
             Assert.Equal("0 - 499", ranks[0].MMRLabel.text);
@@ -229,7 +232,7 @@ namespace TELVILIO.Tests
         public void SeasonEndIsClaimedAfterTheSeasonChanges()
         {
             StartAtHome();
-            // The season's play took the user to Silver I (rank level 3: 1500 GCash, 15 Gems);
+            // The season's play took the user to Silver, tier I (rank level 3: 1500 GCash, 15 Gems);
             // then a new season begins (the first season a month earlier) and the game starts again.
             ServerChar["MMRData"]["Value"] = 1100;
             ServerChar["MMRData"]["HighestValue"] = 1200;
@@ -242,7 +245,7 @@ namespace TELVILIO.Tests
             PopupEndSeason season = Shown<PopupEndSeason>(30f);
             Assert.Equal(1200, Self.SeasonReward.HighestValue);
             season.OnButtonClicked();
-            Assert.Equal("You have received the Silver I reward", season.ContentLabel.text);
+            Assert.Equal("You have received the Silver reward", season.ContentLabel.text);
             season.OnButtonClicked();
             TakeRewards();
             Assert.Equal("+1100", season.MMRBonusLabel.text);
