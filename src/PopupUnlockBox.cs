@@ -237,12 +237,14 @@ public class PopupUnlockBox : SimpleExtendPopup<PopupUnlockBox>
     }
     
     /// <summary>
-    /// Every way out goes through here, so the reward box timer always starts again.
+    /// Every way out goes through here, so the reward box timer always starts again and the
+    /// caller's chain goes on.
     /// </summary>
     public override void Close()
     {
         base.Close();
         HomeAdditionalInfo.GetInstance().IsStoppedTimeRewardBox = false;
+        UtilGeneral.ExecuteCallback(ref _onClose);
     }
 }
 }

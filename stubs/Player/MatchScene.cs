@@ -37,6 +37,7 @@ namespace Player
             screen.View.PlayerTemplate.PlayerHitBlinker = screen.View.PlayerTemplate.gameObject.AddComponent<PlayerHitBlinker>();
             screen.View.Bomb = Scenes.Child(screen.View.gameObject, "Bomb", true).AddComponent<BombController>();
             screen.Cam = screen.View.Cam = Scenes.Child(root, "Camera", true).AddComponent<CameraController>();
+            screen.ZoomButton = Shapes.Wired(screen, "Zoom", "ToggleCamZoom");
 
             foreach (GameMatchCostumeData costume in CollectionMatchCostumes.GetInstance())
             {

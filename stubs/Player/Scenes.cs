@@ -12,11 +12,12 @@ namespace Player
     public static class Scenes
     {
         /// <summary>Registers a builder for every build index the game loads (0 to 19), the
-        /// popup prefabs (Prefabs.Register) and the prefabs' shapes (Shapes.Register). A screen
-        /// is only ever the one its scene holds.</summary>
+        /// popup prefabs (Prefabs.Register) and the prefabs' shapes (Shapes.Register). A screen,
+        /// and the room's controller, is only ever the one its scene holds.</summary>
         public static void Register()
         {
             EngineLoop.RegisterSceneOnly(typeof(BaseScreen));
+            EngineLoop.RegisterSceneOnly(typeof(PellanoController));
             Prefabs.Register();
             Shapes.Register();
             Screen<StartScreen>(0, "StartScreen");
@@ -62,6 +63,7 @@ namespace Player
         {
             home.ScenePersist = true;
             home.SceneQuick = true;
+            home.ShopButton = Shapes.Wired(home, "Shop Button", "ChangeScreenShop");
             home.PanelList = new List<BaseScreen.PanelData>();
             Panel(home, HomeScreen.PopupPlay, Child(home.gameObject, "Popup Team Setup", false).AddComponent<PopupTeamSetup>().gameObject);
 
@@ -102,8 +104,13 @@ namespace Player
                     FurnitureController controller = go.AddComponent<FurnitureController>();
                     controller.Model = go.AddComponent<FurnitureModel>();
                     controller.Model.FurnitureID = furniture.FurnitureID;
+                    // Its mesh's first renderer holds the body's material and the screen's; its plane,
+                    // on the layer of the room's pieces, is what other pieces collide with.
+                    controller.Model.Mesh = new[] { Child(go, "Mesh", true).AddComponent<SkinnedMeshRenderer>() };
+                    controller.Model.Mesh[0].sharedMaterials = new Material[2];
                     controller.Model.Plane = Child(go, "Plane", true).AddComponent<SkinnedMeshRenderer>();
                     controller.Model.Plane.gameObject.AddComponent<BoxCollider>();
+                    controller.Model.Plane.gameObject.layer = LayerMask.NameToLayer(ConstPellano.LayerClickedPellano);
                     string anim = AnimType(furniture.Type);
                     if (anim != null)
                     {
@@ -128,6 +135,9 @@ namespace Player
             PellanoController controller = home.Controller;
             ShopController shop = home.ShopController = controller.ShopController = Child(home.gameObject, "Shop", false).AddComponent<ShopController>();
             shop.GHCamera = controller.GHCamera;
+            Shapes.SetField(shop, "_editRoomButton", Shapes.Wired(shop, "Edit Rooms", "OnEditRoomsButtonClicked"));
+            Shapes.SetField(shop, "_expandGHButton", Shapes.Wired(shop, "Expand", "UpgradePellano"));
+            Shapes.SetField(shop, "_exitButton", Shapes.Wired(shop, "Exit", "Close"));
             shop.ShopContainer = Child(shop.gameObject, "Shop List", true).AddComponent<ShopFurnitureContainer>();
             shop.ShopContainer.RoomContainer = controller.RoomContainer;
             // The furniture tab's button shows the furniture (the tutorial's furnishing taps it).

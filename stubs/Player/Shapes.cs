@@ -1,8 +1,9 @@
 // Stands in for what the Unity player's scenes and prefabs give every object of a type, where the
 // code depends on it and a blank object lacks it: arrays holding the number of parts the code
 // indexes, the first item of a list that the code clones as its template, the widget or collider
-// that a component finds beside it with GetComponent, and pool sizes. The stand-in's blank fill
-// applies these shapes (EngineLoop.RegisterShape) and fills the parts' own fields.
+// that a component finds beside it with GetComponent, pool sizes, and the handlers that a prefab
+// wires to its buttons. The stand-in's blank fill applies these shapes (EngineLoop.RegisterShape)
+// and fills the parts' own fields.
 using System.Collections.Generic;
 using System.Reflection;
 using TELVILIO;
@@ -55,6 +56,11 @@ namespace Player
                     SetField(settings, field, button);
                 }
             });
+            // A member's level-up shows a row per attribute gained (three at most); the broken
+            // weapon's popup closes with its X; the debug popup's button skips the tutorial.
+            EngineLoop.RegisterShape<PopupSkillUp>(popup => popup.AttrUI = Parts<PlayerAttrUI>(popup, "Attribute", 3));
+            EngineLoop.RegisterShape<PopupWeaponExpired>(popup => popup.CloseButton = Wired(popup, "Close", "Close"));
+            EngineLoop.RegisterShape<PopupDebug>(popup => popup.SkipTutorialButton = Wired(popup, "Skip Tutorial", "SkipTutorial"));
             // The match history lists the last four matches.
             EngineLoop.RegisterShape<PopupMatchHistory>(history => history.MatchHistoryItems = Parts<ItemMatchHistory>(history, "Match", 4));
 
@@ -90,6 +96,12 @@ namespace Player
             });
             // A team setup seat's five weapon slots (main, secondary, knife, two grenades).
             EngineLoop.RegisterShape<PopupTeamSetupBlock>(block => block.Weapons = Parts<PopupTeamSetupWeapon>(block, "Weapon", 5));
+            // The team setup's battle button plays, its X closes it.
+            EngineLoop.RegisterShape<PopupTeamSetup>(setup =>
+            {
+                setup.BattleButton = Wired(setup, "Battle", "Play");
+                setup.CloseButton = Wired(setup, "Close", "Close");
+            });
             EngineLoop.RegisterShape<PopupTeamInfo>(team => team.PlayerCards = Parts<PlayerCardPopupTeamUI>(team, "Member", 5));
             EngineLoop.RegisterShape<PlayerTraitInfoContainer>(traits => traits.TraitInfo = Parts<PlayerTraitInfo>(traits, "Trait", 3));
             // The popups a screen's scene holds start hidden.
@@ -126,6 +138,7 @@ namespace Player
                 item.gameObject.AddComponent<UIWidget>();
                 item.Resources = Objects(item, "Resource", ConstFurniture.ResourceNumber);
                 item.InInventoryCountLabel = Child(Child(item, "Stored").transform, "Count").AddComponent<UILabel>();
+                item.ButtonAction = Wired(item, "Action", "ClickedShopBuyFurniture");
             });
             EngineLoop.RegisterShape<ShopFurnitureContainer>(list => list.Tabs = Parts<BlockToggleVisual>(list, "Tab", System.Enum.GetValues(typeof(ConstFurniture.Types)).Length));
             EngineLoop.RegisterShape<FurnishObjectEditorContainer>(editor =>
@@ -135,6 +148,7 @@ namespace Player
                 editor.ButtonColor.AddComponent<BoxCollider>();
                 editor.Price = Child(editor, "Price").AddComponent<ShopPriceNormal>();
                 Objects(editor.Price, "Price Part", 2);
+                editor.ButtonCancel = Wired(editor, "Cancel", "Cancel");
             });
             EngineLoop.RegisterShape<RoomContainer>(rooms => SetField(rooms, "_roomSelectedAnchors", System.Array.ConvertAll(Objects(rooms, "Anchor", 4), anchor => anchor.transform)));
             EngineLoop.RegisterRunTime<FurnitureContainer>("FurnitureSelected");
@@ -201,7 +215,13 @@ namespace Player
             });
             // The card tabs' template card. The repair popup: its durability icons (MaxDurability,
             // 10), and its repair animation, which ends on the complete block in place of the first.
-            EngineLoop.RegisterShape<TacticCardList>(list => list.CardList = Template<DisplayCard>(list, "Card"));
+            EngineLoop.RegisterShape<TacticCardList>(list =>
+            {
+                // A card's tap puts it in the lineup's cards or takes it out.
+                list.CardList = Template<DisplayCard>(list, "Card");
+                list.CardList[0].CardButton = list.CardList[0].gameObject.AddComponent<UIButton>();
+                list.CardList[0].CardButton.onClick.Add(new EventDelegate(Method(list.CardList[0], "TacticOnClick")));
+            });
             EngineLoop.RegisterShape<TacticPopupRepairSingle>(popup =>
             {
                 Hidden(popup);
@@ -232,6 +252,7 @@ namespace Player
             {
                 frame.Button = Child(frame, "Button").AddComponent<ButtonTELVILIO>();
                 frame.Button.OnFinished.Add(new EventDelegate(frame.ShowPopupProfile));
+                frame.gameObject.AddComponent<DepthManager>();
             });
             EngineLoop.RegisterShape<PopupProfile>(profile =>
             {
@@ -241,6 +262,17 @@ namespace Player
                 profile.SeePotentialButton.OnFinished.Add(new EventDelegate(profile.UnlockedPotentialConfirmation));
                 profile.DrillButton = Child(profile, "Drill").AddComponent<ButtonTELVILIO>();
                 profile.DrillButton.OnFinished.Add(new EventDelegate(profile.DrillPlayer));
+            });
+            // The profiles' close button, over every tab, sends the edits and closes.
+            EngineLoop.RegisterShape<PopupProfileController>(controller =>
+            {
+                controller.Profile = Child(controller, "Profile").AddComponent<PopupProfile>();
+                controller.Profile.CloseButton = Wired(controller, "Close", "PrepareClose");
+            });
+            EngineLoop.RegisterShape<PopupRevealPotential>(popup =>
+            {
+                popup.UnlockRandomButton = Wired(popup, "Unlock Random", "UnlockRandomPotential");
+                popup.UnlockAllButton = Wired(popup, "Unlock All", "UnlockAllPotential");
             });
             EngineLoop.RegisterShape<PopupEverydayLooks>(looks =>
             {
@@ -405,6 +437,14 @@ namespace Player
                 }
             });
             EngineLoop.RegisterShape<BlockRankedSeason>(season => SetField(season, "_rankRewards", Parts<BarRankedReward>(season, "Chest Bar", 2)));
+            // A chest bar's claim button sits in its completed block; the season end's next button.
+            EngineLoop.RegisterShape<BarRankedReward>(bar =>
+            {
+                GameObject completed = Child(bar, "Completed");
+                SetField(bar, "_blockCompleted", completed);
+                SetField(bar, "_buttonClaim", Child(completed.transform, "Claim").AddComponent<ButtonTELVILIO>());
+            });
+            EngineLoop.RegisterShape<PopupEndSeason>(popup => popup.NextButton = Wired(popup, "Next", "OnButtonClicked"));
             EngineLoop.RegisterShape<PopupRankFluctuation>(popup =>
             {
                 popup.EndButton = Child(popup, "End").AddComponent<ButtonTELVILIO>();
@@ -505,6 +545,14 @@ namespace Player
             ButtonTELVILIO button = Child(block.transform, "Button").AddComponent<ButtonTELVILIO>();
             button.OnFinished.Add(new EventDelegate(Method(owner, method)));
             return block;
+        }
+
+        /// <summary>A button under owner that runs owner's method of that name.</summary>
+        internal static ButtonTELVILIO Wired(Component owner, string name, string method)
+        {
+            ButtonTELVILIO button = Child(owner, name).AddComponent<ButtonTELVILIO>();
+            button.OnFinished.Add(new EventDelegate(Method(owner, method)));
+            return button;
         }
 
         private static void Hidden(Component popup)

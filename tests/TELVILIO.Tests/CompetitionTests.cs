@@ -43,7 +43,7 @@ namespace TELVILIO.Tests
         private T Play<T>(PopupTeamSetup setup, int seed) where T : BaseScreen
         {
             _seed = seed;
-            setup.Play();
+            Press(setup.BattleButton);
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is MatchScreen, 30f));
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is ResultScreen, 1500f));
             return ChangeTo<T>(() => { });
@@ -74,7 +74,7 @@ namespace TELVILIO.Tests
             int gcash = Self.GCash;
 
             // Won: back on the mission screen, the stage clear, its rewards and the chest.
-            Assert.Same(missions, Play<MissionScreen>(Shown<PopupTeamSetup>(), 6));
+            Assert.Same(missions, Play<MissionScreen>(Shown<PopupTeamSetup>(), 8));
             MissionStageClear clear = Shown<MissionStageClear>();
             Assert.True(clear.DoneItem.IsNewClear);
             clear.Close();
@@ -100,7 +100,7 @@ namespace TELVILIO.Tests
             Access(stages.GetDetails());
             gcash = Self.GCash;
             string record = world["StageCompletion"]["STS0002"]["WinRecord"].ToString();
-            Assert.Same(missions, Play<MissionScreen>(Shown<PopupTeamSetup>(), 11));
+            Assert.Same(missions, Play<MissionScreen>(Shown<PopupTeamSetup>(), 2));
             Assert.True(EngineLoop.RunUntil(() => !Field<GameObject>(missions, "_overlay").activeSelf, 10f));
             Assert.Null(ShownNow<BasePopup>());
             Assert.Equal(gcash, Self.GCash);
@@ -124,7 +124,7 @@ namespace TELVILIO.Tests
             int gcash = Self.GCash;
 
             // Lost: the cup's play bonus (100 GCash), the cup result, then the cup popup again.
-            Assert.Same(home, Play<HomeScreen>(setup, 1));
+            Assert.Same(home, Play<HomeScreen>(setup, 3));
             TakeRewards();
             Assert.Equal(gcash + 100, Self.GCash);
             Assert.Equal(gcash + 100, (int)ServerChar["GCash"]);
@@ -159,7 +159,7 @@ namespace TELVILIO.Tests
             int gcash = Self.GCash;
 
             // Won: 25 MMR shown rising, then the win bonus (200 GCash).
-            Assert.Same(home, Play<HomeScreen>(Shown<PopupTeamSetup>(), 5));
+            Assert.Same(home, Play<HomeScreen>(Shown<PopupTeamSetup>(), 12));
             PopupRankFluctuation mmr = Shown<PopupRankFluctuation>();
             Assert.Equal("+25", mmr.MMRIncLabel.text);
             Assert.True(EngineLoop.RunUntil(() => mmr.EndButton.gameObject.activeSelf, 10f));
@@ -196,7 +196,8 @@ namespace TELVILIO.Tests
             BarRankedReward[] bars = Field<BarRankedReward[]>(Field<BlockRankedSeason>(Shown<PopupRankedPlay>(), "_blockSeason"), "_rankRewards");
             Assert.True(Field<GameObject>(bars[0], "_blockCompleted").activeSelf);
             Assert.True(Field<GameObject>(bars[1], "_blockProgress").activeSelf);
-            Tap(Field<ButtonTELVILIO>(bars[0], "_buttonClaim"));
+            ButtonTELVILIO claim = Field<ButtonTELVILIO>(bars[0], "_buttonClaim");
+            Press(claim);
             TakeRewards();
 
             // Win chest: 300 GCash; the chest starts again after its cooldown, which the bar shows.
@@ -207,6 +208,7 @@ namespace TELVILIO.Tests
             Assert.True((int)chest["ActiveTimestamp"] > GameServer.Server.Now());
             Assert.Equal((int)chest["ActiveTimestamp"], SelfUserData.GetInstance().UserInventory.RankedChest[0].ActiveTimestamp);
             Assert.True(EngineLoop.RunUntil(() => Field<GameObject>(bars[0], "_blockClaimed").activeSelf, 5f));
+            Assert.False(claim.gameObject.activeInHierarchy);
             AssertRefused(done => PellanoRequestHandler.ClaimRankedChest(0, rewards => done()));
         }
 
@@ -244,13 +246,13 @@ namespace TELVILIO.Tests
 
             PopupEndSeason season = Shown<PopupEndSeason>(30f);
             Assert.Equal(1200, Self.SeasonReward.HighestValue);
-            season.OnButtonClicked();
+            Press(season.NextButton);
             Assert.Equal("You have received the Silver reward", season.ContentLabel.text);
-            season.OnButtonClicked();
+            Press(season.NextButton);
             TakeRewards();
             Assert.Equal("+1100", season.MMRBonusLabel.text);
-            season.OnButtonClicked();
-            season.OnButtonClicked();
+            Press(season.NextButton);
+            Press(season.NextButton);
 
             Assert.True(EngineLoop.RunUntil(() => !season.gameObject.activeInHierarchy, 5f));
             Assert.Equal(gcash + 1500, Self.GCash);

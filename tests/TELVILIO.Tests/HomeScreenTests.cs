@@ -31,9 +31,14 @@ namespace TELVILIO.Tests
             Assert.True(EngineLoop.RunUntil(() => !_home.BlockingManager.IsBlocking && ShownNow<BasePopup>() == null, 10f));
         }
 
-        /// <summary>Taps the first chest and starts it; the popup that the next tap on it shows.</summary>
+        /// <summary>Taps the first chest and closes its popup with the X (home goes on), taps it
+        /// again and starts it; the popup that the next tap on it shows.</summary>
         private PopupUnlockBox StartChest()
         {
+            _home.RewardBoxList[0].OnClickRewardBox();
+            Press(Shown<PopupUnlockBox>().ButtonClose);
+            Settled();
+            Assert.Equal(-1, Inventory.BoxSlot.ActiveBox);
             _home.RewardBoxList[0].OnClickRewardBox();
             Tap(Shown<PopupUnlockBox>().Opt1ButtonActivate);
             Settled();

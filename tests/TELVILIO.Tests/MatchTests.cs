@@ -45,7 +45,7 @@ namespace TELVILIO.Tests
             PopupTeamSetup setup = Shown<PopupTeamSetup>();
             Assert.True(setup.BattleButton.isEnabled);
 
-            setup.Play();
+            Press(setup.BattleButton);
             Assert.True(EngineLoop.RunUntil(() => MatchScreen.GetInstance() != null && MatchScreen.GetInstance().Match != null
                 && MatchScreen.GetInstance().Match.State == MatchController.GameState.Running, 30f));
             return MatchScreen.GetInstance().Match;
@@ -69,7 +69,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void BotMatchPlaysRoundsToTheFinalizedResult()
         {
-            MatchController match = StartMatch(6);
+            MatchController match = StartMatch(8);
             DataMatchStat stat = DataMatchStat.GetInstance();
             SelfUserData self = SelfUserData.GetInstance();
             int gcash = self.UserCharData.GCash;

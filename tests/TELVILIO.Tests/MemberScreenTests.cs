@@ -37,6 +37,28 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
+        public void PendingExpLevelsAMemberUpInTheHomeChain()
+        {
+            // Ardi is back with 500 Exp pending: home claims it, and the skill-up popup steps
+            // through the three levels gained, the first raising three attributes.
+            Server.Data.Content["NewUser"]["UserPlayerList"][0]["PendingExp"] = 500;
+            StartOnTheDay();
+            PopupSkillUp skillUp = Shown<PopupSkillUp>();
+            Assert.Equal("Ardi", skillUp.PlayerName.text);
+            Assert.Equal(3, skillUp.AttrUI.Count(row => row.gameObject.activeSelf));
+            foreach (string label in new[] { "CONTINUE", "CONTINUE", "OK" })
+            {
+                EngineLoop.RunFor(5f);
+                Assert.Equal(label, skillUp.ButtonLabel.text);
+                Press(skillUp.ButtonOK);
+            }
+
+            Assert.True(EngineLoop.RunUntil(() => !HomeScreen.GetInstance().BlockingManager.IsBlocking, 10f));
+            Assert.Equal(4, Self.GetPlayer("ply0001").Level);
+            Assert.Equal(4, (int)ServerPlayer("ply0001")["Level"]);
+        }
+
+        [Fact]
         public void TheListSortsFiltersAndOpensAMembersProfile()
         {
             MemberListScreen screen = OpenMembers();
@@ -123,7 +145,7 @@ namespace TELVILIO.Tests
         {
             PopupProfileController profile = Profile(OpenMembers(), "Ardi");
             Press(profile.Profile.SeePotentialButton);
-            Shown<PopupRevealPotential>().UnlockRandomPotential();
+            Press(Shown<PopupRevealPotential>().UnlockRandomButton);
             GeneralPopUpConfirmation info = Shown<GeneralPopUpConfirmation>();
             Assert.Contains("1 of 9 potential revealed", info.TextOnlyLabel.text);
             string revealed = Self.GetPlayer("ply0001").Potential.Revealed.Single();
@@ -151,7 +173,7 @@ namespace TELVILIO.Tests
             Assert.Equal("CT Urban", urban.Name.text);
             urban.SelectSkin();
             urban.EquipSkin();
-            profile.PrepareClose();
+            Press(profile.Profile.CloseButton);
             Assert.True(EngineLoop.RunUntil(() => !profile.gameObject.activeSelf, 5f));
 
             SelfUserPlayerData budi = Self.GetPlayer("ply0006");

@@ -33,7 +33,7 @@ namespace TELVILIO.Tests
             room.ChangeToEditMode();
             Assert.True(shop.ShopFooter.activeInHierarchy);
             list.FilterFurniture();
-            Item(list, "OBF0002").ClickedShopBuyFurniture();
+            Press(Item(list, "OBF0002").ButtonAction);
             FurnitureModel bed = room.FurContainer.FurnitureSelected;
             Assert.Equal("800", editor.Price.PriceLabel.text);
             editor.Confirm();
@@ -41,8 +41,12 @@ namespace TELVILIO.Tests
             Assert.Equal(4200, self.GCash);
             Assert.Null(ShownNow<PopupPellanoMilestone>());
             list.FilterAppliance();
-            Item(list, "OBA0006").ClickedShopBuyFurniture();
+            Press(Item(list, "OBA0006").ButtonAction);
             FurnitureModel tv = room.FurContainer.FurnitureSelected;
+            // Where the camera looks, on the bed, it can't be placed.
+            editor.Confirm();
+            Press(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            Assert.Equal(FurnitureContainer.FurniturePlacementErrors.CollideWithObjects, room.FurContainer.PlacementErrors.Single());
             tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
             editor.Confirm();
             PopupPellanoMilestone milestone = Shown<PopupPellanoMilestone>();
@@ -73,7 +77,7 @@ namespace TELVILIO.Tests
             ShopFurnitureItem stored = Item(list, "OBA0006");
             Assert.Equal("x1", stored.InInventoryCountLabel.text);
             Assert.True(stored.InInventoryCountLabel.gameObject.activeInHierarchy);
-            stored.ClickedShopBuyFurniture();
+            Press(stored.ButtonAction);
             tv = room.FurContainer.FurnitureSelected;
             tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
             editor.Confirm();
@@ -92,35 +96,35 @@ namespace TELVILIO.Tests
             // expanded, which leaves too little for another television.
             RoomTileController baseTile = room.RoomContainer.GetComponentsInChildren<RoomModel>().Single(r => r.IsBase).GetComponentInChildren<RoomTileController>();
             list.FilterFloor();
-            Item(list, "OBL0002").ClickedShopBuyFurniture();
+            Press(Item(list, "OBL0002").ButtonAction);
             baseTile.SendMessage("OnClick");
             room.FurnishController.PaintEditorObject.Confirm();
             EngineLoop.RunFor(1.5f);
             list.FilterWallpaper();
-            Item(list, "OBW0002").ClickedShopBuyFurniture();
+            Press(Item(list, "OBW0002").ButtonAction);
             baseTile.SendMessage("OnClick");
             room.FurnishController.PaintEditorObject.Confirm();
             EngineLoop.RunFor(1.5f);
             list.FilterRoom();
-            Item(list, "RM0001").ClickedShopBuyFurniture();
+            Press(Item(list, "RM0001").ButtonAction);
             room.FurnishController.RoomEditorObject.Confirm();
             EngineLoop.RunFor(1.5f);
-            shop.UpgradePellano();
+            Press(Field<ButtonTELVILIO>(shop, "_expandGHButton"));
             Tap(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
             EngineLoop.RunFor(0.5f);
             Assert.Equal(3900 - 200 - 200 - 1000 - 2000, self.GCash);
             Assert.Equal(2, pellano.ExpansionLevel);
             list.FilterAppliance();
-            Item(list, "OBA0006").ClickedShopBuyFurniture();
+            Press(Item(list, "OBA0006").ButtonAction);
             editor.Confirm();
             GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
             Assert.Equal("Not enough GCash", notice.TitleLabel.text);
             Tap(notice.ButtonList[0]);
             EngineLoop.RunFor(0.5f);
-            editor.Cancel();
+            Press(editor.ButtonCancel);
 
             // Leaving edit mode sends the room; the server ends where the client is.
-            shop.Close();
+            Press(Field<ButtonTELVILIO>(shop, "_exitButton"));
             Assert.Equal(EnumPellano.PlayMode, room.PellanoState);
             Assert.False(shop.gameObject.activeSelf);
             Assert.True(EngineLoop.RunUntil(() => { lock (Server.Lock) { return (int)Details["UserCharData"]["GCash"] == 500; } }, 20f));

@@ -80,15 +80,21 @@ namespace TELVILIO.Tests
         /// home with its popup chain and the transition at their end.</summary>
         protected HomeScreen StartAtHome()
         {
+            StartOnTheDay();
+            HomeScreen home = HomeScreen.GetInstance();
+            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
+            return home;
+        }
+
+        /// <summary>The start for a user back on the day, to the cups of the day, closed.</summary>
+        protected void StartOnTheDay()
+        {
             JObject user = (JObject)Server.Data.Content["NewUser"];
             user["UserNews"] = new JArray();
             JObject claimed = new JObject { { "LastClaimed", GameServer.Server.Now() }, { "LoginCount", 1 } };
             user["UserCharData"]["DailyLogin"] = new JObject { { "GR0001", claimed }, { "GR0002", claimed.DeepClone() } };
             StartGame();
             Shown<PopupCupToday>(30f).Close();
-            HomeScreen home = HomeScreen.GetInstance();
-            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
-            return home;
         }
 
         /// <summary>A new start of the game as the player runs it: a fresh world, the start

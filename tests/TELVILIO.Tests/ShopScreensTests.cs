@@ -62,7 +62,7 @@ namespace TELVILIO.Tests
             {
                 deal["Weight"] = 0;
             }
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
             Assert.Equal(new[] { "DLA0001", "DLA0002", "DLA0003" }, Char.DailyDeals.ListDeals);
 
             for (int i = 0; i < 2; i++)
@@ -127,7 +127,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void BothExchangesTurnGemsIntoCurrency()
         {
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
             Press(shop.ButtonTabExchange);
 
             foreach (ShopItemDeals exchange in shop.DisplayBundle.ListExchange.Take(2))
@@ -143,7 +143,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void CardPacksShowTheCardsTheyGive()
         {
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
 
             // The deals row goes on with the packs: Regular (20 Gems), then Steel (50 Gems).
             for (int pack = 0; pack < 2; pack++)
@@ -169,7 +169,8 @@ namespace TELVILIO.Tests
         public void WeaponIsBoughtFromItsTab()
         {
             Server.Data.Content["NewUser"]["UserCharData"]["BCoins"] = 1500;
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            Server.Data.Content["NewUser"]["UserCharData"]["Gems"] = 300;
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
             // Every weapon is new to the user: each kind has its badge until its cards are seen.
             GameObject[] badges = shop.DisplayItem.NotifWeaponType;
             Assert.True(badges[0].activeSelf && badges[1].activeSelf);
@@ -177,25 +178,45 @@ namespace TELVILIO.Tests
             Assert.False(badges[0].activeSelf);
             Assert.True(badges[1].activeSelf);
 
-            // The rifle tab's first card, Rifle Mk1, bought at the buy popup's 12 points of
-            // durability at 100 BCoins each.
-            Press(shop.DisplayItem.Container.CardList.First(card => card.gameObject.activeInHierarchy).BuyButton);
-            Shown<PopupBuyWeapon>().BuyWithCash();
+            // The rifle tab's cards show the Gems of a point of durability; the buy popup opens on
+            // 12 points at that and the BCoins price each. Rifle Mk1 is paid in BCoins; Rifle Mk2's
+            // BCoins are more than the user has left, its Gems are paid.
+            ShopCardUI[] cards = shop.DisplayItem.Container.CardList.Where(card => card.gameObject.activeInHierarchy).Take(2).ToArray();
+            Assert.Equal("10", cards[0].BuyPrice.PriceNormal.PriceLabel.text);
+            Assert.Equal("20", cards[1].BuyPrice.PriceNormal.PriceLabel.text);
+            Press(cards[0].BuyButton);
+            PopupBuyWeapon popup = Shown<PopupBuyWeapon>();
+            Assert.Equal(1200.DisplayCurrency(), popup.Price.TopPriceNormal.PriceLabel.text);
+            Assert.Equal("120", popup.Price.BottomPriceNormal.PriceLabel.text);
+            popup.BuyWithCash();
+            TakeRewards();
+            Press(cards[1].BuyButton);
+            popup = Shown<PopupBuyWeapon>();
+            Assert.Equal("240", popup.Price.BottomPriceNormal.PriceLabel.text);
+            popup.BuyWithCash();
+            GeneralPopUpConfirmation notice = Shown<GeneralPopUpConfirmation>();
+            Assert.Equal("Not Enough B-Coins", notice.TitleLabel.text);
+            Press(notice.ButtonList[0]);
+            popup.BuyWithCredit();
             TakeRewards();
 
             AssertBalances(shop);
             Assert.Equal(1500 - 1200, Char.BCoins);
+            Assert.Equal(300 - 240, Char.Gems);
             JObject weapons = (JObject)ServerData("UserInventory")["WeaponList"];
-            string gid = weapons.Properties().Single(w => (string)w.Value["WeaponID"] == "PRG0001" && (int)w.Value["Durability"] == 12).Name;
-            Assert.Equal("PRG0001", Inventory.WeaponList[gid].WeaponID);
-            Assert.Equal(12, Inventory.WeaponList[gid].Durability);
+            foreach (string id in new[] { "PRG0001", "PRG0002" })
+            {
+                string gid = weapons.Properties().Single(w => (string)w.Value["WeaponID"] == id && (int)w.Value["Durability"] == 12).Name;
+                Assert.Equal(id, Inventory.WeaponList[gid].WeaponID);
+                Assert.Equal(12, Inventory.WeaponList[gid].Durability);
+            }
             Assert.Equal(weapons.Count, Inventory.WeaponList.Count);
         }
 
         [Fact]
         public void SkinIsBoughtFromItsTab()
         {
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
             Press(shop.ButtonTabSkin);
             shop.DisplayItem.TabHead();
 
@@ -216,7 +237,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void RealMoneyBundleIsRefusedUnpaid()
         {
-            ShopScreen shop = Open<ShopScreen>(home => home.ChangeScreenShop());
+            ShopScreen shop = Open<ShopScreen>(home => Press(home.ShopButton));
 
             // The gem pack costs real money: confirmed, it is refused, and nothing is given.
             Press(shop.DisplayBundle.ListBundle[1].ButtonAction);

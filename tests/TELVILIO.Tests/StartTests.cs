@@ -62,8 +62,17 @@ namespace TELVILIO.Tests
             Assert.All(new[] { "GR0001", "GR0002" }, id => Assert.Equal(1, (int)server["DailyLogin"][id]["LoginCount"]));
             Assert.Empty(self.DailyRewardAvailable());
 
-            // Behind the popups the members walk the room and one settles at a piece of furniture.
-            Assert.True(EngineLoop.RunUntil(() => home.Controller.Member.PlayersInPellano.Any(m => m.State == GHPlayerController.GHPlayerState.Interact), 120f));
+            // Behind the popups the members walk the room and settle at its pieces: after a turn at
+            // a gaming PC a member has Exp pending, which the room sends to the server.
+            Assert.True(EngineLoop.RunUntil(() => SelfUserData.GetInstance().UserPlayerList.Any(p => p.PendingExp > 0), 300f));
+            JArray players = (JArray)Server.Users.Values.Single().Details["UserPlayerList"];
+            Assert.True(EngineLoop.RunUntil(() =>
+            {
+                lock (Server.Lock)
+                {
+                    return SelfUserData.GetInstance().UserPlayerList.All(p => p.PendingExp == (int)players.Single(q => (string)q["PlayerID"] == p.PlayerID)["PendingExp"]);
+                }
+            }, 10f));
         }
     }
 }

@@ -64,7 +64,7 @@ namespace TELVILIO.Tests
             Tap(Field<ButtonTELVILIO>(Shown<PopupRankedPlay>(), "_buttonPlay"));
             PopupTeamSetup setup = Shown<PopupTeamSetup>();
             Assert.True(setup.BattleButton.isEnabled);
-            setup.Play();
+            Press(setup.BattleButton);
         }
 
         /// <summary>The game names fixed ports; its manager gets controllers for the stand-ins' free ports.</summary>

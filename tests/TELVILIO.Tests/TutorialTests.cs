@@ -9,16 +9,21 @@ namespace TELVILIO.Tests
     /// <summary>A new user's tutorial, from the start: the intro, then each section on its screen.</summary>
     public class TutorialTests : ServerSession
     {
-        /// <summary>A new user; the mission's match is drawn from fixed seeds (the server draws
-        /// them otherwise), which the user loses.</summary>
+        /// <summary>A new user; the mission's and the ranked match are drawn from fixed seeds, the
+        /// ranked one's sides fixed (the server draws them otherwise): the user loses the first.</summary>
         public TutorialTests()
         {
             Server.Data.Content["NewUser"]["UserCharData"]["Tutorial"]["Progress"] = 0;
             SeedMatches("mission.create", () => 1);
+            SeedMatches("rankedplay.create", () => 1, match =>
+            {
+                match["FirstSide"] = 0;
+                match["LastSide"] = 1;
+            });
         }
 
         [Fact]
-        public void NewUserPlaysTheIntroAndRegistersTheTeam()
+        public void NewUserPlaysTheTutorialToItsEnd()
         {
             // A new user's start opens the intro; its two groups lead to the home screen.
             EngineLoop.Reset();
@@ -81,6 +86,73 @@ namespace TELVILIO.Tests
             Home();
             Group("12");
             Assert.Equal("Night Owls", SelfUserData.GetInstance().UserCharData.Team.Name);
+            // The first chest: the groups tap it and unlock it, then open it at once for its rewards.
+            foreach (string code in new[] { "12", "12b", "12c", "12d" })
+            {
+                TapThrough(code);
+            }
+            TakeRewards();
+            Assert.Equal(TutorialManager.OpenChestSection, Progress());
+
+            // The recruit section: the scout's free premium scout presents a player; back home.
+            TapThrough("12e");
+            TapThrough("13");
+            PanelGetPlayer panel = Field<PanelGetPlayer>(BaseScreen.GetBaseInstance(), "_getPlayer");
+            Assert.True(EngineLoop.RunUntil(() => panel.Podium.Info.gameObject.activeInHierarchy && !panel.OverlayCollider.activeSelf, 10f));
+            Press(panel.Podium.Info.OkButton);
+            TapThrough("13b");
+            Assert.Equal(TutorialManager.RecruitSection, Progress());
+            ChangeTo<HomeScreen>(((ScoutScreen)BaseScreen.GetBaseInstance()).GoToHomeScreen);
+
+            // The tactic section: the lineup, its weapons and the card that the groups upgrade
+            // and put in, saved on the way home.
+            foreach (string code in new[] { "14", "15", "15b", "15b2", "15d", "15e", "15f", "15h", "16", "16b" })
+            {
+                TapThrough(code);
+            }
+            TakeRewards();
+            TapThrough("16c");
+            TapThrough("16d");
+
+            // The ranked section: its groups open the ranked play and start its one-round match;
+            // back home, its reward and the broken weapon's popup, closed with its X.
+            foreach (string code in new[] { "17", "17a", "17b", "17d" })
+            {
+                TapThrough(code);
+            }
+            Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen, 900f));
+            Assert.Equal(TutorialManager.RankedMatchSection, Progress());
+            TakeRewards();
+            Press(Shown<PopupWeaponExpired>().CloseButton);
+
+            // The furnish section: the groups buy the first furniture, the user places it and steps
+            // through the room's milestone, and the groups lead on to the shop.
+            foreach (string code in new[] { "18", "18b", "19", "19a" })
+            {
+                TapThrough(code);
+            }
+            HomeScreen.GetInstance().FurnishController.FurnitureEditorObject.Confirm();
+            PopupPellanoMilestone milestone = Shown<PopupPellanoMilestone>();
+            milestone.Next();
+            TakeRewards();
+            milestone.Next();
+            TapThrough("19b");
+            Assert.Equal(TutorialManager.FurnishSection, Progress());
+            TapThrough("19c");
+
+            // The shop section buys the day's deal; back home, the daily logins and the last group.
+            TapThrough("20");
+            TakeRewards();
+            TapThrough("20c");
+            PopUpFifteenClaimDailyRewards fifteen = Shown<PopUpFifteenClaimDailyRewards>();
+            Tap(Field<GameObject>(fifteen, "_blockClaim").transform.GetComponentInChildren<ButtonTELVILIO>());
+            TakeRewards();
+            Shown<PopupClaimDailyRewards>().OnClickClaim();
+            TakeRewards();
+            TapThrough("21");
+            Assert.Equal(TutorialManager.FinalSection, Progress());
+            Assert.Equal(TutorialManager.FinalSection, SelfUserData.GetInstance().UserCharData.Tutorial.Progress);
+            Assert.IsType<HomeScreen>(BaseScreen.GetBaseInstance());
         }
 
         private int Progress()

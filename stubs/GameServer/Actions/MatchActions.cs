@@ -260,7 +260,6 @@ namespace GameServer
             player["Stamina"] = server.Data.Content["StaticConfig"]["General"]["MaxStamina"];
             player["MatchStats"] = new JObject { { "Kill", 0 }, { "Death", 0 }, { "Assist", 0 } };
             player["BaseAttr"] = player["CurrentAttr"].DeepClone();
-            player["Traits"] = new JArray();
             return player;
         }
 
