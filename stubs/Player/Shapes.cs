@@ -250,18 +250,14 @@ namespace Player
             EngineLoop.RegisterShape<BlockMemberDrillTrainingItem>(item => item.XPBar = Child(item, "XP Bar").AddComponent<BarVisualPreview>());
             EngineLoop.RegisterShape<PlayerFrameDisplay>(frame =>
             {
-                frame.Button = Child(frame, "Button").AddComponent<ButtonTELVILIO>();
-                frame.Button.OnFinished.Add(new EventDelegate(frame.ShowPopupProfile));
+                frame.Button = Wired(frame, "Button", "ShowPopupProfile");
                 frame.gameObject.AddComponent<DepthManager>();
             });
             EngineLoop.RegisterShape<PopupProfile>(profile =>
             {
-                profile.DismissButton = Child(profile, "Dismiss").AddComponent<ButtonTELVILIO>();
-                profile.DismissButton.OnFinished.Add(new EventDelegate(profile.DismissPlayer));
-                profile.SeePotentialButton = Child(profile, "See Potential").AddComponent<ButtonTELVILIO>();
-                profile.SeePotentialButton.OnFinished.Add(new EventDelegate(profile.UnlockedPotentialConfirmation));
-                profile.DrillButton = Child(profile, "Drill").AddComponent<ButtonTELVILIO>();
-                profile.DrillButton.OnFinished.Add(new EventDelegate(profile.DrillPlayer));
+                profile.DismissButton = Wired(profile, "Dismiss", "DismissPlayer");
+                profile.SeePotentialButton = Wired(profile, "See Potential", "UnlockedPotentialConfirmation");
+                profile.DrillButton = Wired(profile, "Drill", "DrillPlayer");
             });
             // The profiles' close button, over every tab, sends the edits and closes.
             EngineLoop.RegisterShape<PopupProfileController>(controller =>
@@ -445,11 +441,7 @@ namespace Player
                 SetField(bar, "_buttonClaim", Child(completed.transform, "Claim").AddComponent<ButtonTELVILIO>());
             });
             EngineLoop.RegisterShape<PopupEndSeason>(popup => popup.NextButton = Wired(popup, "Next", "OnButtonClicked"));
-            EngineLoop.RegisterShape<PopupRankFluctuation>(popup =>
-            {
-                popup.EndButton = Child(popup, "End").AddComponent<ButtonTELVILIO>();
-                popup.EndButton.OnFinished.Add(new EventDelegate(Method(popup, "Close")));
-            });
+            EngineLoop.RegisterShape<PopupRankFluctuation>(popup => popup.EndButton = Wired(popup, "End", "Close"));
 
             // Achievements (home): the three category tabs, siblings under one parent in the
             // Category order, each a button switching to itself, its count in a badge that hides;

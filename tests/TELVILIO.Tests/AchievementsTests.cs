@@ -22,7 +22,7 @@ namespace TELVILIO.Tests
             Assert.True(EngineLoop.RunUntil(() => BaseScreen.GetBaseInstance() is HomeScreen && ShownNow<PopupNews>() != null, 30f));
             HomeScreen home = (HomeScreen)BaseScreen.GetBaseInstance();
             SelfUserCharData self = SelfUserData.GetInstance().UserCharData;
-            JObject server = (JObject)Server.Users.Values.Single().Details["UserCharData"];
+            JObject server = (JObject)Details["UserCharData"];
 
             // The first chest, started and then opened at once with gems; its rewards tapped through.
             home.RewardBoxList[0].OnClickRewardBox();

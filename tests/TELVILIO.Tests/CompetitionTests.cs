@@ -34,7 +34,6 @@ namespace TELVILIO.Tests
         }
 
         private JObject NewUser { get { return (JObject)Server.Data.Content["NewUser"]; } }
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
         private JObject ServerChar { get { return (JObject)Details["UserCharData"]; } }
         private static SelfUserCharData Self { get { return SelfUserData.GetInstance().UserCharData; } }
 

@@ -17,7 +17,6 @@ namespace TELVILIO.Tests
             Assert.True(Login());
         }
 
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
         private JObject ServerChar { get { return (JObject)Details["UserCharData"]; } }
         private SelfUserData Self { get { return SelfUserData.GetInstance(); } }
 

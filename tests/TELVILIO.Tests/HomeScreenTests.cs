@@ -19,7 +19,6 @@ namespace TELVILIO.Tests
             _home = StartAtHome();
         }
 
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
         private JObject ServerChar { get { return (JObject)Details["UserCharData"]; } }
         private JObject ServerSlot { get { return (JObject)Details["UserInventory"]["BoxSlot"]; } }
         private SelfUserCharData Self { get { return SelfUserData.GetInstance().UserCharData; } }

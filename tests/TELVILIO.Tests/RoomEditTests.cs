@@ -11,7 +11,6 @@ namespace TELVILIO.Tests
     /// the game-server stand-in.</summary>
     public class RoomEditTests : ServerSession
     {
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
 
         [Fact]
         public void TheEditWalkFurnishesPaintsBuildsAndExpandsAsTheServerAgrees()

@@ -12,7 +12,6 @@ namespace TELVILIO.Tests
     /// </summary>
     public class ScoutScreenTests : ServerSession
     {
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
         private static SelfUserData Self { get { return SelfUserData.GetInstance(); } }
 
         public ScoutScreenTests()

@@ -20,6 +20,9 @@ namespace TELVILIO.Tests
         private readonly string _prefs = Path.Combine(Path.GetTempPath(), "telvilio-" + Guid.NewGuid().ToString("N") + ".json");
         protected readonly GameServer.Server Server = new GameServer.Server();
 
+        /// <summary>The one user's details on the server.</summary>
+        protected JObject Details { get { return Server.Users.Values.Single().Details; } }
+
         protected ServerSession()
         {
             Environment.SetEnvironmentVariable("UNITY_PLAYERPREFS", _prefs);

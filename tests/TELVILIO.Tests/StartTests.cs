@@ -53,7 +53,7 @@ namespace TELVILIO.Tests
             // client and server agree on (both claims paid 500).
             Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
             SelfUserCharData self = SelfUserData.GetInstance().UserCharData;
-            JObject server = (JObject)Server.Users.Values.Single().Details["UserCharData"];
+            JObject server = (JObject)Details["UserCharData"];
             Assert.True(EngineLoop.RunUntil(() => home.GCashLabel.text == UtilTextFormat.FormatNumber(self.GCash), 5f), home.GCashLabel.text);
             Assert.Equal(UtilTextFormat.FormatNumber(self.BCoins), home.BCoinsLabel.text);
             Assert.Equal(UtilTextFormat.FormatNumber(self.Gems), home.GemsLabel.text);
@@ -65,7 +65,7 @@ namespace TELVILIO.Tests
             // Behind the popups the members walk the room and settle at its pieces: after a turn at
             // a gaming PC a member has Exp pending, which the room sends to the server.
             Assert.True(EngineLoop.RunUntil(() => SelfUserData.GetInstance().UserPlayerList.Any(p => p.PendingExp > 0), 300f));
-            JArray players = (JArray)Server.Users.Values.Single().Details["UserPlayerList"];
+            JArray players = (JArray)Details["UserPlayerList"];
             Assert.True(EngineLoop.RunUntil(() =>
             {
                 lock (Server.Lock)

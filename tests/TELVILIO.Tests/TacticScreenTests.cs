@@ -12,7 +12,6 @@ namespace TELVILIO.Tests
     /// </summary>
     public class TacticScreenTests : ServerSession
     {
-        private JObject Details { get { return Server.Users.Values.Single().Details; } }
         private static SelfUserData Self { get { return SelfUserData.GetInstance(); } }
         private JToken NewUser { get { return Server.Data.Content["NewUser"]; } }
 

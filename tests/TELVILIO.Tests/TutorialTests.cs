@@ -74,7 +74,7 @@ namespace TELVILIO.Tests
             register.OnRegisterClick();
             TeamFormTutorialSequence team = (TeamFormTutorialSequence)Group("11").TutorialList[0];
             Assert.Equal("Night Owls", team.TeamLabel.text);
-            JToken charData = Server.Users.Values.Single().Details["UserCharData"];
+            JToken charData = Details["UserCharData"];
             Assert.Equal("Night Owls", (string)charData["UserName"]);
             Assert.Equal("Night Owls", (string)charData["TeamData"]["Name"]);
             Assert.Equal(RegisterTutorialSequence.AvailLogo[2], (string)charData["TeamData"]["Logo"]);
@@ -157,7 +157,7 @@ namespace TELVILIO.Tests
 
         private int Progress()
         {
-            return (int)Server.Users.Values.Single().Details["UserCharData"]["Tutorial"]["Progress"];
+            return (int)Details["UserCharData"]["Tutorial"]["Progress"];
         }
 
         /// <summary>The tutorial group of that code, once it shows and the screen takes taps (no

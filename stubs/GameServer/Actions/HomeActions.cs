@@ -420,7 +420,26 @@ namespace GameServer
 
             JObject reply = rewards.Reply();
             reply["RewardID"] = rewardID;
+            if (MiscActions.InSection(context.User, TutorialManager.DailyLoginSection))
+            {
+                GiveStarterChest(context);
+            }
             return reply;
+        }
+
+        /// <summary>The tutorial's daily login also gives the starter chest, timing in the first
+        /// slot, as the client does.</summary>
+        private static void GiveStarterChest(ActionContext context)
+        {
+            JObject slot = (JObject)Economy.Inventory(context)["BoxSlot"];
+            slot["BoxList"][0] = ConstTutorial.StarterPackage;
+            slot["BoxCount"] = (int)slot["BoxCount"] + 1;
+            if ((int)slot["ActiveBox"] > -1)
+            {
+                ((JArray)slot["OpenBox"]).Add((int)slot["ActiveBox"]);
+            }
+            slot["ActiveBox"] = 0;
+            slot["OpenTimestamp"] = Server.Now() + (int)context.Server.Data.Find("GameChest", "ChestID", ConstTutorial.StarterPackage)["UnlockTime"];
         }
 
         private static JToken ReadNews(ActionContext context)

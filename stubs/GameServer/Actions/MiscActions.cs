@@ -276,8 +276,7 @@ namespace GameServer
         }
 
         /// <summary>The action that ends that section of the tutorial (TutorialManager's numbers):
-        /// done by a user in the section, it keeps the step the client takes with it. The daily
-        /// login's also gives the starter chest, timing in the first slot, as the client does.</summary>
+        /// done by a user in the section, it keeps the step the client takes with it.</summary>
         public static Func<ActionContext, JToken> EndsSection(int section, Func<ActionContext, JToken> action)
         {
             return context =>
@@ -286,18 +285,6 @@ namespace GameServer
                 if (InSection(context.User, section))
                 {
                     context.User.Details["UserCharData"]["Tutorial"]["Progress"] = section;
-                    if (section == TutorialManager.DailyLoginSection)
-                    {
-                        JObject slot = (JObject)context.User.Details["UserInventory"]["BoxSlot"];
-                        slot["BoxList"][0] = ConstTutorial.StarterPackage;
-                        slot["BoxCount"] = (int)slot["BoxCount"] + 1;
-                        if ((int)slot["ActiveBox"] > -1)
-                        {
-                            ((JArray)slot["OpenBox"]).Add((int)slot["ActiveBox"]);
-                        }
-                        slot["ActiveBox"] = 0;
-                        slot["OpenTimestamp"] = Server.Now() + (int)context.Server.Data.Find("GameChest", "ChestID", ConstTutorial.StarterPackage)["UnlockTime"];
-                    }
                 }
                 return reply;
             };
