@@ -39,6 +39,7 @@ namespace TELVILIO
 		Dictionary<string, string> GetCardPairing(BaseUserCards card)
 		{
 			var output = new Dictionary<string, string>();
+			var totals = new Dictionary<string, int>();
 			if (card != null)
 			{
 				foreach (var effect in card.Effects)
@@ -46,10 +47,12 @@ namespace TELVILIO
 					if (string.Equals(effect.Type, "Stats"))
 					{
 						string attr = effect.Attr;
-						// A Value of 5 becomes "+5".
-						string value = string.Format(AttrFormat, effect.Value);
-						// Two Stats effects with the same Attr make Add throw.
-						output.Add(attr, value);
+						// Stats effects with the same Attr add up, as in TotalAttribute.
+						int total;
+						totals.TryGetValue(attr, out total);
+						totals[attr] = total + effect.Value;
+						// A total of 5 becomes "+5".
+						output[attr] = string.Format(AttrFormat, totals[attr]);
 					}
 				}
 			}
