@@ -45,6 +45,7 @@ namespace TELVILIO {
 		public void StartAnimation () {
 			StopAnimation();
 			_currentPos = 0;
+			_isSkip = false;
 			_strLen = _stringTarget.Length;
 			_currCycle = StartCoroutine(TextAnimation());
 		}
@@ -55,9 +56,9 @@ namespace TELVILIO {
 		
 		private IEnumerator TextAnimation () {
 			do {
-				// Always advances at least one character before waiting, so an empty target still
+				// Advances at most one character, up to the end, before waiting, so an empty target still
 				// waits one cycle before the callback runs.
-				_currentPos = _isSkip ? _strLen : _currentPos + 1;
+				_currentPos = _isSkip ? _strLen : Mathf.Min(_currentPos + 1, _strLen);
 				Label.text = _stringTarget.Substring(0, _currentPos);
 				yield return new WaitForSeconds(_cycleTime);
 			} while (_currentPos < _strLen);
