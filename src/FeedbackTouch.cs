@@ -21,7 +21,7 @@ namespace TELVILIO
 
 		private void Start ()
 		{
-			// Static NGUI events; nothing here unsubscribes them, so the handlers outlive this
+			// Static NGUI events; OnDestroy unsubscribes them, so the handlers do not outlive this
 			// object.
 			UICamera.onPress += PressParticle;
 			UICamera.onDragEnd += DragEnd;
@@ -33,6 +33,12 @@ namespace TELVILIO
 			_touchPool = new ObjectPool<TimePoolItem>("Prefab 3D/Touch Particle", 10, TouchPool);
 			_trailParticle = UtilGeneral.InstantiateObject("Prefab 3D/Trail Particle", transform);
 			_trailParticle.SetActive(false);
+		}
+
+		private void OnDestroy ()
+		{
+			UICamera.onPress -= PressParticle;
+			UICamera.onDragEnd -= DragEnd;
 		}
 
 		private void Update ()
