@@ -138,8 +138,8 @@ namespace TELVILIO
 				// The z comparisons are inverted relative to x, so this expects
 				// MinPellanoPosition.z to be the larger z and MaxPellanoPosition.z the
 				// smaller.
-				var isInArea = collider.bounds.min.x >= minPosition.x && collider.bounds.min.z <= minPosition.z
-								&& collider.bounds.max.x <= maxPosition.x && collider.bounds.max.z >= maxPosition.z;
+				var isInArea = collider.bounds.min.x >= minPosition.x && collider.bounds.max.z <= minPosition.z
+								&& collider.bounds.max.x <= maxPosition.x && collider.bounds.min.z >= maxPosition.z;
                 if (!isInArea)
                 {
                     _container.PlacementErrors.Add(FurnitureContainer.FurniturePlacementErrors.OutOfArea);
