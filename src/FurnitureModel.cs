@@ -102,14 +102,14 @@ namespace TELVILIO
         [UnityEngine.HideInInspector]
         public UnityEngine.Vector3[] PlaneEdges{
             // Left and right ends of the plane in this furniture's local space at height 1, used
-            // as wall-ray origins; width uses the world-space bounds size.
+            // as wall-ray origins; width uses the collider's own x size, scaled into this local space.
             get{
                 Vector3[] edges = new Vector3[2];
                 edges[0] = Plane.transform.localPosition;
-                edges[0].x -= Plane.GetComponent<BoxCollider>().bounds.size.x * 0.5f;
+                edges[0].x -= Plane.GetComponent<BoxCollider>().size.x * Plane.transform.localScale.x * 0.5f;
                 edges[0].y = 1;
                 edges[1] = Plane.transform.localPosition;
-                edges[1].x += Plane.GetComponent<BoxCollider>().bounds.size.x * 0.5f;
+                edges[1].x += Plane.GetComponent<BoxCollider>().size.x * Plane.transform.localScale.x * 0.5f;
                 edges[1].y = 1;
                 return edges;
             }
