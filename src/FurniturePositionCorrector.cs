@@ -14,9 +14,10 @@ namespace TELVILIO
         public void CorrectPosition()
         {
             transform.position = Target.position;
-            // Sets the collider center's X and Z to world coordinates, while the center itself is
-            // in local space.
-            Collider.center = new Vector3(transform.position.x, Collider.center.y, transform.position.z);
+            // Sets the collider center's X and Z to this object's position, converted into the
+            // collider's local space.
+            Vector3 localPosition = Collider.transform.InverseTransformPoint(transform.position);
+            Collider.center = new Vector3(localPosition.x, Collider.center.y, localPosition.z);
         }
     }
 }
