@@ -54,7 +54,7 @@ namespace TELVILIO
 		{
 			ItemPrice result = new ItemPrice();
 			var discountPrice = SystemDynamic.GetInstance().ShopDiscount;
-			if(discountPrice.ContainsKey(this.ItemID))
+			if(discountPrice != null && discountPrice.ContainsKey(this.ItemID))
 			{
 				ItemPrice discount = discountPrice[this.ItemID];
 
