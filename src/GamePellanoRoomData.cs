@@ -43,13 +43,13 @@ namespace TELVILIO {
 				this._tileConfig = value;
 				this.BaseTiles = new int[value.Size.Width, value.Size.Height];
 
-				// Components fill two columns row by row: index i goes to x = i % 2, y = i / 2, so
-				// e.g. index 5 lands at (1, 2). Width must be at least 2 and Height at least half
-				// the count, or this throws.
+				// Components fill Width columns row by row: index i goes to x = i % Width, y = i / Width,
+				// so e.g. with Width 2 index 5 lands at (1, 2). Width * Height must cover the count,
+				// or this throws.
 				for(int i = 0; i < value.Component.Count; i++) {
 					int nTiletype = value.Component[i];
-					int nYPos = Mathf.FloorToInt(i / 2);
-					int nXPos = i % 2;
+					int nYPos = Mathf.FloorToInt(i / value.Size.Width);
+					int nXPos = i % value.Size.Width;
 					this.BaseTiles[nXPos, nYPos] = nTiletype;
 				}
 			}
