@@ -293,6 +293,7 @@ namespace TELVILIO
         public void SendPlayerLevelUpRequest()
         {
             var controller = this.Home.Controller;
+            _levelUpCallback = () => { this.IsBlocking = false; };
             PellanoRequestHandler.SendPellanoSimulationRequest(controller.GetDelta(), ShowSkillUp);
 			this.IsBlocking = true;
 			controller.ResetTimer();
@@ -476,13 +477,13 @@ namespace TELVILIO
         }
 
 		/// <summary>
-		/// Shows achievement rewards one by one. With an empty list it returns without calling
-		/// NextEvent, so the custom chain started by ShowAchievementPopup does not finish.
+		/// Shows achievement rewards one by one. With an empty list it calls NextEvent, so the
+		/// custom chain started by ShowAchievementPopup finishes.
 		/// </summary>
 		private void AchievementRewardPopUp()
 		{
 			List<BaseReward> popupRewards = HomeAdditionalInfo.GetInstance().AchievementRewardData;
-			if(popupRewards.Count == 0) { return; }
+			if(popupRewards.Count == 0) { NextEvent(); return; }
             BaseExtendScreen<HomeScreen>.GetInstance().RewardAnimation.ShowAnimation(popupRewards, null);
 			BaseReward reward = popupRewards[0];
 			popupRewards.RemoveAt(0);
