@@ -37,7 +37,7 @@ namespace TELVILIO
         {
             for (int i = 0; i < PooledAmount; i++)
             {
-                if (!_pooledBlockList[i].gameObject.activeInHierarchy)
+                if (!_pooledBlockList[i].gameObject.activeSelf)
                     return _pooledBlockList[i];
             }
             return null;
