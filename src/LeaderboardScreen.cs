@@ -30,6 +30,7 @@ namespace TELVILIO
         private bool                      _isTransitionChanging               = true;
         private bool                      _isLastBlock                  = false;
         private int                       _dataCount                    = 0;
+        private int                       _requestGeneration            = 0;
         private const float               _blockHeight                  = 54f;
         private const float               _blockOffset                  = 20f;
         /// <summary>
@@ -339,6 +340,7 @@ namespace TELVILIO
             _lastBlockIndex     = 0;
             _dataCount          = 0;
             _isLastBlock        = false;
+            _requestGeneration++;
 
             GetBlocksFromPool(false);
             ScrollViewLeaderboard.gameObject.transform.localPosition = new Vector3(0f, _scrollViewYAxisDefaultPosition, 0f);
@@ -357,16 +359,19 @@ namespace TELVILIO
         /// </summary>
         public void GetDataLeaderboard(int startIndex , int range)
         {
+            int generation = _requestGeneration;
+            // The page's rows run from startIndex to the last block that GetBlocksFromPool set up.
+            int finish = _lastBlockIndex;
             if(_isMMRorKillShown == false)
             {
                 switch (_currentSelectedTab)
                 {
-                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalFansLeaderboard(startIndex , range , true , true , SetCharData);
+                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalFansLeaderboard(startIndex , range , true , true , data => OnCharData(data , generation , startIndex , finish));
                                 break;
-                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalFansLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , SetCharData);
+                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalFansLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnCharData(data , generation , startIndex , finish));
                                 break;
                     case 2: break;
-                    default: LeaderboardRequestHandler.GetInstance().GetPlayerFansLeaderboard(startIndex , range , true ,  SetPlayerData);
+                    default: LeaderboardRequestHandler.GetInstance().GetPlayerFansLeaderboard(startIndex , range , true ,  data => OnPlayerData(data , generation , startIndex , finish));
                                 break;
                 }
             }
@@ -374,14 +379,44 @@ namespace TELVILIO
             {
                 switch (_currentSelectedTab)
                 {
-                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalMMRLeaderboard(startIndex , range , true , true , SetCharData);
+                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalMMRLeaderboard(startIndex , range , true , true , data => OnCharData(data , generation , startIndex , finish));
                                 break;
-                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalMMRLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , SetCharData);
+                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalMMRLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnCharData(data , generation , startIndex , finish));
                                 break;
                     case 2: break;
-                    default: LeaderboardRequestHandler.GetInstance().GetPlayerKillLeaderboard(startIndex , range , true , SetPlayerData);
+                    default: LeaderboardRequestHandler.GetInstance().GetPlayerKillLeaderboard(startIndex , range , true , data => OnPlayerData(data , generation , startIndex , finish));
                                 break;
                 }
+            }
+        }
+
+        private void OnCharData(LeaderboardRequestHandler.CharLdbdReturnData data, int generation, int startIndex, int finish)
+        {
+            if(generation != _requestGeneration)
+            {
+                return;
+            }
+            _startBlockIndex = startIndex;
+            SetCharData(data);
+            HideUnfilledRows(_startBlockIndex, finish);
+        }
+
+        private void OnPlayerData(LeaderboardRequestHandler.PlayerLdbdReturnData data, int generation, int startIndex, int finish)
+        {
+            if(generation != _requestGeneration)
+            {
+                return;
+            }
+            _startBlockIndex = startIndex;
+            SetPlayerData(data);
+            HideUnfilledRows(_startBlockIndex, finish);
+        }
+
+        private void HideUnfilledRows(int from, int to)
+        {
+            for(int i = from; i < to && i < _pooledBlocks.Count; i++)
+            {
+                _pooledBlocks[i].gameObject.SetActive(false);
             }
         }
 
