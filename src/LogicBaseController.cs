@@ -222,16 +222,15 @@ namespace TELVILIO {
 			
 			// assign unassigned player to unassigned hotspot by priority list [probablity = compute if more to assign]
 			if(_moveQueuedHotspot.Count > 0 && _moveNonassignedPlayer.Count > 0) {
-				// Players are walked in the shuffled priority order, and the walk stops at the
-				// first player who already holds a hotspot, so players after that point wait for a
-				// later frame.
+				// Players are walked in the shuffled priority order, and players who already hold a
+				// hotspot are skipped.
 				for(int index = 0; index < _moveHotspotPriority.Count; ++index) {
 					if(_moveQueuedHotspot.Count <= 0 || _moveNonassignedPlayer.Count <= 0)
 						break;
 					
 					PlayerController playerAssign = _moveHotspotPriority[index];
 					if(!_moveNonassignedPlayer.Contains(playerAssign))
-						break;
+						continue;
 					
 					// Queued hotspots are handed out in the order they came into range.
 					Hotspot hotspotAssign = _moveQueuedHotspot[0];
