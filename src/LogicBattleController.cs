@@ -457,9 +457,9 @@ namespace TELVILIO
 
                         foreach (PlayerController player in playerList)
                         {
-                            // Assumes every playerList member has a _battleTarget entry. Members
+                            // Only members with a _battleTarget entry are checked. Members
                             // skipped above for no focus or for reloading can lack one.
-                            if (_battleTarget[player] == opp)
+                            if (_battleTarget.ContainsKey(player) && _battleTarget[player] == opp)
                                 playerCalculated.Add(player);
                         }
                     }
