@@ -142,6 +142,7 @@ public class LogicDefuseController : LogicBombBase
         switch (_currentState)
         {
         case DefuseState.MoveCheck:
+        case DefuseState.MoveArea:
             TeamResumeRoute();
             break;
         case DefuseState.MoveCenter:
