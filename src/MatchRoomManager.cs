@@ -154,6 +154,7 @@ namespace TELVILIO
                         break;
                 }
 
+                Instance.SetSubType(SubType.WatchMode);
                 Instance.PrepareData(data);
                 onReady();
             });
