@@ -229,7 +229,7 @@ namespace TELVILIO
 		/// <summary>
 		/// Weights each formation by position. Entries before the middle gain weight when modValue
 		/// is positive, and entries after it lose weight. With 5 members and modValue 6, the
-		/// weights are 32, 26, 20, 20, 26.
+		/// weights are 32, 26, 20, 14, 8.
 		/// </summary>
 		private void InitGroupFormation()
 		{
@@ -295,9 +295,9 @@ namespace TELVILIO
 					{
 						int distance = i - backThreshold;
 						// The first index past the middle gets a distance of 0, which gives -1
-						// times modValue. The back side therefore starts one step to the opposite
-						// side of the base weight.
-						weight += (distance - 1) * modValue;
+						// times modValue. Each farther index moves one more step to the opposite
+						// side of the base weight, mirroring the front side.
+						weight -= (distance + 1) * modValue;
 					}
 
 					// Expects ConstMatch.GroupFormation to hold at least memberCount formations
