@@ -7,7 +7,7 @@ namespace TELVILIO
     /// <summary>
     /// Owns the pool of member controllers for the pellano. PlayerList is the pool;
     /// PlayersInPellano holds the members counted as present. ShowPlayers fills both in the same
-    /// order, and AdjustLineupPlayer swaps both at the same indices.
+    /// order, and AdjustLineupPlayer swaps the same controllers in both.
     /// </summary>
     public class MemberController : MonoBehaviour
     {
@@ -178,7 +178,7 @@ namespace TELVILIO
 
                 if (!string.IsNullOrEmpty(memberID))
                 {
-                    GHPlayerController player = GetPlayer(i);
+                    GHPlayerController player = GetFreePlayer();
                     SelfUserPlayerData playerData = userData.GetPlayer(memberID);
 
                     SetUpPlayer(player, playerData);
@@ -232,7 +232,7 @@ namespace TELVILIO
                         // This searches PlayerList, so hidden controllers and the spare are found
                         // too.
                         GHPlayerController changePlayer = GetPlayer(playerID);
-                        if (changePlayer != null)
+                        if (changePlayer != null && PlayersInPellano.Contains(changePlayer))
                         {
                             Debug.LogFormat("[ADJUST]{0}-change internal player", i);
                             //case: switch lineup between exist member in pellano (order++)
@@ -248,20 +248,21 @@ namespace TELVILIO
 
                             changePlayer.Info.SetLineupLabel(i);
 
-                            // indexChanged comes from PlayersInPellano but is also used on
-                            // PlayerList, so both lists must share order.
+                            // indexChanged comes from PlayersInPellano; the pool swap uses the
+                            // controller's own PlayerList index.
                             GHPlayerController temp = PlayersInPellano[seatPlayer];
                             PlayersInPellano[seatPlayer] = changePlayer;
                             PlayersInPellano[indexChanged] = temp;
 
+                            int poolIndex = PlayerList.IndexOf(changePlayer);
                             temp = PlayerList[seatPlayer];
                             PlayerList[seatPlayer] = changePlayer;
-                            PlayerList[indexChanged] = temp;
+                            PlayerList[poolIndex] = temp;
 
                         }
                         else
                         {
-                            // The wanted member has no controller, so the controller in this seat
+                            // The wanted member has no present controller, so the controller in this seat
                             // is reused. It is relabelled and queued to spawn hidden at the spawn
                             // point.
                             Debug.LogFormat("[ADJUST]{0}-change new player", i);
@@ -488,6 +489,10 @@ namespace TELVILIO
                     Debug.Log("[DISSMISS] Data ready - available player");
                     GetNewPlayer(_availablePlayer, deletedPlayerID);
                 }
+                else
+                {
+                    GetNewPlayer(deletedPlayerID);
+                }
             }
             else if (SubsState == SubstituteState.NewPlayerActive)
             {
@@ -508,6 +513,10 @@ namespace TELVILIO
                     {
                         SubsState = SubstituteState.AddNewPlayer;
                     }
+                }
+                else
+                {
+                    GetNewPlayer(deletedPlayerID);
                 }
             }
             else if (SubsState == SubstituteState.AddNewPlayer)
@@ -540,6 +549,10 @@ namespace TELVILIO
         private bool GetNewPlayer(string deletedPlayerID)
         {
             GHPlayerController player = GetPlayer(deletedPlayerID);
+            if (player == null)
+            {
+                return false;
+            }
             return GetNewPlayer(player, deletedPlayerID);
         }
 
@@ -646,6 +659,19 @@ namespace TELVILIO
             return PlayerList[index];
         }
 
+        private GHPlayerController GetFreePlayer()
+        {
+            foreach (GHPlayerController player in PlayerList)
+            {
+                if (!PlayersInPellano.Contains(player) && player != _availablePlayer)
+                {
+                    return player;
+                }
+            }
+
+            return CreateNewPlayer(PlayerList.Count);
+        }
+
         /// <summary>
         /// Searches the whole pool, hidden controllers and the spare included. Returns null if no
         /// controller holds the ID.
@@ -654,7 +680,7 @@ namespace TELVILIO
         {
             foreach (GHPlayerController player in PlayerList)
             {
-                if (player.Model.PlayerID.Equals(playerID))
+                if (player.Model != null && player.Model.PlayerID.Equals(playerID))
                 {
                     return player;
                 }
