@@ -49,7 +49,7 @@ namespace TELVILIO
 		private SortData _sortData;
 
 		/// <summary>
-		/// Null until the first ShowContainer call; filter and sort handlers dereference it, so a
+		/// Null until ShowContainer runs after each PrepareScreen; filter and sort handlers dereference it, so a
 		/// tab must be shown before they run.
 		/// </summary>
 		private ContainerMemberList _activeContainer;
@@ -95,6 +95,7 @@ namespace TELVILIO
 			// Both containers are hidden first so the tab chosen below is the only one visible.
 			MemberListContainer.SetViewActive(false);
 			MemberDrillContainer.SetViewActive(false);
+			_activeContainer = null;
 
 			SelfUserCharData userCharData = SelfUserData.GetInstance().UserCharData;
 			// Drill stays disabled until the "Training" feature is unlocked;
