@@ -69,8 +69,8 @@ namespace TELVILIO
 			}
 
 			IsClear = !isClearable;
-			// True whenever rewards exist for the key, even when the mission is not cleared.
-			IsNewClear = isPreviewable;
+			// True only when the mission is cleared and rewards exist for the key.
+			IsNewClear = !isClearable && isPreviewable;
 		}
 
 		/// <summary>
