@@ -203,8 +203,8 @@ namespace TELVILIO
         {
             var cfg = BaseInstanceSystem<SystemStatic>.GetInstance().Pellano;
             var lst = cfg.ExpansionData;
-            // Maximum is the last index, Count - 1; e.g. 5 entries give max level 4.
-            return expansionLevel == lst.Count - 1;
+            // Maximum is the entry count; e.g. 5 entries give max level 5.
+            return expansionLevel == lst.Count;
         }
 
         #endregion //EXPANSION RELATED

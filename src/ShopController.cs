@@ -550,9 +550,9 @@ namespace TELVILIO
             SelfUserCharData charData = SelfUserData.GetInstance().UserCharData;
             NewUserPellano ghSet = SelfUserData.GetInstance().UserPellano;            
             _editRoomButton.gameObject.SetActive(charData.PellaNo.MaxLevel >= unlockLevel && ghSet.RoomList.Count > 0);
-            // The expand button appears only when the next expansion level is valid for the
-            // current max pellano level.
-            _expandGHButton.gameObject.SetActive(ghSet.ValidateExpansion(ghSet.ExpansionLevel + 1, charData.PellaNo.MaxLevel));
+            // The expand button appears only below the last expansion level, when the next one is
+            // valid for the current max pellano level.
+            _expandGHButton.gameObject.SetActive(!ghSet.IsExpansionLevelMax(ghSet.ExpansionLevel) && ghSet.ValidateExpansion(ghSet.ExpansionLevel + 1, charData.PellaNo.MaxLevel));
             ShopContainer.Tabs[(int)FurnishController.EditMode.Floor].gameObject.SetActive(charData.PellaNo.MaxLevel >= unlockLevel);
             ShopContainer.Tabs[(int)FurnishController.EditMode.Wall].gameObject.SetActive(charData.PellaNo.MaxLevel >= unlockLevel);
             ShopContainer.Tabs[(int)FurnishController.EditMode.Room].gameObject.SetActive(charData.PellaNo.MaxLevel >= unlockLevel);
