@@ -212,10 +212,6 @@ namespace TELVILIO
             {
                 if (opp.Model.IsDead())
                     continue;
-                // Camping opponents are skipped for every sound type, so the footstep check below
-                // never skips anyone else.
-                if (opp.MoveController.IsCamping)
-                    continue;
                 float modDist = 0;
                 if(soundType == PlayerReactController.SoundType.Footstep)
                 {
