@@ -301,14 +301,14 @@ namespace TELVILIO
                 // re calculate target on these following condition:
                 // 1. ideal reached
                 // 2. player not see target
-                if (!_idealReached || !player.IsInSight(target))
+                if (_idealReached || !player.IsInSight(target))
                 {
                     // search for highest threat player
                     PlayerController player2 = player.ThreatControl.GetHighestThreat(battleTag);
                     // retarget if a threat (threat will not include self)
                     if (player2 != null && player2 != target)
                     {
-                        // Retarget only when ideal not yet reached or target out of sight, and
+                        // Retarget only when ideal reached or target out of sight, and
                         // never while camp shooting.
                         return player2;
                     }

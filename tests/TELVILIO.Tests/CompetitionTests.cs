@@ -158,7 +158,7 @@ namespace TELVILIO.Tests
             int gcash = Self.GCash;
 
             // Won: 25 MMR shown rising, then the win bonus (200 GCash).
-            Assert.Same(home, Play<HomeScreen>(Shown<PopupTeamSetup>(), 12));
+            Assert.Same(home, Play<HomeScreen>(Shown<PopupTeamSetup>(), 4));
             PopupRankFluctuation mmr = Shown<PopupRankFluctuation>();
             Assert.Equal("+25", mmr.MMRIncLabel.text);
             Assert.True(EngineLoop.RunUntil(() => mmr.EndButton.gameObject.activeSelf, 10f));

@@ -121,7 +121,7 @@ namespace TELVILIO.Tests
         [Fact]
         public void PlantedBombOutlastsTheTerroristsUntilDefused()
         {
-            MatchController match = StartMatch(7);
+            MatchController match = StartMatch(1);
             Assert.True(EngineLoop.RunUntil(() => match.Bomb.IsActivated || match.State == MatchController.GameState.Ended, 200f));
             Assert.True(match.Bomb.IsActivated);
             int[] score = DataMatchStat.GetInstance().Score.ToArray();

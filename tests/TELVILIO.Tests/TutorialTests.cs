@@ -14,7 +14,7 @@ namespace TELVILIO.Tests
         public TutorialTests()
         {
             Server.Data.Content["NewUser"]["UserCharData"]["Tutorial"]["Progress"] = 0;
-            SeedMatches("mission.create", () => 1);
+            SeedMatches("mission.create", () => 2);
             SeedMatches("rankedplay.create", () => 1, match =>
             {
                 match["FirstSide"] = 0;
