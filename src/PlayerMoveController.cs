@@ -296,14 +296,14 @@ namespace TELVILIO
 			// If the corner can be reached within the flight at current speed, land on it.
 			// Otherwise jump that speed's full distance toward it, snapped to the navmesh within 5
 			// units.
-			if( moveSpeedStep <= MoveSpeed )
+			if( moveSpeedStep <= moveSpeed )
 			{
 				MoveSpeed = moveSpeedStep;
 				moveTarget = cornerTarget;
 			}
 			else
 			{
-				moveSpeedStep = MoveSpeed;
+				moveSpeedStep = moveSpeed;
 
 				float jumpDistance 	= moveSpeedStep * sequenceGround;
 					
