@@ -262,9 +262,10 @@ namespace TELVILIO {
 		/// <param name="ambusher">Player that ambushed this player.</param>
 		public void AmbushCounter(PlayerController ambusher) {
 			Player.Team.SetBattleTag(ambusher);
-			// This call is not guarded by IsSensing, so the sense callback must be set before an
-			// ambush counter reaches this player.
-			_onSenseOpponent(Player, ambusher, false);
+			// The sense callback is only called while sense checking is set.
+			if (IsSensing()) {
+				_onSenseOpponent(Player, ambusher, false);
+			}
 		}
 
 		/// <summary>
