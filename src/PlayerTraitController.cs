@@ -218,6 +218,11 @@ namespace TELVILIO {
 		/// <param name="triggerTarget">Trigger target.</param>
 		/// <param name="effectTargets">Effect targets.</param>
 		public void ApplyTrait(PlayerController triggerTarget, IEnumerable<PlayerController> effectTargets) {
+			// An effect still running is taken off its players before the trait is applied again.
+			if (_duration > 0f && _affectedPlayer != null) {
+				RemoveTrait();
+			}
+
 			// Instant traits apply nothing to players here; only their EffKey is returned by the
 			// trait group.
 			if (!_traitData.Effect.EffType.Equals("Instant")) {
