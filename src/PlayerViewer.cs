@@ -652,6 +652,7 @@ namespace TELVILIO
                     case EventType.EventStartChange:
                     case EventType.EventEndChange:
                     case EventType.EventStartThrow:
+                    case EventType.EventCancelExplosive:
                         PlayTriggerGeneral(evt.Type);
                         break;
                 }
