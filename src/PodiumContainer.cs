@@ -60,8 +60,9 @@ namespace TELVILIO
 		{
             Base.SetActive(false);
 
-            // Bronze is not hidden here; ResetPodium hides it, and it must run first.
+            // Every tier is hidden here before the matching one is shown.
             Ordinary.gameObject.SetActive(false);
+			Bronze.gameObject.SetActive(false);
 			Silver.gameObject.SetActive(false);
 			Gold.gameObject.SetActive(false);
 			Platinum.gameObject.SetActive(false);
