@@ -83,7 +83,7 @@ namespace TELVILIO
                     }
                 }
 
-                for (int i = 0; i < cycledReward[realCurrentCycle].Count; i++)
+                for (int i = 0; realCurrentCycle < cycleCount && i < cycledReward[realCurrentCycle].Count; i++)
                 {
                     cycledReward[realCurrentCycle][i].SetDay(i + 1);
                 }
