@@ -189,6 +189,8 @@ namespace TELVILIO
             else if (milestone.Key == _maxMemberMilestone)
             {
                 _maxMemberLabel.text = string.Format(MaxMemberUpFormat, milestone.Value);
+                this._otherPopupRoot.gameObject.SetActive(true);
+                this._maxMemberLabel.gameObject.SetActive(true);
             }
 
             // The label reflects whether anything remains after this pop, so the last step reads
