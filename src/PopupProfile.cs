@@ -64,6 +64,7 @@ namespace TELVILIO
         private UILabel RoleLabel;
 
         private SelfUserPlayerData _currentPlayerData;
+        private OtherUserPlayerData _displayedPlayerData;
         private ChartAttrDisplay _chart;
         private PlayerFrameDisplay _frame;
         private List<int> _idxRevealedPotential;
@@ -159,6 +160,7 @@ namespace TELVILIO
             WhiteGround.alpha = 0;
             BigEyeSprite.alpha = 0;
             BigEyeTransform.localScale = new Vector3( 1f, 1f, 1f );
+            _displayedPlayerData = playerData;
             RoleLabel.text = string.Format( "{0}", ConstPlayer.PlayerRoleDict[playerData.PlayerRole] );
         }
 
@@ -318,9 +320,9 @@ namespace TELVILIO
 
         private void ShowRoleInfo()
         {
-            // Reads _currentPlayerData, which is assigned only for the viewer's own players.
-            var name = ConstPlayer.PlayerRoleDict[_currentPlayerData.PlayerRole];
-            var desc = ConstPlayer.PlayerRoleInfo[_currentPlayerData.PlayerRole];
+            // Reads the player most recently shown, whether own or another user's.
+            var name = ConstPlayer.PlayerRoleDict[_displayedPlayerData.PlayerRole];
+            var desc = ConstPlayer.PlayerRoleInfo[_displayedPlayerData.PlayerRole];
             Tooltip.ShowTooltip( name, desc );
         }
     }
