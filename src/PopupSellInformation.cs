@@ -32,7 +32,7 @@ namespace TELVILIO
         public static void ShowFurnitureInfo(string itemName, int price, Transform parent)
         {
             PopupSellInformation popup = ScreenShowPopup("Prefab UI/Popup Sell Information");
-            // Furniture passes 0 as the count, so the "(x0)" wording is used and the currency icon
+            // Furniture passes 0 as the count, so the plain wording is used and the currency icon
             // stays as the prefab has it.
             popup.Show(itemName, 0, price);
         }
@@ -41,8 +41,8 @@ namespace TELVILIO
         {
             Title.text      = string.Format("{0} Has Been Sold", itemName);
 
-			// A count of 9 is shown without the "(xN)" suffix.
-			if (durability == 9)
+			// A count of 0 is shown without the "(xN)" suffix.
+			if (durability == 0)
 			{
 				Content.text = string.Format("Successfully sold {0}.", itemName);
 			}
