@@ -47,6 +47,7 @@ namespace TELVILIO
 		private bool					_initialized	= false;
 		private string					_worldID;
 		private string					_stageID;
+		private bool					_missionRulesOK	= true;
 		private string					_cupID;
 		private int						_cupStage;
 		private GameCup					_activeCup;
@@ -125,6 +126,7 @@ namespace TELVILIO
 			_setupTacticData.MissionData.StageID		= stageID;
 			_worldID									= worldID;
 			_stageID									= stageID;
+			_missionRulesOK								= rulesOK;
 
 			TitleLabel.text = "Mission Team Setup";
 
@@ -381,6 +383,12 @@ namespace TELVILIO
 				string errorMessage = string.Format( _errorMessage2, UtilMission.GetRulesInfo( _activeCup.RulesID ) );
 
 				SetErrorMessage( errorMessage );
+				errored = true;
+			}
+			else if( _teamType == TeamType.MissionSetup && !_missionRulesOK )
+			{
+				GameMissionWorld	world	= CollectionMissionWorld.GetInstance().GetData( _worldID );
+				SetErrorMessage( string.Format( _errorMessage2, UtilMission.GetRulesInfo( world.RulesID ) ) );
 				errored = true;
 			}
 			ErrorMessage.gameObject.SetActive( errored );
