@@ -54,8 +54,8 @@ namespace TELVILIO
         {
             foreach (var pair in SeatLineup)
             {
-                // Throws on a seat whose PlayerID is null.
-                if (pair.PlayerID.Equals(playerID))
+                // A seat whose PlayerID is null is compared without throwing.
+                if (string.Equals(pair.PlayerID, playerID))
                     return true;
             }
 
@@ -102,7 +102,7 @@ namespace TELVILIO
             // Checks only the first five seats; the lineup must hold at least five.
             for (int i = 0; i < 5; i++)
             {
-                if (SeatLineup[i].PlayerID.Equals(playerID))
+                if (string.Equals(SeatLineup[i].PlayerID, playerID))
                     return i;
             }
             return -1;
