@@ -27,7 +27,7 @@ namespace Renvetra.IO.Transport.Sockets {
 			if(HostEndPoint == null) {
 				throw new InvalidOperationException("Unspecified host");
 			}
-			_client		= new UdpClient();
+			_client		= new UdpClient(0);
 			// Each completed receive re-arms itself in its finally block, so this one call keeps
 			// reads going.
 			_client.BeginReceive(_dataReceived, this);
@@ -77,8 +77,22 @@ namespace Renvetra.IO.Transport.Sockets {
 		}
 
 		protected void OnDataSent(IAsyncResult ar) {
-			_client.EndSend(ar);
-			DataSent();
+			var client	= _client;
+			if(client == null) {
+				_pending	= false;
+				return;
+			}
+			try {
+				client.EndSend(ar);
+				DataSent();
+			}
+			catch(SocketException ex) {
+				OnException(ex);
+				_pending	= false;
+			}
+			catch(ObjectDisposedException) {
+				_pending	= false;
+			}
 		}
 		
 		/// <summary>
