@@ -398,7 +398,7 @@ namespace TELVILIO
             this._isErrorShown = false;
             this._isFront = true;
             this._retryCount = MAX_RETRY;
-            this._state = StateFront;
+            this._state = this._nextConnData != null ? StateFrontBack : StateFront;
 
             this.RetryConnection();
         }
