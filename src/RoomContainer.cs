@@ -711,7 +711,7 @@ namespace TELVILIO
             // same base cells. The left side does the same on x.
             RoomSelected.ExpandTop();
             RoomSelected.Move(0, -1);
-            _isSelectedScaled = !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
+            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
             OnSelectedRoomUpdated();
         }
 
@@ -722,7 +722,7 @@ namespace TELVILIO
                 RoomSelected.ShrinkTop();
                 // Matches the top shrink, so the bottom edge stays fixed.
                 RoomSelected.Move(0, 1);
-                _isSelectedScaled = !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
+                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
                 OnSelectedRoomUpdated();
                 return true;
             }
@@ -733,7 +733,7 @@ namespace TELVILIO
         public void ExpandSelectedRoomRight()
         {
             RoomSelected.ExpandRight();
-            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0));
+            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
             OnSelectedRoomUpdated();
         }
 
@@ -742,7 +742,7 @@ namespace TELVILIO
             if (RoomSelected.Data.Tiles.GetLength(0) > _minRoomWidth)
             {
                 RoomSelected.ShrinkRight();
-                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0));
+                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
                 OnSelectedRoomUpdated();
                 return true;
             }
@@ -753,7 +753,7 @@ namespace TELVILIO
         public void ExpandSelectedRoomBottom()
         {
             RoomSelected.ExpandBottom();
-            _isSelectedScaled = !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
+            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
             OnSelectedRoomUpdated();
         }
 
@@ -762,7 +762,7 @@ namespace TELVILIO
             if (RoomSelected.Data.Tiles.GetLength(1) > _minRoomHeight)
             {
                 RoomSelected.ShrinkBottom();
-                _isSelectedScaled = !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
+                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
                 OnSelectedRoomUpdated();
                 return true;
             }
@@ -774,7 +774,7 @@ namespace TELVILIO
         {
             RoomSelected.ExpandLeft();
             RoomSelected.Move(-1, 0);
-            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0));
+            _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
             OnSelectedRoomUpdated();
         }
 
@@ -784,7 +784,7 @@ namespace TELVILIO
             {
                 RoomSelected.ShrinkLeft();
                 RoomSelected.Move(1, 0);
-                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0));
+                _isSelectedScaled = !(_originalSelectedTiles.GetLength(0) == RoomSelected.Data.Tiles.GetLength(0)) || !(_originalSelectedTiles.GetLength(1) == RoomSelected.Data.Tiles.GetLength(1));
                 OnSelectedRoomUpdated();
                 return true;
             }
