@@ -380,7 +380,7 @@ namespace TELVILIO
             for (int i = 0; i < width; i++)
                 newTiles[i, 0] = Data.Tiles[i, 0];
             // Door offsets are updated before the tiles so they match the shifted grid;
-            // ExpandDoors only moves east- and south-facing doors.
+            // ExpandDoors shifts every door but the North ones with the top edge.
             ExpandDoors(1, 0, 0, 0);
             ApplyNewTiles(newTiles);
         }
@@ -522,24 +522,29 @@ namespace TELVILIO
         }
 
         /// <summary>
-        /// Arguments are added as offsets (+1 grow, -1 shrink) but only to doors facing East (1) on
-        /// X and South (2) on Y, and the four sides are summed together.
+        /// Arguments are added as offsets (+1 grow, -1 shrink); top and left shift every door but the
+        /// ones on that edge, while right and bottom only move doors facing East (1) on X and South (2) on Y.
         /// </summary>
         public void ExpandDoors(int top, int right, int bottom, int left)
         {
             for (int i = 0; i < Data.Doors.Length; i++)
             {
+                //Top and left move every door off that edge: all but North (0) on Y, all but West (3) on X
+                if (Data.Doors[i].DirectionIdx != 0)
+                    Data.Doors[i].Position.Y += top;
+                if (Data.Doors[i].DirectionIdx != 3)
+                    Data.Doors[i].Position.X += left;
                 //If Right
                 if (Data.Doors[i].DirectionIdx == 1)
                 {
-                    if (right != 0 || left != 0)
-                        Data.Doors[i].Position.X += right + left;
+                    if (right != 0)
+                        Data.Doors[i].Position.X += right;
                     //If top or bottom
                 }
                 else if (Data.Doors[i].DirectionIdx == 2)
                 {
-                    if (bottom != 0 || top != 0)
-                        Data.Doors[i].Position.Y += bottom + top;
+                    if (bottom != 0)
+                        Data.Doors[i].Position.Y += bottom;
                 }
             }
         }
