@@ -55,8 +55,8 @@ namespace TELVILIO
 
     void OnDrag(Vector2 delta)
     {
-      // If the ray misses the floor layer, worldPos stays at the origin and the anchor jumps
-      // there.
+      // If the ray misses the floor layer, the drag event is ignored and the anchor stays where
+      // it is.
       Vector3 worldPos = Vector3.zero;
       UICamera.MouseOrTouch touch = UICamera.currentTouch;
 
@@ -68,6 +68,8 @@ namespace TELVILIO
         // y is flattened to 0 so only the x and z drag distance counts.
         worldPos.y = 0;
       }
+      else
+        return;
 
       _anchor.transform.position = worldPos;
 
