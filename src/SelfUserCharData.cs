@@ -424,11 +424,11 @@ namespace TELVILIO {
 				}
 
 				int					nextRefresh = UtilTime.GetTimestamp(dtUTC.Date.AddHours(nextHour));
-				// Only the wrapped case (first hour already past) moves to tomorrow. Example:
+				// Only the wrapped case (first hour already reached) moves to tomorrow. Example:
 				// hours {6,18}, hour 20 gives nextHour 6, so today 06:00 plus 86400. At exactly
-				// hour 6 with a single entry {6}, nextHour equals hour and no day is added, so
-				// nextRefresh lands in the past.
-				if (nextHour < hour)
+				// hour 6 with a single entry {6}, nextHour equals hour and a day is added, so
+				// nextRefresh is tomorrow 06:00.
+				if (nextHour <= hour)
 					nextRefresh += 86400;
 
 				// A refresh grants the full SkipChestMax and this call spends one of them at once,

@@ -270,7 +270,7 @@ namespace GameServer
                 int nextHour = hours.Where(h => date.Hour < h).DefaultIfEmpty(hours[0]).First();
                 int nextRefresh = (int)new DateTimeOffset(date.Date.AddHours(nextHour), TimeSpan.Zero).ToUnixTimeSeconds();
                 skip["Amount"] = (int)general["SkipChestMax"] - 1;
-                skip["NextRefresh"] = nextHour < date.Hour ? nextRefresh + Day : nextRefresh;
+                skip["NextRefresh"] = nextHour <= date.Hour ? nextRefresh + Day : nextRefresh;
             }
             else
             {
