@@ -453,8 +453,8 @@ namespace TELVILIO
 
         private void ChangeContainerWidth(int index)
         {
-            // Width counts 218 per item without the 5-unit gap, e.g. 10 items give 2180.
-            this.Container.width = Mathf.Max(MinContainerWidth, index * ItemWidth);
+            // Width counts 223 per item (218 plus the 5-unit gap), e.g. 10 items give 2230.
+            this.Container.width = Mathf.Max(MinContainerWidth, index * (ItemWidth + PerItemSpace));
             bool isEmpty = index == 0;
             this.EmptyLabel.SetActive(isEmpty);
             this.ScrollView.ResetPosition();
