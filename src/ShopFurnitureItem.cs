@@ -116,6 +116,7 @@ namespace TELVILIO
             }
 
             this.InInventoryCountLabel.transform.parent.gameObject.SetActive(storedCount > 0);
+            this.InInventoryCountLabel.text = string.Format("x{0}", storedCount);
 
             // walls and floor is a special case
             if (data.Type == (int)ConstFurniture.Types.Floor || data.Type == (int)ConstFurniture.Types.Wallpaper)
@@ -130,6 +131,7 @@ namespace TELVILIO
             }
             else
             {
+                this.Price.gameObject.SetActive(false);
                 this.InInventoryCountLabel.text = string.Format("x{0}", storedCount);
             }
 
