@@ -103,19 +103,20 @@ namespace TELVILIO
 
                 // try the fail, whether its is recoverable
                 bool canRecover = _tcpAgent.ResolveSocketFailure(se);
+                var onSocketError = OnSocketError;
 
                 if (!canRecover)
                 {
                     Debug.LogError(se);
-                    // Disconnect clears OnSocketError, so the notification below is skipped when
-                    // the failure cannot be recovered.
+                    // Disconnect clears OnSocketError, so the observer is captured above to still
+                    // be notified when the failure cannot be recovered.
                     Disconnect(null);
                 }
 
                 // notify observer that error has occur
-                if (OnSocketError != null)
+                if (onSocketError != null)
                 {
-                    OnSocketError(canRecover, se.Message);
+                    onSocketError(canRecover, se.Message);
                 }
             });
 
