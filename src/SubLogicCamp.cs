@@ -136,7 +136,8 @@ public class SubLogicCamp
         // Numbered spots are also listed in group 0, so group 0 can serve any remaining player.
         if (group != 0)
         {
-            _groupSpots[0].Add(spot);
+            if (priority) _groupSpots[0].Insert(0, spot);
+            else _groupSpots[0].Add(spot);
         }
 
         if (priority)
