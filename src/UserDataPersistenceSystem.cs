@@ -157,10 +157,12 @@ namespace TELVILIO
 			public Vector2 SelfWin;
 			public int LastApparelSavedTimestamp;
 			/// <summary>
-			/// LastMMRLevel and LastPellanoLevel have private setters, so how they come back from
-			/// the stored JSON depends on the serializer's handling of non-public setters.
+			/// LastMMRLevel and LastPellanoLevel have private setters, so they are marked with
+			/// JsonProperty to be filled back in from the stored JSON.
 			/// </summary>
+			[JsonProperty]
 			public int LastMMRLevel { get; private set; }
+			[JsonProperty]
 			public int LastPellanoLevel { get; private set; }
 
 			public AnalyticsData()
@@ -474,6 +476,8 @@ namespace TELVILIO
 			/// </summary>
 			public void AddNewSet(string category, System.Collections.IEnumerable newSet)
 			{
+				if (newSet is string)
+					newSet = new object[] {newSet};
 				int outVal;
 				if (category != null && s_revealedItemIDMap.TryGetValue(category, out outVal))
 				{
