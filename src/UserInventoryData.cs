@@ -49,7 +49,7 @@ namespace TELVILIO
 			{
 				// Cost is charged per started block of 600, rounding up. For example, 601 gives 2
 				// blocks, so the cost is 2 × CreditRate. Zero or negative time costs nothing.
-				int unit = (int)Math.Ceiling((double)timeRemaining / 600);
+				int unit = Math.Max(0, (int)Math.Ceiling((double)timeRemaining / 600));
 				int cost = unit * SystemStatic.GetInstance().RewardBox.CreditRate;
 				return cost;
 			}
@@ -316,6 +316,7 @@ namespace TELVILIO
 					if (!this.MatchSkinList.ContainsKey(costumeID))
 					{
 						Debug.LogError(string.Format("CostumeID: {0} not found in MatchSkinList.", costumeID));
+						return;
 					}
 					EquipAmountData eqAmountData = this.MatchSkinList[costumeID];
 					eqAmountData.PlayerList.Add(playerID);
@@ -325,6 +326,7 @@ namespace TELVILIO
 					if (!this.PellanoCostumeList.ContainsKey(costumeID))
 					{
 						Debug.LogError(string.Format("CostumeID: {0} not found in PellanoCostumeList.", costumeID));
+						return;
 					}
 					EquipAmountData eqAmountData = this.PellanoCostumeList[costumeID];
 					eqAmountData.PlayerList.Add(playerID);
