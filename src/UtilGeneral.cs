@@ -635,12 +635,20 @@ namespace TELVILIO
         public static bool TryParseEndPoint(string host, int port, out IPEndPoint endPoint)
         {
             IPAddress address = null;
-            // Text that is not an IP address is resolved through DNS, which blocks the caller and
-            // throws when the host cannot be found.
+            // Text that is not an IP address is resolved through DNS, which blocks the caller; a
+            // host that cannot be found gives false.
             if (!IPAddress.TryParse(host, out address))
             {
                 // Only the first address returned by DNS is used.
-                address = Dns.GetHostEntry(host).AddressList[0];
+                try
+                {
+                    var addresses = Dns.GetHostEntry(host).AddressList;
+                    address = addresses.Length > 0 ? addresses[0] : null;
+                }
+                catch (System.Net.Sockets.SocketException)
+                {
+                    address = null;
+                }
             }
 
             if (address != null)
