@@ -27,9 +27,9 @@ namespace TELVILIO
 			float flatDist = flatDiff.magnitude;
 
 			int numSegments;
-			// Points sharing the same horizontal position give zero segments, and the divisions
-			// below then yield NaN positions.
-			numSegments = Mathf.CeilToInt(flatDist / lineCurve.SegmentSize);
+			// At least one segment is kept, so points sharing the same horizontal position still
+			// give a straight vertical segment.
+			numSegments = Mathf.Max(1, Mathf.CeilToInt(flatDist / lineCurve.SegmentSize));
 			int numVerts = numSegments + 1;
 
 			float diffY = endPos.y - startPos.y;
