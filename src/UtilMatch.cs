@@ -587,9 +587,10 @@ namespace TELVILIO
                     NavMesh.CalculatePath(a, b, NavMesh.AllAreas, path);
 
                     List<Vector3> route = new List<Vector3>(path.corners);
-                    if (route.Count == 0)
+                    if (route.Count < 2)
                     {
                         Debug.Log("ERROR");
+                        continue;
                     }
                     // The path's own start and end match a and b, which are already in the list,
                     // so they are removed before inserting.
