@@ -76,7 +76,7 @@ namespace TELVILIO
         /// </summary>
         public static void Initialize(int srvCurrTimestamp, int srvTimezoneSeconds)
         {
-            TimeSpan _diff = DateTime.Now - DateTime.UtcNow;
+            TimeSpan _diff = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
             // Flooring drops partial hours: +5:30 (19800 s) becomes 18000, and -3:30 becomes -4
             // hours (-14400).
             int _timezoneHours = Mathf.FloorToInt((float)_diff.TotalSeconds / SecondsPerHour);
