@@ -114,6 +114,7 @@ namespace TELVILIO
 
       // The handler is reassigned on each display because the same card may switch between weapon
       // and skin.
+      SellButton.gameObject.SetActive(true);
       EventDelegate.Set(SellButton.OnFinished, ShowPopupSellSkin);
     }
 
