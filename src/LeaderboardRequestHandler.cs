@@ -81,8 +81,6 @@ namespace TELVILIO
 
 
         private static LeaderboardRequestHandler instance;
-        System.Action<CharLdbdReturnData> _userCallback;
-        System.Action<PlayerLdbdReturnData> _playerCallback;
 
 
         public LeaderboardRequestHandler()
@@ -199,15 +197,9 @@ namespace TELVILIO
             // Any type other than "Kill" is sent as a fans request.
             string api = (type == "Kill") ? "leaderboard.player_kill" : "leaderboard.player_fans";
 
-            // Kill and fans requests share this field, so a second player request sent before the
-            // first answer arrives replaces the earlier caller's callback.
-            _playerCallback = callback;
-            RequestManager.GetInstance().ActionRequest<PlayerLdbdReturnData>(api, d, OnPlayerLeaderboardGet);
-        }
-        void OnPlayerLeaderboardGet(PlayerLdbdReturnData data)
-        {
-            UtilGeneral.ExecuteCallback(ref _playerCallback, data);
-
+            // Each request keeps its own callback, so a second request sent before the first
+            // answer arrives does not take the earlier caller's answer.
+            RequestManager.GetInstance().ActionRequest<PlayerLdbdReturnData>(api, d, callback);
         }
 
         void GetGlobalLeaderboard(int start ,int range,bool withPrevSeason,bool getSelfRank,string type, System.Action<CharLdbdReturnData> callback)
@@ -225,10 +217,7 @@ namespace TELVILIO
             // Any type other than "Fans" is sent as a rating request.
             string api = (type == "Fans") ? "leaderboard.global_fans" : "leaderboard.global_mmr";
 
-            // Global and local character requests share this one field, so a second request sent
-            // before the first answer arrives replaces the earlier caller's callback.
-            _userCallback = callback;
-            RequestManager.GetInstance().ActionRequest<CharLdbdReturnData>(api, d, OnUserLeaderboardGet);
+            RequestManager.GetInstance().ActionRequest<CharLdbdReturnData>(api, d, callback);
         }
         void GetLocalLeaderboard(int start,int range,string country ,bool withPrevSeason, bool getSelfRank, string type, System.Action<CharLdbdReturnData> callback)
         {
@@ -250,17 +239,7 @@ namespace TELVILIO
             string api = (type == "Fans") ? "leaderboard.local_fans" : "leaderboard.local_mmr";
 
 
-            _userCallback = callback;
-            RequestManager.GetInstance().ActionRequest<CharLdbdReturnData>(api, d, OnUserLeaderboardGet);
-        }
-
-
-        /// <summary>
-        /// Receives answers for both global and local character requests.
-        /// </summary>
-        public void OnUserLeaderboardGet(CharLdbdReturnData data)
-        {
-            UtilGeneral.ExecuteCallback(ref _userCallback, data);
+            RequestManager.GetInstance().ActionRequest<CharLdbdReturnData>(api, d, callback);
         }
 
         #endregion
