@@ -642,9 +642,10 @@ namespace TELVILIO
                     campList.Remove(camp);
                     playerList.Remove(player);
 
-                    // Assumes _battleTarget has an entry for every living member, which holds when
-                    // Camp was reached from Battle.
-                    player.AddTask(new PlayerTaskBattleCamp(_battleTarget[player], camp, this));
+                    // A member that joined after Battle started has no _battleTarget entry and
+                    // camps on the main target.
+                    PlayerController campTarget = _battleTarget.ContainsKey(player) ? _battleTarget[player] : _mainTarget;
+                    player.AddTask(new PlayerTaskBattleCamp(campTarget, camp, this));
                 }
             }
 
@@ -661,7 +662,8 @@ namespace TELVILIO
 
                 // Add task
                 float randomDelay = UtilRandom.Range(0, 0.5f);
-                player.AddTask(new PlayerTaskBattleCamp(_battleTarget[player], selectedCamp, this), randomDelay);
+                PlayerController campTarget = _battleTarget.ContainsKey(player) ? _battleTarget[player] : _mainTarget;
+                player.AddTask(new PlayerTaskBattleCamp(campTarget, selectedCamp, this), randomDelay);
             }
         }
         #endregion
