@@ -510,8 +510,8 @@ namespace TELVILIO
         {
             foreach (ProfileTeamData.TeamSeat seat in this.SeatLineup)
             {
-                // Empty seats hold string.Empty. A null PlayerID here would throw.
-                if (seat.PlayerID.Equals(playerID))
+                // A seat whose PlayerID is null is compared without throwing.
+                if (string.Equals(seat.PlayerID, playerID))
                     return true;
             }
             return false;
