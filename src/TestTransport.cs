@@ -136,7 +136,15 @@ namespace TELVILIO
       //first if is IP, the second is DNS
       if (!IPAddress.TryParse (host, out ipAddress))
       {
-        ipAddress = Dns.GetHostEntry (host).AddressList [0];
+        try
+        {
+          var addresses = Dns.GetHostEntry (host).AddressList;
+          ipAddress = addresses.Length > 0 ? addresses [0] : null;
+        }
+        catch (SocketException)
+        {
+          ipAddress = null;
+        }
       }
 
       if (ipAddress != null)
