@@ -109,6 +109,11 @@ namespace Renvetra.IO.Transport.Sockets {
 		}
 
 		public override void InternalSend(ByteString buffer) {
+			// Disconnect while a send is pending leaves no socket for the queued frames.
+			if (_clientSocket == null) {
+				_pending = false;
+				return;
+			}
 			var array = buffer.ToArray();
 			// The single _sendEventArgs is reused for every send, and SocketAsyncEventArgs carries
 			// one operation at a time.
