@@ -209,10 +209,12 @@ namespace TELVILIO
             if (Physics.Raycast(Container.GHController.GHCamera.Camera3D.ScreenPointToRay(touch.pos), out hit, Mathf.Infinity, LayerMask.GetMask("Pellano Floor")))
             {
                 point = hit.point;
-                // When the ray misses the floor layer, point stays at the origin and the room may
-                // snap toward the tile there.
+                // When the ray misses the floor layer, the drag event is ignored and the room
+                // stays where it is.
                 point.y = 0;
             }
+            else
+                return;
 
             var nearestTile = GetNearestTile(point);
             if (nearestTile != null)
