@@ -130,7 +130,7 @@ namespace TELVILIO
 				foreach(string tempID in dismissedPlayerList)
 				{
 					bool isThere = Member.PlayerList.Exists(delegate (GHPlayerController obj) {
-                        return obj.Model.PlayerID.Equals(tempID);
+                        return obj.Model != null && obj.Model.PlayerID.Equals(tempID);
                     });
 					if (isThere) {
 						Member.AdjustDeletedPlayer (tempID);
