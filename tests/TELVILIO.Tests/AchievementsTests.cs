@@ -71,6 +71,9 @@ namespace TELVILIO.Tests
             Assert.Equal(1, (int)server["Achievements"]["ACH0034"]["LastClaimed"]);
             Assert.False(claim.isEnabled);
             Assert.False(badge.transform.parent.gameObject.activeSelf);
+            // Its reward popup closed, the chain it opened ends and home is not left blocked.
+            ShownNow<PopupGetItem>().OverlayButton.SendMessage("OnClick");
+            Assert.True(EngineLoop.RunUntil(() => !home.BlockingManager.IsBlocking, 5f));
 
             // A claim of the tier not reached is refused and pays nothing.
             popup.OnClaimAchievementRewards(chest.gameObject);

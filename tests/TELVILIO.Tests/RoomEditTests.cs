@@ -46,6 +46,11 @@ namespace TELVILIO.Tests
             editor.Confirm();
             Press(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
             Assert.Equal(FurnitureContainer.FurniturePlacementErrors.CollideWithObjects, room.FurContainer.PlacementErrors.Single());
+            // Half past the room's back edge, nor can it.
+            tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, 1.5f));
+            editor.Confirm();
+            Press(Shown<GeneralPopUpConfirmation>().ButtonList[0]);
+            Assert.Contains(FurnitureContainer.FurniturePlacementErrors.OutOfArea, room.FurContainer.PlacementErrors);
             tv.Controller.OnFurnitureDragged(new Vector3(3f, 0f, -6f));
             editor.Confirm();
             PopupPellanoMilestone milestone = Shown<PopupPellanoMilestone>();

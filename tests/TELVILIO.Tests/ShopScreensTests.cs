@@ -356,6 +356,19 @@ namespace TELVILIO.Tests
         }
 
         [Fact]
+        public void AShortLeaderboardShowsOnlyItsRows()
+        {
+            // The user's and the two bot teams: three rows, none left blank, also when scrolled.
+            LeaderboardScreen board = Open<LeaderboardScreen>(home => home.ChangeScreenLeaderboard());
+            Func<LeaderboardBlock[]> rows = () => board.BlockPool.GetComponentsInChildren<LeaderboardBlock>().Where(b => b != board.BlockPool.PooledBlock).ToArray();
+            Assert.True(EngineLoop.RunUntil(() => rows().Any(b => b.DataIndex.text == "3"), 5f));
+            Assert.Equal(new[] { "1", "2", "3" }, rows().Select(b => b.DataIndex.text).OrderBy(i => i));
+            board.ScrollViewLeaderboard.localPosition = new Vector3(0f, 500f, 0f);
+            EngineLoop.RunFor(1f);
+            Assert.Equal(3, rows().Length);
+        }
+
+        [Fact]
         public void OwnTeamProfileShowsItsMembersAndOVR()
         {
             HomeScreen home = Home();
@@ -410,6 +423,12 @@ namespace TELVILIO.Tests
                 total += player.CurrentAttr;
             }
             Assert.Equal(total.GetOverall() + " ", info.TeamOVR.text);
+
+            // A tap on the first member's frame opens its profile, whose role button names its role.
+            Press(info.PlayerCards[0].GetComponentInChildren<PlayerFrameDisplay>().Button);
+            Press(Shown<PopupProfileController>().Profile.RoleButton);
+            OtherUserPlayerData first = CollectionPlayer.GetInstance().GetData((string)members[0]["PlayerID"]);
+            Assert.Equal(ConstPlayer.PlayerRoleDict[first.PlayerRole], Shown<Tooltip>().TitleLabel.text);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -47,6 +48,10 @@ namespace TELVILIO.Tests
             PopupCupToday cups = Shown<PopupCupToday>();
             string[] names = Field<BlockCupTodayItem[]>(cups, "_items").Select(item => Field<UILabel>(item, "_labelName").text).ToArray();
             Assert.Equal(SelfUserData.GetInstance().UserCup.CupList.Select(cup => cup.Type == "FFA" ? "Free for All" : CollectionCup.GetInstance().GetData(cup.CupID).Name), names);
+            // Their times in the device's own zone.
+            TimeSpan offset = TimeZoneInfo.Local.GetUtcOffset(DateTime.UtcNow);
+            Func<int, string> local = time => DateTimeOffset.FromUnixTimeSeconds(time).ToOffset(offset).ToString("HH:mm");
+            Assert.Equal(SelfUserData.GetInstance().UserCup.CupList.Select(cup => local(cup.TimeStart) + " - " + local(cup.TimeEnd)), Field<BlockCupTodayItem[]>(cups, "_items").Select(item => Field<UILabel>(item, "_labelTime").text));
             cups.Close();
 
             // The chain ends: nothing blocks the home screen, whose header shows the amounts that
