@@ -31,4 +31,34 @@ namespace TELVILIO
 			ChangeEquip(figureSkin.Shoes);
 		}
 	}
+
+	public class HairSkin : GHFigureCustomEquip
+	{
+		public override void ChangeSkin (Skin figureSkin)
+		{
+			ChangeEquip(figureSkin.Hair);
+		}
+	}
+
+	public class HeadSkin : GHFigureCustomEquip
+	{
+		/// <summary>
+		/// HideHair is an inspector flag on each head prefab; a head without it shows hair again.
+		/// </summary>
+		public bool HideHair;
+
+		public override void ChangeSkin (Skin figureSkin)
+		{
+			ChangeEquip(figureSkin.Head);
+			figureSkin.Hair.gameObject.SetActive(!HideHair);
+		}
+	}
+
+	public class TorsoSkin : GHFigureCustomEquip
+	{
+		public override void ChangeSkin (Skin figureSkin)
+		{
+			ChangeEquip(figureSkin.Shirt);
+		}
+	}
 }
