@@ -114,7 +114,7 @@ namespace TELVILIO
 		{
 			if (IsActivated)
 			{
-				TimeCountdown -= 0.03f;
+				TimeCountdown -= ConstMatch.SecondsPerTick;
 				
 				// IsActivated is never cleared here, so every later tick with the timer at or
 				// below zero goes through this block again.

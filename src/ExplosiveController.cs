@@ -287,7 +287,7 @@ namespace TELVILIO
 			// at 0.03 a tick, 0.5 takes about 17 ticks.
 			if (_throwFirstSequence < 0)
 			{
-				_explosionCount += 0.03f;
+				_explosionCount += ConstMatch.SecondsPerTick;
 				
 				// Explode runs again on every later tick; Live being cleared does not stop it.
 				if (_explosionCount >= ExplodeTime)

@@ -185,7 +185,7 @@ namespace TELVILIO {
 					} else if (inSight) {
 						// Each logic frame adds 0.03, so a continuous stare ends after 34 frames
 						// (34 * 0.03 = 1.02 > 1).
-						_moveStareHotspot[player] += 0.03f;
+						_moveStareHotspot[player] += ConstMatch.SecondsPerTick;
 						removeHotspot = _moveStareHotspot[player] > 1f;
 					}
 				}
@@ -247,7 +247,7 @@ namespace TELVILIO {
 			}
 			
 			// process split attempt [due after 5 seconds when 2.5 interval is complete]
-			_moveTimeCount += 0.03f;
+			_moveTimeCount += ConstMatch.SecondsPerTick;
 			// No split is tried in the first 5 seconds of the match; after that one roll per
 			// follower happens each time the counter passes the next 2.5 step (2.5, 5.0, 7.5 ...).
 			if(MatchController.Instance.TimeCount > 5f && _moveTimeCount > _moveCheckSplit) {

@@ -270,7 +270,7 @@ namespace TELVILIO
             // ELSE IF target moved far from the original position
             else if (UtilMatch.GetXZDistance(_chaseTargetPosBase, _mainTarget.MovePosition) > 0.5f)
             {
-                _chaseTargetPosCountup += 0.03f;
+                _chaseTargetPosCountup += ConstMatch.SecondsPerTick;
                 if (_chaseTargetPosCountup > 1f)
                 {
                     CalculateChaseRoute();
@@ -448,7 +448,7 @@ namespace TELVILIO
                 if (_battleTargetPos.ContainsKey(opp))
                 {
                     // Check target position
-                    _battleTargetCountup[opp] += 0.03f;
+                    _battleTargetCountup[opp] += ConstMatch.SecondsPerTick;
 
                     if (IsRecalculateNeeded(_battleTargetCountup[opp], _battleTargetPos[opp], opp.MoveTarget))
                     {

@@ -408,7 +408,7 @@ namespace TELVILIO {
 					} else if (weapon.BulletMagazine <= 0) {
 						StartReloadPrepare();
 					} else {
-						ShootAimCountdown -= 0.03f;
+						ShootAimCountdown -= UpdateInterval;
 						if (ShootAimCountdown <= 0) {
 							isShooting = true;
 							StartShoot();
@@ -425,28 +425,28 @@ namespace TELVILIO {
 					// Knife swings never build up the burst counter, so they never get the extra
 					// pause.
 					if (!Model.CurrentWeapon.IsKnife) {
-						ShootConsecutiveShoot += 0.03f;
+						ShootConsecutiveShoot += UpdateInterval;
 					}
-					ShootFireCountdown -= 0.03f;
+					ShootFireCountdown -= UpdateInterval;
 					if (ShootFireCountdown <= 0) {
 						EndShoot();
 					}
 					break;
 				case SubActionState.ReloadExtra:
-					ShootReloadExtraCountdown -= 0.03f;
+					ShootReloadExtraCountdown -= UpdateInterval;
 					if (ShootReloadExtraCountdown <= 0) {
 						StartReloadAction();
 					}
 					break;
 				case SubActionState.ReloadProcess:
-					ShootReloadCountdown -= 0.03f;
+					ShootReloadCountdown -= UpdateInterval;
 					if (ShootReloadCountdown <= 0) {
 						EndReload();
 						ShootDelayAim();
 					}
 					break;
 				case SubActionState.Change:
-					ShootChangeCountdown -= 0.03f;
+					ShootChangeCountdown -= UpdateInterval;
 					if (ShootChangeCountdown <= 0) {
 						EndChange();
 						ShootDelayAim();
@@ -456,12 +456,12 @@ namespace TELVILIO {
 					// The throw has two phases. During the 0.75 s wind-up AfterThrow releases the
 					// explosive, then a 0.225 s recovery follows before aiming resumes.
 					if (ShootThrowCountdown > 0) {
-						ShootThrowCountdown -= 0.03f;
+						ShootThrowCountdown -= UpdateInterval;
 						if (ShootThrowCountdown <= 0) {
 							AfterThrow();
 						}
 					} else {
-						ShootThrowAfter -= 0.03f;
+						ShootThrowAfter -= UpdateInterval;
 						if (ShootThrowAfter <= 0) {
 							EndThrow();
 						}
@@ -489,20 +489,20 @@ namespace TELVILIO {
 					}
 					break;
 				case SubActionState.ReloadExtra:
-					ShootReloadExtraCountdown -= 0.03f;
+					ShootReloadExtraCountdown -= UpdateInterval;
 					if (ShootReloadExtraCountdown <= 0) {
 						StartReloadAction();
 					}
 					break;
 				case SubActionState.ReloadProcess:
-					ShootReloadCountdown -= 0.03f;
+					ShootReloadCountdown -= UpdateInterval;
 					if (ShootReloadCountdown <= 0) {
 						EndReload();
 						ShootDelayAim();
 					}
 					break;
 				case SubActionState.Change:
-					ShootChangeCountdown -= 0.03f;
+					ShootChangeCountdown -= UpdateInterval;
 					if (ShootChangeCountdown <= 0) {
 						EndChange();
 						ShootDelayAim();
@@ -544,7 +544,7 @@ namespace TELVILIO {
 					}
 					break;
 				case SubActionState.Shoot:
-					ShootFireCountdown -= 0.03f;
+					ShootFireCountdown -= UpdateInterval;
 					if (ShootFireCountdown <= 0) {
 						SubActState = SubActionState.None;
 					}
@@ -563,7 +563,7 @@ namespace TELVILIO {
 		}
 
 		private void UpdatePlaceBomb() {
-			BombPlaceCountdown -= 0.03f;
+			BombPlaceCountdown -= UpdateInterval;
 			if (BombPlaceCountdown <= 0) {
 				Model.HaveBomb = false;
 				MatchController.Instance.Screen.BombProgress.HideProgress();
@@ -582,9 +582,9 @@ namespace TELVILIO {
 		private void UpdateDefuseBomb() {
 			// Same 0.03 s step scaled by 1.25, e.g. a 5 s defuse finishes in 4 s.
 			if (Player.TacticValue.DefusalKit) { // defuse 25% faster
-				BombDefuseCountdown -= 0.03f * 1.25f;
+				BombDefuseCountdown -= UpdateInterval * 1.25f;
 			} else {
-				BombDefuseCountdown -= 0.03f;
+				BombDefuseCountdown -= UpdateInterval;
 			}
 			if (BombDefuseCountdown <= 0) {
 				MatchController.Instance.Screen.BombProgress.HideProgress();

@@ -340,7 +340,7 @@ namespace TELVILIO
             {
                 // Same 0.03 step as TickCountdown; the crouch is released exactly on the update
                 // that crosses zero.
-                _battleCrouchDuration -= 0.03f;
+                _battleCrouchDuration -= ConstMatch.SecondsPerTick;
                 if (_battleCrouchDuration <= 0)
                 {
                     Player.MoveController.ReleaseBattleCrouch();
@@ -351,7 +351,7 @@ namespace TELVILIO
         private void TickCountdown(ref float timeVar)
         {
             // Stops at the first value at or below zero; the value may end slightly negative.
-            if (timeVar > 0) timeVar -= 0.03f;
+            if (timeVar > 0) timeVar -= ConstMatch.SecondsPerTick;
         }
 
         // process battle camp ability

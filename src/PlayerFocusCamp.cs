@@ -104,7 +104,7 @@ namespace TELVILIO
                 {
                     // When the countdown expires the stay decision is rolled once; a stayer keeps
                     // camping with no further roll.
-                    _campCancelCountdown -= 0.03f;
+                    _campCancelCountdown -= ConstMatch.SecondsPerTick;
                     if (_campCancelCountdown <= 0)
                     {
                         // check condition
@@ -132,7 +132,7 @@ namespace TELVILIO
                     {
                         // The pause only counts down while the facing has reached its target, so a
                         // sweep in progress is never interrupted.
-                        _campFacingCount -= 0.03f;
+                        _campFacingCount -= ConstMatch.SecondsPerTick;
                         if (_campFacingCount <= 0)
                         {
                             // automatic set hold on camping spot

@@ -231,7 +231,7 @@ namespace TELVILIO
 				impactMovement = impactTarget - victimPos;
 
 				// 0.5 s at 0.03 s per tick gives 16.67, rounded up to 17 steps.
-				_deadSequence = Mathf.CeilToInt( 0.5f / 0.03f );
+				_deadSequence = Mathf.CeilToInt( 0.5f / UpdateInterval );
 				_deadMovement = impactMovement / _deadSequence;
 
 				DeadDir = UtilMatch.GetDegreeFromVector( impactMovement );
@@ -507,7 +507,7 @@ namespace TELVILIO
 			float moveAdjust = Player.Ability.ModMoveSpeedStat * Player.Ability.ModMoveSpeedTrait;
 			// The per-tick step is 0.03 s times 5.6 units per second, e.g. 0.168 with all
 			// modifiers at 1.
-			MoveSpeed = _moveBaseSpeed * spacingModifier * weaponMoveModifier * moveAdjust * 0.03f * 5.6f;
+			MoveSpeed = _moveBaseSpeed * spacingModifier * weaponMoveModifier * moveAdjust * UpdateInterval * ConstMatch.BaseMoveSpeed;
 
 			// Crouching halves speed. Rerouting moves at 0.8 only while some player in
 			// BattleTagKey sees this one, and stands still otherwise.
@@ -674,7 +674,7 @@ namespace TELVILIO
 		private void UpdateStrafe()
 		{
 			// 1 s at 0.03 s per tick lasts about 34 ticks, with no movement.
-			_strafeDuration -= 0.03f;
+			_strafeDuration -= UpdateInterval;
 			if( _strafeDuration <= 0.0f )
 			{
 				MoveState = MovementState.Move;

@@ -533,7 +533,7 @@ namespace TELVILIO
                 
                 // Tag age grows by a fixed 0.03 per tick, so ValueTagDuration is counted in those
                 // tick units.
-                this.BattleTagTime[player] += 0.03f;
+                this.BattleTagTime[player] += ConstMatch.SecondsPerTick;
                 if (this.BattleTagTime[player] > this.TacticValue.ValueTagDuration) {
                     Debug.Log(string.Format("<{0}> Battle Tag Expire [{1}]", 
                                             MatchController.Instance.TurnCount, player.Viewer.name));
