@@ -58,7 +58,7 @@ namespace TELVILIO
             int freeGoldTimeStamp = generalData.LastClaimFreeGoldTimeStamp;
             int timeHasPassed = UtilTime.GetCurrentTimestamp() - freeGoldTimeStamp;
             // 43200 s = 12 h. Example: 40000 s passed leaves 3200 s, shown as 0:53:20.
-            int timeDelayLeft = 43200 - timeHasPassed;
+            int timeDelayLeft = ConstPellano.FreeGoldDelay - timeHasPassed;
             Debug.Log(string.Format("Freegold -> timeleft: {0} timehasPassed: {1}", timeDelayLeft, timeHasPassed));
             ChangeDisplay(timeDelayLeft);
 

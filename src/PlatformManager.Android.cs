@@ -292,7 +292,7 @@ namespace TELVILIO
 				int passTimeClaimFreeGold = currentTimestamp - lastClaimDailyFreeGoldTimestamp;
 				// 43200 seconds is 12 hours. With the last claim 10000 s ago, the delay is 33200
 				// s. Past 12 hours nothing is scheduled.
-				int claimFreeGoldLimit = 43200;
+				int claimFreeGoldLimit = ConstPellano.FreeGoldDelay;
 				int delayNotifClaimFreeGold = claimFreeGoldLimit - passTimeClaimFreeGold;
 				if (delayNotifClaimFreeGold > 0) {
 					SendLocalNotification (
