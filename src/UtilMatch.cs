@@ -161,9 +161,10 @@ namespace TELVILIO
         }
 
         /// <summary>
-        /// Returns how far short the projection of source falls of limiter along the limiter
-        /// direction; zero when source points the other way or already reaches limiter. With
-        /// limiter (4,0,0) and source (1,0,3): projection (1,0,0), result (3,0,0).
+        /// Returns the step back from the projection of source along the limiter direction to
+        /// limiter, when the projection reaches past it; zero when source points the other way or
+        /// falls short of limiter. With limiter (4,0,0) and source (6,0,3): projection (6,0,0),
+        /// result (-2,0,0).
         /// </summary>
         public static Vector3 LimitVector(Vector3 source, Vector3 limiter)
         {
@@ -187,8 +188,8 @@ namespace TELVILIO
         }
 
         /// <summary>
-        /// Pushes the ideal position further toward the main target when it stops short of the
-        /// point that keeps the weapon's short range, plus a 0.5 margin, from the target.
+        /// Pulls the ideal position back when it goes past the point that keeps the weapon's short
+        /// range, plus a 0.5 margin, from the main target.
         /// </summary>
         public static void LimitIdealPosition(ref Vector3 idealPosition, PlayerController player, Vector3 mainTarget)
         {
