@@ -366,12 +366,12 @@ namespace TELVILIO
             {
                 switch (_currentSelectedTab)
                 {
-                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalFansLeaderboard(startIndex , range , true , true , data => OnCharData(data , generation , startIndex , finish));
+                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalFansLeaderboard(startIndex , range , true , true , data => OnPageData(data , SetCharData , generation , startIndex , finish));
                                 break;
-                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalFansLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnCharData(data , generation , startIndex , finish));
+                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalFansLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnPageData(data , SetCharData , generation , startIndex , finish));
                                 break;
                     case 2: break;
-                    default: LeaderboardRequestHandler.GetInstance().GetPlayerFansLeaderboard(startIndex , range , true ,  data => OnPlayerData(data , generation , startIndex , finish));
+                    default: LeaderboardRequestHandler.GetInstance().GetPlayerFansLeaderboard(startIndex , range , true ,  data => OnPageData(data , SetPlayerData , generation , startIndex , finish));
                                 break;
                 }
             }
@@ -379,36 +379,29 @@ namespace TELVILIO
             {
                 switch (_currentSelectedTab)
                 {
-                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalMMRLeaderboard(startIndex , range , true , true , data => OnCharData(data , generation , startIndex , finish));
+                    case 0: LeaderboardRequestHandler.GetInstance().GetGlobalMMRLeaderboard(startIndex , range , true , true , data => OnPageData(data , SetCharData , generation , startIndex , finish));
                                 break;
-                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalMMRLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnCharData(data , generation , startIndex , finish));
+                    case 1: LeaderboardRequestHandler.GetInstance().GetLocalMMRLeaderboard(startIndex , range , SelfUserData.GetInstance().UserCharData.Nationality , true , true , data => OnPageData(data , SetCharData , generation , startIndex , finish));
                                 break;
                     case 2: break;
-                    default: LeaderboardRequestHandler.GetInstance().GetPlayerKillLeaderboard(startIndex , range , true , data => OnPlayerData(data , generation , startIndex , finish));
+                    default: LeaderboardRequestHandler.GetInstance().GetPlayerKillLeaderboard(startIndex , range , true , data => OnPageData(data , SetPlayerData , generation , startIndex , finish));
                                 break;
                 }
             }
         }
 
-        private void OnCharData(LeaderboardRequestHandler.CharLdbdReturnData data, int generation, int startIndex, int finish)
+        /// <summary>
+        /// An answer to a request of an earlier tab or sort is dropped; otherwise setData fills the
+        /// request's own page from startIndex and its rows left unfilled are hidden.
+        /// </summary>
+        private void OnPageData<T>(T data, System.Action<T> setData, int generation, int startIndex, int finish)
         {
             if(generation != _requestGeneration)
             {
                 return;
             }
             _startBlockIndex = startIndex;
-            SetCharData(data);
-            HideUnfilledRows(_startBlockIndex, finish);
-        }
-
-        private void OnPlayerData(LeaderboardRequestHandler.PlayerLdbdReturnData data, int generation, int startIndex, int finish)
-        {
-            if(generation != _requestGeneration)
-            {
-                return;
-            }
-            _startBlockIndex = startIndex;
-            SetPlayerData(data);
+            setData(data);
             HideUnfilledRows(_startBlockIndex, finish);
         }
 

@@ -642,10 +642,7 @@ namespace TELVILIO
                     campList.Remove(camp);
                     playerList.Remove(player);
 
-                    // A member that joined after Battle started has no _battleTarget entry and
-                    // camps on the main target.
-                    PlayerController campTarget = _battleTarget.ContainsKey(player) ? _battleTarget[player] : _mainTarget;
-                    player.AddTask(new PlayerTaskBattleCamp(campTarget, camp, this));
+                    player.AddTask(new PlayerTaskBattleCamp(GetCampTarget(player), camp, this));
                 }
             }
 
@@ -662,9 +659,18 @@ namespace TELVILIO
 
                 // Add task
                 float randomDelay = UtilRandom.Range(0, 0.5f);
-                PlayerController campTarget = _battleTarget.ContainsKey(player) ? _battleTarget[player] : _mainTarget;
-                player.AddTask(new PlayerTaskBattleCamp(campTarget, selectedCamp, this), randomDelay);
+                player.AddTask(new PlayerTaskBattleCamp(GetCampTarget(player), selectedCamp, this), randomDelay);
             }
+        }
+
+        /// <summary>
+        /// A member that joined after Battle started has no _battleTarget entry and camps on the
+        /// main target.
+        /// </summary>
+        private PlayerController GetCampTarget(PlayerController player)
+        {
+            PlayerController target;
+            return _battleTarget.TryGetValue(player, out target) ? target : _mainTarget;
         }
         #endregion
 
