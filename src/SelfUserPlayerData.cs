@@ -328,13 +328,15 @@ namespace TELVILIO
             var randSeed = Potential.RandSeeds;
             var randCount = Potential.RandCount;
 
-            // Relies on each simulated level spending at least one point; a level that adds
-            // nothing would keep paRemain unchanged.
             while (paRemain > 0)
             {
-                // Always passes the unmodified CurrentAttr, so cap checks during the simulation
-                // ignore points added in earlier simulated levels.
-                AttrIncReturn addStatRet = AddStatusOneLevel(CurrentAttr, maxIncreasedStats, randSeed, randCount, paRemain);
+                // Cap checks see the points added in earlier simulated levels, as AddLevel's do.
+                AttrIncReturn addStatRet = AddStatusOneLevel(totalIncrease, maxIncreasedStats, randSeed, randCount, paRemain);
+                // A level that adds nothing has every attribute at MaxAttr, and so would the next.
+                if (addStatRet.TotalAttr == 0)
+                {
+                    break;
+                }
                 paRemain -= addStatRet.TotalAttr;
                 var focusArr = addStatRet.AttrList;
                 foreach(string str in ConstAttribute.AttributeTypeList)
