@@ -485,9 +485,17 @@ namespace TELVILIO
                 else if (_availablePlayer.Model.PlayerID.Equals(deletedPlayerID))
                 {
                     // The prepared member itself was dismissed, so the spare is reloaded through
-                    // GetNewPlayer and the state stays DataReady.
+                    // GetNewPlayer and the state stays DataReady. The spare stays hidden and out
+                    // of the simulation until the add step shows it.
                     Debug.Log("[DISSMISS] Data ready - available player");
-                    GetNewPlayer(_availablePlayer, deletedPlayerID);
+                    if (!GetNewPlayer(_availablePlayer, deletedPlayerID))
+                    {
+                        // No other member is free, so the substitution is dropped.
+                        _oldSubstitutePlayer = null;
+                        SubsState = SubstituteState.Idle;
+                    }
+                    _spawnPlayers.Remove(_availablePlayer);
+                    GHController.RemoveSimulationPlayer(_availablePlayer.Model);
                 }
                 else
                 {

@@ -153,6 +153,63 @@ namespace TELVILIO.Tests
             Assert.Equal(150, Self.UserCharData.BCoins);
         }
 
+        [Theory]
+        [InlineData(5)]
+        [InlineData(4)]
+        public void TheMemberReadiedToComeIntoTheRoomIsDismissed(int extras)
+        {
+            // Six members and the extras for the room's nine places: with five extras, two wait
+            // outside, so another member is readied in the dismissed one's place; with four, none
+            // is left and the substitution is dropped.
+            JObject user = (JObject)Server.Data.Content["NewUser"];
+            JArray players = (JArray)user["UserPlayerList"];
+            for (int i = 0; i < extras; i++)
+            {
+                JObject extra = (JObject)players[5].DeepClone();
+                extra["PlayerID"] = "plx000" + i;
+                extra["Name"] = "Extra " + i;
+                players.Add(extra);
+                ((JArray)user["UserCharData"]["TeamData"]["Members"]).Add("plx000" + i);
+            }
+            HomeScreen home = StartAtHome();
+            MemberController room = home.Controller.Member;
+            Assert.True(EngineLoop.RunUntil(() => room.SubsState == MemberController.SubstituteState.DataReady, 200f));
+            GHPlayerController spare = Field<GHPlayerController>(room, "_availablePlayer");
+            string readied = spare.Model.Name;
+
+            MemberListScreen screen = ChangeTo<MemberListScreen>(home.ChangeScreenMemberList);
+            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == readied).DismissButton);
+            Press(Shown<PopupDismiss>().DismissButton);
+            PopupDismiss complete = null;
+            Assert.True(EngineLoop.RunUntil(() => (complete = ShownNow<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
+            Press(complete.OkButton);
+            Assert.Same(home, ChangeTo<HomeScreen>(() => Press(screen.ButtonBack)));
+
+            // Whoever is shown is counted as present and is not the dismissed member; a readied
+            // member stays out of the room's simulation until it comes in.
+            for (int frame = 0; frame < 3600; frame++)
+            {
+                EngineLoop.Frame();
+                Assert.All(room.PlayerList.Where(p => p.gameObject.activeSelf), p => Assert.Contains(p, room.PlayersInPellano));
+                Assert.DoesNotContain(readied, room.PlayerList.Where(p => p.gameObject.activeSelf).Select(p => p.Model.Name));
+                Assert.True(room.SubsState != MemberController.SubstituteState.DataReady || !home.Controller.Simulation.Player.ContainsKey(spare.Model.PlayerID));
+            }
+        }
+
+        [Fact]
+        public void AMembersPotentialBarStopsAtTheAttributeCap()
+        {
+            // Ardi has 60 potential left, AIM two short of MaxAttr (99) and the rest at it.
+            JObject attr = (JObject)Server.Data.Content["NewUser"]["UserPlayerList"][0]["CurrentAttr"];
+            foreach (JProperty stat in attr.Properties())
+            {
+                stat.Value = stat.Name == "AIM" ? 97 : 99;
+            }
+            PopupProfileController profile = Profile(OpenMembers(), "Ardi");
+            BarAttrVisual aim = profile.Profile.BarContainer.Attributes[System.Array.IndexOf(ConstAttribute.AttributeTypeList, "AIM")];
+            Assert.Equal(1f, aim.PotentialAttrBar.fillAmount);
+        }
+
         [Fact]
         public void ACostumeAndAMatchSkinAreEquippedAndKept()
         {
