@@ -114,8 +114,6 @@ namespace TELVILIO
 		    this.Camera3D.enabled = false;
 		    this.Info.gameObject.SetActive(false);
 
-            Multiple.ResetPodiumRotation();
-            
 		    if (Single.CurrentPodium != null)
 		    {
 		        Single.CurrentPodium.ResetAnim();
@@ -133,6 +131,7 @@ namespace TELVILIO
                     podium.gameObject.SetActive(false);
 		        }
 		    }
+            Multiple.ResetPodiumRotation();
 		    Multiple.gameObject.SetActive(false);
 			
             EmptyCurrentPodium();

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
@@ -90,7 +91,10 @@ namespace TELVILIO.Tests
                 Press(panel.Podium.Info.OkButton);
             }
             Assert.Equal(Self.UserPlayerList[15].Name, Presented(panel));
+            List<Podium> shown = panel.Podium.Multiple.PodiumList.ToList();
             Closes(panel);
+            // Closing resets and hides each podium the draw showed.
+            Assert.All(shown, podium => Assert.False(podium.gameObject.activeSelf));
 
             Assert.Equal(16, Details["UserPlayerList"].Count());
             Assert.Equal(300 - 270, (int)Details["UserCharData"]["Gems"]);
