@@ -57,13 +57,9 @@ namespace TELVILIO {
 
 						switch (traitController.Effect.Target) {
 							case "Self":
-								// Once set to this player, target stays that way for the later
-								// traits in the same loop.
-								if (target == null) {
-									target = _player;
-								}
-
-                                traitController.ApplyTrait(target, _player);
+								// With no target given, this player is this trait's trigger
+								// target; the traits after it are still given none.
+                                traitController.ApplyTrait(target ?? _player, _player);
 								break;
 							case "Opp":
 								// With no target given, an Opp trait gets null as its effect
