@@ -209,10 +209,10 @@ namespace TELVILIO
                 if(data.WeaponType != WeaponTypeExplosive)
                 {
                     UtilGeneral.AddCounter(data.WeaponType, value, shareableWeaponType);
-                    explosiveCounter += 1;
                 }
                 else
                 {
+                    explosiveCounter += 1;
                     // The cast assumes every database entry with the explosive type is a
                     // GameWeaponExplosive.
                     var temp = (GameWeaponExplosive) data;
