@@ -16,6 +16,7 @@ namespace TELVILIO {
 		public GachaPlayerEventData ( bool isMultiple, List<string> playerList, int cost, bool isPremium) :
 			base("player")
 		{
+			EventKey = "gold_spend";
 			
 			// unity
 			analyticsDict.Add( new KeyValuePair<string, Dictionary<string, object>>(EventKey, new Dictionary<string,object>()
@@ -38,8 +39,6 @@ namespace TELVILIO {
 
 			// GA Data
 			string days_since_register = string.Empty;
-			// With EventKey null the key starts with an empty segment, depending on how Join
-			// handles null.
 			GaDict.Add(UtilTextFormat.Join(":", EventKey, ItemName, unityMultiplicity ), 1.0f);
 			GaDict.Add(UtilTextFormat.Join(":", unityPlayer, unityGacha ) , 1.0f);
 			
