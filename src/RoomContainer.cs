@@ -139,7 +139,7 @@ namespace TELVILIO
                     tile.transform.localPosition = new Vector3(i * 3, 0f, 0f);
                     tile.GetComponent<TileModel>().Position = new TilePositionData(i, j);
                     BoxCollider boxCol = tile.AddComponent<BoxCollider>();
-                    boxCol.size = new Vector3(3f, j, 3f);
+                    boxCol.size = new Vector3(3f, 1f, 3f);
                     boxCol.isTrigger = true;
                     tile.SetActive(true);
                 }
