@@ -30,6 +30,16 @@ namespace TELVILIO.Tests
             return Shown<PopupProfileController>();
         }
 
+        /// <summary>Dismisses the named member from the list, confirmed, and taps the result away.</summary>
+        private static void Dismiss(MemberListScreen screen, string name)
+        {
+            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == name).DismissButton);
+            Press(Shown<PopupDismiss>().DismissButton);
+            PopupDismiss complete = null;
+            Assert.True(EngineLoop.RunUntil(() => (complete = ShownNow<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
+            Press(complete.OkButton);
+        }
+
         private JToken ServerPlayer(string id)
         {
             return Details["UserPlayerList"].Single(p => (string)p["PlayerID"] == id);
@@ -124,11 +134,7 @@ namespace TELVILIO.Tests
             Assert.Contains("line up", notice.TextOnlyLabel.text);
             Press(notice.ButtonList[0]);
 
-            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == "Budi").DismissButton);
-            Press(Shown<PopupDismiss>().DismissButton);
-            PopupDismiss complete = null;
-            Assert.True(EngineLoop.RunUntil(() => (complete = ShownNow<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
-            Press(complete.OkButton);
+            Dismiss(screen, "Budi");
 
             Assert.DoesNotContain("Budi", Items<BlockMemberListItem>(screen.MemberListContainer).Select(i => i.Name.text));
             Assert.Equal(5, Self.UserPlayerList.Count);
@@ -178,11 +184,7 @@ namespace TELVILIO.Tests
             string readied = spare.Model.Name;
 
             MemberListScreen screen = ChangeTo<MemberListScreen>(home.ChangeScreenMemberList);
-            Press(Items<BlockMemberListItem>(screen.MemberListContainer).Single(i => i.Name.text == readied).DismissButton);
-            Press(Shown<PopupDismiss>().DismissButton);
-            PopupDismiss complete = null;
-            Assert.True(EngineLoop.RunUntil(() => (complete = ShownNow<PopupDismiss>()) != null && complete.OkButton.gameObject.activeSelf, 5f));
-            Press(complete.OkButton);
+            Dismiss(screen, readied);
             Assert.Same(home, ChangeTo<HomeScreen>(() => Press(screen.ButtonBack)));
 
             // Whoever is shown is counted as present and is not the dismissed member; a readied
